@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameCenterLeaderboards : ButtonCallback {
+    public override void click()
+    {
+        GameCenterSingleton.Instance.ShowLeaderboardUI();
+    }
+}

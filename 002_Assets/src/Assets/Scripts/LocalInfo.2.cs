@@ -1,0 +1,781 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+public partial class LocalInfo : MonoBehaviour
+{
+    internal sealed partial class wq : Boo.Lang.GenericGenerator<WWW>
+    {
+        internal sealed partial class wr : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+        {
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        dml = dnb.crearPeticion(dmz);
+                        dmm = new WWWForm();
+                        dmm.AddField("JB", dml, Encoding.UTF8);
+                        dmn = new WWW(dnb.url, dmm);
+                        dnb.peticionesActivas = dnb.peticionesActivas + 1;
+                        return Yield(2, dmn);
+                    case 2:
+                        break;
+                    default:
+                        return false;
+                }
+
+                if (dmn.error == null && dmn.text != string.Empty)
+                {
+                    dmo = dmn.text;
+                }
+                else
+                {
+                    dmo = "{\"end\":\"KO\",\"error\":\"" + dmn.error + "\"}";
+                    dnb.there_is_internet = false;
+                }
+                dnb.peticionesActivas = dnb.peticionesActivas - 1;
+                dmp = LocalInfo.jsonToString(dmo);
+                dmq = dna;
+                if (dmq == "User")
+                {
+                    dnb.loadUser(dmp, true);
+                }
+                else if (dmq == "Casa")
+                {
+                    dnb.loadMueblesInv(dmp);
+                    dnb.loadMueblesPos(dmp);
+                    dnb.loadCasa(dmp, true);
+                }
+                else if (dmq == "Muebles")
+                {
+                    dnb.StartCoroutine_Auto(dnb.loadMueblesDB(dmp, true));
+                    dnb.loadCategorias(dmp, true);
+                    dnb.loadParedes(dmp, true);
+                }
+                else if (dmq == "Vecinos")
+                {
+                    dnb.loadVecinos(dmp);
+                }
+                else if (dmq == "Ranking")
+                {
+                    if (GameObject.Find("Ranking/Fondo"))
+                    {
+                        dmr = (HomeRanking)GameObject.Find("Ranking/Fondo").GetComponent(typeof(HomeRanking));
+                        dmr.ActualizarRanking(dmp);
+                    }
+                }
+                else if (dmq == "DailyScore")
+                {
+                    GameObject dailyScore = GameObject.Find("Daily Score/Fondo");
+                    if (dailyScore)
+                    {
+                        dms = dailyScore.GetComponent("HomeMenuDailyScore") as HomeMenuDailyScore;
+                        dnb.StartCoroutine_Auto(dms.ActualizarDailyScore(dmp));
+                    }
+                }
+                else if (dmq == "aplicarCheto")
+                {
+                    dnb.StartCoroutine_Auto(dnb.aplicarCheto(dmp));
+                }
+                else if (dmq == "amigos")
+                {
+                    dnb.loadAmigos(dmp);
+                }
+                else if (dmq == "Custom")
+                {
+                    dnb.loadCustoms(dmp, true);
+                }
+                else if (dmq == "ExtraCups")
+                {
+                    dnb.loadExtraCups(dmp, dmo);
+                }
+                else if (dmq == "PhotoFrames")
+                {
+                    dmt = GameObject.Find("take_photo");
+                    if (dmt)
+                    {
+                        dnb.StartCoroutine_Auto(((PhotoFrames)dmt.GetComponent(typeof(PhotoFrames))).loadPhotoFrames(dmp, true));
+                    }
+                }
+                else if (dmq == "guardado")
+                {
+                    dnb.usuario.guardar = "KO";
+                }
+
+                if (dmp.ContainsKey("tapjoycoins"))
+                {
+                    dmu = RuntimeServices.UnboxInt32(dmp["tapjoycoins"]);
+                    if (dmu > 0)
+                    {
+                        dnb.usuario.coins = dnb.usuario.coins + dmu;
+                        dnb.usuario.guardar = "OK";
+                    }
+                }
+
+                if (dmp.ContainsKey("beeweek"))
+                {
+                    dmv = (Dictionary<string, object>)dmp["beeweek"];
+                    if (object.Equals(dmv["Status"], "OK")
+                        && (dnb.usuario.bee_letter_gift == string.Empty || dnb.usuario.bee_letter_limit_time == DateTime.MinValue)
+                        && dnb.usuario.bee_letter_limit_time < DateTime.Now)
+                    {
+                        dmw = false;
+                        dmy = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(dnb.custom_bodies_list);
+                        while (dmy.MoveNext())
+                        {
+                            dmx = (CustomInfo)dmy.Current;
+                            if (object.Equals(dmx.id_name, dmv["beeweek_name"]))
+                            {
+                                dmw = true;
+                            }
+                        }
+                        if (dmw)
+                        {
+                            dnb.usuario.bee_letter_gift = (string)dmv["beeweek_name"];
+                            dnb.usuario.bee_letter_gift = dnb.usuario.bee_letter_gift + ":NEW";
+                            dnb.usuario.bee_letter_limit_time = DateTime.ParseExact(dmv["beeweek_enddate"].ToString(), "dd/MM/yyyy", null).Date;
+                        }
+                    }
+                }
+
+                if (dmp.ContainsKey("records"))
+                {
+                    dnb.UpdateUserRecords((Dictionary<string, object>)dmp["records"]);
+                }
+
+                YieldDefault(1);
+                return false;
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class SaveAllGenerator : Boo.Lang.GenericGenerator<object>
+    {
+        internal LocalInfo owner;
+
+        public SaveAllGenerator(LocalInfo owner)
+        {
+            this.owner = owner;
+        }
+
+        public override IEnumerator<object> GetEnumerator()
+        {
+            return new SaveAllEnumerator(owner);
+        }
+
+        [Serializable]
+        internal sealed class SaveAllEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+        {
+            internal LocalInfo owner;
+
+            public SaveAllEnumerator(LocalInfo owner)
+            {
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        owner.GuardarTodo();
+                        if (owner.usuario.body_asset)
+                        {
+                            owner.usuario.body_asset.Unload(true);
+                        }
+                        if (owner.usuario.trail_asset)
+                        {
+                            owner.usuario.trail_asset.Unload(true);
+                        }
+                        break;
+                    case 2:
+                        break;
+                    default:
+                        return false;
+                }
+
+                if (owner.peticionesActivas > 0)
+                {
+                    return YieldDefault(2);
+                }
+
+                YieldDefault(1);
+                return false;
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class ApplyCodeGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
+    {
+        internal Dictionary<string, object> json;
+        internal LocalInfo owner;
+
+        public ApplyCodeGenerator(Dictionary<string, object> json, LocalInfo owner)
+        {
+            this.json = json;
+            this.owner = owner;
+        }
+
+        public override IEnumerator<WaitForSeconds> GetEnumerator()
+        {
+            return new ApplyCodeEnumerator(json, owner);
+        }
+
+        [Serializable]
+        internal sealed class ApplyCodeEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        {
+            internal Dictionary<string, object> codeResult;
+            internal Dictionary<string, object> codeData;
+            internal string codeType;
+            internal int codeValue;
+            internal NotificationPopup popup;
+            internal Dictionary<string, object> json;
+            internal LocalInfo owner;
+
+            public ApplyCodeEnumerator(Dictionary<string, object> json, LocalInfo owner)
+            {
+                this.json = json;
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        if (!object.Equals(json["end"], "OK"))
+                        {
+                            owner.ReproducirSonido(4);
+                            popup = (UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
+                            popup.gameObject.name = "ChetoNotificationPopup";
+                            popup.ChangeHeader("n_header_attention", 1);
+                            popup.ChangeImage("n_illust_sad");
+                            popup.AddButton("m_btext_accept", owner.dkf, 0, false);
+                            popup.AddTextLine("Failed to connect to server");
+                            popup.AddTextLine("Please try again.");
+                            popup.RepositionNotification(false);
+                            LocalInfo.MutantSetActiveRecursively(GameObject.Find("cheat_text_checking"), false);
+                            break;
+                        }
+
+                        if (!json.ContainsKey("aplicarCheto"))
+                        {
+                            break;
+                        }
+
+                        if (!object.Equals((json["aplicarCheto"] as Dictionary<string, object>)["Status"], "OK"))
+                        {
+                            owner.ReproducirSonido(4);
+                            popup = (UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
+                            popup.gameObject.name = "ChetoNotificationPopup";
+                            popup.ChangeHeader("n_header_tadaaa", 1);
+                            popup.ChangeImage("n_illust_sad");
+                            popup.AddButton("m_btext_accept", owner.dke, 0, false);
+                            popup.AddTextLine("The code is not correct or");
+                            popup.AddTextLine("has already been used.");
+                            popup.AddTextLine("Please try again.");
+                            popup.RepositionNotification(false);
+                            AdjustPopup();
+                            break;
+                        }
+
+                        codeResult = (Dictionary<string, object>)json["aplicarCheto"];
+                        codeData = (Dictionary<string, object>)codeResult["chetoNew"];
+                        codeType = (string)codeData["tipo"];
+                        codeValue = RuntimeServices.UnboxInt32(codeData["valor"]);
+                        switch (codeType)
+                        {
+                            case "achto0":
+                                GameCenterSingleton.Instance.ResetAchievements();
+                                break;
+                            case "allach":
+                                GameCenterSingleton.Instance.UnlockAllAchievements();
+                                break;
+                            case "allmue":
+                                owner.otorgarTodosLosMuebles(codeValue);
+                                break;
+                            case "inccas":
+                                owner.pisos.push(owner.getRandomFloor());
+                                break;
+                            case "inccoi":
+                                owner.usuario.coins = owner.usuario.coins + codeValue;
+                                break;
+                            case "inclvl":
+                                for (int level = 0; level < codeValue; level++)
+                                {
+                                    owner.usuario.level = owner.usuario.level + 1;
+                                }
+                                break;
+                            case "incmue":
+                                owner.DarUnMueble(codeValue);
+                                break;
+                            case "incpwu":
+                                owner.usuario.powerUps = owner.usuario.powerUps + codeValue;
+                                break;
+                            case "infhrt":
+                                owner.usuario.hearts_infinite = true;
+                                break;
+                            case "infpwu":
+                                owner.usuario.powerups_infinite = true;
+                                break;
+                            case "itemfr":
+                                ShopItemInfo item = new ShopItemInfo();
+                                item.shopId = codeValue;
+                                MenuFleaMarket.StaticMakePurchase(item);
+                                owner.GuardarTodo();
+                                break;
+                            case "maxlvl":
+                                owner.usuario.level = 99;
+                                break;
+                            case "refhrt":
+                                owner.usuario.hearts = owner.usuario.maxHearts;
+                                break;
+                            case "resusr":
+                                owner.restarUser();
+                                break;
+                            case "unlock":
+                                owner.usuario.unlockAll = true;
+                                break;
+                            case "usrto0":
+                                owner.usuario.hearts = 0;
+                                owner.usuario.powerUps = 0;
+                                owner.usuario.coins = 0;
+                                break;
+                            case "venref":
+                                owner.usuario.last_vending_free = default(DateTime);
+                                break;
+                            case "referedOK":
+                                owner.usuario.SetVisited(FirstVisit.ReferalCodes);
+                                owner.usuario.coins = owner.usuario.coins + 500;
+                                owner.usuario.guardar = "OK";
+                                break;
+                        }
+                        return Yield(2, new WaitForSeconds(1f));
+                    case 2:
+                        if (codeType == "referedKO")
+                        {
+                            owner.ReproducirSonido(4);
+                            popup = (UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
+                            popup.gameObject.name = "ChetoFailNotificationPopup";
+                            popup.ChangeHeader("n_header_attention", 1);
+                            popup.ChangeImage("n_illust_sad");
+                            popup.AddButton("m_btext_accept", owner.dkc, 0, false);
+                            popup.AddTextLine("You have already entered");
+                            popup.AddTextLine("too many user codes");
+                            popup.AddTextLine("You can look at how to play to inform");
+                            popup.RepositionNotification(false);
+                        }
+                        else
+                        {
+                            owner.ReproducirSonido(3);
+                            popup = (UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
+                            popup.gameObject.name = "ChetoNotificationPopup";
+                            popup.ChangeHeader("n_header_tadaaa", 1);
+                            popup.ChangeImage("n_illust_happy");
+                            popup.AddButton("m_btext_accept", owner.dkd, 0, false);
+                            popup.AddTextLine("The code has been");
+                            popup.AddTextLine("validated correctly!");
+                            popup.RepositionNotification(false);
+                        }
+                        AdjustPopup();
+                        break;
+                    default:
+                        return false;
+                }
+
+                YieldDefault(1);
+                return false;
+            }
+
+            private void AdjustPopup()
+            {
+                Transform button = popup.transform.FindChild("window/bt_tpl(Clone)/click");
+                float width = button.localScale.x * 4;
+                Vector3 scale = button.localScale;
+                scale.x = width;
+                button.localScale = scale;
+                LocalInfo.MutantSetActiveRecursively(GameObject.Find("cheat_text_checking"), false);
+                if (!(Input.acceleration.y <= 0.2f))
+                {
+                    Vector3 angles = popup.transform.eulerAngles;
+                    angles.z = 180;
+                    popup.transform.eulerAngles = angles;
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class ConnectionLoopGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
+    {
+        internal LocalInfo owner;
+
+        public ConnectionLoopGenerator(LocalInfo owner)
+        {
+            this.owner = owner;
+        }
+
+        public override IEnumerator<YieldInstruction> GetEnumerator()
+        {
+            return new ConnectionLoopEnumerator(owner);
+        }
+
+        [Serializable]
+        internal sealed class ConnectionLoopEnumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+        {
+            internal LocalInfo owner;
+
+            public ConnectionLoopEnumerator(LocalInfo owner)
+            {
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        return Yield(2, owner.StartCoroutine_Auto(owner.comprobarConexion()));
+                    case 2:
+                        return Yield(3, new WaitForSeconds(77.77f));
+                    case 3:
+                        if (Application.isPlaying)
+                        {
+                            return Yield(2, owner.StartCoroutine_Auto(owner.comprobarConexion()));
+                        }
+                        break;
+                    default:
+                        return false;
+                }
+
+                YieldDefault(1);
+                return false;
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class CheckConnectionGenerator : Boo.Lang.GenericGenerator<WWW>
+    {
+        internal LocalInfo owner;
+
+        public CheckConnectionGenerator(LocalInfo owner)
+        {
+            this.owner = owner;
+        }
+
+        public override IEnumerator<WWW> GetEnumerator()
+        {
+            return new CheckConnectionEnumerator(owner);
+        }
+
+        [Serializable]
+        internal sealed class CheckConnectionEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+        {
+            internal bool wasOnline;
+            internal WWW request;
+            internal LocalInfo owner;
+
+            public CheckConnectionEnumerator(LocalInfo owner)
+            {
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        if (RuntimeServices.ToBool(owner.checking_internet))
+                        {
+                            break;
+                        }
+                        owner.checking_internet = true;
+                        wasOnline = owner.there_is_internet;
+                        request = new WWW(owner.url);
+                        return Yield(2, request);
+                    case 2:
+                        owner.there_is_internet = request.error == null;
+                        if (owner.there_is_internet && !wasOnline)
+                        {
+                            owner.login();
+                            owner.resolvePendingTransactions();
+                            StoreKitUnity.InitPlugin();
+                        }
+                        owner.checking_internet = false;
+                        break;
+                    default:
+                        return false;
+                }
+
+                YieldDefault(1);
+                return false;
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class BeeOfTheWeekCheckGenerator : Boo.Lang.GenericGenerator<object>
+    {
+        internal LocalInfo owner;
+
+        public BeeOfTheWeekCheckGenerator(LocalInfo owner)
+        {
+            this.owner = owner;
+        }
+
+        public override IEnumerator<object> GetEnumerator()
+        {
+            return new BeeOfTheWeekCheckEnumerator(owner);
+        }
+
+        [Serializable]
+        internal sealed class BeeOfTheWeekCheckEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+        {
+            internal bool mainMenuOpen;
+            internal bool expired;
+            internal bool isNew;
+            internal LocalInfo owner;
+
+            public BeeOfTheWeekCheckEnumerator(LocalInfo owner)
+            {
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        mainMenuOpen = (MainMenu)UnityEngine.Object.FindObjectOfType(typeof(MainMenu)) != null;
+                        expired = owner.usuario.bee_letter_limit_time < DateTime.Now;
+                        isNew = owner.usuario.bee_letter_gift.Contains(":NEW");
+                        if (!owner.EsAccesible("bee of the week", false))
+                        {
+                            return false;
+                        }
+                        if (owner.IsBodyInLocal(owner.usuario.bee_letter_gift)
+                            && !owner.usuario.BeeOfTheWeekAlreadyGift()
+                            && (expired || owner.usuario.HasAllBeeLetters()))
+                        {
+                            if (owner.usuario.HasAllBeeLetters() || mainMenuOpen && expired && owner.usuario.bee_letters > 0)
+                            {
+                                owner.StartCoroutine_Auto(owner.NotifyBeeOfTheWeek());
+                            }
+                            return AwaitGiftPopup();
+                        }
+                        if (isNew && mainMenuOpen)
+                        {
+                            owner.usuario.bee_letter_gift = owner.usuario.bee_letter_gift.Replace(":NEW", string.Empty);
+                            owner.StartCoroutine_Auto(owner.NotifyDownloadBOTW());
+                            return AwaitDownloadPopup();
+                        }
+                        break;
+                    case 2:
+                        return AwaitGiftPopup();
+                    case 3:
+                        return AwaitDownloadPopup();
+                    default:
+                        return false;
+                }
+
+                YieldDefault(1);
+                return false;
+            }
+
+            private bool AwaitGiftPopup()
+            {
+                if (owner.popup_visible)
+                {
+                    return YieldDefault(2);
+                }
+                if (expired && (owner.usuario.HasAllBeeLetters() || mainMenuOpen))
+                {
+                    owner.usuario.ClearBeeLetters();
+                    owner.usuario.bee_letter_gift = string.Empty;
+                    owner.usuario.bee_letter_limit_time = DateTime.MinValue.Date;
+                }
+                YieldDefault(1);
+                return false;
+            }
+
+            private bool AwaitDownloadPopup()
+            {
+                if (owner.popup_visible)
+                {
+                    return YieldDefault(3);
+                }
+                YieldDefault(1);
+                return false;
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class NotifyDownloadBotwGenerator : Boo.Lang.GenericGenerator<object>
+    {
+        internal LocalInfo owner;
+
+        public NotifyDownloadBotwGenerator(LocalInfo owner)
+        {
+            this.owner = owner;
+        }
+
+        public override IEnumerator<object> GetEnumerator()
+        {
+            return new NotifyDownloadBotwEnumerator(owner);
+        }
+
+        [Serializable]
+        internal sealed class NotifyDownloadBotwEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+        {
+            internal NotificationPopup popup;
+            internal LocalInfo owner;
+
+            public NotifyDownloadBotwEnumerator(LocalInfo owner)
+            {
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                if (_state != 0 && _state != 2)
+                {
+                    return false;
+                }
+
+                if (owner.popup_visible)
+                {
+                    return YieldDefault(2);
+                }
+
+                owner.popup_visible = true;
+                if (owner.popups_mostrados < owner.limite_popups_mostrados && owner.no_more_popups)
+                {
+                }
+                else
+                {
+                    owner.popups_mostrados = owner.popups_mostrados + 1;
+                    popup = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
+                    popup.name = "DownloadBeeOfTheWeekNotificationPopup";
+                    popup.ChangeHeader("n_header_attention", 1);
+                    popup.ChangeImage("n_illust_beeweek");
+                    popup.AddTextLine("New Bee of the Week available!");
+                    if (owner.IsBodyInLocal(owner.usuario.bee_letter_gift))
+                    {
+                        popup.AddButton("m_btext_accept", owner.GoToBOTWMenu, 0, false);
+                        popup.AddButton("home_ranking_but_cancel", owner.CancelBTOWMenu, 0, false);
+                    }
+                    else
+                    {
+                        popup.AddTextLine("If you want to participate");
+                        popup.AddTextLine("in this Bee of the Week event");
+                        popup.AddTextLine("you should download new content.");
+                        popup.AddTextLine("Should I bring it from Flea Market?");
+                        popup.AddButton("m_btext_accept", owner.DownloadNeededBOTW, 0, false);
+                        popup.AddButton("m_btext_store_nothanks", owner.CancelBTOWMenu, 0, false);
+                    }
+                    popup.RepositionNotification(false);
+                    YieldDefault(1);
+                }
+                return false;
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed class DownloadBotwGenerator : Boo.Lang.GenericGenerator<Coroutine>
+    {
+        internal LocalInfo owner;
+
+        public DownloadBotwGenerator(LocalInfo owner)
+        {
+            this.owner = owner;
+        }
+
+        public override IEnumerator<Coroutine> GetEnumerator()
+        {
+            return new DownloadBotwEnumerator(owner);
+        }
+
+        [Serializable]
+        internal sealed class DownloadBotwEnumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+        {
+            internal GameObject loadingBar;
+            internal LocalInfo owner;
+
+            public DownloadBotwEnumerator(LocalInfo owner)
+            {
+                this.owner = owner;
+            }
+
+            public override bool MoveNext()
+            {
+                switch (_state)
+                {
+                    case 0:
+                        owner.DLCpendientes = 1;
+                        loadingBar = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("DulceHogar/Loading_bar"));
+                        Vector3 position = loadingBar.transform.localPosition;
+                        position.z = -9.75f;
+                        loadingBar.transform.localPosition = position;
+                        return Yield(2, owner.StartCoroutine_Auto(owner.CustomsBodiesDownload(owner.usuario.bee_letter_gift)));
+                    case 2:
+                        owner.DLCpendientes = 0;
+                        owner.DLCinstalados = 0;
+                        owner.popup_visible = false;
+                        UnityEngine.Object.Destroy(GameObject.Find("DownloadBeeOfTheWeekNotificationPopup"));
+                        UnityEngine.Object.Destroy(loadingBar);
+                        owner.GoToBOTWMenu();
+                        YieldDefault(1);
+                        return false;
+                    default:
+                        return false;
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    internal sealed partial class xg : Boo.Lang.GenericGenerator<Coroutine>
+    {
+        internal LocalInfo doo;
+
+        public xg(LocalInfo self_)
+        {
+            doo = self_;
+        }
+
+        public override IEnumerator<Coroutine> GetEnumerator()
+        {
+            return new LocalInfo.xg.xh(doo);
+        }
+
+        [Serializable]
+        internal sealed partial class xh : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+        {
+            internal ShopItemInfo dop;
+            internal CustomInfo doq;
+            internal int dor;
+            internal CustomInfo dos;
+            internal IEnumerator dot;
+            internal NotificationPopup dou;
+            internal float dov;
+            internal Vector3 dow;
+            internal float dox;
+            internal Vector3 doy;
+            internal LocalInfo doz;
+
+            public xh(LocalInfo self_)
+            {
+                doz = self_;
+            }
+        }
+    }
+}

@@ -1,0 +1,895 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+public partial class LocalInfo : MonoBehaviour
+{
+	internal sealed partial class abb : GenericGenerator<YieldInstruction>
+	{
+		internal sealed partial class abc : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+		{
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					if (eew.usuarios_regalos.Count <= 0)
+					{
+						return Finish();
+					}
+					return ShowGiftPopup();
+				case 2:
+					return ShowGiftPopup();
+				case 3:
+					return StartHearts();
+				case 4:
+					return Yield(5, new WaitForSeconds(0.15f));
+				case 5:
+					eei++;
+					return NextHeart();
+				case 6:
+					return Yield(7, new WaitForSeconds(0.15f));
+				case 7:
+					eei++;
+					return NextPowerup();
+				case 8:
+					((GiftLeters)ees.transform.parent.GetComponent(typeof(GiftLeters))).paintLeters();
+					eei++;
+					return NextLetter();
+				case 9:
+					eew.cerrarRegalos();
+					eew.popup_visible = false;
+					UnityEngine.Object.Destroy(eed.gameObject);
+					eew.usuarios_regalos.Clear();
+					eew.StartCoroutine_Auto(eew.ReminderBeeOfTheWeek());
+					eec.bForceShowHearts = false;
+					eec.bForceShowPowerups = false;
+					return Yield(10, new WaitForSeconds(10f));
+				case 10:
+					UnityEngine.Object.Destroy(eec.gameObject);
+					return Finish();
+				default:
+					return false;
+				}
+			}
+
+			private bool Finish()
+			{
+				YieldDefault(1);
+				return false;
+			}
+
+			private bool ShowGiftPopup()
+			{
+				if (eew.popup_visible)
+				{
+					return YieldDefault(2);
+				}
+				eew.popup_visible = true;
+				if (eew.popups_mostrados < eew.limite_popups_mostrados && eew.no_more_popups)
+				{
+					return false;
+				}
+				eew.popups_mostrados = eew.popups_mostrados + 1;
+				edv = 0;
+				edw = 0;
+				edx = 0;
+				edy = 0;
+				eew.listado_regalos = string.Empty;
+				eeb = UnityRuntimeServices.GetEnumerator(eew.usuarios_regalos);
+				while (eeb.MoveNext())
+				{
+					object current = eeb.Current;
+					if (!(current is Regalo))
+					{
+						current = RuntimeServices.Coerce(current, typeof(Regalo));
+					}
+					edz = (Regalo)current;
+					eew.listado_regalos = eew.listado_regalos + (edz.codigo + ",");
+					eea = edz.tipo;
+					switch (eea)
+					{
+					case "corazon":
+						edv++;
+						break;
+					case "letra":
+						edw++;
+						break;
+					case "powerup":
+						edx++;
+						break;
+					}
+					edy = edz.usuario;
+				}
+				eew.listado_regalos = eew.listado_regalos.Substring(0, eew.listado_regalos.Length - 1);
+				eec = (PlayerItemsDisplay)(UnityEngine.Object.Instantiate(Resources.Load("PlayerItemsDisplay")) as GameObject).GetComponent(typeof(PlayerItemsDisplay));
+				eec.name = "PlayerItemsDisplay";
+				eeu = 5;
+				eev = eec.transform.position;
+				eev.x = eeu;
+				eec.transform.position = eev;
+				eed = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
+				eed.name = "NotifiRegaloNotificationPopup";
+				eed.ChangeHeader("n_header_attention", 1);
+				eed.ChangeImage(string.Empty);
+				eed.GiftReguard(edv, edw, edx);
+				eed.AddButton("m_btext_accept", new CompilerGenerated.acf(eew.AceptarNotifiRegalo), 0, false);
+				eee = null;
+				if (eew.usuarios_regalos.Count == 1)
+				{
+					eee = "#FRIENDNAME# has sent you a gift!";
+				}
+				else
+				{
+					eee = "#FRIENDNAME# and #TOTAL# friends more have sent you gifts!";
+				}
+				if (!string.IsNullOrEmpty(TextManager.GetText(eee)))
+				{
+					eee = TextManager.GetText(eee);
+				}
+				eee = eee.Replace("#FRIENDNAME#", eew.getAmigoByCodigo(edy).nombre);
+				eee = eee.Replace("#TOTAL#", (eew.usuarios_regalos.Count - 1) + string.Empty);
+				eed.AddText(eee);
+				eed.RepositionNotification(false);
+				eec.bForceShowHearts = true;
+				eec.bForceShowPowerups = true;
+				return StartHearts();
+			}
+
+			private bool StartHearts()
+			{
+				if (!eew.avance_notifi_regalo)
+				{
+					return YieldDefault(3);
+				}
+				eef = (Gift_Reguard)GameObject.Find("gift_reguards").GetComponent(typeof(Gift_Reguard));
+				if (edv > 0)
+				{
+					eeg = eed.transform.FindChild("window/gift_reguards/corazon/img").position;
+					eeh = GameObject.Find("hearts_display_bg_icon");
+					eei = 0;
+					return NextHeart();
+				}
+				return StartPowerups();
+			}
+
+			private bool NextHeart()
+			{
+				if (eei >= edv)
+				{
+					return StartPowerups();
+				}
+				eej = (GameObject)UnityEngine.Object.Instantiate(eeh, eeg, Quaternion.identity);
+				eej.transform.parent = eeh.transform.parent;
+				eej.transform.localScale = eeh.transform.localScale;
+				eef.SetCorazones(edv - (eei + 1));
+				if (eei == edv - 1)
+				{
+					return Yield(4, eew.StartCoroutine_Auto(eew.desplazar(eeh.transform.position, eej, "corazon")));
+				}
+				eew.StartCoroutine_Auto(eew.desplazar(eeh.transform.position, eej, "corazon"));
+				return Yield(5, new WaitForSeconds(0.15f));
+			}
+
+			private bool StartPowerups()
+			{
+				if (edx > 0)
+				{
+					eek = eed.transform.FindChild("window/gift_reguards/powerup/img").position;
+					eel = GameObject.Find("powerups_display_bg_icon");
+					eei = 0;
+					return NextPowerup();
+				}
+				return StartLetters();
+			}
+
+			private bool NextPowerup()
+			{
+				if (eei >= edx)
+				{
+					return StartLetters();
+				}
+				eem = (GameObject)UnityEngine.Object.Instantiate(eel, eek, Quaternion.identity);
+				eem.transform.parent = eel.transform.parent;
+				eem.transform.localScale = eel.transform.localScale;
+				eef.SetPowerups(edx - (eei + 1));
+				if (eei == edx - 1)
+				{
+					return Yield(6, eew.StartCoroutine_Auto(eew.desplazar(eel.transform.position, eem, "powerup")));
+				}
+				eew.StartCoroutine_Auto(eew.desplazar(eel.transform.position, eem, "powerup"));
+				return Yield(7, new WaitForSeconds(0.15f));
+			}
+
+			private bool StartLetters()
+			{
+				if (edw > 0)
+				{
+					een = eed.transform.FindChild("window/gift_reguards/letra/img").position;
+					eeo = false;
+					eei = 0;
+					return NextLetter();
+				}
+				return Yield(9, new WaitForSeconds(1.5f));
+			}
+
+			private bool NextLetter()
+			{
+				if (eei >= edw)
+				{
+					return Yield(9, new WaitForSeconds(1.5f));
+				}
+				eep = new ArrayList();
+				for (eeq = 0; eeq < 6; eeq++)
+				{
+					if (eew.usuario.HasBeeLetter(eeq) != 0)
+					{
+						eep.Add(eeq);
+					}
+				}
+				eer = 0;
+				if (!eeo && eep.Count != 6 && (UnityEngine.Random.Range(0, 100) <= eew.posibilidad_nueva_letra || eep.Count == 0))
+				{
+					do
+					{
+						eer = UnityEngine.Random.Range(0, 6);
+					}
+					while (eew.usuario.HasBeeLetter(eer) != 0);
+					eeo = true;
+				}
+				else
+				{
+					do
+					{
+						eer = UnityEngine.Random.Range(0, 6);
+					}
+					while (eew.usuario.HasBeeLetter(eer) == 0);
+				}
+				eew.usuario.GiveBeeLetter(eer, true);
+				ees = GameObject.Find("beeoftheweek_letters/gift_letter" + eer);
+				eet = (GameObject)UnityEngine.Object.Instantiate(ees, een, Quaternion.identity);
+				((AnimacionSheet)eet.GetComponent(typeof(AnimacionSheet))).SetAnimation("week_letter_" + eew.usuario.BeeLetterName(eer));
+				eet.transform.parent = ees.transform.parent;
+				eet.transform.localScale = ees.transform.localScale;
+				eef.SetLetras(edw - (eei + 1));
+				return Yield(8, eew.StartCoroutine_Auto(eew.desplazar(ees.transform.position, eet)));
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abd : GenericGenerator<Coroutine>
+	{
+		internal Vector3 pos_destino;
+
+		internal GameObject obj;
+
+		internal string incrementar;
+
+		internal LocalInfo self_;
+
+		public abd(Vector3 pos_destino, GameObject obj, string incrementar, LocalInfo self_)
+		{
+			this.pos_destino = pos_destino;
+			this.obj = obj;
+			this.incrementar = incrementar;
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<Coroutine> GetEnumerator()
+		{
+			return new abe(pos_destino, obj, incrementar, self_);
+		}
+
+		[Serializable]
+		internal sealed class abe : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		{
+			internal Vector3 pos_destino;
+
+			internal GameObject obj;
+
+			internal string incrementar;
+
+			internal LocalInfo self_;
+
+			public abe(Vector3 pos_destino, GameObject obj, string incrementar, LocalInfo self_)
+			{
+				this.pos_destino = pos_destino;
+				this.obj = obj;
+				this.incrementar = incrementar;
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					return Yield(2, self_.StartCoroutine_Auto(self_.desplazar(pos_destino, obj)));
+				case 2:
+					if (incrementar == "corazon")
+					{
+						self_.usuario.AddHearts(1);
+					}
+					else if (incrementar == "powerup")
+					{
+						self_.usuario.powerUps = self_.usuario.powerUps + 1;
+					}
+					YieldDefault(1);
+					return false;
+				default:
+					return false;
+				}
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abh : GenericGenerator<object>
+	{
+		internal LocalInfo self_;
+
+		public abh(LocalInfo self_)
+		{
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator()
+		{
+			return new abi(self_);
+		}
+
+		[Serializable]
+		internal sealed class abi : GenericGeneratorEnumerator<object>, IEnumerator
+		{
+			internal float totalTime;
+
+			internal NotificationPopup notification;
+
+			internal LocalInfo self_;
+
+			public abi(LocalInfo self_)
+			{
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					totalTime = self_.usuario.totalGameTime + Time.time;
+					if (!self_.EsAccesible("ReminderReferalCodes", false) || self_.usuario.HasAlreadyVisited(FirstVisit.ReferalCodes) != 0 || totalTime - self_.usuario.tiempoAccNoLogged < 18000)
+					{
+						YieldDefault(1);
+						return false;
+					}
+					self_.usuario.tiempoAccNoLogged = totalTime;
+					return ShowReminder();
+				case 2:
+					return ShowReminder();
+				default:
+					return false;
+				}
+			}
+
+			private bool ShowReminder()
+			{
+				if (self_.popup_visible)
+				{
+					return YieldDefault(2);
+				}
+				self_.popup_visible = true;
+				if (self_.popups_mostrados < self_.limite_popups_mostrados && self_.no_more_popups)
+				{
+					return false;
+				}
+				self_.popups_mostrados = self_.popups_mostrados + 1;
+				notification = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
+				notification.name = "NotifiReferalCodesNotificationPopup";
+				notification.ChangeHeader("n_header_attention", 1);
+				notification.ChangeImage("n_illust_paquete");
+				notification.AddButton("m_btext_accept", new CompilerGenerated.acf(self_.AceptarReferalCodes), 0, false);
+				notification.AddTextLine("Advise for dummies: Share your");
+				notification.AddTextLine("referral code with your friends");
+				notification.AddTextLine("to get extra beechips! You will");
+				notification.AddTextLine("find the code in your profile.");
+				notification.AddTextLine("Take a look to the instructions");
+				notification.AddTextLine("booklet to know more...");
+				notification.RepositionNotification(false);
+				YieldDefault(1);
+				return false;
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abj : GenericGenerator<object>
+	{
+		internal LocalInfo self_;
+
+		public abj(LocalInfo self_)
+		{
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator()
+		{
+			return new abk(self_);
+		}
+
+		[Serializable]
+		internal sealed class abk : GenericGeneratorEnumerator<object>, IEnumerator
+		{
+			internal NotificationPopup notification;
+
+			internal LocalInfo self_;
+
+			public abk(LocalInfo self_)
+			{
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					if (!self_.have_new_version)
+					{
+						YieldDefault(1);
+						return false;
+					}
+					return ShowNewVersion();
+				case 2:
+					return ShowNewVersion();
+				default:
+					return false;
+				}
+			}
+
+			private bool ShowNewVersion()
+			{
+				if (self_.popup_visible)
+				{
+					return YieldDefault(2);
+				}
+				self_.popup_visible = true;
+				if (self_.popups_mostrados < self_.limite_popups_mostrados && self_.no_more_popups)
+				{
+					return false;
+				}
+				self_.popups_mostrados = self_.popups_mostrados + 1;
+				notification = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
+				notification.name = "NewVersionNotificationPopup";
+				notification.ChangeHeader("n_header_attention", 1);
+				notification.ChangeImage("n_illust_happy");
+				notification.AddButton("m_btext_accept", new CompilerGenerated.acf(self_.AceptDownloadNewVersion), 0, false);
+				notification.AddButton("home_ranking_but_cancel", new CompilerGenerated.acf(self_.CancelDownloadNewVersion), 0, false);
+				notification.AddText("New version of JetBee available!\nDo you want to update it now?");
+				notification.RepositionNotification(false);
+				YieldDefault(1);
+				return false;
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abl : GenericGenerator<object>
+	{
+		internal string message;
+
+		internal Texture2D image;
+
+		internal LocalInfo self_;
+
+		public abl(string message, Texture2D image, LocalInfo self_)
+		{
+			this.message = message;
+			this.image = image;
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator()
+		{
+			return new abm(message, image, self_);
+		}
+
+		[Serializable]
+		internal sealed class abm : GenericGeneratorEnumerator<object>, IEnumerator
+		{
+			internal string message;
+
+			internal Texture2D image;
+
+			internal LocalInfo self_;
+
+			public abm(string message, Texture2D image, LocalInfo self_)
+			{
+				this.message = message;
+				this.image = image;
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					if ((bool)GameObject.Find("Twitter"))
+					{
+						((Button)GameObject.Find("Twitter").GetComponent(typeof(Button))).DisableButton();
+					}
+					self_.LoadTwitterUserInfo();
+					return PostWhenLoggedIn();
+				case 2:
+					return PostWhenLoggedIn();
+				default:
+					return false;
+				}
+			}
+
+			private bool PostWhenLoggedIn()
+			{
+				if (self_.is_trying_login)
+				{
+					return YieldDefault(2);
+				}
+				if (RuntimeServices.ToBool(self_.IsTwitterLogged()))
+				{
+					self_.retry_msg = message;
+					self_.StartCoroutine(Twitter.API.PostTweet(message, image, self_.CONSUMER_KEY, self_.CONSUMER_SECRET, self_.m_AccessTokenResponse, new Twitter.PostTweetCallback(self_.OnPostTweet)));
+				}
+				else if ((bool)GameObject.Find("Twitter"))
+				{
+					((Button)GameObject.Find("Twitter").GetComponent(typeof(Button))).EnableButton();
+				}
+				YieldDefault(1);
+				return false;
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abn : GenericGenerator<Coroutine>
+	{
+		internal string initFade;
+
+		internal string endFade;
+
+		internal LocalInfo self_;
+
+		public abn(string initFade, string endFade, LocalInfo self_)
+		{
+			this.initFade = initFade;
+			this.endFade = endFade;
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<Coroutine> GetEnumerator()
+		{
+			return new abo(initFade, endFade, self_);
+		}
+
+		[Serializable]
+		internal sealed class abo : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		{
+			internal string initFade;
+
+			internal string endFade;
+
+			internal LocalInfo self_;
+
+			public abo(string initFade, string endFade, LocalInfo self_)
+			{
+				this.initFade = initFade;
+				this.endFade = endFade;
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					return Yield(2, self_.StartCoroutine_Auto(self_.loadingScreen(initFade, endFade, false)));
+				case 2:
+					YieldDefault(1);
+					return false;
+				default:
+					return false;
+				}
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abp : GenericGenerator<Coroutine>
+	{
+		internal string initFade;
+
+		internal string endFade;
+
+		internal bool limpiar;
+
+		internal LocalInfo self_;
+
+		public abp(string initFade, string endFade, bool limpiar, LocalInfo self_)
+		{
+			this.initFade = initFade;
+			this.endFade = endFade;
+			this.limpiar = limpiar;
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<Coroutine> GetEnumerator()
+		{
+			return new abq(initFade, endFade, limpiar, self_);
+		}
+
+		[Serializable]
+		internal sealed class abq : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		{
+			internal string initFade;
+
+			internal string endFade;
+
+			internal bool limpiar;
+
+			internal LocalInfo self_;
+
+			public abq(string initFade, string endFade, bool limpiar, LocalInfo self_)
+			{
+				this.initFade = initFade;
+				this.endFade = endFade;
+				this.limpiar = limpiar;
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					return Yield(2, self_.StartCoroutine_Auto(self_.loadingScreen(initFade, endFade, limpiar, true)));
+				case 2:
+					YieldDefault(1);
+					return false;
+				default:
+					return false;
+				}
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abr : GenericGenerator<Coroutine>
+	{
+		internal string initFade;
+
+		internal string endFade;
+
+		internal bool limpiar;
+
+		internal bool bDoQuick;
+
+		internal LocalInfo self_;
+
+		public abr(string initFade, string endFade, bool limpiar, bool _bDoQuick, LocalInfo self_)
+		{
+			this.initFade = initFade;
+			this.endFade = endFade;
+			this.limpiar = limpiar;
+			bDoQuick = _bDoQuick;
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<Coroutine> GetEnumerator()
+		{
+			return new abs(initFade, endFade, limpiar, bDoQuick, self_);
+		}
+
+		[Serializable]
+		internal sealed class abs : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		{
+			internal string initFade;
+
+			internal string endFade;
+
+			internal bool limpiar;
+
+			internal bool bDoQuick;
+
+			internal LocalInfo self_;
+
+			public abs(string initFade, string endFade, bool limpiar, bool _bDoQuick, LocalInfo self_)
+			{
+				this.initFade = initFade;
+				this.endFade = endFade;
+				this.limpiar = limpiar;
+				bDoQuick = _bDoQuick;
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					if (!(bool)self_.loading_screen && endFade == string.Empty)
+					{
+						self_.loading_screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("LoadingScreen", typeof(GameObject)));
+						self_.loading_screen.transform.parent = Camera.main.transform;
+						self_.loading_screen.name = "LoadingScreen";
+					}
+					if (initFade != string.Empty && (bool)self_.loading_screen)
+					{
+						((LoadingScreen)self_.loading_screen.GetComponent(typeof(LoadingScreen))).bDoQuick = bDoQuick;
+						return Yield(2, self_.StartCoroutine_Auto(((LoadingScreen)self_.loading_screen.GetComponent(typeof(LoadingScreen))).InitWithFade(initFade)));
+					}
+					return EndFade();
+				case 2:
+					return EndFade();
+				case 3:
+					return Finish();
+				default:
+					return false;
+				}
+			}
+
+			private bool EndFade()
+			{
+				if (endFade != string.Empty && (bool)self_.loading_screen)
+				{
+					return Yield(3, self_.StartCoroutine_Auto(((LoadingScreen)self_.loading_screen.GetComponent(typeof(LoadingScreen))).EndWithFade(endFade)));
+				}
+				return Finish();
+			}
+
+			private bool Finish()
+			{
+				if (limpiar)
+				{
+					Resources.UnloadUnusedAssets();
+				}
+				YieldDefault(1);
+				return false;
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed class abt : GenericGenerator<object>
+	{
+		internal LocalInfo self_;
+
+		public abt(LocalInfo self_)
+		{
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator()
+		{
+			return new abu(self_);
+		}
+
+		[Serializable]
+		internal sealed class abu : GenericGeneratorEnumerator<object>, IEnumerator
+		{
+			internal Dictionary<string, object> response;
+
+			internal Dictionary<string, object> cupList;
+
+			internal Dictionary<string, object> cup;
+
+			internal int cupCode;
+
+			internal string localPath;
+
+			internal WWW download;
+
+			internal IEnumerator cupEnumerator;
+
+			internal LocalInfo self_;
+
+			public abu(LocalInfo self_)
+			{
+				this.self_ = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 0:
+					Directory.CreateDirectory(Application.persistentDataPath + "/asset_bundles/Niveles/" + self_.folder_version + "/");
+					response = LocalInfo.jsonToString(self_.getLocalInfo("ExtraCups"));
+					if (!RuntimeServices.EqualityOperator(response["end"], "OK"))
+					{
+						YieldDefault(1);
+						return false;
+					}
+					object list = response["listadoCopas"];
+					if (!(list is Dictionary<string, object>))
+					{
+						list = RuntimeServices.Coerce(list, typeof(Dictionary<string, object>));
+					}
+					cupList = (Dictionary<string, object>)list;
+					cupEnumerator = UnityRuntimeServices.GetEnumerator(cupList["copas"]);
+					return NextCup();
+				case 2:
+					LoadingScreen.current_www = null;
+					self_.peticionesActivas = self_.peticionesActivas - 1;
+					if (download != null && string.IsNullOrEmpty(download.error))
+					{
+						File.WriteAllBytes(localPath, download.bytes);
+					}
+					else if (download != null && !string.IsNullOrEmpty(download.error))
+					{
+						self_.there_is_internet = false;
+						self_.DownloadError();
+						YieldDefault(1);
+						return false;
+					}
+					download = null;
+					return Yield(3, Resources.UnloadUnusedAssets());
+				case 3:
+					self_.DLCinstalados = self_.DLCinstalados + 1;
+					return NextCup();
+				default:
+					return false;
+				}
+			}
+
+			private bool NextCup()
+			{
+				while (cupEnumerator.MoveNext())
+				{
+					object current = cupEnumerator.Current;
+					if (!(current is Dictionary<string, object>))
+					{
+						current = RuntimeServices.Coerce(current, typeof(Dictionary<string, object>));
+					}
+					cup = (Dictionary<string, object>)current;
+					cupCode = RuntimeServices.UnboxInt32(cup["codigo"]);
+					if (self_.IsCupInLocal(cupCode))
+					{
+						continue;
+					}
+					if (!self_.IsMuebleInLocal(self_.jetbee_cups[cupCode].cup_mueble_bronze))
+					{
+						self_.StartCoroutine_Auto(self_.DownloadCompleteMueble(self_.mueblesDB[self_.jetbee_cups[cupCode].cup_mueble_bronze] as Mueble));
+					}
+					if (!self_.IsMuebleInLocal(self_.jetbee_cups[cupCode].cup_mueble_silver))
+					{
+						self_.StartCoroutine_Auto(self_.DownloadCompleteMueble(self_.mueblesDB[self_.jetbee_cups[cupCode].cup_mueble_silver] as Mueble));
+					}
+					if (!self_.IsMuebleInLocal(self_.jetbee_cups[cupCode].cup_mueble_gold))
+					{
+						self_.StartCoroutine_Auto(self_.DownloadCompleteMueble(self_.mueblesDB[self_.jetbee_cups[cupCode].cup_mueble_gold] as Mueble));
+					}
+					localPath = Application.persistentDataPath + "/asset_bundles/Niveles/" + self_.folder_version + "/Cup-" + cupCode + ".unity3d";
+					download = new WWW(self_.url_download_server + "asset_bundles_android/" + self_.folder_version + "/levels/Cup-" + cupCode + ".unity3d");
+					self_.peticionesActivas = self_.peticionesActivas + 1;
+					LoadingScreen.current_www = download;
+					return Yield(2, download);
+				}
+				YieldDefault(1);
+				return false;
+			}
+		}
+	}
+
+	[Serializable]
+	internal sealed partial class abv : GenericGenerator<object>
+	{
+		internal int ehj;
+
+		internal LocalInfo ehk;
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class NetPowerUp
+{
+	public string tipo;
+
+	public bool activo;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class OldInfoRecord
+{
+	public float val;
+
+	public float timestamp;
+}

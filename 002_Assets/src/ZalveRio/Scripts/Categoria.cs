@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public class Categoria
+{
+	public String nombre;
+	public Int32 grupo;
+	
+	public Categoria() { }
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class MuebleShop
+{
+	public Int32 mueble;
+	
+	public MuebleShop() { }
+}

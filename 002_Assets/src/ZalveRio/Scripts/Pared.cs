@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Pared
+{
+	public Color up;
+	public Color down;
+
+	public Pared() { }
+}

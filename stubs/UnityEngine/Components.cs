@@ -1,5 +1,7 @@
 // Stand-in for Unity's built-in components (Unity engine): they hold the state that the game sets
 // and reads; nothing is drawn or played.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -8,6 +10,25 @@ namespace UnityEngine
         public Material material = new Material();
         public Material sharedMaterial;
         public Material[] materials = new Material[0];
+
+        // A unit quad scaled by the transform, as the game's sprites are.
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.position, transform.lossyScale); }
+        }
+
+        // Inside the main camera's view.
+        public bool isVisible
+        {
+            get
+            {
+                Camera cam = Camera.main;
+                if (!enabled || cam == null) return false;
+                float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+                Vector3 c = cam.transform.position, p = bounds.center, e = bounds.extents;
+                return Mathf.Abs(p.x - c.x) <= w + Mathf.Abs(e.x) && Mathf.Abs(p.y - c.y) <= h + Mathf.Abs(e.y);
+            }
+        }
     }
 
     public class MeshRenderer : Renderer
@@ -18,38 +39,171 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
+
+        // The box that physics tests against: a unit box scaled by the transform, unless the shape says otherwise.
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Abs(transform.lossyScale)); }
+        }
+
+        internal static Vector3 Abs(Vector3 v)
+        {
+            return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z));
+        }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center;
         public Vector3 size = new Vector3(1f, 1f, 1f);
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(transform.lossyScale, size))); }
+        }
     }
 
+    public class CapsuleCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        public float height = 2f;
+        public int direction = 1;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 size = new Vector3(radius * 2f, radius * 2f, radius * 2f);
+                if (direction == 0) size.x = Mathf.Max(height, size.x);
+                else if (direction == 1) size.y = Mathf.Max(height, size.y);
+                else size.z = Mathf.Max(height, size.z);
+                return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(transform.lossyScale, size)));
+            }
+        }
+    }
+
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionY = 4,
+        FreezePositionZ = 8,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32,
+        FreezeRotationZ = 64,
+        FreezePosition = 14,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
+    public enum ForceMode
+    {
+        Force = 0,
+        Acceleration = 5,
+        Impulse = 1,
+        VelocityChange = 2
+    }
+
+    // Moves its object by its velocity each frame (Physics.Simulate), under gravity and drag.
     public class Rigidbody : Component
     {
         public Vector3 velocity;
+        public Vector3 angularVelocity;
         public bool isKinematic;
         public bool useGravity = true;
         public float mass = 1f;
         public float drag;
+        public RigidbodyConstraints constraints;
+
+        public void AddForce(Vector3 force)
+        {
+            AddForce(force, ForceMode.Force);
+        }
+
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force * (Time.fixedDeltaTime / mass); break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: velocity += force * (1f / mass); break;
+                default: velocity += force; break;
+            }
+            Freeze();
+        }
+
+        public void AddTorque(Vector3 torque)
+        {
+            AddTorque(torque, ForceMode.Force);
+        }
+
+        public void AddTorque(Vector3 torque, ForceMode mode)
+        {
+            angularVelocity += mode == ForceMode.Force ? torque * (Time.fixedDeltaTime / mass) : torque;
+        }
+
+        public void WakeUp()
+        {
+        }
+
+        internal void Freeze()
+        {
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
+        }
+
+        internal void Move(float dt)
+        {
+            if (isKinematic) return;
+            if (useGravity) velocity += Physics.gravity * dt;
+            velocity = velocity * Mathf.Clamp01(1f - drag * dt);
+            Freeze();
+            transform.position += velocity * dt;
+        }
     }
 
+    public enum AudioRolloffMode
+    {
+        Logarithmic,
+        Linear,
+        Custom
+    }
+
+    // Holds what is played; no sound comes out. A clip plays for its length.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
+        public float pitch = 1f;
         public bool loop;
-        public bool isPlaying { get; private set; }
+        public bool mute;
+        public bool playOnAwake = true;
+        public float minDistance = 1f;
+        public float maxDistance = 500f;
+        public AudioRolloffMode rolloffMode;
+        float startedAt = -1f;
+
+        public bool isPlaying
+        {
+            get { return startedAt >= 0f && clip != null && (loop || Time.time - startedAt < clip.length); }
+        }
+
+        public float time
+        {
+            get { return isPlaying ? (Time.time - startedAt) % Mathf.Max(clip.length, 0.0001f) : 0f; }
+            set { startedAt = Time.time - value; }
+        }
 
         public void Play()
         {
-            isPlaying = clip != null;
+            startedAt = Time.time;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            startedAt = -1f;
         }
     }
 
@@ -65,6 +219,20 @@ namespace UnityEngine
             Vector3 origin = transform.position;
             return new Vector3(origin.x + (position.x / Screen.width * 2f - 1f) * orthographicSize * aspect,
                 origin.y + (position.y / Screen.height * 2f - 1f) * orthographicSize, origin.z + position.z);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 p = ScreenToWorldPoint(new Vector3(position.x, position.y, 0f));
+            return new Ray(p, new Vector3(0f, 0f, 1f));
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float aspect = (float)Screen.width / Screen.height;
+            Vector3 origin = transform.position;
+            return new Vector3(((position.x - origin.x) / (orthographicSize * aspect) + 1f) / 2f * Screen.width,
+                ((position.y - origin.y) / orthographicSize + 1f) / 2f * Screen.height, position.z - origin.z);
         }
 
         public static Camera main
@@ -85,14 +253,58 @@ namespace UnityEngine
     public class GUITexture : Behaviour
     {
         public Texture texture;
+        public Rect pixelInset;
     }
 
+    public class AnimationState
+    {
+        public float time;
+    }
+
+    // Keeps the state of each named clip; the clips themselves are art, not here.
     public class Animation : Behaviour
     {
+        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState();
+                return s;
+            }
+        }
+
+        public bool Play(string animation)
+        {
+            this[animation].time = 0f;
+            return true;
+        }
     }
 
     public class ParticleSystem : Component
     {
+        public float emissionRate;
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void Clear()
+        {
+        }
+    }
+
+    public class ParticleAnimator : Component
+    {
+        public Color[] colorAnimation = new Color[5];
     }
 }
 
@@ -101,6 +313,20 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text;
+        public TextAnchor anchor;
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight
     }
 
     [System.AttributeUsage(System.AttributeTargets.Class)]

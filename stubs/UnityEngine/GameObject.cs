@@ -91,6 +91,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type);
+            Scene.Serialized(c, 0);
             c.Reset(this);
             components.Add(c);
             if (activeInHierarchy) Scene.Enabled(c);

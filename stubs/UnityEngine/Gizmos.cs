@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Gizmos (Unity engine): the editor's scene-view drawing, which a player never shows.
+// Stand-in for UnityEngine.Gizmos and GUI (Unity engine): the editor's scene-view drawing and the
+// immediate-mode GUI, which draw nothing here.
 namespace UnityEngine
 {
     public static class Gizmos
@@ -10,6 +11,25 @@ namespace UnityEngine
         }
 
         public static void DrawLine(Vector3 from, Vector3 to)
+        {
+        }
+
+        public static void DrawWireCube(Vector3 center, Vector3 size)
+        {
+        }
+
+        public static void DrawWireSphere(Vector3 center, float radius)
+        {
+        }
+    }
+
+    public static class GUI
+    {
+        public static void DrawTexture(Rect position, Texture image)
+        {
+        }
+
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
         {
         }
     }

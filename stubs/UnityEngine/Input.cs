@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Input (Unity engine): nothing is touched or pressed unless a test sets
 // the touches, the mouse or the keys here.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class Input
@@ -8,6 +10,25 @@ namespace UnityEngine
         public static Vector3 mousePosition;
         public static bool[] mouseButton = new bool[3];
         public static bool[] mouseButtonDown = new bool[3];
+        public static bool[] mouseButtonUp = new bool[3];
+        public static Vector3 acceleration;
+        public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
+        public static bool GetKey(KeyCode key)
+        {
+            return keys.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return keysDown.Contains(key);
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return mouseButtonUp[button];
+        }
 
         public static int touchCount
         {
@@ -35,6 +56,17 @@ namespace UnityEngine
         public Vector2 position;
         public TouchPhase phase;
         public int fingerId;
+    }
+
+    public enum KeyCode
+    {
+        C = 99,
+        Escape = 27,
+        Space = 32,
+        RightArrow = 275,
+        LeftArrow = 276,
+        RightControl = 305,
+        LeftControl = 306
     }
 
     public enum TouchPhase

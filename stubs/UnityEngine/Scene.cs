@@ -78,6 +78,31 @@ namespace UnityEngine
             return type;
         }
 
+        // As Unity's serializer does for a new component: the public fields that it serializes are
+        // never null: strings are empty, arrays and lists empty, [Serializable] classes made.
+        internal static void Serialized(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, System.Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null
+                        && !typeof(System.Collections.ICollection).IsAssignableFrom(ft) && ft.Namespace == null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        Serialized(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
+                }
+            }
+        }
+
         static MethodInfo Find(Type type, string name, int args)
         {
             string key = type.FullName + ":" + name;
@@ -205,6 +230,7 @@ namespace UnityEngine
                 Call(mb, "Start", null);
             }
             SendToLive("FixedUpdate");
+            Physics.Simulate();
             SendToLive("Update");
             foreach (Invocation inv in invocations.ToArray())
             {

@@ -39,6 +39,11 @@ namespace UnityEngine
             get { return request.IsCompleted; }
         }
 
+        public float progress
+        {
+            get { return isDone ? 1f : 0f; }
+        }
+
         public string error
         {
             get
@@ -87,9 +92,45 @@ namespace UnityEngine
         {
             fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
+
+        public void AddField(string fieldName, string value, System.Text.Encoding e)
+        {
+            AddField(fieldName, value);
+        }
     }
 
+    // An asset bundle's content is art and scenes, which are not here: art comes back as blank placeholders.
     public class AssetBundle : Object
     {
+        public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+        {
+            return new AssetBundleCreateRequest { readyFrame = Time.frameCount + 1, assetBundle = new AssetBundle() };
+        }
+
+        public Object Load(string name)
+        {
+            return null;
+        }
+
+        public Object Load(string name, System.Type type)
+        {
+            return typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip) || type == typeof(Material)
+                ? Resources.Load(name, type) : null;
+        }
+
+        public Object[] LoadAll(System.Type type)
+        {
+            return new Object[0];
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            destroyed = true;
+        }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle;
     }
 }

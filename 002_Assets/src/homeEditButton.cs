@@ -133,7 +133,7 @@ public class homeEditButton : ButtonCallback
         }
     }
     
-    public override IEnumerator mostrarInventario()
+    public virtual IEnumerator mostrarInventario()
     {
         if (mostrar)
         {
@@ -193,7 +193,7 @@ public class homeEditButton : ButtonCallback
         }
     }
 
-    public override void ocultarBotones()
+    public virtual void ocultarBotones()
     {
         if (esconder)
         {
@@ -304,7 +304,7 @@ public class homeEditButton : ButtonCallback
         esperandoPulsacion = true;
     }
 
-    public override void animarObjetos()
+    public virtual void animarObjetos()
     {
         foreach (Transform trs in GameObject.Find("Habitaciones").transform)
         {

@@ -6,6 +6,13 @@ using System.IO;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public Hashtable mueblesDB = new Hashtable();
+	public ArrayList DLCatlas_pendientes = new ArrayList();
+	public Texture2D last_loaded_mueble;
+	public int max_muebles_download;
+	public string url_download_server = string.Empty;
+	public UnityScript.Lang.Array custom_bodies_list = new UnityScript.Lang.Array();
+
 	public virtual Texture2D IsMueblePrecached(int mueble_id)
 	{
 		string mueble_name = (mueblesDB[mueble_id] as Mueble).imagen;
@@ -342,7 +349,7 @@ public partial class LocalInfo : MonoBehaviour
 		System.IO.Directory.CreateDirectory(Application.persistentDataPath+"/img/muebles");
 		System.IO.Directory.CreateDirectory(Application.persistentDataPath+"/img/muebles_inv");
 		
-		Debug.Log("Descargando " + m.id);
+		Debug.Log("Descargando " + m.mueble);
 		
 		muebles_downloading++;
 		var t_mue = Time.realtimeSinceStartup;
@@ -372,7 +379,7 @@ public partial class LocalInfo : MonoBehaviour
 		if(www != null && string.IsNullOrEmpty(www.error) && www_inv != null && string.IsNullOrEmpty(www_inv.error))
 			m.isLocal = true;
 		
-		Debug.Log("Descargado " + m.id);
+		Debug.Log("Descargado " + m.mueble);
 		DLCinstalados++;
 	}
 

@@ -38,6 +38,16 @@ namespace UnityEngine
             return Math.Abs(value);
         }
 
+        public static int Min(int a, int b)
+        {
+            return a < b ? a : b;
+        }
+
+        public static int Max(int a, int b)
+        {
+            return a > b ? a : b;
+        }
+
         public static float Min(float a, float b)
         {
             return a < b ? a : b;

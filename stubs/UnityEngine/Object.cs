@@ -101,7 +101,9 @@ namespace UnityEngine
                 if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
                 found.AddRange(go.components.Where(c => !c.destroyed && type.IsInstanceOfType(c)));
             }
-            return found.ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T FindObjectOfType<T>() where T : Object

@@ -18,6 +18,13 @@ namespace UnityEngine
             return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(File));
         }
 
+        public static void SetInt(string key, int value)
+        {
+            Dictionary<string, JsonElement> prefs = Read();
+            prefs[key] = JsonSerializer.SerializeToElement(value);
+            System.IO.File.WriteAllText(File, JsonSerializer.Serialize(prefs));
+        }
+
         public static int GetInt(string key)
         {
             return GetInt(key, 0);

@@ -156,6 +156,7 @@ namespace UnityEngine
             {
                 c.awoken = true;
                 Call(c, "Awake", null);
+                Call(c, "Main", null);
             }
             if (mb.enabled && !c.enableSent && !c.destroyed)
             {

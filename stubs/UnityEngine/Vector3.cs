@@ -16,6 +16,11 @@ namespace UnityEngine
             this.z = z;
         }
 
+        public float this[int index]
+        {
+            get { return index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
+        }
+
         public static Vector3 zero
         {
             get { return new Vector3(0f, 0f, 0f); }

@@ -6,6 +6,8 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public int peticionesActivas;
+
 	internal sealed partial class xv : GenericGenerator<WWW>
 	{
 		internal sealed partial class xw : GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator

@@ -7,6 +7,20 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : UnityEngine.MonoBehaviour
 {
+    public int DLCpendientes;
+    public string CONSUMER_KEY = string.Empty;
+    public string CONSUMER_SECRET = string.Empty;
+    public Twitter.AccessTokenResponse m_AccessTokenResponse;
+    public bool is_trying_login;
+    public string retry_msg = string.Empty;
+    public UnityEngine.GameObject loading_screen;
+    public string level_should_load = string.Empty;
+    public DateTime photo_coldown;
+    public TiposPantallas destinyLoad;
+    public UnityEngine.GameObject pool_container;
+    public Hashtable pool_fx = new Hashtable();
+    public int default_pool_size;
+
     public virtual void OnVerifiedTokenCallback(bool success, Twitter.RequestTokenResponse response)
     {
         if (success)
@@ -96,6 +110,11 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
         else
             this.retry_msg = string.Empty;
         return;
+    }
+
+    public virtual IEnumerator TwitterPost(string message, UnityEngine.Texture2D image)
+    {
+        return new abl(message, image, this).GetEnumerator();
     }
 
     public virtual IEnumerator loadingScreen(string initFade, string endFade)
@@ -195,7 +214,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
                 {
                     ((UnityEngine.ParticleSystem)array3[j]).Clear();
                 }
-                this.MutantSetActiveRecursively(array2[i], false);
+                LocalInfo.MutantSetActiveRecursively(array2[i], false);
             }
             GameObjectPool gameObjectPool = new GameObjectPool();
             gameObjectPool.cur_index = 0;
@@ -240,7 +259,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
                     ((AutoDestroy)gameObject.GetComponent(typeof(AutoDestroy))).is_pooled = true;
             }
             g.cur_index = (g.cur_index + 1) % g.pool.Length;
-            this.MutantSetActiveRecursively(gameObject, true);
+            LocalInfo.MutantSetActiveRecursively(gameObject, true);
             UnityEngine.Component[] componentsInChildren = gameObject.GetComponentsInChildren(typeof(UnityEngine.ParticleSystem));
             int num = 0;
             UnityEngine.Component[] array = componentsInChildren;
@@ -262,7 +281,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
     public virtual bool HasAllCupsInLocal()
     {
         bool b = true;
-        Dictionary<string, object> dictionary = this.jsonToString(this.getLocalInfo("ExtraCups"));
+        Dictionary<string, object> dictionary = LocalInfo.jsonToString(this.getLocalInfo("ExtraCups"));
         if (RuntimeServices.EqualityOperator(dictionary["end"], "OK"))
         {
             System.Object obj = dictionary["listadoCopas"];
@@ -282,11 +301,11 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
                 {
                     b = false;
                     this.DLCpendientes++;
-                    if (!this.IsMuebleInLocal(this.pelradex_cups[num].cup_mueble_bronze))
+                    if (!this.IsMuebleInLocal(this.jetbee_cups[num].cup_mueble_bronze))
                         this.DLCpendientes++;
-                    if (!this.IsMuebleInLocal(this.pelradex_cups[num].cup_mueble_silver))
+                    if (!this.IsMuebleInLocal(this.jetbee_cups[num].cup_mueble_silver))
                         this.DLCpendientes++;
-                    if (!this.IsMuebleInLocal(this.pelradex_cups[num].cup_mueble_gold))
+                    if (!this.IsMuebleInLocal(this.jetbee_cups[num].cup_mueble_gold))
                         this.DLCpendientes++;
                 }
             }
@@ -320,7 +339,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
     public virtual IEnumerator CheckCupsDownload()
     {
         Directory.CreateDirectory(UnityEngine.Application.persistentDataPath + "/asset_bundles/Niveles/" + this.folder_version + "/");
-        Dictionary<string, object> json = this.jsonToString(this.getLocalInfo("ExtraCups"));
+        Dictionary<string, object> json = LocalInfo.jsonToString(this.getLocalInfo("ExtraCups"));
         if (RuntimeServices.EqualityOperator(json["end"], "OK"))
         {
             System.Object obj = json["listadoCopas"];
@@ -338,12 +357,12 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
                 UnityRuntimeServices.Update(enumerator, jcopa);
                 if (!this.IsCupInLocal(codCopa))
                 {
-                    if (!this.IsMuebleInLocal(this.pelradex_cups[codCopa].cup_mueble_bronze))
-                        this.StartCoroutine(this.DownloadCompleteMueble(this.mueblesDB[this.pelradex_cups[codCopa].cup_mueble_bronze] as Mueble));
-                    if (!this.IsMuebleInLocal(this.pelradex_cups[codCopa].cup_mueble_silver))
-                        this.StartCoroutine(this.DownloadCompleteMueble(this.mueblesDB[this.pelradex_cups[codCopa].cup_mueble_silver] as Mueble));
-                    if (!this.IsMuebleInLocal(this.pelradex_cups[codCopa].cup_mueble_gold))
-                        this.StartCoroutine(this.DownloadCompleteMueble(this.mueblesDB[this.pelradex_cups[codCopa].cup_mueble_gold] as Mueble));
+                    if (!this.IsMuebleInLocal(this.jetbee_cups[codCopa].cup_mueble_bronze))
+                        this.StartCoroutine(this.DownloadCompleteMueble(this.mueblesDB[this.jetbee_cups[codCopa].cup_mueble_bronze] as Mueble));
+                    if (!this.IsMuebleInLocal(this.jetbee_cups[codCopa].cup_mueble_silver))
+                        this.StartCoroutine(this.DownloadCompleteMueble(this.mueblesDB[this.jetbee_cups[codCopa].cup_mueble_silver] as Mueble));
+                    if (!this.IsMuebleInLocal(this.jetbee_cups[codCopa].cup_mueble_gold))
+                        this.StartCoroutine(this.DownloadCompleteMueble(this.mueblesDB[this.jetbee_cups[codCopa].cup_mueble_gold] as Mueble));
                     string text = UnityEngine.Application.persistentDataPath + "/asset_bundles/Niveles/" + this.folder_version + "/Cup-" + codCopa + ".unity3d";
                     UnityEngine.WWW wWW = new UnityEngine.WWW(this.url_download_server + "asset_bundles_android/" + this.folder_version + "/levels/Cup-" + codCopa + ".unity3d");
                     this.peticionesActivas++;
@@ -371,7 +390,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
     public virtual bool HasAllRacesInLocal(int cup)
     {
         bool b = true;
-        int length = this.pelradex_cups[cup].races.Length;
+        int length = this.jetbee_cups[cup].races.Length;
         for (int i = 1; i <= length; i++)
         {
             if (!this.IsRaceInLocal(cup, i))
@@ -389,9 +408,9 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
     public virtual bool IsCupContentInLocal(int cup)
     {
         bool b = true;
-        if (cup < this.pelradex_cups.Length && !String.IsNullOrEmpty(this.pelradex_cups[cup].cup_content_dl) && this.pelradex_cups[cup].cup_content_dl != string.Empty)
+        if (cup < this.jetbee_cups.Length && !String.IsNullOrEmpty(this.jetbee_cups[cup].cup_content_dl) && this.jetbee_cups[cup].cup_content_dl != string.Empty)
         {
-            string[] array = this.pelradex_cups[cup].cup_content_dl.Split(new char[] { "," [0] });
+            string[] array = this.jetbee_cups[cup].cup_content_dl.Split(new char[] { "," [0] });
             int num = 0;
             string[] array2 = array;
             int length = array2.Length;
@@ -431,7 +450,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
     {
         Directory.CreateDirectory(UnityEngine.Application.persistentDataPath + "/asset_bundles/Niveles/" + this.folder_version + "/");
         Directory.CreateDirectory(UnityEngine.Application.persistentDataPath + "/asset_bundles/Niveles/" + this.folder_version + "/cup_content");
-        int num_races = this.pelradex_cups[cup].races.Length;
+        int num_races = this.jetbee_cups[cup].races.Length;
         for (int race = 1; race <= num_races; race++)
         {
             if (!this.IsRaceInLocal(cup, race))
@@ -459,7 +478,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
                 this.DLCinstalados++;
             }
         }
-        string[] dl_content = this.pelradex_cups[cup].cup_content_dl.Split(new char[] { "," [0] });
+        string[] dl_content = this.jetbee_cups[cup].cup_content_dl.Split(new char[] { "," [0] });
         int num = 0;
         string[] array = dl_content;
         int length = array.Length;
@@ -496,7 +515,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
     public virtual IEnumerator CheckCupsInfModDownload()
     {
         Directory.CreateDirectory(UnityEngine.Application.persistentDataPath + "/asset_bundles/Niveles/" + this.folder_version + "/ModoInfinito/");
-        Dictionary<string, object> json = this.jsonToString(this.getLocalInfo("ExtraCups"));
+        Dictionary<string, object> json = LocalInfo.jsonToString(this.getLocalInfo("ExtraCups"));
         if (RuntimeServices.EqualityOperator(json["end"], "OK"))
         {
             System.Object obj = json["listadoCopas"];

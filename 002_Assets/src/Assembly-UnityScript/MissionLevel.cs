@@ -240,7 +240,7 @@ public class MissionLevel : ButtonCallback
         return false;
     }
     
-    public override void Main()
+    public virtual void Main()
     {
     }
     

@@ -5,6 +5,10 @@ using JsonFx.Json;
 using UnityEngine;
 
 public partial class LocalInfo : MonoBehaviour {
+	public UnityScript.Lang.Array amigos = new UnityScript.Lang.Array();
+	public UnityScript.Lang.Array casa_vecino = new UnityScript.Lang.Array();
+	public ArrayList muebles_vecino = new ArrayList();
+
 
     public virtual void loadMueblesPos(Dictionary<string,object> json)
     {

@@ -9,6 +9,9 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public ArrayList peticiones_regalos = new ArrayList();
+	public string listado_regalos = string.Empty;
+
 	internal sealed partial class aal : GenericGenerator<Coroutine>
 	{
 		internal sealed partial class aam : GenericGeneratorEnumerator<Coroutine>, IEnumerator
@@ -338,8 +341,8 @@ public partial class LocalInfo : MonoBehaviour
 				((UnityEngine.Object)change_name_popup).name = "ChangeBeeNameNotificationPopup";
 				change_name_popup.ChangeHeader("n_header_attention", 1);
 				change_name_popup.ChangeImage("n_illust_atencion");
-				change_name_popup.AddButton("m_btext_accept", self.dkg, 0, false);
-				change_name_popup.AddButton("m_btext_store_nothanks", self.dkh, 0, false);
+				change_name_popup.AddButton("m_btext_accept", self.OpenBeeProfileAfterChange, 0, false);
+				change_name_popup.AddButton("m_btext_store_nothanks", self.CloseBeeChangedNotification, 0, false);
 				change_name_popup.AddTextLine("Player is your real name?");
 				change_name_popup.AddTextLine("Do you want to change it");
 				change_name_popup.AddTextLine("to something more cool?");
@@ -462,7 +465,7 @@ public partial class LocalInfo : MonoBehaviour
 				case 1:
 					return false;
 				case 3:
-					newPopUp.AddButton("m_btext_accept", self.dkb, 0, false);
+					newPopUp.AddButton("m_btext_accept", self.AcceptMailingListReward, 0, false);
 					newPopUp.AddTextLine("Thanks for inviting");
 					newPopUp.AddTextLine("your friends to JetBee!");
 					newPopUp.RepositionNotification(false);

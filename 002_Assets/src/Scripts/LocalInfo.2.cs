@@ -3,6 +3,15 @@ using System.Collections;
 using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour{
+	public int doing_coin_anim;
+	public float my_delta_time;
+	public Texture2D last_loaded_customimg;
+	public AssetBundle last_cached_body_asset;
+	public Hashtable cached_body_assets = new Hashtable();
+	public string user_body_asset_cached = string.Empty;
+	public string requesting_bodyasset = string.Empty;
+	public string requesting_bodyimg = string.Empty;
+
 
 	public virtual IEnumerator InitCoinAnim(int shop_value, bool do_inverse){
 		doing_coin_anim = 1;

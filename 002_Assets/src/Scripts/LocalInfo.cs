@@ -7,6 +7,10 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public string idioma = string.Empty;
+	public int compile_version;
+	public int visitar_vecino;
+
 	private string crearPeticion(UnityScript.Lang.Array peticiones)
 	{
 		string output = null;

@@ -19,8 +19,8 @@ public class MainMenuGoStartRace : ButtonCallback
 
             temp.ChangeHeader("n_header_attention", (int)PopupButonLocation.CENTER);
             temp.ChangeImage		("n_illust_race");
-            temp.AddButton			("m_btext_continue",ContinueLastGame);
-            temp.AddButton			("m_btext_startnew",StartNewGame);
+            temp.AddButton			("m_btext_continue",ContinueLastGame, 0, false);
+            temp.AddButton			("m_btext_startnew",StartNewGame, 0, false);
             temp.AddTextLine("You have a pending race.");
             temp.AddTextLine("Do you want to continue or");
             temp.AddTextLine("start a new game?");
@@ -36,7 +36,7 @@ public class MainMenuGoStartRace : ButtonCallback
         info = GameObject.Find("LocalInfo").GetComponent("LocalInfo") as LocalInfo;
     }
 
-    public override IEnumerator Cortinilla()
+    public virtual IEnumerator Cortinilla()
     {
         if (info.infinite_mode && !info.usuario.HasEnoughHearts(1) && !GameObject.Find("MarketNotificationPopup"))
         {
@@ -89,8 +89,8 @@ public class MainMenuGoStartRace : ButtonCallback
 
                         temp.ChangeHeader("n_header_attention", (int)PopupButonLocation.CENTER);
                         temp.ChangeImage		("n_illust_happy");
-                        temp.AddButton			("m_btext_accept", AceptarTutorial);
-                        temp.AddButton			("home_ranking_but_cancel",CancelarTutorial);
+                        temp.AddButton			("m_btext_accept", AceptarTutorial, 0, false);
+                        temp.AddButton			("home_ranking_but_cancel",CancelarTutorial, 0, false);
                         temp.AddTextLine("You have already played the tutorial");
                         temp.AddTextLine("Do you want to play it again?");
                         temp.RepositionNotification(false);
@@ -142,7 +142,7 @@ public class MainMenuGoStartRace : ButtonCallback
         }
     }
 
-    public override void AceptarTutorial()
+    public virtual void AceptarTutorial()
     {
         Destroy(GameObject.Find("TutorialSureNotificationPopup"));
 
@@ -155,7 +155,7 @@ public class MainMenuGoStartRace : ButtonCallback
             StartCoroutine(LaunchHeartOffer());
     }
 
-    public override IEnumerator LaunchHeartOffer()
+    public virtual IEnumerator LaunchHeartOffer()
     {
         MenuFleaMarket	flea_market	= (MenuFleaMarket) FindObjectOfType(typeof(MenuFleaMarket));
 
@@ -181,9 +181,9 @@ public class MainMenuGoStartRace : ButtonCallback
         }
     }
 
-    public override void CancelarTutorial() { Destroy(GameObject.Find("TutorialSureNotificationPopup")); }
+    public virtual void CancelarTutorial() { Destroy(GameObject.Find("TutorialSureNotificationPopup")); }
 
-    public override void StartTutorial()
+    public virtual void StartTutorial()
     {
         info.usuario.last_race_selected	= 0;
         info.usuario.last_cup_selected	= 0;
@@ -194,9 +194,9 @@ public class MainMenuGoStartRace : ButtonCallback
         StartCoroutine(mainMenu.StartGame(info.jetbee_cups[0].races[0].level_name));
     }
 
-    public override void ContinueLastGame() { StartCoroutine(Continue()); }
+    public virtual void ContinueLastGame() { StartCoroutine(Continue()); }
 
-    public override IEnumerator Continue()
+    public virtual IEnumerator Continue()
     {
         info.setDestiniLoad(TiposPantallas.MenuSingleplayerStartRace);
 
@@ -207,7 +207,7 @@ public class MainMenuGoStartRace : ButtonCallback
         mainMenu.StartCoroutine(mainMenu.GoToMenu("StartRace"));
     }
 
-    public override void StartNewGame()
+    public virtual void StartNewGame()
     {
         Destroy(GameObject.Find("NotificationPopup(Clone)"));
         info.mostrarNotifyCarreraEmpezada = false;

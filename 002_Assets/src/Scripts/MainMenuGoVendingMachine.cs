@@ -49,14 +49,14 @@ public class MainMenuGoVendingMachine : ButtonCallback
             }
     }
 
-    public override bool IsFreeBall()
+    public virtual bool IsFreeBall()
     {
         System.TimeSpan	timeBetweenDates	= System.TimeSpan.FromHours(8) + (info.usuario.last_vending_free - System.DateTime.Now);
 
         return (timeBetweenDates < System.TimeSpan.FromSeconds(0));
     }
 
-    public override IEnumerator FadeColor()
+    public virtual IEnumerator FadeColor()
     {
         bShouldDownload	= 0;
 
@@ -76,13 +76,13 @@ public class MainMenuGoVendingMachine : ButtonCallback
                                	{
                 Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
                 bShouldDownload	= 1;
-            });
+            }, 0, false);
 
             new_popup.AddButton("m_btext_store_nothanks",()=>
                                	{
                 Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
                 bShouldDownload	= 0;
-            });
+            }, 0, false);
 
             new_popup.AddTextLine	("New items are waiting in Flea Town.");
             new_popup.AddTextLine	("Should I bring them for you?");
@@ -118,7 +118,7 @@ public class MainMenuGoVendingMachine : ButtonCallback
         mainMenu.StartCoroutine(mainMenu.GoToMenu("VendingMachine"));
     }
 
-    public override void Main()
+    public virtual void Main()
     {
     }
 }

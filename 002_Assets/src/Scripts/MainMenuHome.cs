@@ -38,7 +38,7 @@ public class MainMenuHome : ButtonCallback
                         GetComponent("NotificationPopup") as NotificationPopup;
 
                 temp.ChangeHeader	("n_header_attention", (int)PopupButonLocation.CENTER);
-                temp.AddButton		("m_btext_accept",ContinueHomeWarning);
+                temp.AddButton		("m_btext_accept",ContinueHomeWarning, 0, false);
 
                 temp.ChangeImage	("n_illust_sad");
                 temp.AddTextLine	("You need internet connection.");
@@ -48,7 +48,7 @@ public class MainMenuHome : ButtonCallback
         }
     }
 
-    public override void ContinueHomeWarning()
+    public virtual void ContinueHomeWarning()
     {
         Destroy(GameObject.Find("NotificationPopup(Clone)"));
     }
@@ -95,11 +95,11 @@ public class MainMenuHome : ButtonCallback
             }
     }
 
-    public override void FadeColor()
+    public virtual void FadeColor()
     {
         info.setDestiniLoad(TiposPantallas.MenuHome);
         StartCoroutine(mainMenu.StartGame("DulceHogar"));
     }
 
-    public override void Main() { }
+    public virtual void Main() { }
 }

@@ -9,6 +9,33 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
+    public AudioClip[] sonidos_menu = new AudioClip[0];
+
+    public virtual void ReproducirSonido(int sonido)
+    {
+        GameObject sound_obj = new GameObject("Temporary GameObject (Sound)");
+        AudioSource source = (AudioSource)sound_obj.AddComponent(typeof(AudioSource));
+        source.clip = sonidos_menu[sonido];
+        sound_obj.transform.parent = transform;
+        source.Play();
+        Destroy(sound_obj, sonidos_menu[sonido].length + 0.1f);
+    }
+
+    public virtual GameObject GetPressedButton()
+    {
+        Ray ray;
+        RaycastHit hit;
+        if (Input.touchCount == 1)
+            ray = Camera.main.ScreenPointToRay((Vector3)Input.touches[0].position);
+        else if (Input.GetMouseButton(0))
+            ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+        else
+            return null;
+        if (Physics.Raycast(ray, out hit))
+            return hit.collider.gameObject;
+        return null;
+    }
+
     internal sealed partial class xg : GenericGenerator<Coroutine>
     {
         internal sealed partial class xh : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator

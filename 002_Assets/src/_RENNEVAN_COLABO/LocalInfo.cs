@@ -7,6 +7,9 @@ using UnityEngine;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public int DLCinstalados;
+	public string folder_version = string.Empty;
+
 	IEnumerator RequestFile( string name )
 	{
 		Directory.CreateDirectory( Application.persistentDataPath + "/asset_bundles/scenes/" + folder_version + "/" );

@@ -31,6 +31,7 @@ public class Player : MonoBehaviour
     public BeeHitState hit_state;
 
     public bool bIsFlying;
+    public bool pressingKeyboard;
     private bool recuperacion;
     public float recuperacionMinima = 0.25f;
     bool bZeroEnergy;
@@ -591,7 +592,7 @@ public class Player : MonoBehaviour
                        if ((enemigo.GetComponent("IAEnemiga") as IAEnemiga).GetPuntosModoInfinito())
                            if (enemigo.transform.position.y < gameObject.transform.position.y)
                            {
-                               ((enemigo.GetComponent("IAEnemiga") as IAEnemiga).SetPuntosModoInfinito(false));
+                               (enemigo.GetComponent("IAEnemiga") as IAEnemiga).SetPuntosModoInfinito(false);
                                ui_score.SumarPuntuacion(100);
                            }
                    }
@@ -783,6 +784,7 @@ public class Player : MonoBehaviour
                    }
                    else
                        tilt_value = accel.x;
+                   pressingKeyboard = Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.LeftArrow);
                    if (Input.GetKey(KeyCode.RightArrow))
                        tilt_value = .15f;
                    else if (Input.GetKey(KeyCode.LeftArrow))

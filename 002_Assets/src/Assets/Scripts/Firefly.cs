@@ -66,7 +66,7 @@ public class Firefly : MonoBehaviour
 	{
 		if(!player)
 		{
-			bx nombre = (bx)GetComponent(typeof(bx));
+			Creador nombre = (Creador)GetComponent(typeof(Creador));
 			if(nombre)
 			{
 				GameObject temp = GameObject.Find(nombre.ObtenerNombre());

@@ -61,7 +61,7 @@ public class Fly : MonoBehaviour
 		{
 			// si es la primera vez que actualiza, guardar nombre del creador
 			if(string.IsNullOrEmpty(creador_name))
-				creador_name = !GetComponent("Creador") ? string.Empty : (GetComponent("Creador")as bx).ObtenerNombre();
+				creador_name = !GetComponent("Creador") ? string.Empty : (GetComponent("Creador")as Creador).ObtenerNombre();
 		
 			GameObject[] objetivos = GameObject.FindGameObjectsWithTag("Player");
 			// buscar al jugador al que le ha cogido el mosquito o el mas cercano

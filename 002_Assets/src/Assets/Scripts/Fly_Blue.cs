@@ -57,7 +57,7 @@ public class Fly_Blue : MonoBehaviour
 			tingle_speed *= ((Player)players[i].GetComponent(typeof(Player))).getMultSpeed();
 		
 		perseguir = false;
-		string nombre_creador = !GetComponent("Creador") ? string.Empty : ((bx)GetComponent(typeof(bx))).ObtenerNombre();
+		string nombre_creador = !GetComponent("Creador") ? string.Empty : ((Creador)GetComponent(typeof(Creador))).ObtenerNombre();
 		if(nombre_creador != string.Empty)
 			creador = GameObject.Find(nombre_creador);
 	}

@@ -42,4 +42,8 @@ public class Jugador
 	public float timePos;
 
 	public float timeInput;
+
+	public int puntos;
+
+	public string anadirpts;
 }

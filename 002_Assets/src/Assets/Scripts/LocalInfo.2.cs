@@ -7,144 +7,146 @@ using UnityEngine;
 
 public partial class LocalInfo : MonoBehaviour
 {
-    internal sealed partial class wq : Boo.Lang.GenericGenerator<WWW>
+    public string url = string.Empty;
+
+    internal sealed partial class SendRequestGenerator : Boo.Lang.GenericGenerator<WWW>
     {
-        internal sealed partial class wr : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
+        internal sealed partial class SendRequestEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, IEnumerator
         {
             public override bool MoveNext()
             {
                 switch (_state)
                 {
                     case 0:
-                        dml = dnb.crearPeticion(dmz);
-                        dmm = new WWWForm();
-                        dmm.AddField("JB", dml, Encoding.UTF8);
-                        dmn = new WWW(dnb.url, dmm);
-                        dnb.peticionesActivas = dnb.peticionesActivas + 1;
-                        return Yield(2, dmn);
+                        s = self.crearPeticion(peticiones);
+                        form = new WWWForm();
+                        form.AddField("JB", s, Encoding.UTF8);
+                        www = new WWW(self.url, form);
+                        self.peticionesActivas = self.peticionesActivas + 1;
+                        return Yield(2, www);
                     case 2:
                         break;
                     default:
                         return false;
                 }
 
-                if (dmn.error == null && dmn.text != string.Empty)
+                if (www.error == null && www.text != string.Empty)
                 {
-                    dmo = dmn.text;
+                    result = www.text;
                 }
                 else
                 {
-                    dmo = "{\"end\":\"KO\",\"error\":\"" + dmn.error + "\"}";
-                    dnb.there_is_internet = false;
+                    result = "{\"end\":\"KO\",\"error\":\"" + www.error + "\"}";
+                    self.there_is_internet = false;
                 }
-                dnb.peticionesActivas = dnb.peticionesActivas - 1;
-                dmp = LocalInfo.jsonToString(dmo);
-                dmq = dna;
-                if (dmq == "User")
+                self.peticionesActivas = self.peticionesActivas - 1;
+                json = LocalInfo.jsonToString(result);
+                resultado = accion;
+                if (resultado == "User")
                 {
-                    dnb.loadUser(dmp, true);
+                    self.loadUser(json, true);
                 }
-                else if (dmq == "Casa")
+                else if (resultado == "Casa")
                 {
-                    dnb.loadMueblesInv(dmp);
-                    dnb.loadMueblesPos(dmp);
-                    dnb.loadCasa(dmp, true);
+                    self.loadMueblesInv(json);
+                    self.loadMueblesPos(json);
+                    self.loadCasa(json, true);
                 }
-                else if (dmq == "Muebles")
+                else if (resultado == "Muebles")
                 {
-                    dnb.StartCoroutine_Auto(dnb.loadMueblesDB(dmp, true));
-                    dnb.loadCategorias(dmp, true);
-                    dnb.loadParedes(dmp, true);
+                    self.StartCoroutine_Auto(self.loadMueblesDB(json, true));
+                    self.loadCategorias(json, true);
+                    self.loadParedes(json, true);
                 }
-                else if (dmq == "Vecinos")
+                else if (resultado == "Vecinos")
                 {
-                    dnb.loadVecinos(dmp);
+                    self.loadVecinos(json);
                 }
-                else if (dmq == "Ranking")
+                else if (resultado == "Ranking")
                 {
                     if (GameObject.Find("Ranking/Fondo"))
                     {
-                        dmr = (HomeRanking)GameObject.Find("Ranking/Fondo").GetComponent(typeof(HomeRanking));
-                        dmr.ActualizarRanking(dmp);
+                        homeRanking = (HomeRanking)GameObject.Find("Ranking/Fondo").GetComponent(typeof(HomeRanking));
+                        homeRanking.ActualizarRanking(json);
                     }
                 }
-                else if (dmq == "DailyScore")
+                else if (resultado == "DailyScore")
                 {
                     GameObject dailyScore = GameObject.Find("Daily Score/Fondo");
                     if (dailyScore)
                     {
-                        dms = dailyScore.GetComponent("HomeMenuDailyScore") as HomeMenuDailyScore;
-                        dnb.StartCoroutine_Auto(dms.ActualizarDailyScore(dmp));
+                        homeMenuDailyScore = dailyScore.GetComponent("HomeMenuDailyScore") as HomeMenuDailyScore;
+                        self.StartCoroutine_Auto(homeMenuDailyScore.ActualizarDailyScore(json));
                     }
                 }
-                else if (dmq == "aplicarCheto")
+                else if (resultado == "aplicarCheto")
                 {
-                    dnb.StartCoroutine_Auto(dnb.aplicarCheto(dmp));
+                    self.StartCoroutine_Auto(self.aplicarCheto(json));
                 }
-                else if (dmq == "amigos")
+                else if (resultado == "amigos")
                 {
-                    dnb.loadAmigos(dmp);
+                    self.loadAmigos(json);
                 }
-                else if (dmq == "Custom")
+                else if (resultado == "Custom")
                 {
-                    dnb.loadCustoms(dmp, true);
+                    self.loadCustoms(json, true);
                 }
-                else if (dmq == "ExtraCups")
+                else if (resultado == "ExtraCups")
                 {
-                    dnb.loadExtraCups(dmp, dmo);
+                    self.loadExtraCups(json, result);
                 }
-                else if (dmq == "PhotoFrames")
+                else if (resultado == "PhotoFrames")
                 {
-                    dmt = GameObject.Find("take_photo");
-                    if (dmt)
+                    gameObject = GameObject.Find("take_photo");
+                    if (gameObject)
                     {
-                        dnb.StartCoroutine_Auto(((PhotoFrames)dmt.GetComponent(typeof(PhotoFrames))).loadPhotoFrames(dmp, true));
+                        self.StartCoroutine_Auto(((PhotoFrames)gameObject.GetComponent(typeof(PhotoFrames))).loadPhotoFrames(json, true));
                     }
                 }
-                else if (dmq == "guardado")
+                else if (resultado == "guardado")
                 {
-                    dnb.usuario.guardar = "KO";
+                    self.usuario.guardar = "KO";
                 }
 
-                if (dmp.ContainsKey("tapjoycoins"))
+                if (json.ContainsKey("tapjoycoins"))
                 {
-                    dmu = RuntimeServices.UnboxInt32(dmp["tapjoycoins"]);
-                    if (dmu > 0)
+                    cont = RuntimeServices.UnboxInt32(json["tapjoycoins"]);
+                    if (cont > 0)
                     {
-                        dnb.usuario.coins = dnb.usuario.coins + dmu;
-                        dnb.usuario.guardar = "OK";
+                        self.usuario.coins = self.usuario.coins + cont;
+                        self.usuario.guardar = "OK";
                     }
                 }
 
-                if (dmp.ContainsKey("beeweek"))
+                if (json.ContainsKey("beeweek"))
                 {
-                    dmv = (Dictionary<string, object>)dmp["beeweek"];
-                    if (object.Equals(dmv["Status"], "OK")
-                        && (dnb.usuario.bee_letter_gift == string.Empty || dnb.usuario.bee_letter_limit_time == DateTime.MinValue)
-                        && dnb.usuario.bee_letter_limit_time < DateTime.Now)
+                    set = (Dictionary<string, object>)json["beeweek"];
+                    if (object.Equals(set["Status"], "OK")
+                        && (self.usuario.bee_letter_gift == string.Empty || self.usuario.bee_letter_limit_time == DateTime.MinValue)
+                        && self.usuario.bee_letter_limit_time < DateTime.Now)
                     {
-                        dmw = false;
-                        dmy = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(dnb.custom_bodies_list);
-                        while (dmy.MoveNext())
+                        found = false;
+                        enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(self.custom_bodies_list);
+                        while (enumerator.MoveNext())
                         {
-                            dmx = (CustomInfo)dmy.Current;
-                            if (object.Equals(dmx.id_name, dmv["beeweek_name"]))
+                            ci = (CustomInfo)enumerator.Current;
+                            if (object.Equals(ci.id_name, set["beeweek_name"]))
                             {
-                                dmw = true;
+                                found = true;
                             }
                         }
-                        if (dmw)
+                        if (found)
                         {
-                            dnb.usuario.bee_letter_gift = (string)dmv["beeweek_name"];
-                            dnb.usuario.bee_letter_gift = dnb.usuario.bee_letter_gift + ":NEW";
-                            dnb.usuario.bee_letter_limit_time = DateTime.ParseExact(dmv["beeweek_enddate"].ToString(), "dd/MM/yyyy", null).Date;
+                            self.usuario.bee_letter_gift = (string)set["beeweek_name"];
+                            self.usuario.bee_letter_gift = self.usuario.bee_letter_gift + ":NEW";
+                            self.usuario.bee_letter_limit_time = DateTime.ParseExact(set["beeweek_enddate"].ToString(), "dd/MM/yyyy", null).Date;
                         }
                     }
                 }
 
-                if (dmp.ContainsKey("records"))
+                if (json.ContainsKey("records"))
                 {
-                    dnb.UpdateUserRecords((Dictionary<string, object>)dmp["records"]);
+                    self.UpdateUserRecords((Dictionary<string, object>)json["records"]);
                 }
 
                 YieldDefault(1);
@@ -256,7 +258,7 @@ public partial class LocalInfo : MonoBehaviour
                             popup.gameObject.name = "ChetoNotificationPopup";
                             popup.ChangeHeader("n_header_attention", 1);
                             popup.ChangeImage("n_illust_sad");
-                            popup.AddButton("m_btext_accept", owner.dkf, 0, false);
+                            popup.AddButton("m_btext_accept", owner.CloseCheatNotification3, 0, false);
                             popup.AddTextLine("Failed to connect to server");
                             popup.AddTextLine("Please try again.");
                             popup.RepositionNotification(false);
@@ -276,7 +278,7 @@ public partial class LocalInfo : MonoBehaviour
                             popup.gameObject.name = "ChetoNotificationPopup";
                             popup.ChangeHeader("n_header_tadaaa", 1);
                             popup.ChangeImage("n_illust_sad");
-                            popup.AddButton("m_btext_accept", owner.dke, 0, false);
+                            popup.AddButton("m_btext_accept", owner.CloseCheatNotification2, 0, false);
                             popup.AddTextLine("The code is not correct or");
                             popup.AddTextLine("has already been used.");
                             popup.AddTextLine("Please try again.");
@@ -365,7 +367,7 @@ public partial class LocalInfo : MonoBehaviour
                             popup.gameObject.name = "ChetoFailNotificationPopup";
                             popup.ChangeHeader("n_header_attention", 1);
                             popup.ChangeImage("n_illust_sad");
-                            popup.AddButton("m_btext_accept", owner.dkc, 0, false);
+                            popup.AddButton("m_btext_accept", owner.CloseCheatFailNotification, 0, false);
                             popup.AddTextLine("You have already entered");
                             popup.AddTextLine("too many user codes");
                             popup.AddTextLine("You can look at how to play to inform");
@@ -378,7 +380,7 @@ public partial class LocalInfo : MonoBehaviour
                             popup.gameObject.name = "ChetoNotificationPopup";
                             popup.ChangeHeader("n_header_tadaaa", 1);
                             popup.ChangeImage("n_illust_happy");
-                            popup.AddButton("m_btext_accept", owner.dkd, 0, false);
+                            popup.AddButton("m_btext_accept", owner.CloseCheatNotification, 0, false);
                             popup.AddTextLine("The code has been");
                             popup.AddTextLine("validated correctly!");
                             popup.RepositionNotification(false);

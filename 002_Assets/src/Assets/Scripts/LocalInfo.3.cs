@@ -9,6 +9,8 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public ArrayList usuarios_regalos = new ArrayList();
+
 	internal sealed partial class abb : GenericGenerator<YieldInstruction>
 	{
 		internal sealed partial class abc : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
@@ -18,7 +20,7 @@ public partial class LocalInfo : MonoBehaviour
 				switch (_state)
 				{
 				case 0:
-					if (eew.usuarios_regalos.Count <= 0)
+					if (self.usuarios_regalos.Count <= 0)
 					{
 						return Finish();
 					}
@@ -30,28 +32,28 @@ public partial class LocalInfo : MonoBehaviour
 				case 4:
 					return Yield(5, new WaitForSeconds(0.15f));
 				case 5:
-					eei++;
+					tipo++;
 					return NextHeart();
 				case 6:
 					return Yield(7, new WaitForSeconds(0.15f));
 				case 7:
-					eei++;
+					tipo++;
 					return NextPowerup();
 				case 8:
-					((GiftLeters)ees.transform.parent.GetComponent(typeof(GiftLeters))).paintLeters();
-					eei++;
+					((GiftLeters)railing.transform.parent.GetComponent(typeof(GiftLeters))).paintLeters();
+					tipo++;
 					return NextLetter();
 				case 9:
-					eew.cerrarRegalos();
-					eew.popup_visible = false;
-					UnityEngine.Object.Destroy(eed.gameObject);
-					eew.usuarios_regalos.Clear();
-					eew.StartCoroutine_Auto(eew.ReminderBeeOfTheWeek());
-					eec.bForceShowHearts = false;
-					eec.bForceShowPowerups = false;
+					self.cerrarRegalos();
+					self.popup_visible = false;
+					UnityEngine.Object.Destroy(newPopUp.gameObject);
+					self.usuarios_regalos.Clear();
+					self.StartCoroutine_Auto(self.ReminderBeeOfTheWeek());
+					itemsDisplay.bForceShowHearts = false;
+					itemsDisplay.bForceShowPowerups = false;
 					return Yield(10, new WaitForSeconds(10f));
 				case 10:
-					UnityEngine.Object.Destroy(eec.gameObject);
+					UnityEngine.Object.Destroy(itemsDisplay.gameObject);
 					return Finish();
 				default:
 					return false;
@@ -66,93 +68,93 @@ public partial class LocalInfo : MonoBehaviour
 
 			private bool ShowGiftPopup()
 			{
-				if (eew.popup_visible)
+				if (self.popup_visible)
 				{
 					return YieldDefault(2);
 				}
-				eew.popup_visible = true;
-				if (eew.popups_mostrados < eew.limite_popups_mostrados && eew.no_more_popups)
+				self.popup_visible = true;
+				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
-				eew.popups_mostrados = eew.popups_mostrados + 1;
-				edv = 0;
-				edw = 0;
-				edx = 0;
-				edy = 0;
-				eew.listado_regalos = string.Empty;
-				eeb = UnityRuntimeServices.GetEnumerator(eew.usuarios_regalos);
-				while (eeb.MoveNext())
+				self.popups_mostrados = self.popups_mostrados + 1;
+				i = 0;
+				total = 0;
+				i2 = 0;
+				total2 = 0;
+				self.listado_regalos = string.Empty;
+				enumerator = UnityRuntimeServices.GetEnumerator(self.usuarios_regalos);
+				while (enumerator.MoveNext())
 				{
-					object current = eeb.Current;
+					object current = enumerator.Current;
 					if (!(current is Regalo))
 					{
 						current = RuntimeServices.Coerce(current, typeof(Regalo));
 					}
-					edz = (Regalo)current;
-					eew.listado_regalos = eew.listado_regalos + (edz.codigo + ",");
-					eea = edz.tipo;
-					switch (eea)
+					regalo = (Regalo)current;
+					self.listado_regalos = self.listado_regalos + (regalo.codigo + ",");
+					t = regalo.tipo;
+					switch (t)
 					{
 					case "corazon":
-						edv++;
+						i++;
 						break;
 					case "letra":
-						edw++;
+						total++;
 						break;
 					case "powerup":
-						edx++;
+						i2++;
 						break;
 					}
-					edy = edz.usuario;
+					total2 = regalo.usuario;
 				}
-				eew.listado_regalos = eew.listado_regalos.Substring(0, eew.listado_regalos.Length - 1);
-				eec = (PlayerItemsDisplay)(UnityEngine.Object.Instantiate(Resources.Load("PlayerItemsDisplay")) as GameObject).GetComponent(typeof(PlayerItemsDisplay));
-				eec.name = "PlayerItemsDisplay";
-				eeu = 5;
-				eev = eec.transform.position;
-				eev.x = eeu;
-				eec.transform.position = eev;
-				eed = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
-				eed.name = "NotifiRegaloNotificationPopup";
-				eed.ChangeHeader("n_header_attention", 1);
-				eed.ChangeImage(string.Empty);
-				eed.GiftReguard(edv, edw, edx);
-				eed.AddButton("m_btext_accept", new CompilerGenerated.acf(eew.AceptarNotifiRegalo), 0, false);
-				eee = null;
-				if (eew.usuarios_regalos.Count == 1)
+				self.listado_regalos = self.listado_regalos.Substring(0, self.listado_regalos.Length - 1);
+				itemsDisplay = (PlayerItemsDisplay)(UnityEngine.Object.Instantiate(Resources.Load("PlayerItemsDisplay")) as GameObject).GetComponent(typeof(PlayerItemsDisplay));
+				itemsDisplay.name = "PlayerItemsDisplay";
+				tipo2 = 5;
+				currentChainsPos = itemsDisplay.transform.position;
+				currentChainsPos.x = tipo2;
+				itemsDisplay.transform.position = currentChainsPos;
+				newPopUp = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
+				newPopUp.name = "NotifiRegaloNotificationPopup";
+				newPopUp.ChangeHeader("n_header_attention", 1);
+				newPopUp.ChangeImage(string.Empty);
+				newPopUp.GiftReguard(i, total, i2);
+				newPopUp.AddButton("m_btext_accept", new CompilerGenerated.acf(self.AceptarNotifiRegalo), 0, false);
+				t2 = null;
+				if (self.usuarios_regalos.Count == 1)
 				{
-					eee = "#FRIENDNAME# has sent you a gift!";
+					t2 = "#FRIENDNAME# has sent you a gift!";
 				}
 				else
 				{
-					eee = "#FRIENDNAME# and #TOTAL# friends more have sent you gifts!";
+					t2 = "#FRIENDNAME# and #TOTAL# friends more have sent you gifts!";
 				}
-				if (!string.IsNullOrEmpty(TextManager.GetText(eee)))
+				if (!string.IsNullOrEmpty(TextManager.GetText(t2)))
 				{
-					eee = TextManager.GetText(eee);
+					t2 = TextManager.GetText(t2);
 				}
-				eee = eee.Replace("#FRIENDNAME#", eew.getAmigoByCodigo(edy).nombre);
-				eee = eee.Replace("#TOTAL#", (eew.usuarios_regalos.Count - 1) + string.Empty);
-				eed.AddText(eee);
-				eed.RepositionNotification(false);
-				eec.bForceShowHearts = true;
-				eec.bForceShowPowerups = true;
+				t2 = t2.Replace("#FRIENDNAME#", self.getAmigoByCodigo(total2).nombre);
+				t2 = t2.Replace("#TOTAL#", (self.usuarios_regalos.Count - 1) + string.Empty);
+				newPopUp.AddText(t2);
+				newPopUp.RepositionNotification(false);
+				itemsDisplay.bForceShowHearts = true;
+				itemsDisplay.bForceShowPowerups = true;
 				return StartHearts();
 			}
 
 			private bool StartHearts()
 			{
-				if (!eew.avance_notifi_regalo)
+				if (!self.avance_notifi_regalo)
 				{
 					return YieldDefault(3);
 				}
-				eef = (Gift_Reguard)GameObject.Find("gift_reguards").GetComponent(typeof(Gift_Reguard));
-				if (edv > 0)
+				rw = (Gift_Reguard)GameObject.Find("gift_reguards").GetComponent(typeof(Gift_Reguard));
+				if (i > 0)
 				{
-					eeg = eed.transform.FindChild("window/gift_reguards/corazon/img").position;
-					eeh = GameObject.Find("hearts_display_bg_icon");
-					eei = 0;
+					currentSendPos = newPopUp.transform.FindChild("window/gift_reguards/corazon/img").position;
+					reward_go = GameObject.Find("hearts_display_bg_icon");
+					tipo = 0;
 					return NextHeart();
 				}
 				return StartPowerups();
@@ -160,29 +162,29 @@ public partial class LocalInfo : MonoBehaviour
 
 			private bool NextHeart()
 			{
-				if (eei >= edv)
+				if (tipo >= i)
 				{
 					return StartPowerups();
 				}
-				eej = (GameObject)UnityEngine.Object.Instantiate(eeh, eeg, Quaternion.identity);
-				eej.transform.parent = eeh.transform.parent;
-				eej.transform.localScale = eeh.transform.localScale;
-				eef.SetCorazones(edv - (eei + 1));
-				if (eei == edv - 1)
+				rw_send = (GameObject)UnityEngine.Object.Instantiate(reward_go, currentSendPos, Quaternion.identity);
+				rw_send.transform.parent = reward_go.transform.parent;
+				rw_send.transform.localScale = reward_go.transform.localScale;
+				rw.SetCorazones(i - (tipo + 1));
+				if (tipo == i - 1)
 				{
-					return Yield(4, eew.StartCoroutine_Auto(eew.desplazar(eeh.transform.position, eej, "corazon")));
+					return Yield(4, self.StartCoroutine_Auto(self.desplazar(reward_go.transform.position, rw_send, "corazon")));
 				}
-				eew.StartCoroutine_Auto(eew.desplazar(eeh.transform.position, eej, "corazon"));
+				self.StartCoroutine_Auto(self.desplazar(reward_go.transform.position, rw_send, "corazon"));
 				return Yield(5, new WaitForSeconds(0.15f));
 			}
 
 			private bool StartPowerups()
 			{
-				if (edx > 0)
+				if (i2 > 0)
 				{
-					eek = eed.transform.FindChild("window/gift_reguards/powerup/img").position;
-					eel = GameObject.Find("powerups_display_bg_icon");
-					eei = 0;
+					currentTxtPos = newPopUp.transform.FindChild("window/gift_reguards/powerup/img").position;
+					rw_txt = GameObject.Find("powerups_display_bg_icon");
+					tipo = 0;
 					return NextPowerup();
 				}
 				return StartLetters();
@@ -190,29 +192,29 @@ public partial class LocalInfo : MonoBehaviour
 
 			private bool NextPowerup()
 			{
-				if (eei >= edx)
+				if (tipo >= i2)
 				{
 					return StartLetters();
 				}
-				eem = (GameObject)UnityEngine.Object.Instantiate(eel, eek, Quaternion.identity);
-				eem.transform.parent = eel.transform.parent;
-				eem.transform.localScale = eel.transform.localScale;
-				eef.SetPowerups(edx - (eei + 1));
-				if (eei == edx - 1)
+				rw_img = (GameObject)UnityEngine.Object.Instantiate(rw_txt, currentTxtPos, Quaternion.identity);
+				rw_img.transform.parent = rw_txt.transform.parent;
+				rw_img.transform.localScale = rw_txt.transform.localScale;
+				rw.SetPowerups(i2 - (tipo + 1));
+				if (tipo == i2 - 1)
 				{
-					return Yield(6, eew.StartCoroutine_Auto(eew.desplazar(eel.transform.position, eem, "powerup")));
+					return Yield(6, self.StartCoroutine_Auto(self.desplazar(rw_txt.transform.position, rw_img, "powerup")));
 				}
-				eew.StartCoroutine_Auto(eew.desplazar(eel.transform.position, eem, "powerup"));
+				self.StartCoroutine_Auto(self.desplazar(rw_txt.transform.position, rw_img, "powerup"));
 				return Yield(7, new WaitForSeconds(0.15f));
 			}
 
 			private bool StartLetters()
 			{
-				if (edw > 0)
+				if (total > 0)
 				{
-					een = eed.transform.FindChild("window/gift_reguards/letra/img").position;
-					eeo = false;
-					eei = 0;
+					currentTxtInitPos = newPopUp.transform.FindChild("window/gift_reguards/letra/img").position;
+					vengoa = false;
+					tipo = 0;
 					return NextLetter();
 				}
 				return Yield(9, new WaitForSeconds(1.5f));
@@ -220,44 +222,44 @@ public partial class LocalInfo : MonoBehaviour
 
 			private bool NextLetter()
 			{
-				if (eei >= edw)
+				if (tipo >= total)
 				{
 					return Yield(9, new WaitForSeconds(1.5f));
 				}
-				eep = new ArrayList();
-				for (eeq = 0; eeq < 6; eeq++)
+				rewards_acumulados = new ArrayList();
+				for (i3 = 0; i3 < 6; i3++)
 				{
-					if (eew.usuario.HasBeeLetter(eeq) != 0)
+					if (self.usuario.HasBeeLetter(i3) != 0)
 					{
-						eep.Add(eeq);
+						rewards_acumulados.Add(i3);
 					}
 				}
-				eer = 0;
-				if (!eeo && eep.Count != 6 && (UnityEngine.Random.Range(0, 100) <= eew.posibilidad_nueva_letra || eep.Count == 0))
+				total3 = 0;
+				if (!vengoa && rewards_acumulados.Count != 6 && (UnityEngine.Random.Range(0, 100) <= self.posibilidad_nueva_letra || rewards_acumulados.Count == 0))
 				{
 					do
 					{
-						eer = UnityEngine.Random.Range(0, 6);
+						total3 = UnityEngine.Random.Range(0, 6);
 					}
-					while (eew.usuario.HasBeeLetter(eer) != 0);
-					eeo = true;
+					while (self.usuario.HasBeeLetter(total3) != 0);
+					vengoa = true;
 				}
 				else
 				{
 					do
 					{
-						eer = UnityEngine.Random.Range(0, 6);
+						total3 = UnityEngine.Random.Range(0, 6);
 					}
-					while (eew.usuario.HasBeeLetter(eer) == 0);
+					while (self.usuario.HasBeeLetter(total3) == 0);
 				}
-				eew.usuario.GiveBeeLetter(eer, true);
-				ees = GameObject.Find("beeoftheweek_letters/gift_letter" + eer);
-				eet = (GameObject)UnityEngine.Object.Instantiate(ees, een, Quaternion.identity);
-				((AnimacionSheet)eet.GetComponent(typeof(AnimacionSheet))).SetAnimation("week_letter_" + eew.usuario.BeeLetterName(eer));
-				eet.transform.parent = ees.transform.parent;
-				eet.transform.localScale = ees.transform.localScale;
-				eef.SetLetras(edw - (eei + 1));
-				return Yield(8, eew.StartCoroutine_Auto(eew.desplazar(ees.transform.position, eet)));
+				self.usuario.GiveBeeLetter(total3, true);
+				railing = GameObject.Find("beeoftheweek_letters/gift_letter" + total3);
+				chains_n2 = (GameObject)UnityEngine.Object.Instantiate(railing, currentTxtInitPos, Quaternion.identity);
+				((AnimacionSheet)chains_n2.GetComponent(typeof(AnimacionSheet))).SetAnimation("week_letter_" + self.usuario.BeeLetterName(total3));
+				chains_n2.transform.parent = railing.transform.parent;
+				chains_n2.transform.localScale = railing.transform.localScale;
+				rw.SetLetras(total - (tipo + 1));
+				return Yield(8, self.StartCoroutine_Auto(self.desplazar(railing.transform.position, chains_n2)));
 			}
 		}
 	}
@@ -891,5 +893,20 @@ public partial class LocalInfo : MonoBehaviour
 		internal int ehj;
 
 		internal LocalInfo ehk;
+
+		public abv(int cup, LocalInfo self_)
+		{
+			ehj = cup;
+			ehk = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator()
+		{
+			IEnumerator enumerator = ehk.CheckRacesDownload(ehj);
+			while (enumerator.MoveNext())
+			{
+				yield return enumerator.Current;
+			}
+		}
 	}
 }

@@ -4,7 +4,25 @@ using System;
 using System.Collections.Generic;
 
 public partial class LocalInfo : MonoBehaviour{
+	public ArrayList muebles_shop = new ArrayList();
+	public int heart_inc_interval;
 
+	public bool AlreadyInShop( int mueble ){
+		foreach( MuebleShop m in muebles_shop )
+			if( m.mueble == mueble )
+				return true;
+		return false;
+	}
+
+
+	//-----------------------------------------------------------------------------------
+	// The flea market's wares change (new special offers) once the hour between updates has passed
+	public bool CambiaHashTableWare(){
+		return (DateTime.Now-last_muebles_shop_update) >= TimeSpan.FromHours(1.0);
+	}
+	public IEnumerator CheckSpecialOffers(){
+		yield return StartCoroutine(FillMueblesShop(false));
+	}
 	//-----------------------------------------------------------------------------------
 	public IEnumerator FillMueblesShop( bool bOnlyLocals ){
 		bool tenemosMuebles = IsMueblesShopOnlyLocal(false);

@@ -48,17 +48,17 @@ public class MainMenuSinglePlayer : ButtonCallback
         }else if (this.gameObject.name == "bt_accept_beeselection")
             StartNewGame();
     }
-    public override void ContinueLastGame(){
+    public virtual void ContinueLastGame(){
         StartCoroutine(Continue());
     }
-    public override IEnumerator Continue() {			
+    public virtual IEnumerator Continue() {			
         info.setDestiniLoad(TiposPantallas.MenuSingleplayerStartRace);		
         yield return StartCoroutine(info.loadingScreen("Blanco", string.Empty));						
         UnityEngine.Object.Destroy(GameObject.Find("NotificationPopup(Clone)"));				
         info.RestoreOldCup();
         this.mainMenu.StartCoroutine(this.mainMenu.GoToMenu("StartRace"));		
     }	
-    public override void StartNewGame(){		
+    public virtual void StartNewGame(){		
         info.usuario.last_race_selected = 0;
         StartCoroutine(this.start());		
     }	

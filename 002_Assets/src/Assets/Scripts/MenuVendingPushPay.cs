@@ -56,12 +56,12 @@ public class MenuVendingPushPay : ButtonCallback {
 
 
 
-    public override bool IsIdle() { return paso_animacion == 0; }
-    public override void CheckFreeBallByTime() {
+    public virtual bool IsIdle() { return paso_animacion == 0; }
+    public virtual void CheckFreeBallByTime() {
         System.TimeSpan diff = System.TimeSpan.FromHours (8) + (info.usuario.last_vending_free - System.DateTime.Now);
         if ( diff < System.TimeSpan.FromSeconds(0)) {             info.usuario.num_vending_free = (info.usuario.charm_vendinghack==true?10:1);             info.usuario.last_vending_free = System.DateTime.Now;         }
     }
-    public override bool IsFreeBall() { return info.usuario.num_vending_free > 0; }
+    public virtual bool IsFreeBall() { return info.usuario.num_vending_free > 0; }
     public override void reproducirSonido() {
 
         if (info.usuario.coins >= machine_price || IsFreeBall () )             info.ReproducirSonido (10);
@@ -295,7 +295,7 @@ public class MenuVendingPushPay : ButtonCallback {
         }
     }
 
-    public override void PlayAgain() {
+    public virtual void PlayAgain() {
         Object.Destroy (price_notification);
         price_notification = null;
         CheckFreeBallByTime ();
@@ -304,7 +304,7 @@ public class MenuVendingPushPay : ButtonCallback {
         paso_animacion++;
     }
 
-    public override void MainMenu() {
+    public virtual void MainMenu() {
         Object.Destroy (price_notification);
         price_notification = null;
         startAnimation = false;
@@ -315,7 +315,7 @@ public class MenuVendingPushPay : ButtonCallback {
         StartCoroutine (mainMenu.Back ());
     }
 
-    public override void SelectPrice() {
+    public virtual void SelectPrice() {
         float random_prob = price_prob_normal_furniture +
                             price_prob_premium_furniture +
                             price_prob_powerup_3 +
@@ -481,7 +481,7 @@ public class MenuVendingPushPay : ButtonCallback {
         string text = TextManager.GetText(selected_price.name);
         if (!string.IsNullOrEmpty(text))             selected_price.name = text;
     }
-    public override IEnumerator NotifyPrice () {
+    public virtual IEnumerator NotifyPrice () {
         if (!doing_notification) {
             doing_notification = true;
 
@@ -531,16 +531,16 @@ public class MenuVendingPushPay : ButtonCallback {
             yield return null;
         }
     }
-    public override void Notifications () {
+    public virtual void Notifications () {
 
     }
-    public override void ActivateNotification () {        primera_vez = false;        info.usuario.noti_vending_free = true;        FlurryUnityPlugin.LogEventWithParams ("Vending Machine Push Notification Accepted", "YES", "Action");        Destroy ( GameObject.Find("setNotificationVending" ) );        StartCoroutine (mainMenu.Back ());    }
-    public override void UnActivateNotification () {        primera_vez = false;        info.usuario.noti_vending_free = false;        FlurryUnityPlugin.LogEventWithParams ("Vending Machine Push Notification Accepted", "NO", "Action");        Destroy ( GameObject.Find("setNotificationVending" ) );        StartCoroutine (mainMenu.Back ());    }
+    public virtual void ActivateNotification () {        primera_vez = false;        info.usuario.noti_vending_free = true;        FlurryUnityPlugin.LogEventWithParams ("Vending Machine Push Notification Accepted", "YES", "Action");        Destroy ( GameObject.Find("setNotificationVending" ) );        StartCoroutine (mainMenu.Back ());    }
+    public virtual void UnActivateNotification () {        primera_vez = false;        info.usuario.noti_vending_free = false;        FlurryUnityPlugin.LogEventWithParams ("Vending Machine Push Notification Accepted", "NO", "Action");        Destroy ( GameObject.Find("setNotificationVending" ) );        StartCoroutine (mainMenu.Back ());    }
 
-    public override void cancelPurchase() { Object.Destroy(GameObject.Find("MoreCoinsNotificationPopup")); }
-    public override void AcceptMoreCoins () {        if (coin_item.priceLocale != string.Empty)             StartCoroutine( MakePurchase());        else {            Object.Destroy(GameObject.Find("MoreCoinsNotificationPopup"));            NotificationPopup new_popup = (Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;            new_popup.name = "NotificationPopup";            new_popup.ChangeHeader("n_header_attention", 1);            new_popup.AddButton("m_btext_accept",            buttonAcceptMoreCoins, 0, false);            new_popup.ChangeImage("n_illust_sad");            new_popup.AddTextLine("You need internet connection to buy.");            new_popup.AddTextLine("Connect to internet and try again.");            new_popup.RepositionNotification(false);        }    }
-    public override void buttonAcceptMoreCoins() {         Object.Destroy(GameObject.Find("NotificationPopup"));        cancelPurchase ();    }
-    public override IEnumerator MakePurchase() {            NotificationPopup new_popup = (NotificationPopup)GameObject.Find ("MoreCoinsNotificationPopup").GetComponent (typeof(NotificationPopup));            
+    public virtual void cancelPurchase() { Object.Destroy(GameObject.Find("MoreCoinsNotificationPopup")); }
+    public virtual void AcceptMoreCoins () {        if (coin_item.priceLocale != string.Empty)             StartCoroutine( MakePurchase());        else {            Object.Destroy(GameObject.Find("MoreCoinsNotificationPopup"));            NotificationPopup new_popup = (Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;            new_popup.name = "NotificationPopup";            new_popup.ChangeHeader("n_header_attention", 1);            new_popup.AddButton("m_btext_accept",            buttonAcceptMoreCoins, 0, false);            new_popup.ChangeImage("n_illust_sad");            new_popup.AddTextLine("You need internet connection to buy.");            new_popup.AddTextLine("Connect to internet and try again.");            new_popup.RepositionNotification(false);        }    }
+    public virtual void buttonAcceptMoreCoins() {         Object.Destroy(GameObject.Find("NotificationPopup"));        cancelPurchase ();    }
+    public virtual IEnumerator MakePurchase() {            NotificationPopup new_popup = (NotificationPopup)GameObject.Find ("MoreCoinsNotificationPopup").GetComponent (typeof(NotificationPopup));            
 
         StoreKitUnity.purchaseProduct(coin_item.productStoreId,1);
         if (StoreKitUnity.WaitingForPurchase ()) {

@@ -84,8 +84,8 @@ public class Tick : MonoBehaviour {
         yield return new WaitForSeconds(0.4f);
         if (pupm.Steamed() == true)
         {
-            lol will = ((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol)));
-            if (will.y > 0) yield break;
+            Creador will = ((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador)));
+            if (will.transform.position.y > 0) yield break;
             string name = "<Por Defecto>";
             if (transform) name = transform.name;
             if (colision.transform) colision.transform.parent = null;
@@ -103,23 +103,23 @@ public class Tick : MonoBehaviour {
             transform.FindChild("Salida 2").gameObject.SetActive(false);
             if (transform) transform.rigidbody.isKinematic = true;
             animacion.CambiarAnimacion(8,8);
-            if (!((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol))))
+            if (!((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador))))
 		        print("Error: No se encontró el GameObject creador de sí mismo!");
-		    else if (((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol))).nom != "Por Defecto"
+		    else if (((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador))).ObtenerNombre() != "Por Defecto"
 		    		&& transform.tag != "PlayerWater"
 		    		&& PlayerPrefs.GetInt("1PGuest", 0) == 0
 		    		&& PlayerPrefs.GetInt("2PGuest", 0) == 0
 		    		&& (PlayerPrefs.GetInt("Score", 0) != 0 || PlayerPrefs.GetInt("Score2", 0) != 0)
 		    		) {
-		        if (name.StartsWith(((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol))).nom))
+		        if (name.StartsWith(((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador))).ObtenerNombre()))
 		            print("Un jugador no puede atrapar sus propias burbujas!");
 		        else {
-		            GameObject owner = GameObject.Find(((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol))).nom);
+		            GameObject owner = GameObject.Find(((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador))).ObtenerNombre());
 		            if (!((GameObject)owner))
 		    		print("Error: El dueño de la burbuja fue descalificado!");
 		            else {
-		                Jugador jugador = ((Jugador) owner.GetComponent(typeof(Jugador)));
-		                if (!(jugador)) print("Error: Jugador no encontrado!");
+		                Jugador jugador = ((Jugador)(object) owner.GetComponent(typeof(Jugador)));
+		                if (jugador == null) print("Error: Jugador no encontrado!");
 		                else { 
 		                	jugador.puntos += 25; 
 		                	jugador.anadirpts = "+25"; 
@@ -131,9 +131,9 @@ public class Tick : MonoBehaviour {
 		    }
 		    else if (!(transform.tag != "Player" || (PlayerPrefs.GetInt("Score", 0) != 0 && IntegratedSpeech.Instance.Recognizing))) {
 	        	if(colision.gameObject.name.Contains("Derecha"))
-			       	GameObject.Find("speech").GetComponent<Speech>().AddScore(25, 2, GameObject.Find(((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol))).nom).name);
+			       	GameObject.Find("speech").GetComponent<Speech>().AddScore(25, 2, GameObject.Find(((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador))).ObtenerNombre()).name);
 			   	else
-			       	GameObject.Find("speech").GetComponent<Speech>().AddScore(25, 1, GameObject.Find(((lol)((GameObject)colision.gameObject).GetComponent(typeof(lol))).nom).name);
+			       	GameObject.Find("speech").GetComponent<Speech>().AddScore(25, 1, GameObject.Find(((Creador)((GameObject)colision.gameObject).GetComponent(typeof(Creador))).ObtenerNombre()).name);
 		    }
 		    
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-public enum ColoresFlippersLong{Blue,Red,Black};
 [Serializable]
 [ExecuteInEditMode]
  public class br : MonoBehaviour

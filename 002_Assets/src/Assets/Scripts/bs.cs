@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-public enum ColoresFlippersShort{Auto,Blue,Red,Black};
 [Serializable]
 [ExecuteInEditMode]
  public class bs : MonoBehaviour

@@ -57,7 +57,9 @@ public enum FirstVisit{
 	ReferalCodes = 17,
 	gratsFacebook = 18,
 	RememberFacebook = 19,
-	Photo = 20
+	Photo = 20,
+	InviteFriends = 21,
+	BuyCharms = 22
 }
 
 [Serializable]

@@ -138,19 +138,19 @@ public class EndCupFinalButtons : ButtonCallback
 		info.usuario.newCupRecord = 0;
 	}
 
-	public override void ContinueAfterPrice()
+	public virtual void ContinueAfterPrice()
 	{
 		Destroy(GameObject.Find("CupPrizePopup"));
 		click2(last_but_name);
 	}
 
-	public override IEnumerator PutMuebleInNotification(NotificationPopup new_popup, ShopItemInfo item_picked)
+	public virtual IEnumerator PutMuebleInNotification(NotificationPopup new_popup, ShopItemInfo item_picked)
 	{
 		new_popup.transform.localPosition = new Vector3(z: new_popup.transform.localPosition.z + 1000f, x: new_popup.transform.localPosition.x, y: new_popup.transform.localPosition.y);
 		yield return StartCoroutine_Auto(new_popup.ChangeMarketInfo(item_picked));
 	}
 
-	public override void click2(string but_name)
+	public virtual void click2(string but_name)
 	{
 		if (!info)
 		{
@@ -188,14 +188,14 @@ public class EndCupFinalButtons : ButtonCallback
 				}
 				if (flag)
 				{
-					botones.Boton(0, estado: true);
-					botones.Boton(2, estado: true);
+					botones.Boton(0, accion: true);
+					botones.Boton(2, accion: true);
 					info.usuario.last_cup_selected = num;
 					info.usuario.last_difficult_selected = i;
 				}
 				else
 				{
-					botones.Boton(2, estado: true);
+					botones.Boton(2, accion: true);
 					Vector3 localPosition = GameObject.Find("bt_main_menu").transform.localPosition;
 					localPosition.y = -4.4f;
 					GameObject.Find("bt_main_menu").transform.localPosition = localPosition;
@@ -203,8 +203,8 @@ public class EndCupFinalButtons : ButtonCallback
 				break;
 			}
 			default:
-				botones.Boton(1, estado: true);
-				botones.Boton(2, estado: true);
+				botones.Boton(1, accion: true);
+				botones.Boton(2, accion: true);
 				break;
 			}
 		}
@@ -240,7 +240,7 @@ public class EndCupFinalButtons : ButtonCallback
 		}
 	}
 
-	public override IEnumerator NotificationRateIt()
+	public virtual IEnumerator NotificationRateIt()
 	{
 		GameObject reminder_popup = GameObject.Find("ReminderPopup");
 		while ((bool)reminder_popup)
@@ -263,7 +263,7 @@ public class EndCupFinalButtons : ButtonCallback
 		new_popup.RepositionNotification(false);
 	}
 
-	public override IEnumerator NotificationUpgradeYellowFlower()
+	public virtual IEnumerator NotificationUpgradeYellowFlower()
 	{
 		reminder = true;
 		GameObject reminder_popup = GameObject.Find("ReminderPopup");
@@ -293,7 +293,7 @@ public class EndCupFinalButtons : ButtonCallback
 		new_popup.RepositionNotification(false);
 	}
 
-	public override IEnumerator NotificationPowerUps()
+	public virtual IEnumerator NotificationPowerUps()
 	{
 		GameObject reminder_popup = GameObject.Find("ReminderPopup");
 		while ((bool)reminder_popup)
@@ -320,7 +320,7 @@ public class EndCupFinalButtons : ButtonCallback
 		new_popup.RepositionNotification(false);
 	}
 
-	public override void RateIt()
+	public virtual void RateIt()
 	{
 		object game_url = LocalInfo.game_url;
 		if (!(game_url is string))
@@ -331,7 +331,7 @@ public class EndCupFinalButtons : ButtonCallback
 		CancelReminder();
 	}
 
-	public override IEnumerator AcceptReminder()
+	public virtual IEnumerator AcceptReminder()
 	{
 		if (info.usuario.coins >= item_display.value)
 		{
@@ -349,12 +349,12 @@ public class EndCupFinalButtons : ButtonCallback
 		StartCoroutine_Auto(new_popup.MakeBuyNotification(CancelPurchase, AcceptMoreCoins, info.shop_item_list[0], null, 1));
 	}
 
-	public override void CancelReminder()
+	public virtual void CancelReminder()
 	{
 		StartCoroutine_Auto(Exit());
 	}
 
-	public override IEnumerator Exit()
+	public virtual IEnumerator Exit()
 	{
 		Destroy(GameObject.Find("ReminderPopup"));
 		if (!(last_but_name == "bt_next_cup") && !(last_but_name == "bt_play_again"))
@@ -378,7 +378,7 @@ public class EndCupFinalButtons : ButtonCallback
 		}
 	}
 
-	public override void AcceptMoreCoins()
+	public virtual void AcceptMoreCoins()
 	{
 		item_display = info.shop_item_list[0];
 		if (item_display.priceLocale != string.Empty)
@@ -400,7 +400,7 @@ public class EndCupFinalButtons : ButtonCallback
 		notificationPopup.RepositionNotification(false);
 	}
 
-	public override IEnumerator MakePurchase()
+	public virtual IEnumerator MakePurchase()
 	{
 		if (!item_display.pay_in_money())
 		{
@@ -457,13 +457,13 @@ public class EndCupFinalButtons : ButtonCallback
 		}
 	}
 
-	public override IEnumerator CloseCoinsOffer()
+	public virtual IEnumerator CloseCoinsOffer()
 	{
 		Destroy(GameObject.Find("window"));
 		yield return new WaitForSeconds(0.33f);
 	}
 
-	public override void CancelPurchase()
+	public virtual void CancelPurchase()
 	{
 		Destroy(GameObject.Find("ReminderPopup"));
 		if (item_up_prod == 12)

@@ -53,7 +53,7 @@ public class MainMenuGoFleaMarket : ButtonCallback{
 		}
 	}
 	
-	public override IEnumerator FadeColor(){;
+	public virtual IEnumerator FadeColor(){;
 		bShouldDownload=0;
 		bool tenemosBodies=info.HasAllBodiesInLocal();
 		bool tenemosTrails=info.HasAllTrailsInLocal();
@@ -65,15 +65,15 @@ public class MainMenuGoFleaMarket : ButtonCallback{
 				bShouldDownload=-1;
 				NotificationPopup new_popup = ((GameObject)Instantiate(Resources.Load("Notification/NotificationPopup"))).GetComponent("NotificationPopup") as NotificationPopup;
 				new_popup.name = "ConfirmDownloadNotificationPopup";
-				new_popup.ChangeHeader("n_header_attention", false);
+				new_popup.ChangeHeader("n_header_attention", 0);
 				new_popup.ChangeHeaderImage(string.Empty);
 				new_popup.ChangeImage("n_illust_paquete");
 				new_popup.AddButton("m_btext_accept", delegate {
 					AcceptDownload();
-				}, false, false);
+				}, 0, false);
 				new_popup.AddButton("m_btext_store_nothanks", delegate {
 					DeclineDownload();
-				}, false, false);
+				}, 0, false);
 				
 				string text = TextManager.GetText("New content for the shop in Flea Town.");
 				if(string.IsNullOrEmpty(text))

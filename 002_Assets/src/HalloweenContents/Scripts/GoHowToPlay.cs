@@ -28,16 +28,16 @@ public class MainMenuGoHowToPlay : ButtonCallback{
 		}
 	}
 	
-	public override IEnumerator FadeColor(){
+	public virtual IEnumerator FadeColor(){
 		info.level_should_load="HowToPlay";
 		if(!info.IsSceneContentInLocal(info.level_should_load)){
 			if(info.tieneInternet(true)){
 				NotificationPopup new_popup = ((GameObject)Instantiate(Resources.Load("Notification/NotificationPopup"))).GetComponent("NotificationPopup") as NotificationPopup;
 				new_popup.name="NotificationPopup";
-				new_popup.ChangeHeader("n_header_attention",false);
+				new_popup.ChangeHeader("n_header_attention",0);
 				new_popup.ChangeImage("n_illust_paquete");
-				new_popup.AddButton("m_btext_accept",ApceptDownload,false,false);
-				new_popup.AddButton("home_ranking_but_cancel",CancelDownload,false,false);
+				new_popup.AddButton("m_btext_accept",ApceptDownload,0,false);
+				new_popup.AddButton("home_ranking_but_cancel",CancelDownload,0,false);
 				string text=TextManager.GetText("You need to download new content\nto access this option (#MB# MB)\nDo you want to continue?");
 				if(string.IsNullOrEmpty(text))
 					text="You need to download new content\nto access this option (#MB# MB)\nDo you want to continue?";
@@ -55,12 +55,12 @@ public class MainMenuGoHowToPlay : ButtonCallback{
 		yield break;
 	}
 	
-	public override void ApceptDownload(){
+	public virtual void ApceptDownload(){
 		GameObject.Destroy(GameObject.Find("NotificationPopup"));		
 		StartCoroutine(DownloadScene());
 	}
 	
-	public override IEnumerator DownloadScene(){
+	public virtual IEnumerator DownloadScene(){
 		info.level_should_load="HowToPlay";
 		info.setDestiniLoad(TiposPantallas.MenuPrincipalHowToPlay);
 		yield return StartCoroutine(info.loadingScreen("Blanco",string.Empty,false,false));
@@ -69,7 +69,7 @@ public class MainMenuGoHowToPlay : ButtonCallback{
 		yield break;
 	}
 	
-	public override void CancelDownload(){
+	public virtual void CancelDownload(){
 		GameObject.Destroy(GameObject.Find("NotificationPopup"));
 		waiting=false;
 	}

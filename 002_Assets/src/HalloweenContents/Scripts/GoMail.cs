@@ -38,11 +38,11 @@ public class MainMenuGoMail : ButtonCallback{
 		}else{
 			NotificationPopup noConnection_popup=((GameObject)Instantiate(Resources.Load("Notification/NotificationPopup"))).GetComponent("NotificationPopup") as NotificationPopup;
 			noConnection_popup.name="NotificationPopup";
-			noConnection_popup.ChangeHeader("n_header_attention",false);
+			noConnection_popup.ChangeHeader("n_header_attention",0);
 			noConnection_popup.ChangeImage("n_illust_sad");
 			noConnection_popup.AddButton("m_btext_accept",delegate{	
 				GameObject.Destroy(GameObject.Find("NotificationPopup"));
-			},false,false);
+			},0,false);
 			noConnection_popup.AddTextLine("You need to configure your email");
 			noConnection_popup.AddTextLine("in order to use this functionality");
 			noConnection_popup.RepositionNotification(false);				

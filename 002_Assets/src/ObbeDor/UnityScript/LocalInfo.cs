@@ -562,7 +562,7 @@ public partial class LocalInfo : MonoBehaviour
                     this.popup.name = "NotPermisionsNotificationPopup";
                     this.popup.ChangeHeader("n_header_attention", 1);
                     this.popup.ChangeImage("n_illust_atencion");
-                    this.popup.AddButton("m_btext_accept", this.self.dka, 0, false);
+                    this.popup.AddButton("m_btext_accept", this.self.CloseNotPermisionsNotification, 0, false);
                     this.popup.AddText("Please, activate permissions to access the camera\nin order to start downloading the image.");
                     this.popup.RepositionNotification(false);
                 }

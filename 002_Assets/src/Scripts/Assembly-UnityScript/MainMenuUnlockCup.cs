@@ -146,12 +146,12 @@ public class MainMenuUnlockCup : ButtonCallback
             .GetComponent(typeof(MainMenuCupSelect));
     }
 
-    public override void cancelPurchase()
+    public virtual void cancelPurchase()
     {
         Destroy(GameObject.Find("MoreCoinsNotificationPopup"));
     }
 
-    public override void AcceptMoreCoins()
+    public virtual void AcceptMoreCoins()
     {
         ShopItemInfo selected_item = ((NotificationPopup)GameObject
             .Find("MoreCoinsNotificationPopup")
@@ -182,7 +182,7 @@ public class MainMenuUnlockCup : ButtonCallback
         }
     }
 
-    public override System.Collections.IEnumerator MakePurchase()
+    public virtual System.Collections.IEnumerator MakePurchase()
     {
         NotificationPopup new_popup = (NotificationPopup)GameObject.Find("MoreCoinsNotificationPopup")
             .GetComponent(typeof(NotificationPopup));
@@ -220,7 +220,7 @@ public class MainMenuUnlockCup : ButtonCallback
         }
     }
 
-    public override System.Collections.IEnumerator CloseCoinsOffer()
+    public virtual System.Collections.IEnumerator CloseCoinsOffer()
     {
         Destroy(GameObject.Find("window"));
         yield return new WaitForSeconds(0.33f);

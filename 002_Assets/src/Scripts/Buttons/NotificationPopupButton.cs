@@ -31,7 +31,7 @@ public class NotificationPopupButton : ButtonCallback {
 		}
 	}
 	
-	public override void SonidoLocal (int sonido) {
+	public virtual void SonidoLocal (int sonido) {
 		info_sonido = sonido;
 	}
 }

@@ -1,4 +1,9 @@
 public partial class LocalInfo : UnityEngine.MonoBehaviour {
+    public bool logued_in_facebook;
+    public bool RememberInviteFacebook_mostrado;
+    public int num_amigosFB;
+    public int muebles_downloading;
+
     internal sealed partial class zv : Boo.Lang.GenericGenerator<UnityEngine.Coroutine> {
         [System.Serializable]
         internal sealed class zw : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator {

@@ -15,6 +15,12 @@ public class CustomInfo
 		productStoreId = String.Empty;
 	}
 
+	// The items that the player must have unlocked to hold this one
+	public virtual String[] ListOfItems()
+	{
+		return new String[] { id_name };
+	}
+
 	public virtual Boolean pay_in_money()
 	{
 		var payInMoney = true;

@@ -28,4 +28,10 @@ public class Mueble
 	{ 
 		priceLocale = String.Empty;
 	}
+
+	// premium: un codigo de una letra ("N", "C"...) o, en los muebles premium, el id del producto de la tienda con el que se pagan
+	public virtual Boolean isPremium()
+	{
+		return !String.IsNullOrEmpty(premium) && premium.Length > 1;
+	}
 }

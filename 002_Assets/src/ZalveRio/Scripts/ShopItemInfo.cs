@@ -12,6 +12,8 @@ public class ShopItemInfo
 	public String productStoreId;
 	public String priceLocale;
 	public ShopItemCategories category;
+	public String custom;
+	public Int32 texture_type;
 
 	public ShopItemInfo() 
 	{ 

@@ -106,6 +106,8 @@ public class Usuario
 	
 	public Int32 incoming_pendiente;
 	public Int32 bee_letters;
+	public Int32 amigosFacebook;
+	public Int32 charms;
 	public DateTime bee_letter_last_pick;
 
 	public String bee_letter_gift;
@@ -187,6 +189,32 @@ public class Usuario
 	public virtual Int32 HasAlreadyVisited(FirstVisit visit)
 	{
 		return (Int32)first_visits & (Int32)1 << (Int32)visit;
+	}
+	
+	// Records held: cups won in first place, or races with a best time
+	public virtual String GetCurrentRecord(Boolean cups)
+	{
+		var info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent(typeof(LocalInfo));
+		Int32 count = 0;
+		foreach (Cup cup in info.jetbee_cups)
+		{
+			if (cups && cup.best_pos == 1)
+				count++;
+			if (!cups)
+				foreach (Race race in cup.races)
+					if (race.best_time > 0)
+						count++;
+		}
+		return count.ToString();
+	}
+	
+	// Where an unlocked body, trail or special is kept: its index (-1 if it is not unlocked) and its list
+	public virtual Tuple<Int32, ArrayList> HasItem(String item)
+	{
+		foreach (ArrayList list in new ArrayList[] { custom_bodies_unlock, custom_trails_unlock, custom_special_unlock })
+			if (list != null && list.Contains(item))
+				return Tuple.Create(list.IndexOf(item), list);
+		return Tuple.Create(-1, (ArrayList)null);
 	}
 	
 	public virtual void SetVisited(FirstVisit visit)

@@ -7,6 +7,49 @@ using Boo.Lang.Runtime;
 
 public partial class LocalInfo:MonoBehaviour
 {
+	public Usuario user_backup = new Usuario();
+	public ArrayList muebles_inventario = new ArrayList();
+	public bool there_is_internet;
+	public bool checking_internet;
+	public bool infinite_mode;
+	public MissionClass mision_actual;
+	public string cheatCode = string.Empty;
+	public bool ach43;
+	public bool ach44;
+	public bool ach45;
+
+	public virtual void login()
+	{
+		UnityScript.Lang.Array peticiones = new UnityScript.Lang.Array();
+		peticiones.Push("getUser");
+		peticiones.Push("checkTimeIntegrity");
+		peticiones.Push("addSession");
+		peticiones.Push("getAmigos");
+		peticiones.Push("getRegalos");
+		peticiones.Push("getPetRegalos");
+		peticiones.Push("getUserCupRecords");
+		StartCoroutine_Auto(callWebService(peticiones, "User"));
+	}
+
+	public virtual bool UserHasMueble(int codmueble)
+	{
+		foreach (MuebleInv mueble in muebles_inventario)
+		{
+			if (mueble.mueble == codmueble)
+			{
+				return true;
+			}
+		}
+		foreach (MueblePos mueble in muebles_casa)
+		{
+			if (mueble.mueble == codmueble)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
 	public virtual  void checkAchievementsBestTime(Race RaceInfo)
 	{
 		if (!GameCenterSingleton.Instance.IsUserAuthenticated()) return;
@@ -349,7 +392,7 @@ public partial class LocalInfo:MonoBehaviour
 				Vector3 localScale = ((Component)new_popup).transform.FindChild("window/bt_tpl(Clone)/click").localScale;
 				localScale.x = localScale.x * 4;
 				((Component)new_popup).transform.FindChild("window/bt_tpl(Clone)/click").localScale = localScale;
-				this.MutantSetActiveRecursively(GameObject.Find("cheat_text_checking"), false);
+				LocalInfo.MutantSetActiveRecursively(GameObject.Find("cheat_text_checking"), false);
 				if (!(Input.acceleration.y <= 0.2f))
 				{
 					Vector3 eulerAngles = ((Component)new_popup).transform.eulerAngles;
@@ -369,7 +412,7 @@ public partial class LocalInfo:MonoBehaviour
 			new_popup.AddTextLine("Failed to connect to server");
 			new_popup.AddTextLine("Please try again.");
 			new_popup.RepositionNotification(false);
-			this.MutantSetActiveRecursively(GameObject.Find("cheat_text_checking"), false);
+			LocalInfo.MutantSetActiveRecursively(GameObject.Find("cheat_text_checking"), false);
 		}
 	}
 	
@@ -593,11 +636,11 @@ public partial class LocalInfo:MonoBehaviour
 		{
 			if (!(bool)((Component)main_menu.transform).transform.FindChild("mainmenu_beeoftheweek"))
 			{
-				GameObject bee_week_object = (GameObject)this.Instantiate(Resources.Load("MainMenu/mainmenu_beeoftheweek"));
+				GameObject bee_week_object = (GameObject)Instantiate(Resources.Load("MainMenu/mainmenu_beeoftheweek"));
 				bee_week_object.name = "mainmenu_beeoftheweek";
 				bee_week_object.transform.parent = ((Component)main_menu).transform;
 			}
-			this.MutantSetActiveRecursively(((Component)((Component)main_menu.transform).transform.FindChild("mainmenu_beeoftheweek")).gameObject, true);
+			LocalInfo.MutantSetActiveRecursively(((Component)((Component)main_menu.transform).transform.FindChild("mainmenu_beeoftheweek")).gameObject, true);
 		}
 	}
 	
@@ -609,7 +652,7 @@ public partial class LocalInfo:MonoBehaviour
 	public virtual  IEnumerator DoDownloadNeededBOTW()
 	{
 		DLCpendientes = 1;
-		GameObject loading_bar = (GameObject)this.Instantiate(Resources.Load("DulceHogar/Loading_bar"));
+		GameObject loading_bar = (GameObject)Instantiate(Resources.Load("DulceHogar/Loading_bar"));
 		Vector3 localPosition = loading_bar.transform.localPosition;
 		localPosition.z = -9.75f;
 		loading_bar.transform.localPosition = localPosition;

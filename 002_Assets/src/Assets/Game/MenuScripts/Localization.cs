@@ -5,7 +5,7 @@ public class Localization : MonoBehaviour {
 	public bool parrafo = false;
 	public bool mediaPagina = false;
 	
-	void Awake (){
+	public void Awake (){
 		LocalInfo info = (LocalInfo) FindObjectOfType(typeof(LocalInfo));
 		string text = null;
 		if (GetComponent(typeof(TextMesh))) {

@@ -9,6 +9,8 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public InfiniteRace[] jetbee_cups_InfMod = new InfiniteRace[0];
+
 	public virtual void UpdateUserRecords(Dictionary<string, object> records)
 	{
 		if (records.ContainsKey("racerecords"))
@@ -161,7 +163,7 @@ public partial class LocalInfo : MonoBehaviour
 
 	public virtual IEnumerator CobrarPendiente()
 	{
-		wk _wk = new wk(this);
+		ManageCobroPendienteInternalGenerator _wk = new ManageCobroPendienteInternalGenerator(this);
 
 		IEnumerator enumerator = _wk.GetEnumerator();
 		return enumerator;

@@ -56,7 +56,7 @@ public class homeOptionButton : ButtonCallback
 		mostrarBotones();
 	}
 
-	public override void ocultarInventario()
+	public virtual void ocultarInventario()
 	{
 		if (esconder)
 		{
@@ -88,7 +88,7 @@ public class homeOptionButton : ButtonCallback
 		}
 	}
 
-	public override void mostrarBotones()
+	public virtual void mostrarBotones()
 	{
 		if (!mostrar)
 		{
@@ -195,7 +195,7 @@ public class homeOptionButton : ButtonCallback
 		guardar();
 	}
 
-	public override void guardar()
+	public virtual void guardar()
 	{
 		UnityEngine.Transform transform = UnityEngine.GameObject.Find("Habitaciones").transform;
 		IEnumerator enumerator = transform.GetEnumerator();

@@ -54,7 +54,7 @@ public class MainMenuCinema : ButtonCallback {
 		}
 	}
 	
-	public override IEnumerator FadeColor()
+	public virtual IEnumerator FadeColor()
 	{
 		info.setDestiniLoad(TiposPantallas.MenuPrincipalCinema);
 		PreCacheVideos();
@@ -62,11 +62,11 @@ public class MainMenuCinema : ButtonCallback {
 		mainMenu.StartCoroutine(mainMenu.GoToMenu("Cinema"));
 	}
 	
-	public override void Accept(){
+	public virtual void Accept(){
 		Destroy(GameObject.Find("NotificationPopup"));
 	}
 	
-	public override void PreCacheVideos(){
+	public virtual void PreCacheVideos(){
 		FlurryUnityPlugin.AdMobCacheFullscreenAd(FlurryUnityPlugin.AdMobJetBeeZones["JetBeeCinema1.03"]);
 	}
 	

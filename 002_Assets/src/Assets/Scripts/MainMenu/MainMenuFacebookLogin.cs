@@ -22,7 +22,7 @@ public class MainMenuFacebookLogin : ButtonCallback{
 		StartCoroutine(do_click());
 	}
 
-	public override IEnumerator do_click(){
+	public virtual IEnumerator do_click(){
 		StartLoadingBar();
 		if(info.num_ejecuciones_date == 1 && !info.FirstButtonPressed){
 			FlurryUnityPlugin.LogEventWithParams("First button pressed", "Facebook", "button");
@@ -87,9 +87,9 @@ public class MainMenuFacebookLogin : ButtonCallback{
 				} else if (login_error){
 					NotificationPopup new_popupF = (Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
 					new_popupF.name = "FacebookFailNotificationPopup";
-					new_popupF.ChangeHeader("n_header_attention");
+					new_popupF.ChangeHeader("n_header_attention", 1);
 					new_popupF.ChangeImage("n_illust_sad");
-					new_popupF.AddButton("m_btext_accept", delegate{ Destroy(GameObject.Find("FacebookFailNotificationPopup"));;});
+					new_popupF.AddButton("m_btext_accept", delegate{ Destroy(GameObject.Find("FacebookFailNotificationPopup"));;}, 0, false);
 					new_popupF.AddTextLine("You need internet connection.");
 					new_popupF.AddTextLine("Connect to internet and try again.");
 					new_popupF.RepositionNotification(false);
@@ -102,7 +102,7 @@ public class MainMenuFacebookLogin : ButtonCallback{
 	
 	
 	// Cuando ha terminado de hacerse la transicion pasarle el mensaje a la siguiente pantalla para que haga su fadeIn
-	public override IEnumerator InitWithFade(){
+	public virtual IEnumerator InitWithFade(){
 
 		// le digo al siguiente escenario lo que tiene que hacer cuando se active
 		info.setDestiniLoad(TiposPantallas.MenuPrincipalFacebook); // Para que sepa que debemos cargar la escena despues de ver los ids de los usuarios
@@ -168,7 +168,7 @@ public class MainMenuFacebookLogin : ButtonCallback{
 		}
 	}
 
-	public override IEnumerator mostrarRegalo(){
+	public virtual IEnumerator mostrarRegalo(){
 		while(!info){
 			yield return null;
 		}
@@ -186,7 +186,7 @@ public class MainMenuFacebookLogin : ButtonCallback{
 		}
 	}
 
-	public override void StartLoadingBar(){
+	public virtual void StartLoadingBar(){
 		if(!loading_bar){
 			// Creamos el prefab de la LoadingBar
 			loading_bar = (GameObject)Instantiate((GameObject)Resources.Load("DulceHogar/Loading_bar", typeof(GameObject)));
@@ -234,7 +234,7 @@ public class MainMenuFacebookLogin : ButtonCallback{
 		}
 	}
 
-	public override void StopLoadingBar(){
+	public virtual void StopLoadingBar(){
 		if(loading_bar){
 			Destroy(loading_bar);
 		}

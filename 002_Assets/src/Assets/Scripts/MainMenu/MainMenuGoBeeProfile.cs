@@ -75,7 +75,7 @@ public class MainMenuGoBeeProfile : ButtonCallback{
 	
 	
 	// Método para el FadeOut de color, es llamado desde el boton
-	public override IEnumerator FadeColor(bool go_back){
+	public virtual IEnumerator FadeColor(bool go_back){
 
 		bool tenemosBodies = info.HasAllBodiesInLocal();
 		bool tenemosTrails = info.HasAllTrailsInLocal();
@@ -99,16 +99,16 @@ public class MainMenuGoBeeProfile : ButtonCallback{
 						bShouldDownload = -1;
 						NotificationPopup new_popup = (Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
 						new_popup.name = "ConfirmDownloadNotificationPopup";
-						new_popup.ChangeHeader("n_header_attention");
+						new_popup.ChangeHeader("n_header_attention", 1);
 						new_popup.ChangeHeaderImage("s_flea");
 						new_popup.ChangeImage("n_illust_paquete");
 						new_popup.AddButton("m_btext_accept", delegate{
 							Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
 							bShouldDownload = 1;
-						});
+						}, 0, false);
 						new_popup.AddButton("m_btext_store_nothanks", delegate{
 							 Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
-							bShouldDownload = 0;});
+							bShouldDownload = 0;}, 0, false);
 
 						// Intentamos traducir lo anterior, si falla lo traducimos en local
 						string textoSinTraducir = TextManager.GetText("New content for the shop in Flea Town.");

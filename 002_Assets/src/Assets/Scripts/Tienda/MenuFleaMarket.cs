@@ -843,27 +843,27 @@ public class MenuFleaMarket : MonoBehaviour
 				}
 				else if (press_object.transform.IsChildOf(((Component)this).transform) && (((UnityEngine.Object)press_object).name == "market_bt_purcharse_coin" || ((UnityEngine.Object)press_object).name == "market_bt_purcharse_money" || ((UnityEngine.Object)press_object).name == "market_bt_download"))
 				{
-					if (((Button)((Component)press_object).GetComponent(typeof(Button))).accion == "Restaurar" && (!info.usuario.hearts_infinite || !info.usuario.powerups_infinite))
+					if (((Button)((GameObject)press_object).GetComponent(typeof(Button))).accion == "Restaurar" && (!info.usuario.hearts_infinite || !info.usuario.powerups_infinite))
 					{
 						StoreKitUnity.restoreCompletedTransactions();
 					}
-					else if (((Button)((Component)press_object).GetComponent(typeof(Button))).accion != "Tapjoy")
+					else if (((Button)((GameObject)press_object).GetComponent(typeof(Button))).accion != "Tapjoy")
 					{
-						if (((Button)((Component)press_object).GetComponent(typeof(Button))).accion == "FB_like")
+						if (((Button)((GameObject)press_object).GetComponent(typeof(Button))).accion == "FB_like")
 						{
 							StartCoroutine(checkFacebbokLike(true));
 						}
-						else if (((Button)((Component)press_object).GetComponent(typeof(Button))).accion == "FB_post")
+						else if (((Button)((GameObject)press_object).GetComponent(typeof(Button))).accion == "FB_post")
 						{
 							StartCoroutine(postInFacebookWall());
 						}
-						else if (((Button)((Component)press_object).GetComponent(typeof(Button))).accion == "FB_connect")
+						else if (((Button)((GameObject)press_object).GetComponent(typeof(Button))).accion == "FB_connect")
 						{
 							StartCoroutine(FacebookLogin());
 						}
 						else if ((UnityEngine.Object)notification_market == (UnityEngine.Object)null)
 						{
-							StartCoroutine(ConfirmPurchase(UnityScript.Lang.UnityBuiltins.parseInt(((Button)((Component)press_object).GetComponent(typeof(Button))).accion)));
+							StartCoroutine(ConfirmPurchase(UnityScript.Lang.UnityBuiltins.parseInt(((Button)((GameObject)press_object).GetComponent(typeof(Button))).accion)));
 						}
 					}
 				}

@@ -7,6 +7,22 @@ using Debug = UnityEngine.Debug;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public bool popup_visible;
+	public int popups_mostrados;
+	public int limite_popups_mostrados;
+	public bool no_more_popups;
+	public bool notifi_infinite_hearts_free;
+	public bool notifi_infinite_powerups_free;
+	public bool grats_facebook;
+	public bool avance_notifi_regalo;
+	public int contador_reminder_buy_power_up;
+	public UnityScript.Lang.Array amigosFB = new UnityScript.Lang.Array();
+	public UnityScript.Lang.Array custom_trails_list = new UnityScript.Lang.Array();
+	public UnityScript.Lang.Array custom_specials_list = new UnityScript.Lang.Array();
+	public Hashtable request_FB = new Hashtable();
+	public RequestTokenResponse m_RequestTokenResponse;
+	public static string game_url = string.Empty;
+
 	public virtual void localSaveCustoms()
 	{
 		string json;
@@ -154,7 +170,7 @@ public partial class LocalInfo : MonoBehaviour
 	
 	public virtual IEnumerator RememberFacebook()
 	{
-		if(FacebookUnityPlugin.IsLoggedIn())
+		if(FacebookUnityPlugin.FacebookIsSessionValid())
 			yield break;
 		
 		while(popup_visible)
@@ -224,8 +240,8 @@ public partial class LocalInfo : MonoBehaviour
 	
 		if((popups_mostrados >= limite_popups_mostrados) || !no_more_popups)
 		{
-			if((FacebookUnityPlugin.GetAllFacebookFriends().Length > 5) &&
-			   (usuario.level > 10) && !usuario.VISITED.Has(FirstVisit.InviteFriends))
+			if((FacebookUnityPlugin.GetAllFacebookFriends().Count > 5) &&
+			   (usuario.level > 10) && !(usuario.HasAlreadyVisited(FirstVisit.InviteFriends) != 0))
 			{
 				
 				popups_mostrados++;
@@ -250,7 +266,7 @@ public partial class LocalInfo : MonoBehaviour
 				
 				new_popup.RepositionNotification();
 			
-				usuario.VISITED.Add(FirstVisit.InviteFriends);
+				usuario.SetVisited(FirstVisit.InviteFriends);
 			}
 		}
 	}
@@ -340,7 +356,7 @@ public partial class LocalInfo : MonoBehaviour
 	
 	public virtual IEnumerator ReminderInviteFacebookFriends()
 	{
-		if(!FacebookUnityPlugin.IsLoggedIn())
+		if(!FacebookUnityPlugin.FacebookIsSessionValid())
 			yield break;
 		
 		while(popup_visible)
@@ -403,7 +419,7 @@ public partial class LocalInfo : MonoBehaviour
 		
 		popup_visible = true;
 		
-		if(logued_in_facebook == false && !usuario.GetVisited(FirstVisit.FirstLoginFB))
+		if(logued_in_facebook == false && (usuario.HasAlreadyVisited(FirstVisit.RememberFacebook) == 0))
 		{
 			popup_visible = true;
 			
@@ -472,7 +488,7 @@ public partial class LocalInfo : MonoBehaviour
             if(!has_everything) break;
         }
 		
-        if((has_everything || usuario.charms >= 75) && !usuario.VISITED.Has(FirstVisit.BuyCharms))
+        if((has_everything || usuario.charms >= 75) && !(usuario.HasAlreadyVisited(FirstVisit.BuyCharms) != 0))
         {
 			popups_mostrados++;
 			
@@ -496,7 +512,7 @@ public partial class LocalInfo : MonoBehaviour
 			new_popup.RepositionNotification();
 			
           
-            usuario.VISITED.Add(FirstVisit.BuyCharms);
+            usuario.SetVisited(FirstVisit.BuyCharms);
         }
 	}
 	
@@ -550,7 +566,7 @@ public partial class LocalInfo : MonoBehaviour
 				new_popup.AddTextLine("The user Mary received you");
 				new_popup.AddTextLine("with this special gift");
 				
-				usuario.custom_specials_list.Add("iril_body_corazon");
+				usuario.custom_special_unlock.Add("iril_body_corazon");
 				new_popup.RepositionNotification();
 			
 			}
@@ -605,7 +621,7 @@ public partial class LocalInfo : MonoBehaviour
 				new_popup.AddTextLine("with this special gift");
 				
 
-				usuario.custom_specials_list.Add("iril_special_powerup");
+				usuario.custom_special_unlock.Add("iril_special_powerup");
 				new_popup.RepositionNotification();
 				
 			}
@@ -859,7 +875,7 @@ public partial class LocalInfo : MonoBehaviour
 			yield break;
 		popup_visible = true;
 		
-		if(popups_mostrados < limite_popups_mostrados && !usuario.VISITED.Has(FirstVisit.ReferalCodes))
+		if(popups_mostrados < limite_popups_mostrados && !(usuario.HasAlreadyVisited(FirstVisit.ReferalCodes) != 0))
 			yield break;
 	
 		popups_mostrados++;
@@ -887,6 +903,12 @@ public partial class LocalInfo : MonoBehaviour
 	}
 	
 	public virtual void AceptarReferalCodes()
+	{
+		Destroy(GameObject.Find("NotifiReferalCodesNotificationPopup"));
+		popup_visible = false;
+	}
+
+	public virtual void CancelarReferalCodes()
 	{
 		Destroy(GameObject.Find("NotifiReferalCodesNotificationPopup"));
 		popup_visible = false;

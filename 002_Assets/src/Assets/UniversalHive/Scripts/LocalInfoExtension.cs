@@ -5,6 +5,26 @@ using System.Collections.Generic;
 using System.Linq;
 
 public partial class LocalInfo : MonoBehaviour {
+	public Usuario usuario = new Usuario();
+	public int version;
+	public int versionMuebles;
+	public int versionAssets;
+	public int versionNiveles;
+	public bool have_new_version;
+	public int num_ejecuciones = -1;
+	public int num_ejecuciones_date = -1;
+	public bool flag_changed;
+	public Paises paises;
+	public PremioPuntuacionCasa[] premios_casa = new PremioPuntuacionCasa[0];
+	public bool premioDailyScore;
+	public int dias_consecutivos_weekly_bonus;
+	public DateTime last_date_weekly_bonus;
+	public DateTime last_date_cinema;
+	public int intentos_cinema;
+	public bool FirstIAP;
+	public bool SecondIAP;
+	public int posibilidad_nueva_letra;
+
 
 	public virtual void loadUser(Dictionary<string,object> json, bool save)
 	{

@@ -429,8 +429,8 @@ public class PowerUpManager : MonoBehaviour
 	private void NewShootSpiderweb(string direccion)
 	{
 		GameObject web = (GameObject) Instantiate(flying_web, new Vector3(transform.position.x, transform.position.y, -0.5f), Quaternion.identity);
-		bx creador = web.AddComponent("Creador") as bx;
-		creador.Creador(gameObject.name);
+		Creador creador = web.AddComponent("Creador") as Creador;
+		creador.AsignarNombre(gameObject.name);
 		PowerUpTela tela = web.AddComponent("PowerUpTela") as PowerUpTela;
 		web.collider.isTrigger = true;
 		web.layer = 8;
@@ -459,8 +459,8 @@ public class PowerUpManager : MonoBehaviour
 		fly.name = "Fly";
 		fly.layer = 14;
 		fly.transform.parent = pool_obj;
-		bx creador = fly.AddComponent("Creador") as bx;
-		creador.Creador(gameObject.name);
+		Creador creador = fly.AddComponent("Creador") as Creador;
+		creador.AsignarNombre(gameObject.name);
 	}
 
 	public virtual void ShootFirefly()
@@ -473,8 +473,8 @@ public class PowerUpManager : MonoBehaviour
 			conexion.enviar(peticion);
 		}
 		GameObject firefly = (GameObject) Instantiate(superLuciernaga, new Vector3(transform.position.x, transform.position.y - 0.5f, -0.5f), Quaternion.identity);
-		bx creador = firefly.AddComponent("Creador") as bx;
-		creador.Creador(gameObject.name);
+		Creador creador = firefly.AddComponent("Creador") as Creador;
+		creador.AsignarNombre(gameObject.name);
 		firefly.transform.parent = pool_obj;
 		Firefly firefly_script = firefly.GetComponent("Firefly") as Firefly;
 		firefly_script.AddAliveTime(10f);
@@ -494,8 +494,8 @@ public class PowerUpManager : MonoBehaviour
 			conexion.enviar(peticion);
 		}
 		GameObject fly = (GameObject) Instantiate(mosca_roja, new Vector3(transform.position.x, transform.position.y - 0.5f, -0.5f), Quaternion.identity);
-		bx creador = fly.AddComponent("Creador") as bx;
-		creador.Creador(gameObject.name);
+		Creador creador = fly.AddComponent("Creador") as Creador;
+		creador.AsignarNombre(gameObject.name);
 		fly.layer = 14;
 		fly.transform.parent = pool_obj;
 	}
@@ -510,8 +510,8 @@ public class PowerUpManager : MonoBehaviour
 			conexion.enviar(peticion);
 		}
 		GameObject fly = (GameObject) Instantiate(mosca_azul, new Vector3(transform.position.x, transform.position.y - 0.5f, -0.5f), Quaternion.identity);
-		bx creador = fly.AddComponent("Creador") as bx;
-		creador.Creador(gameObject.name);
+		Creador creador = fly.AddComponent("Creador") as Creador;
+		creador.AsignarNombre(gameObject.name);
 		fly.layer = 14;
 		fly.transform.parent = pool_obj;
 	}
@@ -549,8 +549,8 @@ public class PowerUpManager : MonoBehaviour
 		tick.name = "Tick";
 		tick.layer = 8;
 		tick.transform.parent = pool_obj;
-		bx creador = tick.AddComponent("Creador") as bx;
-		creador.Creador(gameObject.name);
+		Creador creador = tick.AddComponent("Creador") as Creador;
+		creador.AsignarNombre(gameObject.name);
 		if (player)
 		{
 			tick.audio.Play();
@@ -672,8 +672,8 @@ public class PowerUpManager : MonoBehaviour
 		stone.name = "Stone";
 		stone.layer = 8;
 		stone.transform.parent = pool_obj;
-		bx creador = (bx) stone.AddComponent(typeof(bx));
-		creador.Creador(gameObject.name);
+		Creador creador = (Creador) stone.AddComponent(typeof(Creador));
+		creador.AsignarNombre(gameObject.name);
 	}
 
 	public virtual bool HasCake()
@@ -1106,7 +1106,7 @@ public class PowerUpManager : MonoBehaviour
 								{
 									if (!HasGhost())
 									{
-										string quien = !colision.gameObject.GetComponent("Creador") ? string.Empty : ((bx)colision.gameObject.GetComponent("Creador")).ObtenerNombre();
+										string quien = !colision.gameObject.GetComponent("Creador") ? string.Empty : ((Creador)colision.gameObject.GetComponent("Creador")).ObtenerNombre();
 										if (quien == string.Empty)
 										{
 											Vector3 reaction = colision.transform.position - transform.position;
@@ -1156,7 +1156,7 @@ public class PowerUpManager : MonoBehaviour
 				{
 					if (!conexion || (conexion && !player.esRival))
 					{
-						bx creador = (bx) colision.gameObject.GetComponent(typeof(bx));
+						Creador creador = (Creador) colision.gameObject.GetComponent(typeof(Creador));
 						bool nombre = gameObject.CompareTag("Rival") && creador && creador.ObtenerNombre() == "Player";
 						AddImpact((colision.gameObject.transform.position - transform.position) * 2.0f, colision.gameObject, nombre);
 						ActivateSpiderweb();
@@ -1201,6 +1201,17 @@ public class PowerUpManager : MonoBehaviour
 				}
 			}
 		}
+	}
+
+	// El jugador tiene el sonido silenciado (Player.Mute)
+	public virtual bool HasMuteItem()
+	{
+		return player && !player.reproducirSonidos;
+	}
+
+	public virtual bool Steamed()
+	{
+		return HasBubble();
 	}
 
 	public virtual bool IsImpacted()

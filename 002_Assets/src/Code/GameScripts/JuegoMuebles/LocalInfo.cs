@@ -6,6 +6,10 @@ using System.Collections.Generic;
 
 public partial class LocalInfo : UnityEngine.MonoBehaviour
 {
+    public ArrayList muebles_casa = new ArrayList();
+    public Hashtable paredes = new Hashtable();
+    public Hashtable muebles_categorias = new Hashtable();
+
     public virtual void localSaveMueblesPos()
     {
         string str = null;

@@ -5,6 +5,9 @@ using UnityEngine;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public bool loading_mueblesDB;
+	public DateTime last_muebles_shop_update;
+
 	public virtual UnityScript.Lang.Array getItemCoinNeeded()
 	{
 		UnityScript.Lang.Array array;

@@ -6,6 +6,18 @@ using MiniJSON;
 using System;
 public partial class LocalInfo : MonoBehaviour
 {
+    public Cup[] jetbee_cups = new Cup[0];
+    public UnityScript.Lang.Array pisos = new UnityScript.Lang.Array();
+    public BeeCupInfo[] current_cup = new BeeCupInfo[0];
+    public int end_of_cup = -1;
+    public bool bComingFromCup;
+    public bool bOpenInfiniteMenu;
+    public bool bOpenWelcomeMenu;
+    public bool FirstButtonPressed;
+    public bool mostrarNotifyCarreraEmpezada;
+    public bool tutorialCompletado;
+    public int numdificulties = 3;
+
     public virtual IEnumerator callWebService (UnityScript.Lang.Array peticiones, String accion) // Función donde enviamos un array de peticiones y la aplicación se encarga de actualizar los datos globales una vez las obtenga //
     {
         String peticion = crearPeticion(peticiones); // Creamos una sola petición con todas las peticiones llamadas

@@ -39,7 +39,7 @@ public class Stone : MonoBehaviour
 	public virtual void OnCollisionEnter(Collision colision)
 	{
 		
-		string creator = GetComponent("Creador") ? (GetComponent("Creador") as BreakableDownUpper).ObtenerNombre() : "";
+		string creator = GetComponent("Creador") ? (GetComponent("Creador") as Creador).ObtenerNombre() : "";
 		
 		GameObject  destructo = null;
 		PowerUpManager combo_honey = null;

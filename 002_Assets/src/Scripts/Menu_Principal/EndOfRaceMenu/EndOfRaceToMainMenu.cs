@@ -37,7 +37,7 @@ public class EndOfRaceToMainMenu : ButtonCallback
                 else
                 {
                     info.usuario.last_race_selected += 1;
-                    if ((info.usuario.last_race_selected >= Extensions.get_length((Array)info.jetbee_cups[info.usuario.last_cup_selected].races)))
+                    if ((info.usuario.last_race_selected >= Extensions.get_length((System.Array)info.jetbee_cups[info.usuario.last_cup_selected].races)))
                     {
                         info.end_of_cup = info.usuario.last_cup_selected;
                         info.usuario.last_race_selected = 0;
@@ -56,7 +56,7 @@ public class EndOfRaceToMainMenu : ButtonCallback
         }
     }
 
-    public override IEnumerator FinCarrera()
+    public virtual IEnumerator FinCarrera()
     {
         ((AudioSource)(((AudioSource)(UnityEngine.Camera.main.GetComponent(typeof(AudioSource))))).audio).mute = true;
         Destroy(GameObject.Find("RankingRace"));
@@ -67,7 +67,7 @@ public class EndOfRaceToMainMenu : ButtonCallback
         yield return StartCoroutine(info.loadingScreen("Blanco", string.Empty, false, false));
     }
 
-    public override IEnumerator EntregaPremios()
+    public virtual IEnumerator EntregaPremios()
     {
         yield return StartCoroutine(info.loadingScreen("Blanco", string.Empty));
         Destroy(GameObject.Find("RankingRace"));

@@ -7,6 +7,17 @@ using Array = UnityScript.Lang.Array;
 
 public partial class LocalInfo : MonoBehaviour 
 {
+	public ShopItemInfo[] shop_item_list = new ShopItemInfo[0];
+	public int[] shop_express_item_list = new int[0];
+	public Bloqueo[] bloqueo_nivel = new Bloqueo[0];
+	public string[] difficultyString = new string[3];
+	public string url_game_server = string.Empty;
+	public int port_game_server;
+	public bool is_never_sleep;
+	public int cd_lluvia_monedas;
+	public int contador_objetivo_mision;
+	public string obbpath = string.Empty;
+
 	public virtual bool HasAllCupsInfModInLocal()
 	{
 		bool load_all = true;

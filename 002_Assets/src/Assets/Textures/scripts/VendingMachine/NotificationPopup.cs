@@ -84,7 +84,7 @@ public class NotificationPopup : MonoBehaviour
 		CleanButtons();
 		((NotificationBoxComposer)transform.FindChild("window/new_notification_box").GetComponent(typeof(NotificationBoxComposer))).SetBoxSize(7.15f, 10f);
 	}
-	public virtual void  ChangeHeader(string new_header, int type)
+	public virtual void  ChangeHeader(string new_header, int type = 1)
 	{
 		current_header = new_header;
 		Color header_color = new Color();
@@ -144,6 +144,24 @@ public class NotificationPopup : MonoBehaviour
 		{
 			LocalInfo.MutantSetActiveRecursively(img_elem, false);
 		}
+	}
+	// La imagen alterna entre las dos cada interval segundos mientras la notificacion exista
+	public virtual void  AddChangingImage(string first_img, string second_img, float interval)
+	{
+		StartCoroutine(ChangingImage(first_img, second_img, interval));
+	}
+	public virtual IEnumerator  ChangingImage(string first_img, string second_img, float interval)
+	{
+		for (int i = 0; ; i++)
+		{
+			ChangeImage(i % 2 == 0 ? first_img : second_img);
+			yield return new WaitForSeconds(interval);
+		}
+	}
+	// Muestra u oculta la barra de informacion con el aviso de descarga
+	public virtual void  ToggleDownloadProgressBar()
+	{
+		ChangeInfoBar(infobar_text == string.Empty ? "Downloading" : string.Empty);
 	}
 	public virtual void  ChangeHeaderImage(string new_img)
 	{
@@ -465,7 +483,7 @@ public class NotificationPopup : MonoBehaviour
 			LocalInfo.MutantSetActiveRecursively(infobar_elem, false);
 		}
 	}
-	public virtual void  RepositionNotification(bool buttonsHorizontalOrientation)
+	public virtual void  RepositionNotification(bool buttonsHorizontalOrientation = false)
 	{
 		transform.parent = Camera.mainCamera.transform;
 		transform.localPosition = Vector3.zero;
@@ -614,7 +632,12 @@ public class NotificationPopup : MonoBehaviour
 		level_info_elem.transform.position = img_elem.transform.position;
 		level_info_elem.transform.position = new Vector3(level_info_elem.transform.position.x - 1.8f, level_info_elem.transform.position.y, level_info_elem.transform.position.z);
 	}
-	public virtual GameObject  AddButton(string new_button_id, System.Action callback, int bg_id, bool bigButton)
+	public virtual GameObject  AddButton(string new_button_id, System.Action callback, int bg_id = 0, bool bigButton = false)
+	{
+		return AddButton(new_button_id, (System.Delegate)callback, bg_id, bigButton);
+	}
+	// callback: una funcion sin parametros (System.Action, CompilerGenerated.acf...)
+	public virtual GameObject  AddButton(string new_button_id, System.Delegate callback, int bg_id, bool bigButton)
 	{
 		GameObject new_button = !bigButton ? (GameObject)Instantiate(button_tpl) : (GameObject)Instantiate(button_big_tpl);
 		LocalInfo.MutantSetActiveRecursively(new_button, true);
@@ -755,6 +778,15 @@ public class NotificationPopup : MonoBehaviour
 		}
 		((TextMesh)new_text_el.GetComponent("TextMesh")).text = new_text_line;
 		current_text.Push(new_text_el);
+	}
+	// Linea de texto seguida de un valor (precio...) con el numero de cifras indicado
+	public virtual void  AddTextLine2(string new_text_line, int value, int digits)
+	{
+		if (!string.IsNullOrEmpty(TextManager.GetText(new_text_line)))
+		{
+			new_text_line = TextManager.GetText(new_text_line);
+		}
+		AddTextLine(new_text_line + value.ToString("D" + digits));
 	}
 	public virtual void  CleanTextLines()
 	{

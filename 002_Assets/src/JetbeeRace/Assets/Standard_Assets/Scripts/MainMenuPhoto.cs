@@ -62,7 +62,7 @@ public class MainMenuPhoto : ButtonCallback
 		}
 	}
 	
-	public override IEnumerator FadeColor(){
+	public virtual IEnumerator FadeColor(){
 		info.level_should_load = "TakePhoto";
 		info.setDestiniLoad(TiposPantallas.MenuPrincipalPhoto);
 		yield return StartCoroutine(info.loadingScreen("Blanco", string.Empty, false, false));

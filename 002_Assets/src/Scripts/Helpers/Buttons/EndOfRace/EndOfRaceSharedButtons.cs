@@ -91,7 +91,7 @@ public class EndOfRaceToRanking : ButtonCallback
         }
     }
 
-    public override IEnumerator FinCarrera() {
+    public virtual IEnumerator FinCarrera() {
         this.info.publishAction("earn", "bunch_of_coins");
         info.GuardarUsuario();
         ((AudioSource)Camera.main.GetComponent(typeof(AudioSource))).audio.mute = true;
@@ -129,7 +129,7 @@ public class EndOfRaceToRanking : ButtonCallback
         }
     }
 
-    public override void ContinueToNext() {
+    public virtual void ContinueToNext() {
         Destroy(GameObject.Find("RacePrizePopup"));
         if ((bool)this.multi_conexion)
             ((Camara)Camera.main.GetComponent(typeof(Camara))).maxTime = ((Camara)Camera.main.GetComponent(typeof(Camara))).maxTime + this.multi_conexion.TE_end_social;
@@ -138,7 +138,7 @@ public class EndOfRaceToRanking : ButtonCallback
     }
 
 
-    public override void ContinueToGlobal() {
+    public virtual void ContinueToGlobal() {
         if ((bool)this.multi_conexion) {
             if (this.multi_conexion.typeGame == "VIP")
                 ((Camara)Camera.main.GetComponent(typeof(Camara))).maxTime =
@@ -157,19 +157,19 @@ public class EndOfRaceToRanking : ButtonCallback
         info = (LocalInfo)FindObjectOfType(typeof(LocalInfo));
     }
 
-    public override IEnumerator ShowMuebleNotification(ShopItemInfo item_picked) {
+    public virtual IEnumerator ShowMuebleNotification(ShopItemInfo item_picked) {
         NotificationPopup popup = (NotificationPopup)((GameObject)Instantiate(
             (GameObject)Resources.Load("Notification/NotificationPopup"))).
                                 GetComponent(typeof(NotificationPopup));
         popup.gameObject.name = "RacePrizePopup";
 
-        popup.ChangeHeader("n_header_tadaaa");
+        popup.ChangeHeader("n_header_tadaaa", 1);
         popup.ChangeImage("v_notification_box");
         popup.AddTextLine("You got a reward by being");
         popup.AddTextLine("first in the race!");
         popup.AddButton("m_btext_accept", () => {
             this.ContinueToNext();
-        });
+        }, 0, false);
         float originalZ = popup.transform.localPosition.z, distanceWithMenu = 1000;
         Vector3 menuOut = popup.transform.localPosition;
         menuOut.z = originalZ + distanceWithMenu;

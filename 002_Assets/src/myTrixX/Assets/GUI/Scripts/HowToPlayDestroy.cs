@@ -28,7 +28,7 @@ public class HowToPlayDestroy : ButtonCallback
         info.ReproducirSonido(2);
     }
 
-    public override System.Collections.IEnumerator SalirHTP()
+    public virtual System.Collections.IEnumerator SalirHTP()
     {
         yield return StartCoroutine(info.loadingScreen("Blanco", string.Empty));
         GameObject obj2 = ((Transform)Camera.main.transform.FindChild("PlayerItemsDisplay")).gameObject;

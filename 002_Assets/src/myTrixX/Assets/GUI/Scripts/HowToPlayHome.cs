@@ -22,7 +22,7 @@ public class HowToPlayHome : ButtonCallback
         }
     }
 
-    public override System.Collections.IEnumerator ReturnToMainHome()
+    public virtual System.Collections.IEnumerator ReturnToMainHome()
     {
         LocalInfo info = (LocalInfo)FindObjectOfType(typeof(LocalInfo));
 

@@ -14,7 +14,7 @@ public class homeExitButton : ButtonCallback {
 		info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent("LocalInfo");
 	}
 
-	public override void Great() {
+	public virtual void Great() {
 		CargaInicial ci = (CargaInicial)Camera.main.GetComponent("CargaInicial");
 		ci.puntuacion_casa = 1;
 		SendPoints();
@@ -23,7 +23,7 @@ public class homeExitButton : ButtonCallback {
 		click();
 	}
 
-	public override void NotBad() {
+	public virtual void NotBad() {
 		CargaInicial ci = (CargaInicial)Camera.main.GetComponent("CargaInicial");
 		ci.puntuacion_casa = 0;
 		SendPoints();
@@ -32,7 +32,7 @@ public class homeExitButton : ButtonCallback {
 		click();
 	}
 
-	public override void Horrible() {
+	public virtual void Horrible() {
 		CargaInicial ci = (CargaInicial)Camera.main.GetComponent("CargaInicial");
 		ci.puntuacion_casa = -1;
 		SendPoints();
@@ -41,7 +41,7 @@ public class homeExitButton : ButtonCallback {
 		click();
 	}
 
-	public override void SendPoints() {
+	public virtual void SendPoints() {
 		UnityScript.Lang.Array	ret = new UnityScript.Lang.Array();
 		ret.Push("setDailyScore");
 		StartCoroutine_Auto(info.callWebService(ret, string.Empty));
@@ -85,7 +85,7 @@ public class homeExitButton : ButtonCallback {
 		}
 	}
 
-	public override IEnumerator ReturnToMainHome() {
+	public virtual IEnumerator ReturnToMainHome() {
 		bool return_from_market = GameObject.Find("mainmenu_homemarket") != null;
 
 		if(!return_from_market) {
@@ -133,7 +133,7 @@ public class homeExitButton : ButtonCallback {
 			StartCoroutine_Auto( ((MenuPrincipalHome)menuHome.GetComponent(typeof(MenuPrincipalHome))).AbrirMenu(MenuCasa.ranking));
 	}
 
-	public override IEnumerator ReturnToMainMenu() {
+	public virtual IEnumerator ReturnToMainMenu() {
 		if(!this.fade) {
 			this.fade = true;
 			if(GameObject.Find("MenuPrincipalHome/NextGift")) {
@@ -157,7 +157,7 @@ public class homeExitButton : ButtonCallback {
 		}
 	}
 
-	public override void LimpiezaItems() {
+	public virtual void LimpiezaItems() {
 		GameObject[] diamantes = GameObject.FindGameObjectsWithTag("Diamante");
 		foreach(GameObject diamante in diamantes)
 			Destroy(diamante);

@@ -10,6 +10,32 @@ using System.Reflection;
 
 public partial class LocalInfo : MonoBehaviour
 {
+	public AssetBundle last_cached_trail_asset;
+	public Hashtable cached_trail_assets = new Hashtable();
+	public string user_trail_asset_cached = string.Empty;
+	public string requesting_trailasset = string.Empty;
+	public string[] imgString = new string[2];
+	public bool dolwnloadingWallpaper;
+	public ArrayList downloadedWallpapers = new ArrayList();
+
+	public static void MutantSetActiveRecursively(GameObject obj, bool value)
+	{
+		obj.SetActiveRecursively(value);
+	}
+
+	public static void MutantCorrectAspectRatioChildren(Transform ob, float width)
+	{
+		if (ob)
+		{
+			float old_scale = ob.localScale.x;
+			ob.localScale = new Vector3(width, ob.localScale.y, ob.localScale.z);
+			foreach (Transform child in ob)
+			{
+				child.localScale = new Vector3(child.localScale.x / (ob.localScale.x / old_scale), child.localScale.y, child.localScale.z);
+			}
+		}
+	}
+
 	public IEnumerator CreateBodiesAndTrailsResourcesFromAssetBundles()
 	{
 		imgString[0] = "p_custombee_thumb";

@@ -25,7 +25,7 @@ public class MenuHomeGoToShop : ButtonCallback
 		StartCoroutine(FadeToShop());
 	}
 	
-	public override IEnumerator FadeToShop (  )
+	public virtual IEnumerator FadeToShop (  )
 	{
 		yield return StartCoroutine(info.FillMueblesShop(false));
 		bShouldDownload = 0;

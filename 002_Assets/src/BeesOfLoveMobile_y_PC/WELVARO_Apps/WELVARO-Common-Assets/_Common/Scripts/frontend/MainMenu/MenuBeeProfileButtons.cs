@@ -27,7 +27,7 @@ public class MenuBeeProfileButtons : ButtonCallback
 		ShowAndWaitInput ();
 	}
 	
-	override public void ShowAndWaitInput()
+	virtual public void ShowAndWaitInput()
 	{
 		MainMenuBeeProfile mmProfile =  (MainMenuBeeProfile) mainMenu.transform.FindChild("mainmenu_beeprofile").GetComponent(typeof(MainMenuBeeProfile));
 
@@ -142,7 +142,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		StartCoroutine(do_click());
 	}
 
-	override public IEnumerator do_click()
+	virtual public IEnumerator do_click()
 	{
 		if(!beeselect) beeselect = (MainMenuBeeSelect) GameObject.Find("mainmenu_beeselect").GetComponent(typeof(MainMenuBeeSelect));
 
@@ -201,7 +201,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		}
 	}
 
-	override public void CancelPurchase()
+	virtual public void CancelPurchase()
 	{
 		Destroy(GameObject.Find("CustomBuyNotificationPopup"));
 		
@@ -209,14 +209,14 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		if(playeritemsdisplay) playeritemsdisplay.bForceShowCoins = false;
 	}
 
-	override public void AcceptCustom()
+	virtual public void AcceptCustom()
 	{
 		Destroy(GameObject.Find("CustomBuyNotificationPopup").transform.FindChild("window").gameObject);
 
 		StartCoroutine(DoPurchaseCustom());
 	}
 
-	override public IEnumerator DoPurchaseCustom()
+	virtual public IEnumerator DoPurchaseCustom()
 	{
 		ShopItemInfo item = custom_item; //de momento solo los customos. No me voy a complicar la vida para meter las otras cosas en el mismo script.
 		
@@ -261,7 +261,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		}
 	}
 
-	override public void CancelMoreCoins()
+	virtual public void CancelMoreCoins()
 	{
 		Destroy(GameObject.Find("MoreCoinsNotificationPopup"));
 
@@ -269,7 +269,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		if(playeritemsdisplay) playeritemsdisplay.bForceShowCoins = false;
 	}
 
-	override public void AcceptMoreCoins()
+	virtual public void AcceptMoreCoins()
 	{
 		coin_item =  ((NotificationPopup) GameObject.Find("MoreCoinsNotificationPopup").GetComponent(typeof(NotificationPopup))).selected_item;
 
@@ -295,7 +295,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		}
 	}
 
-	override public IEnumerator MakePurchase ()
+	virtual public IEnumerator MakePurchase ()
 	{
 		NotificationPopup new_popup = (NotificationPopup)GameObject.Find("MoreCoinsNotificationPopup").GetComponent(typeof(NotificationPopup));
 
@@ -336,7 +336,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		}
 	}
 
-	override public IEnumerator ReopenCustomBuy ()
+	virtual public IEnumerator ReopenCustomBuy ()
 	{
 		NotificationPopup new_popup = (NotificationPopup)GameObject.Find("MoreCoinsNotificationPopup").GetComponent(typeof(NotificationPopup));
 		while(new_popup) yield return null;
@@ -351,7 +351,7 @@ public class MenuBeeSelectBuyButton : ButtonCallback
 		notification.transform.localPosition = new Vector3(start_pos2,notification.transform.localPosition.y,notification.transform.localPosition.z);
 	}
 
-	override public IEnumerator CloseCoinsOffer ()
+	virtual public IEnumerator CloseCoinsOffer ()
 	{
 		Destroy(GameObject.Find("window"));
 

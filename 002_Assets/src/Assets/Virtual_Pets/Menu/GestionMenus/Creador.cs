@@ -2,11 +2,11 @@ using UnityEngine;
 using System;
 
 [Serializable]
-public class CamaraCreador : MonoBehaviour {
+public class Creador : MonoBehaviour {
 	
 	private string creador;
 	
-	public void Creador(string nombre){
+	public void AsignarNombre(string nombre){
 		creador=nombre;
 	}
 	public string ObtenerNombre(){

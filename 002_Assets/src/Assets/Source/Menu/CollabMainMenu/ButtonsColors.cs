@@ -1,0 +1,4 @@
+public class ButtonsColors
+{
+	public const int RedButton = 1;
+}

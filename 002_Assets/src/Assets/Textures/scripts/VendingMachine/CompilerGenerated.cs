@@ -1,0 +1,5 @@
+namespace CompilerGenerated
+{
+	// NotificationPopup.AddButton's callback: function(): void
+	public delegate void acf();
+}

@@ -1,0 +1,4 @@
+public class SoundList
+{
+	public const int ITEM_COIN = 16;
+}

@@ -1,0 +1,7 @@
+public class InfoSonido
+{
+	public enum TipoSonido
+	{
+		Cuenta = 7
+	}
+}

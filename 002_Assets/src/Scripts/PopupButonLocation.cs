@@ -1,0 +1,4 @@
+public enum PopupButonLocation
+{
+	CENTER = 1
+}

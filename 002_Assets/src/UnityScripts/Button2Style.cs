@@ -1,0 +1,4 @@
+public enum Button2Style
+{
+	NORMAL = 0
+}

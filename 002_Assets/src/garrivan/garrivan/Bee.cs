@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Bee
+{
+	public int id;
+	public GarmentInfo garmentInfo;
+}

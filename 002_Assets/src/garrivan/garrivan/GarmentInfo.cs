@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GarmentInfo
+{
+	public string picture;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Hat
+{
+	public int id;
+	public GarmentInfo garmentInfo;
+}

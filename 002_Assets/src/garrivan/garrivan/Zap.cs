@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Zap
+{
+	public int id;
+	public GarmentInfo zapInfo;
+}

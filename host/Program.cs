@@ -1,5 +1,6 @@
 // The start: does what Unity does when the game's first scene opens, then runs the frames.
 // Usage: dotnet run --project host -- [frames]   (default 100)
+// GAME_SERVER_URL points LocalInfo's `url` (the game's server) at a server of this machine, such as stubs/GameServer.
 using System;
 using UnityEngine;
 
@@ -8,10 +9,23 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 100;
-        var menu = new GameObject("Menu Principal");
-        menu.AddComponent(typeof(AudioSource));
+        Open(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "");
         Engine.Run(frames);
         Console.WriteLine("ran " + Time.frameCount + " frames");
         return 0;
+    }
+
+    // The objects of the first scene that the game's code finds by name: LocalInfo (with the countries
+    // list that its prefab holds), kept across levels by its own Main, and the main menu with its music.
+    public static LocalInfo Open(string serverUrl)
+    {
+        var go = new GameObject("LocalInfo");
+        var info = (LocalInfo)go.AddComponent(typeof(LocalInfo));
+        info.paises = (Paises)go.AddComponent(typeof(Paises));
+        info.url = serverUrl;
+        var menu = new GameObject("Menu Principal");
+        menu.AddComponent(typeof(AudioSource));
+        menu.AddComponent(typeof(MainMenu));
+        return info;
     }
 }

@@ -9,6 +9,8 @@ namespace UnityEngine
     public class AndroidJavaObject
     {
         public static readonly List<string> Calls = new List<string>();
+        // What the Java side answers once a test's own call signed in or set it up: "class.method" -> answer from the arguments.
+        public static readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
         public readonly string className;
 
         public AndroidJavaObject(string className, params object[] args)
@@ -20,11 +22,15 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Calls.Add(className + "." + methodName);
+            Func<object[], object> set;
+            if (Answers.TryGetValue(className + "." + methodName, out set)) set(args);
         }
 
         public T Call<T>(string methodName, params object[] args)
         {
             Calls.Add(className + "." + methodName);
+            Func<object[], object> set;
+            if (Answers.TryGetValue(className + "." + methodName, out set)) return (T)set(args);
             return Answer<T>(methodName);
         }
 

@@ -34,6 +34,16 @@ public partial class LocalInfo : MonoBehaviour
 		difficultyString[1] = "Medium";
 		difficultyString[2] = "Hard";
 	}
+
+	// The saved player and its home from this device first, then the server's, once there is internet
+	public virtual void Start()
+	{
+		loadUser(jsonToString(getLocalInfo("User")), false);
+		loadCustoms(jsonToString(getLocalInfo("Custom")), false);
+		getMueblesLocal();
+		FlurryUnityPlugin._InitFlurryPlugin();
+		StartCoroutine(TestInternetConnection());
+	}
 	
 	internal void  CloseInternetConnectionNotification()
 	{

@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+
+// Starts the game as the host does, each time on a fresh device (its own data folder), and the
+// game's server stand-in on a free loopback port with the answers that a test gives it.
+public static class Play
+{
+    public static string NewFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "jetbee-test-" + Guid.NewGuid());
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static LocalInfo Start(string serverUrl = "", string device = null)
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", device ?? NewFolder());
+        LocalInfo info = Program.Open(serverUrl);
+        Engine.Step();
+        return info;
+    }
+
+    // Runs frames until the condition holds (the server answers on another thread), at most ~10 s.
+    public static bool RunUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 1000 && !condition(); i++)
+        {
+            Engine.Step();
+            System.Threading.Thread.Sleep(10);
+        }
+        return condition();
+    }
+
+    public static string Server(string dataFolder)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        GameServer.Start(port, dataFolder);
+        return "http://127.0.0.1:" + port + "/";
+    }
+}

@@ -1,0 +1,255 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Friends and sharing: Facebook's Java plug-in, Twitter, the referral code and the achievements, as the game reaches them.
+[Collection("Game")]
+public class SocialTests : IDisposable
+{
+    const string Weibo = "com.weldator.unityplugins.weibo.MutantWeibo";
+
+    public SocialTests()
+    {
+        AndroidJavaObject.Answers.Clear();
+        AndroidJavaObject.Calls.Clear();
+        FacebookUnityPlugin.setUnbusy();
+    }
+
+    public void Dispose()
+    {
+        AndroidJavaObject.Answers.Clear();
+        FacebookUnityPlugin.setUnbusy();
+    }
+
+    // The game started, with the menu sounds that the scene's LocalInfo holds.
+    static LocalInfo Open(string serverUrl = "")
+    {
+        LocalInfo info = Play.Start(serverUrl);
+        info.sonidos_menu = new AudioClip[30];
+        for (int i = 0; i < 30; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("sound" + i, typeof(AudioClip));
+        return info;
+    }
+
+    // A button of the scene: its Button names the ButtonCallback that it clicks.
+    static GameObject MakeButton(string name, Type callback, Transform parent = null)
+    {
+        var go = new GameObject(name, typeof(MeshRenderer));
+        if (parent != null) go.transform.parent = parent;
+        go.AddComponent<Button>().accion = callback.Name;
+        go.AddComponent(callback);
+        return go;
+    }
+
+    static void Press(GameObject go)
+    {
+        Engine.Run(40);
+        go.GetComponent<Button>().apretar();
+        go.GetComponent<Button>().soltar(true);
+        Engine.Run(40);
+    }
+
+    [Fact]
+    public void Facebook_login_is_cancelled_while_not_signed_in_and_once_signed_in_the_friends_are_read_and_picked()
+    {
+        LocalInfo info = Open();
+        GameObject login = MakeButton("bt_login_fb", typeof(LoginFacebook));
+        Press(login);
+        Assert.True(FacebookUnityPlugin.isPending());
+        Assert.Contains(Weibo + ".isSessionValid", AndroidJavaObject.Calls);
+        FacebookUnityPlugin.Instance().postFacebookUnity("KO");   // the Java side: nobody signed in
+        Engine.Run(3);
+        Assert.False(FacebookUnityPlugin.isBussy());
+        Assert.DoesNotContain("FB_connect", info.usuario.custom_special_unlock.ToArray());
+
+        // The player signs in on the Java side, which then reports the user and three friends.
+        AndroidJavaObject.Answers[Weibo + ".getFriends"] = a => new AndroidJavaObject("FriendList");
+        AndroidJavaObject.Answers["FriendList.total"] = a => 3;
+        AndroidJavaObject.Answers["FriendList.getFriend"] = a => new AndroidJavaObject("Friend" + a[0]);
+        string[] names = { "Ana", "Bo", "Cy" };
+        for (int i = 0; i < 3; i++)
+        {
+            string name = names[i], code = "10" + i;
+            AndroidJavaObject.Answers["Friend" + i + ".getCode"] = a => code;
+            AndroidJavaObject.Answers["Friend" + i + ".getName"] = a => name;
+        }
+        Press(login);
+        Assert.Contains(Weibo + ".authorize", AndroidJavaObject.Calls);
+        AndroidJavaObject.Answers[Weibo + ".isSessionValid"] = a => true;
+        FacebookUnityPlugin.Instance().setUserInfo("{\"id\":\"900\",\"screen_name\":\"Maya\"}");
+        FacebookUnityPlugin.Instance().postFacebookUnity("OK");
+        Assert.True(Play.RunUntil(() => AndroidJavaObject.Calls.Contains(Weibo + ".requestUserFriends")));
+        FacebookUnityPlugin.Instance().setFriends("");
+        Assert.True(Play.RunUntil(() => info.amigosFB != null && info.amigosFB.Count == 3));
+        Assert.Contains("FB_connect", info.usuario.custom_special_unlock.ToArray());
+        Assert.Equal(new object[] { "100", "101", "102" }, info.amigosFB.ToBuiltin(typeof(object)));
+        Assert.Equal("900", info.usuario.idFacebook);
+        Assert.Equal(3, FacebookUnityPlugin.FacebookGetNumberOfFriends());
+
+        // The friends menu: each friend's card has a button that picks or unpicks the friend.
+        var menu = new GameObject("mainmenu_facebook_friends", typeof(MainMenuFacebook));
+        var strip = new GameObject("amigos_strip");
+        strip.transform.parent = menu.transform;
+        var buttons = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var card = new GameObject("ficha_amigo");
+            card.transform.parent = strip.transform;
+            new GameObject("item_fondo", typeof(MeshRenderer)).transform.parent = card.transform;
+            buttons[i] = MakeButton("bt_amigo", typeof(MenuFbSelFriend), card.transform);
+            buttons[i].GetComponent<MenuFbSelFriend>().amigo = FacebookUnityPlugin.GetAllFacebookFriends()[i].friend_id;
+            new GameObject("bt_text", typeof(MeshRenderer)).transform.parent = buttons[i].transform;
+        }
+        Engine.Run(2);
+        MainMenuFacebook friends = menu.GetComponent<MainMenuFacebook>();
+        Assert.Empty(friends.seleccionados);
+        Press(buttons[0]);
+        Press(buttons[2]);
+        Assert.Equal(new object[] { "100", "102" }, friends.seleccionados.ToBuiltin(typeof(object)));
+        Press(buttons[0]);
+        Assert.Equal(new object[] { "102" }, friends.seleccionados.ToBuiltin(typeof(object)));
+    }
+
+    [Fact]
+    public void A_tweet_is_not_sent_while_nobody_is_signed_in_to_Twitter()
+    {
+        LocalInfo info = Open(Play.Server(Play.NewFolder()));
+        Assert.True(Play.RunUntil(() => info.there_is_internet));
+        var daily = new GameObject("Daily Score");
+        var fondo = new GameObject("Fondo", typeof(HomeMenuDailyScore));
+        fondo.transform.parent = daily.transform;
+        var panel = new GameObject("panel");
+        panel.transform.parent = daily.transform;
+        GameObject twitter = MakeButton("Twitter", typeof(DailyScoreTwitterPost), panel.transform);
+        int coins = info.usuario.coins;
+
+        Press(twitter);
+        Assert.False(info.is_trying_login);
+        Assert.False((bool)info.IsTwitterLogged());
+        Assert.Equal("", info.retry_msg);
+        Assert.False(twitter.GetComponent<Button>().bDisable);
+        Assert.Equal(0, info.usuario.HasAlreadyVisited(FirstVisit.SocialShare));
+        Assert.Equal(coins, info.usuario.coins);
+    }
+
+    [Fact]
+    public void The_referral_code_shown_is_the_players_own_id()
+    {
+        LocalInfo info = Open();
+        info.usuario.idUser = 4242;
+        var code = new GameObject("referral_code", typeof(TextMesh), typeof(ManualReferralCode));
+        Assert.Equal("4242", code.GetComponent<TextMesh>().text);
+    }
+
+    [Fact]
+    public void Spending_coins_completes_the_spending_achievements_that_the_game_counts()
+    {
+        LocalInfo info = Open();
+        GameCenterSingleton.Instance.ResetAchievements();
+        info.usuario.UpdateCoinsSpent(900);
+        Assert.Equal(0, GameCenterSingleton.Instance.GetAchievementsCompletedLength());
+        info.usuario.UpdateCoinsSpent(4200);
+        Assert.True(GameCenterSingleton.Instance.IsAchievementCompleted("com.melvifen.jetbee.achievement.014"));
+        Assert.True(GameCenterSingleton.Instance.IsAchievementCompleted("com.melvifen.jetbee.achievement.015"));
+        Assert.False(GameCenterSingleton.Instance.IsAchievementCompleted("com.melvifen.jetbee.achievement.016"));
+        Assert.Equal(2, GameCenterSingleton.Instance.GetAchievementsCompletedLength());
+        Assert.Equal(52, GameCenterSingleton.Instance.GetAllAchivementsLength());
+
+        // The achievements button asks the platform's UI, which is not signed in: nothing else changes.
+        Press(MakeButton("bt_achievements", typeof(GameCenterAchievements)));
+        Assert.Equal(2, GameCenterSingleton.Instance.GetAchievementsCompletedLength());
+    }
+
+    [Fact]
+    public void The_next_ranking_page_is_filled_in_order_from_the_servers_answer()
+    {
+        string data = Play.NewFolder();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "Ranking.json"),
+            "{\"end\":\"OK\",\"ranking\":{\"Status\":\"OK\",\"pagant\":0,\"pagact\":1,\"pagsig\":2,\"pagusr\":0,\"visitas\":5,\"tipo\":\"global\",\"usuarios\":[" +
+            "{\"numpos\":11,\"codusr\":7,\"nomusr\":\"Zed\",\"puncas\":900,\"codpai\":1,\"percha\":\"S\",\"cusbod\":\"bee_original\"}," +
+            "{\"numpos\":12,\"codusr\":8,\"nomusr\":\"Yan\",\"puncas\":800,\"codpai\":1,\"percha\":\"N\",\"cusbod\":\"bee_original\"}," +
+            "{\"numpos\":13,\"codusr\":9,\"nomusr\":\"Xia\",\"puncas\":700,\"codpai\":1,\"percha\":\"N\",\"cusbod\":\"bee_original\"}]}}");
+        LocalInfo info = Open(Play.Server(data));
+        Assert.True(Play.RunUntil(() => info.there_is_internet));
+        info.paises = info.gameObject.AddComponent<Paises>();
+
+        // The home scene's ranking: camera, home menu, the page buttons and the slot that each player fills.
+        var cam = new GameObject("Main Camera", typeof(Camera), typeof(CamaraPlayer), typeof(RecargaCasa));
+        cam.tag = "MainCamera";
+        cam.GetComponent<RecargaCasa>().ultimoRanking = 1;
+        new GameObject("MenuPrincipalHome", typeof(MenuPrincipalHome));
+        foreach (string name in new[] { "Up", "Down", "My Position" }) new GameObject(name);
+        var slot = new GameObject("ranking_slot", typeof(MeshRenderer));
+        foreach (string part in new[] { "Position", "Name", "Points" }) new GameObject(part, typeof(TextMesh)).transform.parent = slot.transform;
+        foreach (string part in new[] { "Flag", "Player" }) new GameObject(part, typeof(MeshRenderer)).transform.parent = slot.transform;
+        new GameObject("Home", typeof(MeshRenderer), typeof(VisitHome)).transform.parent = slot.transform;
+        slot.SetActive(false);
+        var ranking = new GameObject("Ranking");
+        var fondo = new GameObject("Fondo");
+        fondo.transform.parent = ranking.transform;
+        new GameObject("Loading_bar").transform.parent = fondo.transform;
+        HomeRanking home = fondo.AddComponent<HomeRanking>();
+        home.slot = slot;
+        home.tex_slots = new Texture2D[2];
+        GameObject next = MakeButton("bt_down", typeof(HomeRankingSelectPage), ranking.transform);
+        next.GetComponent<HomeRankingSelectPage>().move = 1;
+        Engine.Run(2);
+
+        Press(next);
+        Assert.True(Play.RunUntil(() => GameObject.Find("Posicion 13") != null));
+        Assert.Equal(2, home.paginaSiguiente);
+        Assert.Equal(5, home.ObtenerVisitas());
+        string[] names = { "Zed", "Yan", "Xia" };
+        float y = float.MaxValue;
+        for (int i = 0; i < 3; i++)
+        {
+            Transform row = GameObject.Find("Posicion " + (11 + i)).transform;
+            Assert.Equal(names[i], row.Find("Name").GetComponent<TextMesh>().text);
+            Assert.Equal((11 + i).ToString(), row.Find("Position").GetComponent<TextMesh>().text);
+            Assert.Equal((900 - 100 * i) + "pts", row.Find("Points").GetComponent<TextMesh>().text);
+            Assert.Equal(7 + i, row.Find("Home").GetComponent<VisitHome>().idCasa);
+            Assert.True(row.position.y < y);
+            y = row.position.y;
+        }
+        Assert.True(GameObject.Find("Posicion 11").transform.Find("Home").GetComponent<VisitHome>().challenge);
+    }
+
+    [Fact]
+    public void Sharing_the_daily_score_sends_the_servers_score_to_the_Java_plug_in()
+    {
+        string data = Play.NewFolder();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "DailyScore.json"),
+            "{\"end\":\"OK\",\"dailyScore\":{\"Status\":\"OK\",\"incoming\":30,\"decoracion\":5,\"visitas\":2,\"votos\":1,\"challenges\":0,\"total\":1200,\"aplicar\":\"N\"}}");
+        LocalInfo info = Open(Play.Server(data));
+        Assert.True(Play.RunUntil(() => info.there_is_internet));
+        FacebookUnityPlugin.FacebookInit();   // as the welcome menu does when it remembers the Facebook session
+        string sent = null;
+        AndroidJavaObject.Answers[Weibo + "._ShareText"] = a => sent = (string)a[0];
+
+        // The home's daily score panel, its buttons and the texts that the server's answer fills.
+        var daily = new GameObject("Daily Score");
+        var botones = new GameObject("Botones");
+        botones.transform.parent = daily.transform;
+        foreach (string name in new[] { "Accept", "Facebook", "Twitter" }) new GameObject(name).transform.parent = botones.transform;
+        GameObject share = MakeButton("Share", typeof(ShareContent), botones.transform);
+        share.GetComponent<ShareContent>().origen = OrigenPost.DailyScore;
+        var fondo = new GameObject("Fondo");
+        fondo.transform.parent = daily.transform;
+        foreach (string part in new[] { "Decoration", "Number of visits", "Visit votes", "Challenges won", "Total Score", "Daily Reward" })
+        {
+            var box = new GameObject(part);
+            box.transform.parent = fondo.transform;
+            new GameObject("Texto", typeof(TextMesh)).transform.parent = box.transform;
+        }
+        HomeMenuDailyScore score = fondo.AddComponent<HomeMenuDailyScore>();
+        Assert.True(Play.RunUntil(() => score.puntuacion_total == 1200));
+
+        Press(share);
+        Assert.StartsWith("New JETBEE record: My home score: 1200, has granted 30 BeeChips today.", sent);
+        Assert.EndsWith(" " + LocalInfo.game_url, sent);
+        Assert.True(share.GetComponent<Button>().bDisable);
+        FacebookUnityPlugin.Instance().postFacebookUnity("OK");   // the Java side: shared
+        Engine.Run(3);
+        Assert.False(FacebookUnityPlugin.isBussy());
+        Assert.False(share.GetComponent<Button>().bDisable);
+    }
+}

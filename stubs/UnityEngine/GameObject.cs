@@ -231,7 +231,7 @@ namespace UnityEngine
             string path = name.TrimStart('/');
             int slash = path.IndexOf('/');
             string rootName = slash < 0 ? path : path.Substring(0, slash);
-            foreach (GameObject root in Scene.Objects.Where(g => g.transform.parent == null && g.name == rootName))
+            foreach (GameObject root in Scene.Objects.Where(g => (g.transform.parent == null || !name.StartsWith("/")) && g.name == rootName))
             {
                 Transform t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;

@@ -155,6 +155,7 @@ namespace UnityEngine
                 if (c is Transform || c.destroyed) continue;
                 Component cc = (Component)c.MemberwiseClone();
                 cc.Reset(clone);
+                if (cc is Renderer r && r.material != null) r.material = new Material(r.material); // each copy's own material, as renderer.material is
                 map[c] = cc;
                 clone.components.Add(cc);
             }

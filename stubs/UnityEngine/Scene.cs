@@ -55,7 +55,11 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in Objects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in Objects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             Objects.Clear();
             coroutines.Clear();
             invocations.Clear();

@@ -26,7 +26,8 @@ namespace UnityEngine
 
         static async Task<byte[]> Fetch(string url, WWWForm form)
         {
-            if (url.StartsWith("file://")) return await File.ReadAllBytesAsync(new Uri(url).LocalPath);
+            // Unity reads "file:////path" (file:/// + an absolute path) as the local path, not a network share.
+            if (url.StartsWith("file://")) return await File.ReadAllBytesAsync(new Uri("file:///" + url.Substring(7).TrimStart('/')).LocalPath);
             HttpResponseMessage response = form == null
                 ? await client.GetAsync(url)
                 : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));

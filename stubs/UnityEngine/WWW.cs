@@ -26,8 +26,7 @@ namespace UnityEngine
 
         static async Task<byte[]> Fetch(string url, WWWForm form)
         {
-            // Unity reads "file:////path" (file:/// + an absolute path) as the local path, not a network share.
-            if (url.StartsWith("file://")) return await File.ReadAllBytesAsync(new Uri("file:///" + url.Substring(7).TrimStart('/')).LocalPath);
+            if (url.StartsWith("file://")) return await File.ReadAllBytesAsync(url.Substring(7));
             HttpResponseMessage response = form == null
                 ? await client.GetAsync(url)
                 : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));

@@ -134,8 +134,6 @@ public class PhotoTests : IDisposable
         File.WriteAllBytes(photoPath, png);
         take.SendMessage("PhotoSeted", "reflect#0.5");
         Engine.Run(3);
-        // PhotoSeted fades through the loading-screen prefab, which is not written; what it runs next:
-        photo.StartCoroutine(photo.ShowPhoto(true, 0.5f));
         Assert.True(Play.RunUntil(() => photo.last_pick != null));
         Assert.Equal("frame_c", snap.transform.Find("frame").renderer.material.mainTexture.name);
         Assert.True(snap.transform.Find("visor").localScale.y < 0);

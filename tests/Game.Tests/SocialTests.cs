@@ -132,6 +132,17 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
+    public void The_records_mail_is_composed_through_the_store_plug_in_and_marks_its_gift_seen()
+    {
+        LocalInfo info = Open();
+        StoreKitUnity.InitPlugin();   // as the game does once it is online
+        info.usuario.level = 7;
+        Press(MakeButton("bt_mail", typeof(MainMenuGoMail)));
+        Assert.Contains("launcher._MailCompose", AndroidJavaObject.Calls);
+        Assert.NotEqual(0, info.usuario.HasAlreadyVisited(FirstVisit.MailViewGift));
+    }
+
+    [Fact]
     public void The_referral_code_shown_is_the_players_own_id()
     {
         LocalInfo info = Open();

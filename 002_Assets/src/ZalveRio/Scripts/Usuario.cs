@@ -208,6 +208,39 @@ public class Usuario
 		return count.ToString();
 	}
 	
+	// The classic map: every cup that is bought with coins is unlocked
+	public virtual Boolean IsallMapClassicUnlocked
+	{
+		get
+		{
+			var info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent(typeof(LocalInfo));
+			for (Int32 cup = 0; cup < info.jetbee_cups.Length; cup++)
+				if (info.jetbee_cups[cup].coin_block > 0 && (unlocked_cups & (1 << (cup & 31))) == 0)
+					return false;
+			return true;
+		}
+	}
+	
+	// The endless (infinite mode) record: the best score of its cups; the game keeps one record for every difficulty
+	public virtual Int32 getClassicEndlessRecord()
+	{
+		var info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent(typeof(LocalInfo));
+		Int32 best = 0;
+		foreach (InfiniteRace race in info.jetbee_cups_InfMod)
+			best = Math.Max(best, race.best_score);
+		return best;
+	}
+	
+	public virtual Int32 getClassicNormalEndlessRecord()
+	{
+		return getClassicEndlessRecord();
+	}
+	
+	public virtual Int32 getClassicHardEndlessRecord()
+	{
+		return getClassicEndlessRecord();
+	}
+	
 	// Where an unlocked body, trail or special is kept: its index (-1 if it is not unlocked) and its list
 	public virtual Tuple<Int32, ArrayList> HasItem(String item)
 	{

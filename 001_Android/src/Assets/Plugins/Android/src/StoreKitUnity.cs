@@ -347,6 +347,12 @@ public class StoreKitUnity : MonoBehaviour {
 		return _composeMail(  lvl,  homeScore,  multiplayerScore, url_game);
     }
     
+    // The records mail of the newer menus: the mail's body holds the level, home and multiplayer scores
+    public static bool ComposeMail(int lvl, int homeScore, int multiplayerScore, string url_game, bool allUnlocked, int endlessBest, int endlessBestNormal, int endlessBestHard)
+    {
+		return _composeMail(  lvl,  homeScore,  multiplayerScore, url_game);
+    }
+    
     public static bool ComposeMailWithImage(string asunto, string texto, byte[] image, int image_size, string url_game)
     {
 		return _composeMailWithImage( asunto, texto, image, image_size, url_game);

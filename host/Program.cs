@@ -2,6 +2,7 @@
 // Usage: dotnet run --project host -- [frames]   (default 100)
 // GAME_SERVER_URL points LocalInfo's `url` (the game's server) at a server of this machine, such as stubs/GameServer.
 using System;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
@@ -10,7 +11,11 @@ public static class Program
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 100;
         Open(Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "");
-        Engine.Run(frames);
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.Step();
+            Thread.Sleep((int)(Time.Step * 1000));   // frames at the pace of the clock, so that answers arrive
+        }
         Console.WriteLine("ran " + Time.frameCount + " frames");
         return 0;
     }

@@ -60,7 +60,7 @@ public partial class LocalInfo : MonoBehaviour{
 				
 				if( bOnlyLocals && ((rand_idx-init_idx) % 500 == 0) ) //cada 500 vueltas damos prioridad a la UI
 					yield return null;
-				rand_idx = rand_idx + 1;
+				rand_idx = (rand_idx + 1) % (keys_array.Length-1);
 			}
 			if( rand_idx == init_idx ){ //Estamos en el mismo idx, que significa que ya no quedan más muebles válidos
 				end_filling = true;

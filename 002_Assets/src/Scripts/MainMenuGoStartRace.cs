@@ -19,8 +19,8 @@ public class MainMenuGoStartRace : ButtonCallback
 
             temp.ChangeHeader("n_header_attention", (int)PopupButonLocation.CENTER);
             temp.ChangeImage		("n_illust_race");
-            temp.AddButton			("m_btext_continue",ContinueLastGame, 0, false);
-            temp.AddButton			("m_btext_startnew",StartNewGame, 0, false);
+            temp.AddButton			("m_btext_continue",ContinueLastGame);
+            temp.AddButton			("m_btext_startnew",StartNewGame);
             temp.AddTextLine("You have a pending race.");
             temp.AddTextLine("Do you want to continue or");
             temp.AddTextLine("start a new game?");
@@ -89,8 +89,8 @@ public class MainMenuGoStartRace : ButtonCallback
 
                         temp.ChangeHeader("n_header_attention", (int)PopupButonLocation.CENTER);
                         temp.ChangeImage		("n_illust_happy");
-                        temp.AddButton			("m_btext_accept", AceptarTutorial, 0, false);
-                        temp.AddButton			("home_ranking_but_cancel",CancelarTutorial, 0, false);
+                        temp.AddButton			("m_btext_accept", AceptarTutorial);
+                        temp.AddButton			("home_ranking_but_cancel",CancelarTutorial);
                         temp.AddTextLine("You have already played the tutorial");
                         temp.AddTextLine("Do you want to play it again?");
                         temp.RepositionNotification(false);

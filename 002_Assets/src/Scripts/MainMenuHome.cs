@@ -38,7 +38,7 @@ public class MainMenuHome : ButtonCallback
                         GetComponent("NotificationPopup") as NotificationPopup;
 
                 temp.ChangeHeader	("n_header_attention", (int)PopupButonLocation.CENTER);
-                temp.AddButton		("m_btext_accept",ContinueHomeWarning, 0, false);
+                temp.AddButton		("m_btext_accept",ContinueHomeWarning);
 
                 temp.ChangeImage	("n_illust_sad");
                 temp.AddTextLine	("You need internet connection.");

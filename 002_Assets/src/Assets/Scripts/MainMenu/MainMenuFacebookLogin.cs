@@ -87,9 +87,9 @@ public class MainMenuFacebookLogin : ButtonCallback{
 				} else if (login_error){
 					NotificationPopup new_popupF = (Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
 					new_popupF.name = "FacebookFailNotificationPopup";
-					new_popupF.ChangeHeader("n_header_attention", 1);
+					new_popupF.ChangeHeader("n_header_attention");
 					new_popupF.ChangeImage("n_illust_sad");
-					new_popupF.AddButton("m_btext_accept", delegate{ Destroy(GameObject.Find("FacebookFailNotificationPopup"));;}, 0, false);
+					new_popupF.AddButton("m_btext_accept", delegate{ Destroy(GameObject.Find("FacebookFailNotificationPopup"));;});
 					new_popupF.AddTextLine("You need internet connection.");
 					new_popupF.AddTextLine("Connect to internet and try again.");
 					new_popupF.RepositionNotification(false);

@@ -99,7 +99,7 @@ public class MainMenuGoBeeProfile : ButtonCallback{
 						bShouldDownload = -1;
 						NotificationPopup new_popup = (Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent("NotificationPopup") as NotificationPopup;
 						new_popup.name = "ConfirmDownloadNotificationPopup";
-						new_popup.ChangeHeader("n_header_attention", 1);
+						new_popup.ChangeHeader("n_header_attention");
 						new_popup.ChangeHeaderImage("s_flea");
 						new_popup.ChangeImage("n_illust_paquete");
 						new_popup.AddButton("m_btext_accept", delegate{

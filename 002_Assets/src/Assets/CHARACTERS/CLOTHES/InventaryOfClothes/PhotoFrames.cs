@@ -101,8 +101,8 @@ public class PhotoFrames : MonoBehaviour {
 			notification.ChangeHeader ("n_header_attention", 1);
 			
 			notification.ChangeImage ("n_illust_sad");
-			notification.AddButton ("m_btext_accept", delegate {this.ApceptDownload();}, 0, false);
-			notification.AddButton ("home_ranking_but_cancel", delegate {this.CancelDownload();}, 0, false);
+			notification.AddButton ("m_btext_accept", delegate {this.ApceptDownload();}, 0);
+			notification.AddButton ("home_ranking_but_cancel", delegate {this.CancelDownload();}, 0);
 			
 			string notificationText = TextManager.GetText ("You need to download new content\nto access this option (#MB# MB)\nDo you want to continue?");
 			
@@ -114,7 +114,7 @@ public class PhotoFrames : MonoBehaviour {
 			
 			notification.AddText (notificationText);
 			
-			notification.RepositionNotification (false);
+			notification.RepositionNotification ();
 			
 			Vector3 position = notification.transform.position;
 			position.z = -10.67f;

@@ -163,7 +163,7 @@ public class EndOfRaceToRanking : ButtonCallback
                                 GetComponent(typeof(NotificationPopup));
         popup.gameObject.name = "RacePrizePopup";
 
-        popup.ChangeHeader("n_header_tadaaa", 1);
+        popup.ChangeHeader("n_header_tadaaa");
         popup.ChangeImage("v_notification_box");
         popup.AddTextLine("You got a reward by being");
         popup.AddTextLine("first in the race!");

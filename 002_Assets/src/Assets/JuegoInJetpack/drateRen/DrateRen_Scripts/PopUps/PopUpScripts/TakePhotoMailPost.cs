@@ -42,11 +42,11 @@ public class TakePhotoMailPost : ButtonCallback {
 			notification.ChangeHeader ("n_header_attention", 1);
 			
 			notification.ChangeImage ("n_illust_sad");
-			notification.AddButton ("m_btext_accept", delegate {Destroy(GameObject.Find(("NotificationPopup")));}, 0, false);
+			notification.AddButton ("m_btext_accept", delegate {Destroy(GameObject.Find(("NotificationPopup")));}, 0);
 			notification.AddTextLine ("You need to configure your email");
 			notification.AddTextLine ("in order to use this functionality");
 			
-			notification.RepositionNotification (false);
+			notification.RepositionNotification ();
 		}
 	}
 

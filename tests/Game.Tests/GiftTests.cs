@@ -34,15 +34,6 @@ public class GiftTests : IDisposable
         info.sonidos_menu = Enumerable.Range(0, 20).Select(_ => (AudioClip)Resources.Load("sound", typeof(AudioClip))).ToArray();
     }
 
-    static void Press(GameObject button)
-    {
-        var b = (Button)button.GetComponent(typeof(Button));
-        Engine.Run(40); // the button's cool-down after it starts
-        b.apretar();
-        b.soltar(true);
-        Engine.Run(50);
-    }
-
     [Fact]
     public void Gifts_in_the_servers_answer_reach_the_player_and_each_flying_gift_is_added()
     {
@@ -102,13 +93,13 @@ public class GiftTests : IDisposable
         Engine.Run(2);
         Assert.True(((Button)letter.GetComponent(typeof(Button))).bDisable);
 
-        Press(letter);
+        Play.Press(letter);
         Assert.True(string.IsNullOrEmpty(friends.giftSelected));
-        Press(heart);
+        Play.Press(heart);
         Assert.Equal("corazon", friends.giftSelected);
         Assert.True(popup.lock_button);
         ((Button)letter.GetComponent(typeof(Button))).EnableButton();
-        Press(letter);
+        Play.Press(letter);
         Assert.Equal("corazon", friends.giftSelected);
     }
 
@@ -225,7 +216,7 @@ public class GiftTests : IDisposable
         Assert.Contains("launcher.isVideoAvailable", AndroidJavaObject.Calls);
         Assert.True(((Button)menu.transform.Find("Boton_Play").GetComponent(typeof(Button))).bDisable);
 
-        Press(intro);
+        Play.Press(intro);
         Engine.Run(150);
         Assert.Equal(0f, ((AudioSource)cinema.GetComponent(typeof(AudioSource))).volume);
         Assert.DoesNotContain("launcher.displayIncentivizedAdvert", AndroidJavaObject.Calls);

@@ -32,14 +32,14 @@ public class MainMenuTests : IDisposable
         menu = GameObject.Find("Menu Principal");
         mainMenu = (MainMenu)menu.GetComponent(typeof(MainMenu));
         mainMenu.header_label_tex = new Texture2D[12];
-        Child(menu, "bg_main");
-        Child(menu, "mainmenu_mutantsplash");
-        GameObject header = Child(menu, "mainmenu_header");
-        Child(header, "mainmenu_header_label");
-        Child(header, "bt_home", typeof(Button));
-        Child(header, "bt_back", typeof(Button), typeof(MainMenuBack)).GetComponent<Button>().accion = "MainMenuBack";
+        Play.Child(menu, "bg_main");
+        Play.Child(menu, "mainmenu_mutantsplash");
+        GameObject header = Play.Child(menu, "mainmenu_header");
+        Play.Child(header, "mainmenu_header_label");
+        Play.Child(header, "bt_home", typeof(Button));
+        Play.Child(header, "bt_back", typeof(Button), typeof(MainMenuBack)).GetComponent<Button>().accion = "MainMenuBack";
         foreach (string name in new[] { "mainmenu_infopanel", "mainmenu_marquee", "mainmenu_modeselect" })
-            Child(menu, name);
+            Play.Child(menu, name);
         Engine.Run(100);
     }
 
@@ -62,36 +62,18 @@ public class MainMenuTests : IDisposable
         return new[] { Make("Tutorial", 0, "Nivel-Tutorial"), Make("Cup 1", 500, "Nivel-1-1", "Nivel-1-2", "Nivel-1-3", "Nivel-1-4") };
     }
 
-    internal static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name, typeof(MeshRenderer));
-        if (parent != null) go.transform.parent = parent.transform;
-        foreach (Type t in components) go.AddComponent(t);
-        return go;
-    }
-
-    // A button pressed and let go as the player's finger does, once its cooldown has passed.
-    static void Press(GameObject button)
-    {
-        Engine.Run(50);
-        var b = button.GetComponent<Button>();
-        b.apretar();
-        b.soltar(true);
-        Engine.Run(50);
-    }
-
     [Fact]
     public void The_back_button_leaves_the_cup_menu_for_the_mode_menu()
     {
         Open();
-        GameObject cups = Child(menu, "mainmenu_sp_cupselect");
+        GameObject cups = Play.Child(menu, "mainmenu_sp_cupselect");
         mainMenu.StartCoroutine(mainMenu.GoToMenu("SingleCupSelect"));
         Engine.Run(5);
         Assert.Equal("SingleCupSelect", mainMenu.GetCurrentMenu());
         Assert.True(cups.activeInHierarchy);
         Assert.False(menu.transform.Find("mainmenu_modeselect").gameObject.activeInHierarchy);
 
-        Press(GameObject.Find("mainmenu_header/bt_back"));
+        Play.Press(GameObject.Find("mainmenu_header/bt_back"));
         Assert.Equal("ModeSelect", mainMenu.GetCurrentMenu());
         Assert.True(menu.transform.Find("mainmenu_modeselect").gameObject.activeInHierarchy);
         Assert.False(cups.activeInHierarchy);
@@ -100,10 +82,10 @@ public class MainMenuTests : IDisposable
     // The cup menu as the scene holds it: the cup and difficulty strips and its accept button.
     GameObject CupMenu(Type buttonCallback)
     {
-        GameObject cups = Child(menu, "mainmenu_sp_cupselect");
-        Child(cups, "mainmenu_cup_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
-        Child(cups, "mainmenu_difficult_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
-        Child(cups, "bt_accept", typeof(Button), buttonCallback).GetComponent<Button>().accion = buttonCallback.Name;
+        GameObject cups = Play.Child(menu, "mainmenu_sp_cupselect");
+        Play.Child(cups, "mainmenu_cup_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
+        Play.Child(cups, "mainmenu_difficult_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
+        Play.Child(cups, "bt_accept", typeof(Button), buttonCallback).GetComponent<Button>().accion = buttonCallback.Name;
         mainMenu.StartCoroutine(mainMenu.GoToMenu("SingleCupSelect"));
         Engine.Run(5);
         return cups;
@@ -119,25 +101,25 @@ public class MainMenuTests : IDisposable
     {
         Open();
         CupMenu(typeof(MainMenuGoStartRace));
-        Press(GameObject.Find("mainmenu_sp_cupselect/bt_accept"));
+        Play.Press(GameObject.Find("mainmenu_sp_cupselect/bt_accept"));
         Assert.Equal("Nivel-Tutorial", info.level_should_load); // the first cup is the tutorial, not yet run
         Assert.Equal(TiposPantallas.GamePlay, info.getDestiniLoad());
 
         info.level_should_load = string.Empty;
         Strip("mainmenu_cup_strip").last_selected = 1;
         Strip("mainmenu_difficult_strip").last_selected = 2;
-        Press(GameObject.Find("mainmenu_sp_cupselect/bt_accept"));
+        Play.Press(GameObject.Find("mainmenu_sp_cupselect/bt_accept"));
         Assert.Equal(1, info.usuario.last_cup_selected);
         Assert.Equal(2, info.usuario.last_difficult_selected);
         Assert.Equal(0, info.usuario.last_race_selected);
         Assert.Equal(string.Empty, info.level_should_load);
 
-        GameObject race = Child(menu, "mainmenu_sp_startrace");
-        Child(race, "bt_start", typeof(Button), typeof(MainMenuStart)).GetComponent<Button>().accion = "MainMenuStart";
+        GameObject race = Play.Child(menu, "mainmenu_sp_startrace");
+        Play.Child(race, "bt_start", typeof(Button), typeof(MainMenuStart)).GetComponent<Button>().accion = "MainMenuStart";
         info.heart_inc_interval = 1800; // a heart back every half hour, as the scene's LocalInfo says
         info.usuario.maxHearts = 5;
         info.usuario.hearts = 3;
-        Press(GameObject.Find("bt_start"));
+        Play.Press(GameObject.Find("bt_start"));
         Assert.Equal("Nivel-1-1", info.level_should_load);
         Assert.Equal(2, info.usuario.hearts);
     }
@@ -151,7 +133,7 @@ public class MainMenuTests : IDisposable
             CupMenu(typeof(MainMenuUnlockCup));
             Strip("mainmenu_cup_strip").last_selected = 1;
             info.usuario.coins = coins;
-            Press(GameObject.Find("mainmenu_sp_cupselect/bt_accept"));
+            Play.Press(GameObject.Find("mainmenu_sp_cupselect/bt_accept"));
             // With the cup's 500 coins the payment's coin animation runs (the cup is unlocked when it ends).
             Assert.Equal(coins >= 500, info.IsDoingCoinAnim());
             Assert.Equal(0, info.usuario.unlocked_cups & 2);
@@ -168,12 +150,12 @@ public class MainMenuTests : IDisposable
             string bodies = Application.persistentDataPath + "/asset_bundles/bodies/" + info.folder_version + "/";
             System.IO.Directory.CreateDirectory(bodies);
             System.IO.File.WriteAllText(bodies + "bee_punk_bundle.unity3d", "");
-            Child(menu, "mainmenu_sp_cupselect");
-            GameObject beeMenu = Child(menu, "mainmenu_beeselect", typeof(MainMenuBeeSelect));
-            Child(beeMenu, "bt_accept_beeselection", typeof(Button), typeof(MainMenuSinglePlayer)).GetComponent<Button>().accion = "MainMenuSinglePlayer";
+            Play.Child(menu, "mainmenu_sp_cupselect");
+            GameObject beeMenu = Play.Child(menu, "mainmenu_beeselect", typeof(MainMenuBeeSelect));
+            Play.Child(beeMenu, "bt_accept_beeselection", typeof(Button), typeof(MainMenuSinglePlayer)).GetComponent<Button>().accion = "MainMenuSinglePlayer";
             // (GoToMenu("BeeSelection") makes the bee menu anew from its prefab: here it stands as the scene holds it.)
             ((MainMenuBeeSelect)beeMenu.GetComponent(typeof(MainMenuBeeSelect))).current_selected_bee = bee;
-            Press(GameObject.Find("mainmenu_beeselect/bt_accept_beeselection"));
+            Play.Press(GameObject.Find("mainmenu_beeselect/bt_accept_beeselection"));
             Assert.Equal(bee == "bee_punk" ? "bee_punk" : "bee_original", info.usuario.custom_body);
             Assert.Equal("SingleCupSelect", mainMenu.GetCurrentMenu());
         }

@@ -30,28 +30,12 @@ public class PhotoTests : IDisposable
         return info;
     }
 
-    static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name, typeof(MeshRenderer));
-        go.transform.parent = parent.transform;
-        foreach (Type t in components) go.AddComponent(t);
-        return go;
-    }
-
     static GameObject MakeButton(GameObject parent, string name, Type callback)
     {
-        GameObject go = Child(parent, name);
+        GameObject go = Play.Child(parent, name);
         go.AddComponent<Button>().accion = callback.Name;
         go.AddComponent(callback);
         return go;
-    }
-
-    static void Press(GameObject go)
-    {
-        Engine.Run(40);
-        go.GetComponent<Button>().apretar();
-        go.GetComponent<Button>().soltar(true);
-        Engine.Run(40);
     }
 
     [Fact]
@@ -61,13 +45,13 @@ public class PhotoTests : IDisposable
         info.bloqueo_nivel = new[] { new Bloqueo { name = "photo", nivel = 4 } };   // as the scene's LocalInfo holds it
         info.usuario.level = 4;
         GameObject menu = GameObject.Find("Menu Principal");
-        Press(MakeButton(menu, "bt_photo", typeof(MainMenuPhoto)));
+        Play.Press(MakeButton(menu, "bt_photo", typeof(MainMenuPhoto)));
         Assert.Equal("TakePhoto", info.level_should_load);
         Assert.Equal(TiposPantallas.MenuPrincipalPhoto, info.getDestiniLoad());
 
         GameObject back = MakeButton(menu, "bt_back_photo", typeof(MenuPhotoBack));
         back.GetComponent<MenuPhotoBack>().exit = true;
-        Press(back);
+        Play.Press(back);
         Assert.Equal("Menu Principal", info.level_should_load);
         Assert.Equal(TiposPantallas.MenuPrincipal, info.getDestiniLoad());
         Assert.True(info.bOpenWelcomeMenu);
@@ -109,12 +93,12 @@ public class PhotoTests : IDisposable
         cam.AddComponent<CameraMenuPhoto>();
         new GameObject("header", typeof(MeshRenderer));
         var take = new GameObject("take_photo");
-        GameObject botones = Child(take, "botones");
-        foreach (string name in new[] { "bt_facebook", "bt_Mail", "bt_twitter", "bt_back" }) Child(botones, name);
-        foreach (string name in new[] { "frame", "panel", "visor" }) Child(take, name);
-        GameObject snap = Child(take, "snap");
-        Child(snap, "visor");
-        Child(snap, "frame");
+        GameObject botones = Play.Child(take, "botones");
+        foreach (string name in new[] { "bt_facebook", "bt_Mail", "bt_twitter", "bt_back" }) Play.Child(botones, name);
+        foreach (string name in new[] { "frame", "panel", "visor" }) Play.Child(take, name);
+        GameObject snap = Play.Child(take, "snap");
+        Play.Child(snap, "visor");
+        Play.Child(snap, "frame");
         take.AddComponent<PhotoFrames>();
         MenuPhoto photo = take.AddComponent<MenuPhoto>();
         photo.photo_texture = new RenderTexture { width = 8, height = 8 };

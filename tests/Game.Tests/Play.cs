@@ -44,4 +44,23 @@ public static class Play
         GameServer.Start(port, dataFolder);
         return "http://127.0.0.1:" + port + "/";
     }
+
+    // A part of the scene under its parent, with a renderer as the game's sprites have.
+    public static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        var go = new GameObject(name, typeof(MeshRenderer));
+        if (parent != null) go.transform.parent = parent.transform;
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    // A button pressed and let go as the player's finger does, once its cool-down has passed.
+    public static void Press(GameObject button)
+    {
+        Engine.Run(50);
+        var b = button.GetComponent<Button>();
+        b.apretar();
+        b.soltar(true);
+        Engine.Run(50);
+    }
 }

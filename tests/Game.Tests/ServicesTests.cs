@@ -21,15 +21,6 @@ public class ServicesTests
         info.sonidos_menu = Enumerable.Range(0, 20).Select(_ => (AudioClip)Resources.Load("sound", typeof(AudioClip))).ToArray();
     }
 
-    static void Press(GameObject button)
-    {
-        var b = (Button)button.GetComponent(typeof(Button));
-        Engine.Run(40); // the button's cool-down after it starts
-        b.apretar();
-        b.soltar(true);
-        Engine.Run(50);
-    }
-
     [Fact]
     public void A_start_opens_a_Flurry_session_and_the_first_button_of_the_day_is_reported()
     {
@@ -44,13 +35,13 @@ public class ServicesTests
         info.num_ejecuciones_date = 1;
         Engine.Run(2);
         AndroidJavaObject.Calls.Clear();
-        Press(play);
+        Play.Press(play);
         Assert.Equal(new[] { "new java.util.HashMap", "new java.lang.String", "new java.lang.String", "JNI.CallObjectMethod",
             "com.flurry.android.FlurryAgent.logEvent" }, AndroidJavaObject.Calls);
         Assert.True(info.FirstButtonPressed);
 
         AndroidJavaObject.Calls.Clear();
-        Press(play);
+        Play.Press(play);
         Assert.DoesNotContain("com.flurry.android.FlurryAgent.logEvent", AndroidJavaObject.Calls);
     }
 
@@ -63,7 +54,7 @@ public class ServicesTests
         GameObject more = ButtonFor("MoreGames", typeof(MoreGames));
         Engine.Run(2);
         AndroidJavaObject.Calls.Clear();
-        Press(more);
+        Play.Press(more);
         Assert.Equal(new[] { "new com.weldator.jetbee.Launcher", "com.weldator.jetbee.Launcher.launcher", "new launcher",
             "launcher._OpenWebPage" }, AndroidJavaObject.Calls);
         Assert.True(info.usuario.tiempoAccSinEntrarMoreGames > 0);
@@ -92,7 +83,7 @@ public class ServicesTests
         Assert.Contains("The Object you want to instantiate is null", console.ToString());
         Assert.Contains("KamcordButton.Start", console.ToString());
         AndroidJavaObject.Calls.Clear();
-        Press(record);
+        Play.Press(record);
         Assert.DoesNotContain("com.flurry.android.FlurryAgent.logEvent", AndroidJavaObject.Calls);
         Assert.False(window.activeSelf);
         Assert.True(edit.activeSelf);

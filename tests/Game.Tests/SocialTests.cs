@@ -40,20 +40,12 @@ public class SocialTests : IDisposable
         return go;
     }
 
-    static void Press(GameObject go)
-    {
-        Engine.Run(40);
-        go.GetComponent<Button>().apretar();
-        go.GetComponent<Button>().soltar(true);
-        Engine.Run(40);
-    }
-
     [Fact]
     public void Facebook_login_is_cancelled_while_not_signed_in_and_once_signed_in_the_friends_are_read_and_picked()
     {
         LocalInfo info = Open();
         GameObject login = MakeButton("bt_login_fb", typeof(LoginFacebook));
-        Press(login);
+        Play.Press(login);
         Assert.True(FacebookUnityPlugin.isPending());
         Assert.Contains(Weibo + ".isSessionValid", AndroidJavaObject.Calls);
         FacebookUnityPlugin.Instance().postFacebookUnity("KO");   // the Java side: nobody signed in
@@ -72,7 +64,7 @@ public class SocialTests : IDisposable
             AndroidJavaObject.Answers["Friend" + i + ".getCode"] = a => code;
             AndroidJavaObject.Answers["Friend" + i + ".getName"] = a => name;
         }
-        Press(login);
+        Play.Press(login);
         Assert.Contains(Weibo + ".authorize", AndroidJavaObject.Calls);
         AndroidJavaObject.Answers[Weibo + ".isSessionValid"] = a => true;
         FacebookUnityPlugin.Instance().setUserInfo("{\"id\":\"900\",\"screen_name\":\"Maya\"}");
@@ -102,10 +94,10 @@ public class SocialTests : IDisposable
         Engine.Run(2);
         MainMenuFacebook friends = menu.GetComponent<MainMenuFacebook>();
         Assert.Empty(friends.seleccionados);
-        Press(buttons[0]);
-        Press(buttons[2]);
+        Play.Press(buttons[0]);
+        Play.Press(buttons[2]);
         Assert.Equal(new object[] { "100", "102" }, friends.seleccionados.ToBuiltin(typeof(object)));
-        Press(buttons[0]);
+        Play.Press(buttons[0]);
         Assert.Equal(new object[] { "102" }, friends.seleccionados.ToBuiltin(typeof(object)));
     }
 
@@ -122,7 +114,7 @@ public class SocialTests : IDisposable
         GameObject twitter = MakeButton("Twitter", typeof(DailyScoreTwitterPost), panel.transform);
         int coins = info.usuario.coins;
 
-        Press(twitter);
+        Play.Press(twitter);
         Assert.False(info.is_trying_login);
         Assert.False((bool)info.IsTwitterLogged());
         Assert.Equal("", info.retry_msg);
@@ -137,7 +129,7 @@ public class SocialTests : IDisposable
         LocalInfo info = Open();
         StoreKitUnity.InitPlugin();   // as the game does once it is online
         info.usuario.level = 7;
-        Press(MakeButton("bt_mail", typeof(MainMenuGoMail)));
+        Play.Press(MakeButton("bt_mail", typeof(MainMenuGoMail)));
         Assert.Contains("launcher._MailCompose", AndroidJavaObject.Calls);
         Assert.NotEqual(0, info.usuario.HasAlreadyVisited(FirstVisit.MailViewGift));
     }
@@ -166,7 +158,7 @@ public class SocialTests : IDisposable
         Assert.Equal(52, GameCenterSingleton.Instance.GetAllAchivementsLength());
 
         // The achievements button asks the platform's UI, which is not signed in: nothing else changes.
-        Press(MakeButton("bt_achievements", typeof(GameCenterAchievements)));
+        Play.Press(MakeButton("bt_achievements", typeof(GameCenterAchievements)));
         Assert.Equal(2, GameCenterSingleton.Instance.GetAchievementsCompletedLength());
     }
 
@@ -205,7 +197,7 @@ public class SocialTests : IDisposable
         next.GetComponent<HomeRankingSelectPage>().move = 1;
         Engine.Run(2);
 
-        Press(next);
+        Play.Press(next);
         Assert.True(Play.RunUntil(() => GameObject.Find("Posicion 13") != null));
         Assert.Equal(2, home.paginaSiguiente);
         Assert.Equal(5, home.ObtenerVisitas());
@@ -254,7 +246,7 @@ public class SocialTests : IDisposable
         HomeMenuDailyScore score = fondo.AddComponent<HomeMenuDailyScore>();
         Assert.True(Play.RunUntil(() => score.puntuacion_total == 1200));
 
-        Press(share);
+        Play.Press(share);
         Assert.StartsWith("New JETBEE record: My home score: 1200, has granted 30 BeeChips today.", sent);
         Assert.EndsWith(" " + LocalInfo.game_url, sent);
         Assert.True(share.GetComponent<Button>().bDisable);

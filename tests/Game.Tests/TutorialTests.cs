@@ -16,11 +16,6 @@ public class TutorialTests : IDisposable
         Time.timeScale = 1f;
     }
 
-    static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        return MainMenuTests.Child(parent, name, components);
-    }
-
     static void Press(GameObject button)
     {
         Engine.Run(40);
@@ -48,17 +43,17 @@ public class TutorialTests : IDisposable
         Assert.True(Play.RunUntil(() => info.there_is_internet));
         Camera();
         // The cheat panel as the scene holds it under the main menu: the display, its keys and the floor.
-        GameObject cheats = Child(GameObject.Find("Menu Principal"), "mainmenu_cheatpanel");
-        Child(cheats, "suelo");
+        GameObject cheats = Play.Child(GameObject.Find("Menu Principal"), "mainmenu_cheatpanel");
+        Play.Child(cheats, "suelo");
         var panelObject = new GameObject("panel", typeof(MeshRenderer), typeof(Rigidbody));
         panelObject.transform.parent = cheats.transform;
-        Child(panelObject, "display");
-        Child(panelObject, "cheat_text_checking");
+        Play.Child(panelObject, "display");
+        Play.Child(panelObject, "cheat_text_checking");
         var panel = (cheatControls)panelObject.AddComponent(typeof(cheatControls));
         panel.obj_numero = new GameObject("numero", typeof(MeshRenderer));
         panel.digits_mat = new Material[10];
         foreach (string key in new[] { "bt_1", "bt_2", "bt_3", "bt_back_space", "bt_ok" })
-            Child(panelObject, key, typeof(Button), typeof(cheatKey)).GetComponent<Button>().accion = "cheatKey";
+            Play.Child(panelObject, key, typeof(Button), typeof(cheatKey)).GetComponent<Button>().accion = "cheatKey";
         Engine.Run(50);
 
         int coins = info.usuario.coins;
@@ -105,15 +100,15 @@ public class TutorialTests : IDisposable
         cam.AddComponent(typeof(CamaraMenu));
         // The how-to-play scene: its background, header with home and back, three pages and the two touch zones.
         var book = new GameObject("HowToPlay", typeof(AudioSource));
-        Child(book, "bg");
-        GameObject header = Child(book, "Header");
-        Child(header, "bt_home");
-        Child(header, "bt_back", typeof(Button), typeof(HowToPlayHome)).GetComponent<Button>().accion = "HowToPlayHome";
-        for (int i = 1; i <= 3; i++) Child(book, "Pagina" + i, typeof(Animation)).SetActive(false);
+        Play.Child(book, "bg");
+        GameObject header = Play.Child(book, "Header");
+        Play.Child(header, "bt_home");
+        Play.Child(header, "bt_back", typeof(Button), typeof(HowToPlayHome)).GetComponent<Button>().accion = "HowToPlayHome";
+        for (int i = 1; i <= 3; i++) Play.Child(book, "Pagina" + i, typeof(Animation)).SetActive(false);
         var howToPlay = (HowToPlay)book.AddComponent(typeof(HowToPlay));
-        GameObject right = Child(null, "ZonaDerecha", typeof(BoxCollider));
+        GameObject right = Play.Child(null, "ZonaDerecha", typeof(BoxCollider));
         right.transform.position = new Vector3(3, 0, 0);
-        GameObject left = Child(null, "ZonaIzquierda", typeof(BoxCollider));
+        GameObject left = Play.Child(null, "ZonaIzquierda", typeof(BoxCollider));
         left.transform.position = new Vector3(-3, 0, 0);
         Engine.Run(5);
         Assert.Equal(1, howToPlay.paginaActual);
@@ -148,9 +143,9 @@ public class TutorialTests : IDisposable
         var yayo = (Yayo)yayoObject.AddComponent(typeof(Yayo));
         yayo.nigth = new GameObject("nigth", typeof(MeshRenderer));
         yayo.notificacion_tutorial = new GameObject("notificacion_tutorial");
-        Child(yayo.notificacion_tutorial, "Flecha");
-        GameObject box = Child(yayo.notificacion_tutorial, "Caja Texto");
-        for (int i = 1; i <= 3; i++) Child(box, "Linea " + i, typeof(TextMesh));
+        Play.Child(yayo.notificacion_tutorial, "Flecha");
+        GameObject box = Play.Child(yayo.notificacion_tutorial, "Caja Texto");
+        for (int i = 1; i <= 3; i++) Play.Child(box, "Linea " + i, typeof(TextMesh));
         yayo.manoTutorialInversa = new GameObject("mano", typeof(MeshRenderer));
         new GameObject("Plataforma Especial");
         new GameObject("Posicion");
@@ -182,8 +177,8 @@ public class TutorialTests : IDisposable
         GameObject cam = Camera();
         cam.AddComponent(typeof(Camara));
         // The race camera's pause button beside the auto-jet one, and its in-game popup.
-        GameObject ui = Child(Child(cam, "UI"), "MenuPause");
-        Child(ui, "AutoJet");
+        GameObject ui = Play.Child(Play.Child(cam, "UI"), "MenuPause");
+        Play.Child(ui, "AutoJet");
         GameObject pauseButton = new GameObject("Pause", typeof(MeshRenderer));
         pauseButton.transform.parent = ui.transform;
         pauseButton.SetActive(false);
@@ -191,7 +186,7 @@ public class TutorialTests : IDisposable
         pause.texturaOFF = (Texture2D)Resources.Load("m_game_pause_off", typeof(Texture2D));
         pause.texturaON = (Texture2D)Resources.Load("m_game_pause_on", typeof(Texture2D));
         pauseButton.SetActive(true);
-        Child(cam, "IngameNotificationPopup");
+        Play.Child(cam, "IngameNotificationPopup");
         Engine.Run(5);
         Assert.Equal(1f, Time.timeScale);
 

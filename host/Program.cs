@@ -21,12 +21,13 @@ public static class Program
     }
 
     // The objects of the first scene that the game's code finds by name: LocalInfo (with the countries
-    // list that its prefab holds), kept across levels by its own Main, and the main menu with its music.
+    // list and the language that its prefab holds), kept across levels by its own Main, and the main menu with its music.
     public static LocalInfo Open(string serverUrl)
     {
         var go = new GameObject("LocalInfo");
         var info = (LocalInfo)go.AddComponent(typeof(LocalInfo));
         info.paises = (Paises)go.AddComponent(typeof(Paises));
+        info.idioma = "English";
         info.url = serverUrl;
         var menu = new GameObject("Menu Principal");
         menu.AddComponent(typeof(AudioSource));

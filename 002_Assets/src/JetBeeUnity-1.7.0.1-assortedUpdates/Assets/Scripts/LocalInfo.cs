@@ -38,6 +38,7 @@ public partial class LocalInfo : MonoBehaviour
 	// The saved player and its home from this device first, then the server's, once there is internet
 	public virtual void Start()
 	{
+		TextManager.LoadLanguage(idioma);
 		loadUser(jsonToString(getLocalInfo("User")), false);
 		loadCustoms(jsonToString(getLocalInfo("Custom")), false);
 		getMueblesLocal();

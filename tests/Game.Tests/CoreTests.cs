@@ -12,6 +12,7 @@ public class CoreTests
         LocalInfo info = Play.Start("", device);
         Assert.Equal("OK", info.usuario.guardar);
         Assert.Contains("bee_original", info.usuario.custom_bodies_unlock.ToArray());
+        Assert.Equal("Your Home", TextManager.GetText("Your Home"));   // the player's language is loaded
         info.usuario.name = "Maya";
         info.usuario.coins = 4321;
         info.GuardarUsuario();

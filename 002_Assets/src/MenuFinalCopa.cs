@@ -326,8 +326,8 @@ public class MenuFinalCopa : MonoBehaviour
 		return posicionPlayer;
 	}
 	
-	public virtual void Boton(int numero, bool accion)
+	public virtual void Boton(int numero, bool estado)
 	{
-		LocalInfo.MutantSetActiveRecursively(botones[numero], accion);
+		LocalInfo.MutantSetActiveRecursively(botones[numero], estado);
 	}
 }

@@ -188,14 +188,14 @@ public class EndCupFinalButtons : ButtonCallback
 				}
 				if (flag)
 				{
-					botones.Boton(0, accion: true);
-					botones.Boton(2, accion: true);
+					botones.Boton(0, estado: true);
+					botones.Boton(2, estado: true);
 					info.usuario.last_cup_selected = num;
 					info.usuario.last_difficult_selected = i;
 				}
 				else
 				{
-					botones.Boton(2, accion: true);
+					botones.Boton(2, estado: true);
 					Vector3 localPosition = GameObject.Find("bt_main_menu").transform.localPosition;
 					localPosition.y = -4.4f;
 					GameObject.Find("bt_main_menu").transform.localPosition = localPosition;
@@ -203,8 +203,8 @@ public class EndCupFinalButtons : ButtonCallback
 				break;
 			}
 			default:
-				botones.Boton(1, accion: true);
-				botones.Boton(2, accion: true);
+				botones.Boton(1, estado: true);
+				botones.Boton(2, estado: true);
 				break;
 			}
 		}

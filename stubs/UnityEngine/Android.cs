@@ -45,12 +45,6 @@ namespace UnityEngine
             Calls.Add(className + "." + methodName);
         }
 
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            Calls.Add(className + "." + methodName);
-            return Answer<T>(methodName);
-        }
-
         public IntPtr GetRawObject()
         {
             return IntPtr.Zero;

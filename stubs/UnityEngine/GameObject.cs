@@ -133,11 +133,6 @@ namespace UnityEngine
             return GetComponentsInChildren(type).FirstOrDefault();
         }
 
-        public T GetComponentInChildren<T>() where T : Component
-        {
-            return (T)GetComponentInChildren(typeof(T));
-        }
-
         public Component[] GetComponentsInChildren(Type type)
         {
             return GetComponentsInChildren(type, false);
@@ -150,16 +145,6 @@ namespace UnityEngine
             found.AddRange(GetComponents(type));
             foreach (Transform child in transform.children) found.AddRange(child.gameObject.GetComponentsInChildren(type, includeInactive));
             return found.ToArray();
-        }
-
-        public T[] GetComponentsInChildren<T>() where T : Component
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-        {
-            return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
         public bool CompareTag(string tag)
@@ -189,29 +174,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour && !c.destroyed) received |= Scene.Send(c, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.children.ToArray())
-                child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
         }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }

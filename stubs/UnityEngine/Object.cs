@@ -106,11 +106,6 @@ namespace UnityEngine
             return typed;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
         public static Object Instantiate(Object original)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");

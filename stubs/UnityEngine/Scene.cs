@@ -45,7 +45,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float when;
-            public float repeat;
         }
 
         internal static void Register(GameObject go)
@@ -122,7 +121,7 @@ namespace UnityEngine
         }
 
         // Calls a method by name as Unity does for its messages; an exception is logged and the frame goes on.
-        internal static object Call(Component target, string name, object value, bool startsNothing = false)
+        internal static object Call(Component target, string name, object value)
         {
             MethodInfo m = Find(target.GetType(), name, value == null ? 0 : 1);
             if (m == null) return null;
@@ -142,7 +141,7 @@ namespace UnityEngine
                 Debug.LogException(e);
                 return null;
             }
-            if (!startsNothing && result is IEnumerator routine && target is MonoBehaviour mb) StartCoroutine(mb, routine, name);
+            if (result is IEnumerator routine && target is MonoBehaviour mb) StartCoroutine(mb, routine);
             return result;
         }
 
@@ -174,7 +173,7 @@ namespace UnityEngine
             if (!c.enableSent) return;
             c.enableSent = false;
             Call(c, "OnDisable", null);
-            if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+            if (c is MonoBehaviour mb) StopCoroutines(mb);
         }
 
         internal static void Deactivated(GameObject go)
@@ -240,10 +239,8 @@ namespace UnityEngine
             foreach (Invocation inv in invocations.ToArray())
             {
                 if (inv.when > Time.time) continue;
-                if (inv.repeat > 0f) inv.when += inv.repeat;
-                else invocations.Remove(inv);
-                if (inv.target.destroyed) invocations.Remove(inv);
-                else Call(inv.target, inv.method, null);
+                invocations.Remove(inv);
+                if (!inv.target.destroyed) Call(inv.target, inv.method, null);
             }
             foreach (Coroutine co in coroutines.ToArray()) Resume(co);
             coroutines.RemoveAll(c => c.done);
@@ -266,24 +263,19 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Live().ToArray()) Send(mb, "OnLevelWasLoaded", pendingLevelIndex);
         }
 
-        internal static void Invoke(MonoBehaviour target, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour target, string method, float time)
         {
-            invocations.Add(new Invocation { target = target, method = method, when = Time.time + time, repeat = repeat });
+            invocations.Add(new Invocation { target = target, method = method, when = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            invocations.RemoveAll(i => i.target == target && (method == null || i.method == method));
+            invocations.RemoveAll(i => i.target == target && i.method == method);
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            return invocations.Any(i => i.target == target && i.method == method);
-        }
-
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
-        {
-            var co = new Coroutine(owner, routine, name);
+            var co = new Coroutine(owner, routine);
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
@@ -295,11 +287,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == owner && (which == null || co == which || co.routine == which || (which is string s && co.methodName == s)))
-                    co.done = true;
+                if (co.owner == owner) co.done = true;
         }
 
         static void Resume(Coroutine co)

@@ -16,12 +16,8 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b)
+        public Color(float r, float g, float b) : this(r, g, b, 1f)
         {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            a = 1f;
         }
 
         public static Color red
@@ -61,7 +57,7 @@ namespace UnityEngine
 
         public static Color grey
         {
-            get { return new Color(0.5f, 0.5f, 0.5f, 1f); }
+            get { return gray; }
         }
 
         public static Color Lerp(Color a, Color b, float t)

@@ -5,6 +5,8 @@
 // the server answers <data>/<Type>.json, or {"end":"KO","error":"no data for <Type>"} when the file is missing.
 // A request of saves only is type "guardado": <data>/guardado.json if present, else {"end":"OK"}.
 // A request with a petition it does not know: {"end":"KO","error":"unknown request ..."}.
+// It is also the download server (LocalInfo.url_download_server): a request without JB for a path gets the file
+// <data>/<path>, or 404 when it is missing.
 // Multiplayer (Conexion's line protocol over TCP, see the top of Conexion.cs), one room, when a third argument <port> is
 // given (then set LocalInfo.url_game_server = 127.0.0.1, port_game_server = <port>). Its players: the clients that joined,
 // then the rivals of <data>/Room.json {"cup":1,"race":0,"players":[{"id","name","level","country","skin","trail","points",
@@ -76,8 +78,13 @@ public static class GameServer
         while (true)
         {
             HttpListenerContext context = listener.GetContext();
-            string answer;
-            try { answer = Answer(ReadField(context.Request, "JB"), data); }
+            string answer, request = ReadField(context.Request, "JB"), path = context.Request.Url.AbsolutePath.TrimStart('/');
+            if (request == null && path != "")
+            {
+                Download(context, Path.Combine(data, Uri.UnescapeDataString(path)));
+                continue;
+            }
+            try { answer = Answer(request, data); }
             catch (Exception e) { answer = Ko(e.Message); Console.WriteLine("JB error: " + e.Message); }
             byte[] bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = "application/json; charset=utf-8";
@@ -85,6 +92,16 @@ public static class GameServer
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }
+    }
+
+    static void Download(HttpListenerContext context, string file)
+    {
+        Console.WriteLine("download " + file + (File.Exists(file) ? "" : " -> 404"));
+        byte[] bytes = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+        context.Response.StatusCode = File.Exists(file) ? 200 : 404;
+        context.Response.ContentLength64 = bytes.Length;
+        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        context.Response.Close();
     }
 
     static string Answer(string request, string data)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AndroidJavaObject / AndroidJavaClass (Unity engine): the Java plug-ins of
-// the phone. Each call is recorded and answered as the service does when nothing is signed in or
+// the phone. Each call is recorded with its arguments and answered as the service does when nothing is signed in or
 // paid: false, null, 0.
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class AndroidJavaObject
     {
-        public static readonly List<string> Calls = new List<string>();
+        public static readonly List<(string name, object[] args)> Calls = new List<(string name, object[] args)>();
         // What the Java side answers once a test's own call signed in or set it up: "class.method" -> answer from the arguments.
         public static readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
         public readonly string className;
@@ -16,19 +16,19 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
-            Calls.Add("new " + className);
+            Calls.Add(("new " + className, args));
         }
 
         public void Call(string methodName, params object[] args)
         {
-            Calls.Add(className + "." + methodName);
+            Calls.Add((className + "." + methodName, args));
             Func<object[], object> set;
             if (Answers.TryGetValue(className + "." + methodName, out set)) set(args);
         }
 
         public T Call<T>(string methodName, params object[] args)
         {
-            Calls.Add(className + "." + methodName);
+            Calls.Add((className + "." + methodName, args));
             Func<object[], object> set;
             if (Answers.TryGetValue(className + "." + methodName, out set)) return (T)set(args);
             return Answer<T>(methodName);
@@ -42,7 +42,7 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args)
         {
-            Calls.Add(className + "." + methodName);
+            Calls.Add((className + "." + methodName, args));
         }
 
         public IntPtr GetRawObject()
@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName)
         {
-            Calls.Add(className + "." + fieldName);
+            Calls.Add((className + "." + fieldName, new object[0]));
             return Answer<T>(fieldName);
         }
     }
@@ -89,7 +89,7 @@ namespace UnityEngine
     {
         public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
         {
-            AndroidJavaObject.Calls.Add("JNI.CallObjectMethod");
+            AndroidJavaObject.Calls.Add(("JNI.CallObjectMethod", new object[0]));
             return IntPtr.Zero;
         }
     }

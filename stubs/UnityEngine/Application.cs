@@ -9,6 +9,8 @@ namespace UnityEngine
     public static class Application
     {
         static readonly List<string> levels = new List<string>();
+        // The levels that the build leaves out (a test or run names them; they come as downloaded bundles).
+        public static readonly HashSet<string> levelsNotInBuild = new HashSet<string>();
 
         public static string loadedLevelName { get; private set; } = "";
         public static int loadedLevel { get; private set; }
@@ -40,7 +42,7 @@ namespace UnityEngine
 
         public static bool CanStreamedLevelBeLoaded(string levelName)
         {
-            return true;
+            return !levelsNotInBuild.Contains(levelName);
         }
 
         // The level is loaded at the end of this frame; the operation is done the frame after.
@@ -72,6 +74,7 @@ namespace UnityEngine
         {
             loadedLevelName = "";
             loadedLevel = 0;
+            levelsNotInBuild.Clear();
         }
 
         public static void OpenURL(string url)

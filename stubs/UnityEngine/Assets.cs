@@ -16,6 +16,10 @@ namespace UnityEngine
             this.bytes = bytes;
         }
 
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
+        {
+        }
+
         public string text
         {
             get { return new StreamReader(new MemoryStream(bytes)).ReadToEnd(); }

@@ -105,7 +105,7 @@ namespace UnityEngine
         VelocityChange = 2
     }
 
-    // Moves its object by its velocity each frame (Physics.Simulate), under gravity and drag.
+    // Moves its object by its velocity each frame (Physics.Simulate), under gravity and drag, up to the solid colliders that it meets.
     public class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -160,7 +160,9 @@ namespace UnityEngine
             if (useGravity) velocity += Physics.gravity * dt;
             velocity = velocity * Mathf.Clamp01(1f - drag * dt);
             Freeze();
-            transform.position += velocity * dt;
+            Collider own = GetComponent<Collider>();
+            Vector3 step = velocity * dt;
+            transform.position += own != null && own.enabled && !own.isTrigger ? Physics.Blocked(own, step, ref velocity) : step;
         }
     }
 

@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool keptOnLoad;
+        internal bool asset;
         bool activeSelfValue = true;
 
         public string tag = "Untagged";
@@ -55,7 +56,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
-            get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return !destroyed && !asset && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
         public bool active

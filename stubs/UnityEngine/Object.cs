@@ -158,23 +158,51 @@ namespace UnityEngine
             return clone;
         }
 
+        // As Unity's serializer copies a component: the fields that it serializes (public ones, and the engine's
+        // own) are copied, with the copy's own objects in place of the original's and its own arrays, lists and
+        // [Serializable] values; the others take the values that a new component starts with.
         static void Remap(Component c, Dictionary<object, object> map)
         {
+            Component fresh = null;
             for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object v = f.GetValue(c);
-                    if (v is Object && map.TryGetValue(v, out object mapped)) f.SetValue(c, mapped);
-                    else if (v is Array a && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
-                    {
-                        Array copy = (Array)a.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is object e && map.TryGetValue(e, out object m)) copy.SetValue(m, i);
-                        f.SetValue(c, copy);
-                    }
+                    if (f.IsInitOnly) continue;
+                    if (t.Namespace == "UnityEngine" || f.IsPublic && !f.IsNotSerialized) f.SetValue(c, Copied(f.GetValue(c), map, 0));
+                    else f.SetValue(c, f.GetValue(fresh = fresh ?? (Component)Activator.CreateInstance(c.GetType())));
                 }
             }
+        }
+
+        static object Copied(object v, Dictionary<object, object> map, int depth)
+        {
+            if (v == null) return null;
+            if (map.TryGetValue(v, out object mapped)) return mapped;
+            Type type = v.GetType();
+            if (v is Object || v is string || v is Delegate || type.IsValueType || depth > 7) return v;
+            object copy;
+            if (v is Array a)
+            {
+                Array items = (Array)a.Clone();
+                map[v] = copy = items;
+                for (int i = 0; i < items.Length; i++) items.SetValue(Copied(items.GetValue(i), map, depth + 1), i);
+            }
+            else if (v is IList list && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var items = (IList)Activator.CreateInstance(type);
+                map[v] = copy = items;
+                foreach (object item in list) items.Add(Copied(item, map, depth + 1));
+            }
+            else if (type.IsSerializable && type.Namespace == null)
+            {
+                map[v] = copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+                for (Type t = type; t != null; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly) f.SetValue(copy, Copied(f.GetValue(copy), map, depth + 1));
+            }
+            else return v;
+            return copy;
         }
     }
 }

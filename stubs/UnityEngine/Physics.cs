@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics (Unity engine): rigidbodies move by their velocity under gravity, and
 // colliders are tested by their bounds: rays, lines and spheres, and the trigger and collision messages
-// sent when two of them start, go on and stop touching. There is no collision response.
+// sent when two of them start, go on and stop touching. A body that moves into a solid collider stops at its face.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -128,6 +128,34 @@ namespace UnityEngine
             }
             t = near;
             return near <= far;
+        }
+
+        // The part of a body's step that it makes before it meets a solid collider's face, axis by axis; the
+        // velocity along an axis where it meets one is lost.
+        internal static Vector3 Blocked(Collider self, Vector3 step, ref Vector3 velocity)
+        {
+            Collider[] solids = Colliders(~0).Where(c => !c.isTrigger && !c.transform.IsChildOf(self.transform) && !ignored.Contains((self, c))
+                && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer))).ToArray();
+            Vector3 center = self.bounds.center, e = self.bounds.extents;
+            float[] moved = { step.x, step.y, step.z }, v = { velocity.x, velocity.y, velocity.z };
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (moved[axis] == 0f) continue;
+                foreach (Collider other in solids)
+                {
+                    Vector3 d = other.bounds.center - center, r = other.bounds.extents + e;
+                    bool across = true;
+                    for (int k = 0; k < 3; k++)
+                        if (k != axis && Mathf.Abs(d[k]) >= r[k]) across = false;
+                    float gap = Mathf.Abs(d[axis]) - r[axis];
+                    if (!across || gap < -0.001f || d[axis] * moved[axis] <= 0f || gap >= Mathf.Abs(moved[axis])) continue;
+                    moved[axis] = moved[axis] > 0f ? Mathf.Max(gap, 0f) : -Mathf.Max(gap, 0f);
+                    v[axis] = 0f;
+                }
+                center += new Vector3(axis == 0 ? moved[0] : 0f, axis == 1 ? moved[1] : 0f, axis == 2 ? moved[2] : 0f);
+            }
+            velocity = new Vector3(v[0], v[1], v[2]);
+            return new Vector3(moved[0], moved[1], moved[2]);
         }
 
         static bool Overlap(Bounds a, Bounds b)

@@ -66,6 +66,8 @@ namespace UnityEngine
             pendingLevel = null;
             Time.Reset();
             Application.ResetLevel();
+            Resources.Reset();
+            AssetBundle.Reset();
         }
 
         internal static Type TypeNamed(string name)
@@ -82,7 +84,8 @@ namespace UnityEngine
         }
 
         // As Unity's serializer does for a new component: the public fields that it serializes are
-        // never null: strings are empty, arrays and lists empty, [Serializable] classes made.
+        // never null: strings are empty, arrays and lists empty, [Serializable] classes made, and so
+        // are those of a [Serializable] object that a field already holds.
         internal static void Serialized(object target, int depth)
         {
             if (depth > 7) return;
@@ -90,13 +93,19 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic || f.GetValue(target) != null) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic) continue;
                     Type ft = f.FieldType;
-                    if (ft == typeof(string)) f.SetValue(target, "");
+                    object held = f.GetValue(target);
+                    bool plain = ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null
+                        && !typeof(System.Collections.ICollection).IsAssignableFrom(ft) && ft.Namespace == null;
+                    if (held != null)
+                    {
+                        if (plain) Serialized(held, depth + 1);
+                    }
+                    else if (ft == typeof(string)) f.SetValue(target, "");
                     else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, System.Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
-                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null
-                        && !typeof(System.Collections.ICollection).IsAssignableFrom(ft) && ft.Namespace == null)
+                    else if (plain)
                     {
                         object value = Activator.CreateInstance(ft);
                         Serialized(value, depth + 1);

@@ -91,16 +91,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0f ? 0f : local.x / s.x, s.y == 0f ? 0f : local.y / s.y, s.z == 0f ? 0f : local.z / s.z);
         }
 
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
         public void Rotate(Vector3 eulerAngles)
         {
             localRotation = localRotation * Quaternion.Euler(eulerAngles);

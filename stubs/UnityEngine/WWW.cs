@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.WWW and WWWForm (Unity engine): real HTTP through HttpClient, and file://
-// read from disk. Asset bundles are blank placeholders, and so are textures and sounds.
+// read from disk. Textures and sounds are blank placeholders; an asset bundle holds what a test or run gives it.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -76,7 +77,7 @@ namespace UnityEngine
 
         public AssetBundle assetBundle
         {
-            get { return error == null ? new AssetBundle() : null; }
+            get { return error == null ? AssetBundle.From(bytes) : null; }
         }
 
         public void Dispose()
@@ -99,28 +100,50 @@ namespace UnityEngine
         }
     }
 
-    // An asset bundle's content is art and scenes, which are not here: art comes back as blank placeholders.
+    // An asset bundle: its file holds its name as text, and its contents are what a test or run gives under
+    // that name (prefabs made as Resources.Prefab makes them); art that it was not given is a blank placeholder.
     public class AssetBundle : Object
     {
+        static readonly Dictionary<string, Dictionary<string, Object>> given = new Dictionary<string, Dictionary<string, Object>>();
+        Dictionary<string, Object> contents;
+
+        public static void Give(string bundle, string assetName, Object asset)
+        {
+            if (!given.ContainsKey(bundle)) given[bundle] = new Dictionary<string, Object>();
+            given[bundle][assetName] = asset;
+        }
+
+        internal static void Reset()
+        {
+            given.Clear();
+        }
+
+        internal static AssetBundle From(byte[] file)
+        {
+            string name = System.Text.Encoding.UTF8.GetString(file);
+            return new AssetBundle { name = name, contents = given.TryGetValue(name, out var c) ? c : new Dictionary<string, Object>() };
+        }
+
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
         {
-            return new AssetBundleCreateRequest { readyFrame = Time.frameCount + 1, assetBundle = new AssetBundle() };
+            return new AssetBundleCreateRequest { readyFrame = Time.frameCount + 1, assetBundle = From(binary) };
         }
 
         public Object Load(string name)
         {
-            return null;
+            return Load(name, typeof(Object));
         }
 
         public Object Load(string name, System.Type type)
         {
+            if (contents.TryGetValue(name, out Object asset) && type.IsInstanceOfType(asset)) return asset;
             return typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip) || type == typeof(Material)
                 ? Resources.Load(name, type) : null;
         }
 
         public Object[] LoadAll(System.Type type)
         {
-            return new Object[0];
+            return contents.Values.Where(type.IsInstanceOfType).ToArray();
         }
 
         public void Unload(bool unloadAllLoadedObjects)

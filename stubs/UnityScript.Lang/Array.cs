@@ -28,7 +28,11 @@ namespace UnityScript.Lang
         public object this[int index]
         {
             get { return InnerList[index]; }
-            set { InnerList[index] = value; }
+            set
+            {
+                if (index >= InnerList.Count) length = index + 1; // written past its end, the array grows
+                InnerList[index] = value;
+            }
         }
 
         // Setting the length truncates the array or pads it with nulls.

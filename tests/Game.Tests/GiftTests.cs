@@ -213,13 +213,13 @@ public class GiftTests : IDisposable
         AndroidJavaObject.Calls.Clear();
         Engine.Run(5);
 
-        Assert.Contains("launcher.isVideoAvailable", AndroidJavaObject.Calls);
+        Assert.Contains("launcher.isVideoAvailable", Play.JavaCalls);
         Assert.True(((Button)menu.transform.Find("Boton_Play").GetComponent(typeof(Button))).bDisable);
 
         Play.Press(intro);
         Engine.Run(150);
         Assert.Equal(0f, ((AudioSource)cinema.GetComponent(typeof(AudioSource))).volume);
-        Assert.DoesNotContain("launcher.displayIncentivizedAdvert", AndroidJavaObject.Calls);
+        Assert.DoesNotContain("launcher.displayIncentivizedAdvert", Play.JavaCalls);
         Assert.Equal(coins, info.usuario.coins);
         Assert.Equal(10, info.intentos_cinema);
     }

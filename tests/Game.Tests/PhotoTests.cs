@@ -109,12 +109,12 @@ public class PhotoTests : IDisposable
         Assert.Equal(Application.persistentDataPath + "/media.png", photoPath);
         Assert.Equal(new object[] { "frame_b", "frame_c" }, take.GetComponent<PhotoFrames>().photo_frames.ToBuiltin(typeof(object)));
         Assert.Contains("frame_c", File.ReadAllText(Path.Combine(Application.persistentDataPath, "JB_PhotoFrames.json")));
-        Assert.Single(AndroidJavaObject.Calls.FindAll(c => c == Camera_ + "._SetFrame"));
+        Assert.Single(Play.JavaCalls.FindAll(c => c == Camera_ + "._SetFrame"));
 
         // The player picks the next frame on the camera screen, then takes the photo.
         take.SendMessage("changeFrame", "1");
         Engine.Run(3);
-        Assert.Equal(2, AndroidJavaObject.Calls.FindAll(c => c == Camera_ + "._SetFrame").Count);
+        Assert.Equal(2, Play.JavaCalls.FindAll(c => c == Camera_ + "._SetFrame").Count);
         File.WriteAllBytes(photoPath, png);
         take.SendMessage("PhotoSeted", "reflect#0.5");
         Engine.Run(3);
@@ -127,7 +127,7 @@ public class PhotoTests : IDisposable
 
         // Saving it to the gallery asks the wallpaper plug-in, which has no permission: nothing is saved.
         Engine.Run(3);
-        Assert.Contains(Wallpaper + ".havePermisions", AndroidJavaObject.Calls);
-        Assert.DoesNotContain(Wallpaper + ".saveImage", AndroidJavaObject.Calls);
+        Assert.Contains(Wallpaper + ".havePermisions", Play.JavaCalls);
+        Assert.DoesNotContain(Wallpaper + ".saveImage", Play.JavaCalls);
     }
 }

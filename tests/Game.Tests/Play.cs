@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,6 +10,9 @@ using UnityEngine;
 // game's server stand-in on a free loopback port with the answers that a test gives it.
 public static class Play
 {
+    // The names of the Java plug-in calls made so far.
+    public static List<string> JavaCalls => AndroidJavaObject.Calls.Select(c => c.name).ToList();
+
     public static string NewFolder()
     {
         string dir = Path.Combine(Path.GetTempPath(), "jetbee-test-" + Guid.NewGuid());

@@ -26,8 +26,8 @@ public class ServicesTests
     {
         AndroidJavaObject.Calls.Clear();
         LocalInfo info = Play.Start();
-        Assert.Contains("com.flurry.android.FlurryAgent.onStartSession", AndroidJavaObject.Calls);
-        Assert.Contains("com.weldator.jetbee.Launcher.launcher", AndroidJavaObject.Calls);
+        Assert.Contains("com.flurry.android.FlurryAgent.onStartSession", Play.JavaCalls);
+        Assert.Contains("com.weldator.jetbee.Launcher.launcher", Play.JavaCalls);
 
         Sounds(info);
         new GameObject("bee_flying", typeof(AnimacionSheet));
@@ -37,12 +37,12 @@ public class ServicesTests
         AndroidJavaObject.Calls.Clear();
         Play.Press(play);
         Assert.Equal(new[] { "new java.util.HashMap", "new java.lang.String", "new java.lang.String", "JNI.CallObjectMethod",
-            "com.flurry.android.FlurryAgent.logEvent" }, AndroidJavaObject.Calls);
+            "com.flurry.android.FlurryAgent.logEvent" }, Play.JavaCalls);
         Assert.True(info.FirstButtonPressed);
 
         AndroidJavaObject.Calls.Clear();
         Play.Press(play);
-        Assert.DoesNotContain("com.flurry.android.FlurryAgent.logEvent", AndroidJavaObject.Calls);
+        Assert.DoesNotContain("com.flurry.android.FlurryAgent.logEvent", Play.JavaCalls);
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class ServicesTests
         AndroidJavaObject.Calls.Clear();
         Play.Press(more);
         Assert.Equal(new[] { "new com.weldator.jetbee.Launcher", "com.weldator.jetbee.Launcher.launcher", "new launcher",
-            "launcher._OpenWebPage" }, AndroidJavaObject.Calls);
+            "launcher._OpenWebPage" }, Play.JavaCalls);
         Assert.True(info.usuario.tiempoAccSinEntrarMoreGames > 0);
     }
 
@@ -84,7 +84,7 @@ public class ServicesTests
         Assert.Contains("KamcordButton.Start", console.ToString());
         AndroidJavaObject.Calls.Clear();
         Play.Press(record);
-        Assert.DoesNotContain("com.flurry.android.FlurryAgent.logEvent", AndroidJavaObject.Calls);
+        Assert.DoesNotContain("com.flurry.android.FlurryAgent.logEvent", Play.JavaCalls);
         Assert.False(window.activeSelf);
         Assert.True(edit.activeSelf);
     }

@@ -47,7 +47,7 @@ public class SocialTests : IDisposable
         GameObject login = MakeButton("bt_login_fb", typeof(LoginFacebook));
         Play.Press(login);
         Assert.True(FacebookUnityPlugin.isPending());
-        Assert.Contains(Weibo + ".isSessionValid", AndroidJavaObject.Calls);
+        Assert.Contains(Weibo + ".isSessionValid", Play.JavaCalls);
         FacebookUnityPlugin.Instance().postFacebookUnity("KO");   // the Java side: nobody signed in
         Engine.Run(3);
         Assert.False(FacebookUnityPlugin.isBussy());
@@ -65,11 +65,11 @@ public class SocialTests : IDisposable
             AndroidJavaObject.Answers["Friend" + i + ".getName"] = a => name;
         }
         Play.Press(login);
-        Assert.Contains(Weibo + ".authorize", AndroidJavaObject.Calls);
+        Assert.Contains(Weibo + ".authorize", Play.JavaCalls);
         AndroidJavaObject.Answers[Weibo + ".isSessionValid"] = a => true;
         FacebookUnityPlugin.Instance().setUserInfo("{\"id\":\"900\",\"screen_name\":\"Maya\"}");
         FacebookUnityPlugin.Instance().postFacebookUnity("OK");
-        Assert.True(Play.RunUntil(() => AndroidJavaObject.Calls.Contains(Weibo + ".requestUserFriends")));
+        Assert.True(Play.RunUntil(() => Play.JavaCalls.Contains(Weibo + ".requestUserFriends")));
         FacebookUnityPlugin.Instance().setFriends("");
         Assert.True(Play.RunUntil(() => info.amigosFB != null && info.amigosFB.Count == 3));
         Assert.Contains("FB_connect", info.usuario.custom_special_unlock.ToArray());
@@ -130,7 +130,7 @@ public class SocialTests : IDisposable
         StoreKitUnity.InitPlugin();   // as the game does once it is online
         info.usuario.level = 7;
         Play.Press(MakeButton("bt_mail", typeof(MainMenuGoMail)));
-        Assert.Contains("launcher._MailCompose", AndroidJavaObject.Calls);
+        Assert.Contains("launcher._MailCompose", Play.JavaCalls);
         Assert.NotEqual(0, info.usuario.HasAlreadyVisited(FirstVisit.MailViewGift));
     }
 

@@ -155,7 +155,6 @@ public class UpdateHomeScore : UnityEngine.MonoBehaviour
             p_points += t_points;
             int curr_piso_points;
             curr_piso_points = (int)((i >= this.floor_points.length) ? 0 : (this.floor_points[i]));
-            if (i >= this.floor_points.length) this.floor_points.length = i + 1;
             this.floor_points[i] = p_points;
             this.home_score += p_points;
             if (last_piso == i && last_mueble != null) {

@@ -21,13 +21,15 @@ public static class Program
     }
 
     // The objects of the first scene that the game's code finds by name: LocalInfo (with the countries
-    // list and the language that its prefab holds), kept across levels by its own Main, and the main menu with its music.
+    // list, the language and the menu sounds that its prefab holds), kept across levels by its own Main, and the main menu with its music.
     public static LocalInfo Open(string serverUrl)
     {
         var go = new GameObject("LocalInfo");
         var info = (LocalInfo)go.AddComponent(typeof(LocalInfo));
         info.paises = (Paises)go.AddComponent(typeof(Paises));
         info.idioma = "English";
+        info.sonidos_menu = new AudioClip[17];   // its menu sounds (art: blank placeholders)
+        for (int i = 0; i < info.sonidos_menu.Length; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("Sounds/menu_" + i, typeof(AudioClip));
         info.url = serverUrl;
         var menu = new GameObject("Menu Principal");
         menu.AddComponent(typeof(AudioSource));

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Transform (Unity engine): position, rotation and scale in a parent/child
-// hierarchy, children found by path; enumerating a Transform gives its children.
+// hierarchy, children (and parents, by "..") found by path; enumerating a Transform gives its children.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -128,6 +128,12 @@ namespace UnityEngine
             Transform current = this;
             foreach (string part in name.Split('/'))
             {
+                if (part == "" || part == "..")
+                {
+                    if (part == "..") current = current.parentValue; // a path may climb to the parents
+                    if (current == null) return null;
+                    continue;
+                }
                 current = current.children.FirstOrDefault(c => c.name == part);
                 if (current == null) return null;
             }

@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+// The game's prefabs that more than one job loads, made as its Resources folder holds them: the project's own
+// components, the named children that their code looks up, and the prefab's values. A test makes those that
+// its job loads, after Play.Start (a new scene empties them); prefabs of one area are made in its test file.
+public static class Prefabs
+{
+    // A part of a prefab at a path under its root ("window/text"), each new part with a renderer as the game's
+    // sprites have; the components are added once the part is in the prefab, so that they are not woken.
+    public static GameObject Part(GameObject root, string path, params Type[] components)
+    {
+        GameObject at = root;
+        foreach (string name in path.Split('/'))
+        {
+            Transform t = at.transform.Find(name);
+            at = t != null ? t.gameObject : Play.Child(at, name);
+        }
+        foreach (Type c in components) at.AddComponent(c);
+        return at;
+    }
+
+    static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
+
+    // Notification/NotificationPopup: the window that every message, question and purchase of the game opens.
+    public static GameObject NotificationPopup()
+    {
+        GameObject popup = Resources.Prefab("Notification/NotificationPopup");
+        popup.tag = "NotificationPopup";
+        foreach (string p in new[] { "box_main/box_bg_center", "box_main/box_bg_r", "box_main/box_bg_l", "box_header/box_header_bg",
+            "box_header/box_header_label", "box_header/box_header_r", "box_header/box_header_l", "box_header/box_header_up",
+            "box_footer/box_footer_bg", "box_footer/box_footer_r", "box_footer/box_footer_l", "box_footer/box_footer_down" })
+            Part(popup, "window/new_notification_box/" + p);
+        Part(popup, "window/new_notification_box", typeof(NotificationBoxComposer));
+        Part(popup, "window/text", typeof(TextMesh));
+        Part(popup, "window/box_image");
+        foreach (string template in new[] { "window/bt_tpl", "window/bt_big_tpl" })
+        {
+            Part(popup, template + "/btn_label");
+            Part(popup, template, typeof(Button), typeof(NotificationPopupButton)).GetComponent<Button>().accion = "NotificationPopupButton";
+        }
+        foreach (string p in new[] { "notification_item_name", "notification_coins_number" })
+            Part(popup, "window/notification_market_info/" + p, typeof(TextMesh));
+        foreach (string p in new[] { "notification_coins_bg_icon", "MissionReward", "notification_item_icon" })
+            Part(popup, "window/notification_market_info/" + p);
+        Part(popup, "window/notification_market_button/notification_item_name", typeof(TextMesh));
+        Part(popup, "window/notification_market_button/notification_item_icon");
+        foreach (string way in new[] { "coin", "money" })
+        {
+            Part(popup, "window/notification_market_button/market_bt_purcharse_" + way + "/market_purchase_" + way + "_text", typeof(TextMesh));
+            Part(popup, "window/notification_market_button/market_bt_purcharse_" + way, typeof(Button), typeof(NotificationPopupSelectItem))
+                .GetComponent<Button>().accion = "NotificationPopupSelectItem";
+        }
+        Part(popup, "window/notification_level_info/notification_level_number", typeof(TextMesh));
+        Part(popup, "notification_bee_bg");
+        Part(popup, "info_bar/text_bar", typeof(TextMesh));
+        Part(popup, "fondo");
+        var notification = (NotificationPopup)popup.AddComponent(typeof(NotificationPopup));
+        Texture2D[] heads = Textures(8);
+        notification.tex_head_normal = new NotHeaderTex { main = heads[0], corner = heads[1] };
+        notification.tex_head_warn = new NotHeaderTex { main = heads[2], corner = heads[3] };
+        notification.tex_head_continue = new NotHeaderTex { main = heads[4], corner = heads[5] };
+        notification.tex_head_mision = new NotHeaderTex { main = heads[6], corner = heads[7] };
+        notification.tex_buttons_bg = Textures(6);
+        notification.inter_elem_dist = 0.2f;
+        return popup;
+    }
+
+    // Cortinillas/Cortinilla_Fade_Color: the curtain that fades the screen between scenes.
+    public static GameObject Curtain()
+    {
+        GameObject curtain = Resources.Prefab("Cortinillas/Cortinilla_Fade_Color");
+        curtain.AddComponent(typeof(MeshRenderer));
+        var fade = (Cortinilla_Fade_Color)curtain.AddComponent(typeof(Cortinilla_Fade_Color));
+        fade.NormalFadeMaterial = new Material(Shader.Find("NormalFade"));
+        fade.BeePanelMaterial = new Material(Shader.Find("BeePanel"));
+        return curtain;
+    }
+
+    // LoadingScreen: what LocalInfo.loadingScreen puts before the camera while a level or a download loads, with its curtain.
+    public static GameObject LoadingScreen()
+    {
+        Curtain();
+        GameObject screen = Resources.Prefab("LoadingScreen");
+        Part(screen, "loading/bee_round", typeof(AnimacionSheet));
+        Part(screen, "loading/info_bar/text bar", typeof(TextMesh));
+        foreach (string cloud in new[] { "back", "middle", "front" }) Part(screen, "loading/bg_cloud_" + cloud);
+        var loading = (LoadingScreen)screen.AddComponent(typeof(LoadingScreen));
+        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading." } } };
+        return screen;
+    }
+
+    // PlayerItemsDisplay: the player's coins, hearts and power-ups at the top of the screen.
+    public static GameObject PlayerItemsDisplay()
+    {
+        GameObject display = Resources.Prefab("PlayerItemsDisplay");
+        foreach (string p in new[] { "player_coins_display/coins_display_bg", "player_coins_display/coins_display_bg_cap",
+            "player_coins_display/coins_display_bg_icon", "player_hearts_display/hearts_display_bg", "player_hearts_display/hearts_display_bg_cap",
+            "player_powerups_display/powerups_display_bg", "player_powerups_display/powerups_display_bg_cap",
+            "player_powerups_display/powerups_display_bg_icon", "display_number_tpl" })
+            Part(display, p);
+        var items = (PlayerItemsDisplay)display.AddComponent(typeof(PlayerItemsDisplay));
+        items.digits_mat = Enumerable.Range(0, 12).Select(i => new Material(Shader.Find("Digit"))).ToArray();
+        return display;
+    }
+
+    // MainMenu/MarketIcons/market_icon_coin_single: one coin of the rain that a purchase or a prize shows.
+    public static GameObject Coin()
+    {
+        GameObject coin = Resources.Prefab("MainMenu/MarketIcons/market_icon_coin_single");
+        coin.AddComponent(typeof(MeshRenderer));
+        return coin;
+    }
+}

@@ -25,12 +25,14 @@ public static class Program
     public static LocalInfo Open(string serverUrl)
     {
         var go = new GameObject("LocalInfo");
+        go.SetActive(false);   // its prefab's values are there before it wakes
         var info = (LocalInfo)go.AddComponent(typeof(LocalInfo));
         info.paises = (Paises)go.AddComponent(typeof(Paises));
         info.idioma = "English";
         info.sonidos_menu = new AudioClip[17];   // its menu sounds (art: blank placeholders)
         for (int i = 0; i < info.sonidos_menu.Length; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("Sounds/menu_" + i, typeof(AudioClip));
         info.url = serverUrl;
+        go.SetActive(true);
         var menu = new GameObject("Menu Principal");
         menu.AddComponent(typeof(AudioSource));
         menu.AddComponent(typeof(MainMenu));

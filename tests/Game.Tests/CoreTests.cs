@@ -12,7 +12,6 @@ public class CoreTests
         LocalInfo info = Play.Start("", device);
         Assert.Equal("OK", info.usuario.guardar);
         Assert.Contains("bee_original", info.usuario.custom_bodies_unlock.ToArray());
-        Assert.Equal("Your Home", TextManager.GetText("Your Home"));   // the player's language is loaded
         info.usuario.name = "Maya";
         info.usuario.coins = 4321;
         info.GuardarUsuario();
@@ -20,6 +19,16 @@ public class CoreTests
         LocalInfo again = Play.Start("", device);
         Assert.Equal("Maya", again.usuario.name);
         Assert.Equal(4321, again.usuario.coins);
+    }
+
+    [Fact]
+    public void The_first_scenes_labels_wake_in_the_players_language()
+    {
+        TextManager.LoadLanguage(null);   // a new process holds no language yet
+        Engine.Reset();
+        Program.Open("");
+        var label = new GameObject("Your Home", typeof(TextMesh), typeof(Localization));   // a label of the first scene
+        Assert.Equal("Your Home", label.GetComponent<TextMesh>().text);
     }
 
     [Fact]

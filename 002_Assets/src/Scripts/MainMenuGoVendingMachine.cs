@@ -76,13 +76,13 @@ public class MainMenuGoVendingMachine : ButtonCallback
                                	{
                 Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
                 bShouldDownload	= 1;
-            }, 0, false);
+            });
 
             new_popup.AddButton("m_btext_store_nothanks",()=>
                                	{
                 Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
                 bShouldDownload	= 0;
-            }, 0, false);
+            });
 
             new_popup.AddTextLine	("New items are waiting in Flea Town.");
             new_popup.AddTextLine	("Should I bring them for you?");

@@ -894,12 +894,6 @@ public partial class LocalInfo : MonoBehaviour
 
 		internal LocalInfo ehk;
 
-		public abv(int cup, LocalInfo self_)
-		{
-			ehj = cup;
-			ehk = self_;
-		}
-
 		public override IEnumerator<object> GetEnumerator()
 		{
 			IEnumerator enumerator = ehk.CheckRacesDownload(ehj);

@@ -105,10 +105,10 @@ public class MainMenuGoBeeProfile : ButtonCallback{
 						new_popup.AddButton("m_btext_accept", delegate{
 							Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
 							bShouldDownload = 1;
-						}, 0, false);
+						});
 						new_popup.AddButton("m_btext_store_nothanks", delegate{
 							 Destroy(GameObject.Find("ConfirmDownloadNotificationPopup"));
-							bShouldDownload = 0;}, 0, false);
+							bShouldDownload = 0;});
 
 						// Intentamos traducir lo anterior, si falla lo traducimos en local
 						string textoSinTraducir = TextManager.GetText("New content for the shop in Flea Town.");

@@ -30,6 +30,7 @@ public partial class LocalInfo : MonoBehaviour
 	public virtual void Main()
 	{
 		DontDestroyOnLoad(this);
+		TextManager.LoadLanguage(idioma);
 		difficultyString[0] = "Easy";
 		difficultyString[1] = "Medium";
 		difficultyString[2] = "Hard";
@@ -38,7 +39,6 @@ public partial class LocalInfo : MonoBehaviour
 	// The saved player and its home from this device first, then the server's, once there is internet
 	public virtual void Start()
 	{
-		TextManager.LoadLanguage(idioma);
 		loadUser(jsonToString(getLocalInfo("User")), false);
 		loadCustoms(jsonToString(getLocalInfo("Custom")), false);
 		getMueblesLocal();

@@ -169,7 +169,7 @@ public class EndOfRaceToRanking : ButtonCallback
         popup.AddTextLine("first in the race!");
         popup.AddButton("m_btext_accept", () => {
             this.ContinueToNext();
-        }, 0, false);
+        });
         float originalZ = popup.transform.localPosition.z, distanceWithMenu = 1000;
         Vector3 menuOut = popup.transform.localPosition;
         menuOut.z = originalZ + distanceWithMenu;

@@ -313,7 +313,7 @@ public class StoreKitUnity : MonoBehaviour {
 	{
 	}
 	
-	private static bool _composeMail(int lvl, int homeScore, int multiplayerScore, string url_game)
+	private static bool _composeMail(int lvl, int homeScore, int multiplayerScore, string url_game, string records = "")
     {		
 		string subject = "My JetBee records";
 
@@ -323,7 +323,7 @@ public class StoreKitUnity : MonoBehaviour {
 					  "<td width=\"590\" style=\"text-align: left; font-size: 14px;\"><p>Look at my records in JetBee! </p>" +
 					  "<p><strong>-Jet-B Lvl " + lvl + ".<br />" + 
 					  "-Home Sweet Home score: " + homeScore + ".<br />" +
-					  "-On-line Multiplayer score: " + multiplayerScore + ".</strong></p></td>" +
+					  "-On-line Multiplayer score: " + multiplayerScore + "." + records + "</strong></p></td>" +
 					  "</tr>" +
 					  "<tr><td colspan=\"2\"><a href=\"" + url_game  + "\">" + url_game  + "</a></td></tr>" +
 					  "<tr><td colspan=\"2\"><p>&#64;2014 Example Studio. All rights reserved.<br />" +
@@ -347,10 +347,10 @@ public class StoreKitUnity : MonoBehaviour {
 		return _composeMail(  lvl,  homeScore,  multiplayerScore, url_game);
     }
     
-    // The records mail of the newer menus: the mail's body holds the level, home and multiplayer scores
+    // The records mail of the newer menus: the mail's body holds the level, home and multiplayer scores, then the classic map and endless records
     public static bool ComposeMail(int lvl, int homeScore, int multiplayerScore, string url_game, bool allUnlocked, int endlessBest, int endlessBestNormal, int endlessBestHard)
     {
-		return _composeMail(  lvl,  homeScore,  multiplayerScore, url_game);
+		return _composeMail(  lvl,  homeScore,  multiplayerScore, url_game, "<br />-Classic map: " + (allUnlocked ? "all unlocked" : "not all unlocked") + ".<br />-Endless best score: " + endlessBest + " (normal " + endlessBestNormal + ", hard " + endlessBestHard + ").");
     }
     
     public static bool ComposeMailWithImage(string asunto, string texto, byte[] image, int image_size, string url_game)

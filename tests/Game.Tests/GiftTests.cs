@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// Gifts from friends, the weekly bonus, the daily score and the cinema's video reward.
+// Gifts from friends, the weekly bonus and the cinema's video reward.
 [Collection("Engine")]
 public class GiftTests : IDisposable
 {
@@ -14,107 +14,104 @@ public class GiftTests : IDisposable
         Time.timeScale = 1f;
     }
 
-    // The scene content that a job finds by path under `parent` (each part made once).
-    static GameObject Make(string path, Transform parent = null)
+    // The popup's button that shows the label (in the player's language), pressed.
+    internal static void Choose(GameObject popup, string label) => Play.Press(popup.GetComponentsInChildren(typeof(NotificationPopupButton))
+        .Select(b => b.gameObject).First(b => b.transform.Find("btn_label").renderer.material.mainTexture.name.StartsWith(label)));
+
+    // The lines of text that a popup shows.
+    internal static string Shown(GameObject popup) =>
+        string.Join(" ", popup.GetComponentsInChildren(typeof(TextMesh)).Select(t => ((TextMesh)t).text));
+
+    // Notification/gift_reguards: the count of each gift in its popup; Notification/gift_letters: the bee of the week's letters.
+    static void GiftPrefabs()
     {
-        GameObject go = null;
-        foreach (string part in path.Split('/'))
+        GameObject counts = Resources.Prefab("Notification/gift_reguards");
+        foreach (string gift in new[] { "corazon", "powerup", "letra" })
         {
-            Transform found = parent ? parent.Find(part) : null;
-            go = found ? found.gameObject : new GameObject(part);
-            if (parent) go.transform.parent = parent;
-            parent = go.transform;
+            Prefabs.Part(counts, gift + "/img");
+            Prefabs.Part(counts, gift + "/letra_0");
         }
-        return go;
+        ((Gift_Reguard)counts.AddComponent(typeof(Gift_Reguard))).digits_mat = Enumerable.Range(0, 10).Select(i => new Material(Shader.Find("Digit"))).ToArray();
+        GameObject letters = Resources.Prefab("Notification/gift_letters");
+        for (int i = 0; i < 6; i++) Prefabs.Part(letters, "beeoftheweek_letters/gift_letter" + i, typeof(AnimacionSheet));
+        Prefabs.Part(letters, "beeoftheweek_letters", typeof(GiftLeters));
     }
 
-    // The menu sounds that the scene gives LocalInfo.
-    static void Sounds(LocalInfo info)
+    // The main menu's welcome page as the scene holds it: its two pages of buttons, the star and the bee, and the player's card.
+    static void Welcome()
     {
-        info.sonidos_menu = Enumerable.Range(0, 20).Select(_ => (AudioClip)Resources.Load("sound", typeof(AudioClip))).ToArray();
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        GameObject menu = GameObject.Find("Menu Principal");
+        Play.Child(menu, "mainmenu_infopanel", typeof(MainMenuPlayerCard));
+        GameObject welcome = Play.Child(menu, "mainmenu_welcome");
+        foreach (string p in new[] { "page_0/star_rotating", "page_0/bt_homeSweetHome", "page_0/bt_fleamarket/bt_fleamarket_label",
+            "page_0/bt_capsulemachine/bt_capsulemachine_label", "page_0/bt_play", "page_0/bt_page_1", "page_1/bt_take_photo",
+            "page_1/bt_more_games", "page_1/bt_bee_of_the_week", "page_1/bt_cinema", "page_1/bt_back" })
+            Prefabs.Part(welcome, p);
+        Prefabs.Part(welcome, "page_0/bee_flying", typeof(AnimacionSheet));
+        welcome.AddComponent(typeof(MainMenuWelcome));
     }
 
     [Fact]
-    public void Gifts_in_the_servers_answer_reach_the_player_and_each_flying_gift_is_added()
+    public void Gifts_from_friends_are_shown_at_the_main_menus_welcome_and_given_when_accepted()
     {
+        // The server's answer to the login: the player's friends, and a heart, a power-up and a letter from two of them.
         string other = Play.NewFolder();
         LocalInfo saved = Play.Start("", other);
         saved.usuario.idUser = 77;
         saved.GuardarUsuario();
         JsonNode answer = JsonNode.Parse(File.ReadAllText(Path.Combine(other, "persistent", "JB_User.json")));
-        answer["listadoRegalos"] = JsonNode.Parse(
-            "{\"regalos\":[{\"codigo\":11,\"usuario\":5,\"tipo\":\"corazon\"},{\"codigo\":12,\"usuario\":6,\"tipo\":\"powerup\"}]}");
+        answer["user"]["hearts"] = 2;
+        answer["user"]["maxhearts"] = 5;
+        answer["listadoAmigos"] = JsonNode.Parse("{\"Status\":\"OK\",\"amigos\":[{\"codigo\":5,\"nombre\":\"Ana\",\"facebook\":\"100\","
+            + "\"gamecenter\":\"\",\"deseo_regalo\":\"\"},{\"codigo\":6,\"nombre\":\"Bo\",\"facebook\":\"101\",\"gamecenter\":\"\",\"deseo_regalo\":\"\"}]}");
+        answer["listadoRegalos"] = JsonNode.Parse("{\"regalos\":[{\"codigo\":11,\"usuario\":5,\"tipo\":\"corazon\"},"
+            + "{\"codigo\":12,\"usuario\":5,\"tipo\":\"powerup\"},{\"codigo\":13,\"usuario\":6,\"tipo\":\"letra\"}]}");
         string data = Play.NewFolder();
         File.WriteAllText(Path.Combine(data, "User.json"), answer.ToJsonString());
 
         LocalInfo info = Play.Start(Play.Server(data));
-        info.paises = (Paises)new GameObject("Paises").AddComponent(typeof(Paises)); // the scene's country list
-        Assert.True(Play.RunUntil(() => info.usuarios_regalos.Count == 2));
-        var gifts = info.usuarios_regalos.Cast<Regalo>().ToArray();
-        Assert.Equal(new[] { 11, 12 }, gifts.Select(g => g.codigo));
-        Assert.Equal(new[] { 5, 6 }, gifts.Select(g => g.usuario));
-        Assert.Equal(new[] { "corazon", "powerup" }, gifts.Select(g => g.tipo));
-
-        // Each gift flies from the popup to its counter, and is added when it gets there.
-        info.usuario.maxHearts = 5;
-        info.usuario.hearts = 1;
+        info.heart_inc_interval = 1800;   // the scene's LocalInfo: a new heart each half hour
+        // The starting bee and trail, which the build ships (so the login downloads nothing).
+        Resources.Give("BeesAndroid/bee_sheets/bee_original_bundle", new TextAsset("bee_original"));
+        Resources.Give("BeesAndroid/bee_trails/trail_basic_fire_bundle", new TextAsset("trail_basic_fire"));
+        Assert.True(Play.RunUntil(() => info.usuarios_regalos.Count == 3));
         int powerUps = info.usuario.powerUps;
-        var heart = new GameObject("heart");
-        var powerup = new GameObject("powerup");
-        info.StartCoroutine(info.desplazar(new Vector3(0.1f, 0.1f, 0), heart, "corazon"));
-        info.StartCoroutine(info.desplazar(new Vector3(-0.1f, 0.1f, 0), powerup, "powerup"));
-        Engine.Step();
-        Assert.Equal(1, info.usuario.hearts);
-        Engine.Run(10);
-        Assert.Equal(2, info.usuario.hearts);
+        Prefabs.NotificationPopup();
+        Prefabs.PlayerItemsDisplay();
+        GiftPrefabs();
+        Welcome();
+
+        // The welcome's first popup tells of a new version; once declined, the gifts' popup follows.
+        Assert.True(Play.RunUntil(() => GameObject.Find("NewVersionNotificationPopup") != null));
+        Choose(GameObject.Find("NewVersionNotificationPopup"), "v_btext_decline");
+        Assert.True(Play.RunUntil(() => GameObject.Find("NotifiRegaloNotificationPopup") != null));
+        GameObject popup = GameObject.Find("NotifiRegaloNotificationPopup");
+        Assert.Equal("Bo and 2 friends more have sent you gifts!", Shown(popup));
+
+        // Accepted, each gift flies to its counter and is given; then the popup closes.
+        Choose(popup, "m_btext_accept");
+        Assert.True(Play.RunUntil(() => !popup));
+        Assert.Equal(3, info.usuario.hearts);
         Assert.Equal(powerUps + 1, info.usuario.powerUps);
-        Assert.False(heart);
-        Assert.False(powerup);
+        Assert.Equal(1, Enumerable.Range(0, 6).Count(l => info.usuario.HasBeeLetter(l) != 0));
+        Assert.Equal(0, info.usuarios_regalos.Count);
     }
 
-    [Fact]
-    public void A_gift_chosen_for_a_friend_is_selected_once_and_letters_wait_for_the_bee_of_the_week()
+    // The home's weekly bonus screen: the five days, each past, current or to come, and the button home.
+    static GameObject WeeklyScreen(out GameObject[] dias)
     {
-        LocalInfo info = Play.Start();
-        Sounds(info);
-        var friends = (MainMenuFacebook)new GameObject("mainmenu_facebook_friends").AddComponent(typeof(MainMenuFacebook));
-        var popup = (NotificationPopup)new GameObject("NotificationPopup").AddComponent(typeof(NotificationPopup));
-        GameObject Gift(string regalo)
-        {
-            GameObject go = Make("window/gifts/" + regalo, popup.transform);
-            go.AddComponent(typeof(MeshRenderer));
-            ((Button)go.AddComponent(typeof(Button))).accion = "selectGift";
-            ((selectGift)go.AddComponent(typeof(selectGift))).regalo = regalo;
-            Make("letter", go.transform).AddComponent(typeof(MeshRenderer));
-            return go;
-        }
-        GameObject letter = Gift("letra");
-        GameObject heart = Gift("corazon");
-        Engine.Run(2);
-        Assert.True(((Button)letter.GetComponent(typeof(Button))).bDisable);
-
-        Play.Press(letter);
-        Assert.True(string.IsNullOrEmpty(friends.giftSelected));
-        Play.Press(heart);
-        Assert.Equal("corazon", friends.giftSelected);
-        Assert.True(popup.lock_button);
-        ((Button)letter.GetComponent(typeof(Button))).EnableButton();
-        Play.Press(letter);
-        Assert.Equal("corazon", friends.giftSelected);
-    }
-
-    static GameObject WeeklyScreen(LocalInfo info, out GameObject[] dias)
-    {
-        var camera = new GameObject("CamaraHome", typeof(Camera), typeof(homeMouse)) { tag = "MainCamera" };
+        var camera = new GameObject("CamaraHome", typeof(Camera), typeof(RecargaCasa)) { tag = "MainCamera" };
+        camera.SetActive(false);
+        ((homeMouse)camera.AddComponent(typeof(homeMouse))).enabled = false;   // off in the home's menus
+        camera.SetActive(true);
         var screen = new GameObject("WeeklyBonus", typeof(AudioSource));
-        Make("Botones", screen.transform);
+        Prefabs.Part(screen, "Botones/MyHome", typeof(Button), typeof(MyHomeButton)).GetComponent<Button>().accion = "MyHomeButton";
         dias = new GameObject[5];
         for (int i = 0; i < 5; i++)
         {
-            dias[i] = Make("dia" + i, screen.transform);
-            Make("Pasado/Check", dias[i].transform);
-            Make("Actual", dias[i].transform);
-            Make("Futuro", dias[i].transform);
+            dias[i] = Prefabs.Part(screen, "dia" + i);
+            foreach (string state in new[] { "Pasado/Check", "Actual", "Futuro" }) Prefabs.Part(dias[i], state);
         }
         return screen;
     }
@@ -128,69 +125,39 @@ public class GiftTests : IDisposable
     [Fact]
     public void The_weekly_bonus_counts_consecutive_days_and_starts_again_after_a_broken_one()
     {
-        foreach (var (last, days, expected, reward) in new[]
+        foreach (var (last, days, expected) in new[]
         {
-            (DateTime.MinValue, 0, "AFFFF", 10),              // first day
-            (DateTime.Today.AddDays(-1), 2, "PPAFF", 30),      // third day in a row
-            (DateTime.Today.AddDays(-3), 2, "AFFFF", 10),      // a day missed
+            (DateTime.MinValue, 0, "AFFFF"),              // first day
+            (DateTime.Today.AddDays(-1), 2, "PPAFF"),      // third day in a row
+            (DateTime.Today.AddDays(-3), 2, "AFFFF"),      // a day missed
         })
         {
             LocalInfo info = Play.Start();
             info.last_date_weekly_bonus = last;
             info.dias_consecutivos_weekly_bonus = days;
-            GameObject screen = WeeklyScreen(info, out GameObject[] dias);
+            GameObject screen = WeeklyScreen(out GameObject[] dias);
             var bonus = (HomeWeeklyBonus)screen.AddComponent(typeof(HomeWeeklyBonus));
             bonus.dias = dias;
-            bonus.recompensaCorazones = new[] { 10, 20, 30, 40, 50 };
-            foreach (var f in new[] { "recompensaDiamantesVerdes", "recompensaDiamantesAzules", "recompensaDiamantesAmarillos",
+            foreach (var f in new[] { "recompensaCorazones", "recompensaDiamantesVerdes", "recompensaDiamantesAzules", "recompensaDiamantesAmarillos",
                 "recompensaDiamantesRojos", "recompensaDiamantesLilas", "recompensaMonedas" })
-                typeof(HomeWeeklyBonus).GetField(f).SetValue(bonus, new int[5]);
+                typeof(HomeWeeklyBonus).GetField(f).SetValue(bonus, new[] { 10, 20, 30, 40, 50 });
             Engine.Run(80);
 
             Assert.Equal(expected, States(dias));
             Assert.True(dias[info.dias_consecutivos_weekly_bonus].transform.Find("Pasado/Check").gameObject.activeSelf);
-            Assert.True(screen.transform.Find("Botones").gameObject.activeSelf);
-            var mouse = (homeMouse)Camera.main.GetComponent(typeof(homeMouse));
-            Assert.True(mouse.weeklyBonus);
-            Assert.Equal(reward, typeof(homeMouse).GetField("weeklyCorazones",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mouse));
+            Assert.True(((homeMouse)Camera.main.GetComponent(typeof(homeMouse))).weeklyBonus);   // the day's reward waits for the home
+
+            // Going home counts the day.
+            Play.Press(screen.transform.Find("Botones/MyHome").gameObject);
+            Assert.Equal(expected.IndexOf('A') + 1, info.dias_consecutivos_weekly_bonus);
+            Assert.Equal(DateTime.Today, info.last_date_weekly_bonus);
         }
-    }
-
-    [Fact]
-    public void The_daily_score_shows_the_servers_DailyScore_answer()
-    {
-        string data = Play.NewFolder();
-        File.WriteAllText(Path.Combine(data, "DailyScore.json"), "{\"end\":\"OK\",\"dailyScore\":{\"Status\":\"OK\",\"incoming\":0,"
-            + "\"decoracion\":12,\"visitas\":3,\"votos\":4,\"challenges\":1,\"total\":20,\"aplicar\":\"N\"}}");
-        LocalInfo info = Play.Start(Play.Server(data));
-        info.usuario.SetVisited(FirstVisit.HomeDaily);
-        int coins = info.usuario.coins;
-
-        var window = new GameObject("Daily Score");
-        foreach (string b in new[] { "Accept", "Facebook", "Twitter", "Share" }) Make("Botones/" + b, window.transform);
-        GameObject fondo = Make("Fondo", window.transform);
-        foreach (string f in new[] { "Decoration", "Number of visits", "Visit votes", "Challenges won", "Total Score", "Daily Reward" })
-            Make(f + "/Texto", fondo.transform).AddComponent(typeof(TextMesh));
-        var daily = (HomeMenuDailyScore)fondo.AddComponent(typeof(HomeMenuDailyScore));
-
-        Assert.True(Play.RunUntil(() => daily.puntuacion_total == 20));
-        string Text(string f) => ((TextMesh)fondo.transform.Find(f + "/Texto").GetComponent(typeof(TextMesh))).text;
-        Assert.Equal("12", Text("Decoration"));
-        Assert.Equal("3", Text("Number of visits"));
-        Assert.Equal("4", Text("Visit votes"));
-        Assert.Equal("1", Text("Challenges won"));
-        Assert.Equal("20", Text("Total Score"));
-        Assert.Equal("+0", Text("Daily Reward"));
-        Assert.True(window.transform.Find("Botones/Accept").gameObject.activeSelf);
-        Assert.Equal(coins, info.usuario.coins);
     }
 
     [Fact]
     public void No_video_reward_is_given_while_the_ad_service_has_no_video()
     {
         LocalInfo info = Play.Start();
-        Sounds(info);
         info.usuario.SetVisited(FirstVisit.Cinema);
         info.usuario.SetVisited(FirstVisit.VideoPromo);
         info.last_date_cinema = DateTime.Now;
@@ -198,17 +165,12 @@ public class GiftTests : IDisposable
         int coins = info.usuario.coins;
         new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
         var cinema = new GameObject("Cinema", typeof(AudioSource));
-        GameObject menu = Make("MenuCinema", cinema.transform);
-        Make("Header/Boton_Back", menu.transform);
-        Make("Boton_Play", menu.transform).AddComponent(typeof(MeshRenderer));
-        menu.transform.Find("Boton_Play").gameObject.AddComponent(typeof(Button));
-        Make("Fade", menu.transform).AddComponent(typeof(MeshRenderer));
-        Make("bg_cinema_curtains/bg_cinema_curtain_l", menu.transform);
-        Make("bg_cinema_curtains/bg_cinema_curtain_r", menu.transform);
-        GameObject intro = Make("VideoIntro", menu.transform);
-        intro.AddComponent(typeof(MeshRenderer));
-        ((Button)intro.AddComponent(typeof(Button))).accion = "PlayVideo";
-        intro.AddComponent(typeof(PlayVideo));
+        GameObject menu = Prefabs.Part(cinema, "MenuCinema");
+        foreach (string p in new[] { "Header/Boton_Back", "Fade", "bg_cinema_curtains/bg_cinema_curtain_l", "bg_cinema_curtains/bg_cinema_curtain_r" })
+            Prefabs.Part(menu, p);
+        Prefabs.Part(menu, "Boton_Play", typeof(Button));
+        GameObject intro = Prefabs.Part(menu, "VideoIntro", typeof(Button), typeof(PlayVideo));
+        intro.GetComponent<Button>().accion = "PlayVideo";
         menu.AddComponent(typeof(MenuCinema));
         AndroidJavaObject.Calls.Clear();
         Engine.Run(5);

@@ -100,6 +100,7 @@ public static class Prefabs
             "player_powerups_display/powerups_display_bg", "player_powerups_display/powerups_display_bg_cap",
             "player_powerups_display/powerups_display_bg_icon", "display_number_tpl" })
             Part(display, p);
+        Part(display, "player_hearts_display/hearts_display_bg_icon");
         var items = (PlayerItemsDisplay)display.AddComponent(typeof(PlayerItemsDisplay));
         items.digits_mat = Enumerable.Range(0, 12).Select(i => new Material(Shader.Find("Digit"))).ToArray();
         return display;

@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Friends and sharing: Facebook's Java plug-in, Twitter, the referral code and the achievements, as the game reaches them.
+// Friends and sharing: Facebook's Java plug-in and gifts to friends, Twitter, the daily score shared, the records mail, the referral
+// code and the achievements, as the game reaches them.
 [Collection("Game")]
 public class SocialTests : IDisposable
 {
@@ -21,17 +23,20 @@ public class SocialTests : IDisposable
         FacebookUnityPlugin.setUnbusy();
     }
 
-    // The game started, with the menu sounds that the scene's LocalInfo holds.
-    static LocalInfo Open(string serverUrl = "")
+    // Notification/gift_buttons: the gifts that the player picks from in a popup.
+    static void GiftButtons()
     {
-        LocalInfo info = Play.Start(serverUrl);
-        info.sonidos_menu = new AudioClip[30];
-        for (int i = 0; i < 30; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("sound" + i, typeof(AudioClip));
-        return info;
+        GameObject gifts = Resources.Prefab("Notification/gift_buttons");
+        foreach (string gift in new[] { "corazon", "letra", "powerup", "random" })
+        {
+            Prefabs.Part(gifts, gift + "/letter");
+            Prefabs.Part(gifts, gift, typeof(Button), typeof(selectGift)).GetComponent<Button>().accion = "selectGift";
+            Prefabs.Part(gifts, gift).GetComponent<selectGift>().regalo = gift;
+        }
     }
 
     // A button of the scene: its Button names the ButtonCallback that it clicks.
-    static GameObject MakeButton(string name, Type callback, Transform parent = null)
+    internal static GameObject MakeButton(string name, Type callback, Transform parent = null)
     {
         var go = new GameObject(name, typeof(MeshRenderer));
         if (parent != null) go.transform.parent = parent;
@@ -41,9 +46,13 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
-    public void Facebook_login_is_cancelled_while_not_signed_in_and_once_signed_in_the_friends_are_read_and_picked()
+    public void Facebook_login_is_cancelled_while_not_signed_in_and_once_signed_in_the_friends_are_read_picked_and_sent_a_gift()
     {
-        LocalInfo info = Open();
+        // The server knows one of the Facebook friends as a player.
+        string data = Play.NewFolder();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "amigos.json"), "{\"end\":\"OK\",\"listadoAmigos\":{\"Status\":\"OK\",\"amigos\":"
+            + "[{\"codigo\":8,\"nombre\":\"Cy\",\"facebook\":\"102\",\"gamecenter\":\"\",\"deseo_regalo\":\"\"}]}}");
+        LocalInfo info = Play.Start(Play.Server(data));
         GameObject login = MakeButton("bt_login_fb", typeof(LoginFacebook));
         Play.Press(login);
         Assert.True(FacebookUnityPlugin.isPending());
@@ -79,17 +88,14 @@ public class SocialTests : IDisposable
 
         // The friends menu: each friend's card has a button that picks or unpicks the friend.
         var menu = new GameObject("mainmenu_facebook_friends", typeof(MainMenuFacebook));
-        var strip = new GameObject("amigos_strip");
-        strip.transform.parent = menu.transform;
         var buttons = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            var card = new GameObject("ficha_amigo");
-            card.transform.parent = strip.transform;
-            new GameObject("item_fondo", typeof(MeshRenderer)).transform.parent = card.transform;
+            GameObject card = Play.Child(Prefabs.Part(menu, "amigos_strip"), "ficha_amigo");
+            Play.Child(card, "item_fondo");
             buttons[i] = MakeButton("bt_amigo", typeof(MenuFbSelFriend), card.transform);
             buttons[i].GetComponent<MenuFbSelFriend>().amigo = FacebookUnityPlugin.GetAllFacebookFriends()[i].friend_id;
-            new GameObject("bt_text", typeof(MeshRenderer)).transform.parent = buttons[i].transform;
+            Play.Child(buttons[i], "bt_text");
         }
         Engine.Run(2);
         MainMenuFacebook friends = menu.GetComponent<MainMenuFacebook>();
@@ -99,12 +105,31 @@ public class SocialTests : IDisposable
         Assert.Equal(new object[] { "100", "102" }, friends.seleccionados.ToBuiltin(typeof(object)));
         Play.Press(buttons[0]);
         Assert.Equal(new object[] { "102" }, friends.seleccionados.ToBuiltin(typeof(object)));
+        Assert.True(Play.RunUntil(() => info.amigos.Count == 1));
+
+        // Sending: the player picks the gift in a popup (the letter waits for the bee of the week), and is told it went.
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        Prefabs.NotificationPopup();
+        GiftButtons();
+        friends.seleccion_al_enviar = true;
+        GameObject send = MakeButton("bt_invitar", typeof(MenuFBAccion), menu.transform);
+        send.GetComponent<MenuFBAccion>().tipoTransaccion = "Send";
+        Play.Press(send);
+        GameObject choice = GameObject.Find("NotificationPopup(Clone)");
+        Assert.Equal("Select the gift to send", GiftTests.Shown(choice));
+        Assert.True(choice.transform.Find("window/gift_buttons(Clone)/letra").GetComponent<Button>().bDisable);
+        Play.Press(choice.transform.Find("window/gift_buttons(Clone)/corazon").gameObject);
+        Assert.True(Play.RunUntil(() => GameObject.Find("notifyEnviados") != null));
+        Assert.Equal("You've just sent 1 gifts! Your friends will love you!", GiftTests.Shown(GameObject.Find("notifyEnviados")));
+        Assert.False(choice);
+        Assert.Equal("corazon", friends.giftSelected);
+        Assert.Equal(DateTime.Today, ((System.Collections.Hashtable)info.request_FB["102"])["Send"]);
     }
 
     [Fact]
     public void A_tweet_is_not_sent_while_nobody_is_signed_in_to_Twitter()
     {
-        LocalInfo info = Open(Play.Server(Play.NewFolder()));
+        LocalInfo info = Play.Start(Play.Server(Play.NewFolder()));
         Assert.True(Play.RunUntil(() => info.there_is_internet));
         var daily = new GameObject("Daily Score");
         var fondo = new GameObject("Fondo", typeof(HomeMenuDailyScore));
@@ -124,20 +149,30 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
-    public void The_records_mail_is_composed_through_the_store_plug_in_and_marks_its_gift_seen()
+    public void The_records_mail_is_composed_through_the_store_plug_in_with_the_players_records_and_marks_its_gift_seen()
     {
-        LocalInfo info = Open();
+        LocalInfo info = Play.Start();
         StoreKitUnity.InitPlugin();   // as the game does once it is online
+        Resources.Prefab("NewGift");   // the badge on the button until the first mail
+        info.num_ejecuciones = 5;   // the saved player has started the game five times
         info.usuario.level = 7;
-        Play.Press(MakeButton("bt_mail", typeof(MainMenuGoMail)));
-        Assert.Contains("launcher._MailCompose", Play.JavaCalls);
+        info.jetbee_cups_InfMod = new[] { new InfiniteRace { best_score = 1234 } };   // the endless cup's record
+        GameObject mail = MakeButton("bt_mail", typeof(MainMenuGoMail));
+        Engine.Step();
+        Assert.NotNull(mail.transform.Find("NewGift(Clone)"));
+
+        Play.Press(mail);
+        string body = (string)AndroidJavaObject.Calls.Single(c => c.name == "launcher._MailCompose").args[1];
+        Assert.Contains("-Jet-B Lvl 7.", body);
+        Assert.Contains("-Classic map: all unlocked.<br />-Endless best score: 1234 (normal 1234, hard 1234).", body);
         Assert.NotEqual(0, info.usuario.HasAlreadyVisited(FirstVisit.MailViewGift));
+        Assert.Null(mail.transform.Find("NewGift(Clone)"));
     }
 
     [Fact]
     public void The_referral_code_shown_is_the_players_own_id()
     {
-        LocalInfo info = Open();
+        LocalInfo info = Play.Start();
         info.usuario.idUser = 4242;
         var code = new GameObject("referral_code", typeof(TextMesh), typeof(ManualReferralCode));
         Assert.Equal("4242", code.GetComponent<TextMesh>().text);
@@ -146,7 +181,7 @@ public class SocialTests : IDisposable
     [Fact]
     public void Spending_coins_completes_the_spending_achievements_that_the_game_counts()
     {
-        LocalInfo info = Open();
+        LocalInfo info = Play.Start();
         GameCenterSingleton.Instance.ResetAchievements();
         info.usuario.UpdateCoinsSpent(900);
         Assert.Equal(0, GameCenterSingleton.Instance.GetAchievementsCompletedLength());
@@ -171,7 +206,7 @@ public class SocialTests : IDisposable
             "{\"numpos\":11,\"codusr\":7,\"nomusr\":\"Zed\",\"puncas\":900,\"codpai\":1,\"percha\":\"S\",\"cusbod\":\"bee_original\"}," +
             "{\"numpos\":12,\"codusr\":8,\"nomusr\":\"Yan\",\"puncas\":800,\"codpai\":1,\"percha\":\"N\",\"cusbod\":\"bee_original\"}," +
             "{\"numpos\":13,\"codusr\":9,\"nomusr\":\"Xia\",\"puncas\":700,\"codpai\":1,\"percha\":\"N\",\"cusbod\":\"bee_original\"}]}}");
-        LocalInfo info = Open(Play.Server(data));
+        LocalInfo info = Play.Start(Play.Server(data));
         Assert.True(Play.RunUntil(() => info.there_is_internet));
         info.paises = info.gameObject.AddComponent<Paises>();
 
@@ -217,42 +252,53 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
-    public void Sharing_the_daily_score_sends_the_servers_score_to_the_Java_plug_in()
+    public void The_daily_score_shows_the_servers_answer_and_sharing_it_sends_the_score_to_the_Java_plug_in_and_rains_coins()
     {
         string data = Play.NewFolder();
-        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "DailyScore.json"),
-            "{\"end\":\"OK\",\"dailyScore\":{\"Status\":\"OK\",\"incoming\":30,\"decoracion\":5,\"visitas\":2,\"votos\":1,\"challenges\":0,\"total\":1200,\"aplicar\":\"N\"}}");
-        LocalInfo info = Open(Play.Server(data));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "DailyScore.json"), "{\"end\":\"OK\",\"dailyScore\":{\"Status\":\"OK\",\"incoming\":30,"
+            + "\"decoracion\":12,\"visitas\":3,\"votos\":4,\"challenges\":1,\"total\":1200,\"aplicar\":\"N\"}}");
+        LocalInfo info = Play.Start(Play.Server(data));
         Assert.True(Play.RunUntil(() => info.there_is_internet));
         FacebookUnityPlugin.FacebookInit();   // as the welcome menu does when it remembers the Facebook session
         string sent = null;
         AndroidJavaObject.Answers[Weibo + "._ShareText"] = a => sent = (string)a[0];
+        int coins = info.usuario.coins;
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        Prefabs.NotificationPopup();
+        // LluviaDeMonedas: the coins that a share rains, to be tapped.
+        var rain = (LluviaDeMonedas)Resources.Prefab("LluviaDeMonedas").AddComponent(typeof(LluviaDeMonedas));
+        rain.moneda = Prefabs.Coin();
+        rain.monedasTotales = 5;
+        foreach (Type t in new[] { typeof(Rigidbody), typeof(BoxCollider), typeof(Item) }) rain.moneda.AddComponent(t);
 
-        // The home's daily score panel, its buttons and the texts that the server's answer fills.
+        // The home's daily score window: its buttons and the texts that the server's answer fills.
         var daily = new GameObject("Daily Score");
-        var botones = new GameObject("Botones");
-        botones.transform.parent = daily.transform;
-        foreach (string name in new[] { "Accept", "Facebook", "Twitter" }) new GameObject(name).transform.parent = botones.transform;
-        GameObject share = MakeButton("Share", typeof(ShareContent), botones.transform);
+        foreach (string name in new[] { "Accept", "Facebook", "Twitter" }) Prefabs.Part(daily, "Botones/" + name);
+        GameObject share = MakeButton("Share", typeof(ShareContent), daily.transform.Find("Botones"));
         share.GetComponent<ShareContent>().origen = OrigenPost.DailyScore;
-        var fondo = new GameObject("Fondo");
-        fondo.transform.parent = daily.transform;
-        foreach (string part in new[] { "Decoration", "Number of visits", "Visit votes", "Challenges won", "Total Score", "Daily Reward" })
-        {
-            var box = new GameObject(part);
-            box.transform.parent = fondo.transform;
-            new GameObject("Texto", typeof(TextMesh)).transform.parent = box.transform;
-        }
+        var fondo = Prefabs.Part(daily, "Fondo");
+        string[] parts = { "Decoration", "Number of visits", "Visit votes", "Challenges won", "Total Score", "Daily Reward" };
+        foreach (string part in parts) Prefabs.Part(fondo, part + "/Texto", typeof(TextMesh));
         HomeMenuDailyScore score = fondo.AddComponent<HomeMenuDailyScore>();
+
+        // The first visit tells what the window is; then the server's score shows, and no coins are given until it says so.
+        GameObject welcome = GameObject.Find("FirstVisitNotificationPopup");
+        Assert.StartsWith("I just want to be wonderful!", GiftTests.Shown(welcome));
+        GiftTests.Choose(welcome, "m_btext_accept");
         Assert.True(Play.RunUntil(() => score.puntuacion_total == 1200));
+        Assert.Equal(new[] { "12", "3", "4", "1", "1200", "+30" }, parts.Select(p => fondo.transform.Find(p + "/Texto").GetComponent<TextMesh>().text));
+        Assert.True(daily.transform.Find("Botones/Accept").gameObject.activeSelf);
+        Assert.Equal(coins, info.usuario.coins);
+        Assert.False(welcome);
 
         Play.Press(share);
         Assert.StartsWith("New JETBEE record: My home score: 1200, has granted 30 BeeChips today.", sent);
         Assert.EndsWith(" " + LocalInfo.game_url, sent);
         Assert.True(share.GetComponent<Button>().bDisable);
         FacebookUnityPlugin.Instance().postFacebookUnity("OK");   // the Java side: shared
-        Engine.Run(3);
+        Assert.True(Play.RunUntil(() => GameObject.Find("monedaTocable") != null));
         Assert.False(FacebookUnityPlugin.isBussy());
         Assert.False(share.GetComponent<Button>().bDisable);
+        Assert.NotNull(Camera.main.transform.Find("LluviaDeMonedas"));
     }
 }

@@ -30,6 +30,7 @@ public static class Program
         info.idioma = "English";
         info.sonidos_menu = new AudioClip[17];   // its menu sounds (art: blank placeholders)
         for (int i = 0; i < info.sonidos_menu.Length; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("Sounds/menu_" + i, typeof(AudioClip));
+        info.usuario.level = 1;   // a new player's level (its XP bar is a share of the level's XP, none at level 0)
         info.url = serverUrl;
         var menu = new GameObject("Menu Principal");
         menu.AddComponent(typeof(AudioSource));

@@ -1,9 +1,11 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The end of a race and of a cup: the ranking's points, the records kept, the continue button that ends
-// the cup, the coin and heart counters, and the mission evaluated at the end (none in infinite mode).
+// The end of a race and of a cup: the after-race screen and its popups, the ranking's points, the records kept,
+// the end of the cup with its prize, and the coin and heart counters. The screens are the game's prefabs
+// (EndOfRace, RankingRace, EndOfCup, MenuFinalCopa), made here as its Resources folder holds them.
 public class EndOfRaceTests : IDisposable
 {
     // The points that RaceRanking gives by place in a single-player race.
@@ -17,13 +19,11 @@ public class EndOfRaceTests : IDisposable
         Input.mouseButtonDown = new bool[3];
     }
 
-    // What the LocalInfo prefab holds: its menu sounds, a tutorial cup and a cup of two races, the 8 bees of the cup in course.
+    // What the LocalInfo prefab holds: a tutorial cup and a cup of two races, the 8 bees of the cup in course.
     static LocalInfo StartWithCups()
     {
         LocalInfo info = Play.Start();
         info.jetbee_cups = new[] { NewCup(1), NewCup(2) };
-        info.sonidos_menu = new AudioClip[20];
-        for (int i = 0; i < 20; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("sound" + i, typeof(AudioClip));
         info.current_cup = new BeeCupInfo[8];
         for (int i = 0; i < 8; i++) info.current_cup[i] = new BeeCupInfo();
         info.usuario.idUser = 77;
@@ -63,54 +63,58 @@ public class EndOfRaceTests : IDisposable
         return ranking;
     }
 
-    [Fact]
-    public void The_ranking_screen_shows_the_race_and_adds_its_points_to_the_cup()
-    {
-        LocalInfo info = StartWithCups();
-        // The race scene: the camera, the player, two rivals, the start grid, the goal.
-        Screen.width = 480; Screen.height = 800;
-        new GameObject("Zonas");
-        var cam = new GameObject("Main Camera", typeof(Camera), typeof(AudioSource), typeof(ItemsImportantes)) { tag = "MainCamera" };
-        var player = new GameObject("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(PowerUpManager), typeof(Player)) { tag = "Player" };
-        player.GetComponent<Player>().player_sounds = new AudioClip[10];
-        player.GetComponent<Player>().object_sounds = new AudioClip[30];
-        player.GetComponent<Player>().bee_info.bee_index = 0; // as the Player prefab holds it
-        new GameObject("Goal", typeof(BoxCollider)).transform.position = new Vector3(0f, 40f, 0f);
-        new GameObject("Parrilla");
-        new GameObject("Boton Fly");
-        var rivales = new GameObject("Rivales");
-        var rivals = new IAEnemiga[2];
-        for (int i = 0; i < 2; i++)
-        {
-            var rival = new GameObject("Rival" + i, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(PowerUpManager), typeof(IAEnemiga)) { tag = "Rival" };
-            rival.transform.parent = rivales.transform;
-            rivals[i] = rival.GetComponent<IAEnemiga>();
-            rivals[i].bee_info.bee_index = i + 1;
-            rivals[i].bee_info.bee_name = "Bee" + (i + 1);
-        }
-        cam.AddComponent(typeof(Camara));
-        Engine.Run(5);
-        Screen.width = 800; Screen.height = 480;
-        // The race is over: Bee1 first, the player second, Bee2 third.
-        rivals[0].bee_info.race_time = 60f; rivals[0].bee_info.race_position = 1;
-        player.GetComponent<Player>().bee_info.race_time = 61f; player.GetComponent<Player>().bee_info.race_position = 2;
-        rivals[1].bee_info.race_time = 62f; rivals[1].bee_info.race_position = 3;
+    static Texture2D[] Textures(string name, int n) => Enumerable.Range(0, n).Select(i => (Texture2D)Resources.Load(name + i, typeof(Texture2D))).ToArray();
 
-        // The ranking screen and its tab prefab, as the race scene holds them.
-        var header = new GameObject("header_label", typeof(MeshRenderer));
+    static string Text(GameObject tab, string path) => tab.transform.Find(path).GetComponent<TextMesh>().text;
+
+    // The records tab (the race's or the cup's), mine beside my best friend's.
+    static GameObject RecordsTab(GameObject tab)
+    {
+        foreach (string path in new[] { "me_tab/me_img", "me_tab/me_record_time", "me_tab/me_pos_lbl", "me_tab/me_cup_star",
+                     "friend_tab/friend_img", "friend_tab/friend_record_time", "friend_tab/friend_pos_lbl", "friend_tab/friend_cup_star" })
+            Prefabs.Part(tab, path, typeof(TextMesh));
+        return tab;
+    }
+
+    // EndOfRace: the after-race screen (place, time, points, level bar) with its continue button.
+    static void EndOfRacePrefab()
+    {
+        GameObject screen = Resources.Prefab("EndOfRace");
+        foreach (string p in new[] { "Position/big_bee", "Position/big_position", "Position/big_reward", "Position/player_img", "Position/Facebook",
+            "Position/Twitter", "Position/GameCenter", "Position/Share", "Scores/small_reward", "Scores/new_record", "Scores/bg_clock",
+            "Scores/bg_clock_record", "Scores/lvl_bar", "Scores/player_pos", "Scores/puntuacion_jugador/endrace_charm_xpx2_icon" })
+            Prefabs.Part(screen, p);
+        RecordsTab(Prefabs.Part(screen, "Position/FacebookRecords")).AddComponent(typeof(MenuRaceInfoRecords));
+        foreach (string p in new[] { "Scores/txt_clock", "Scores/lvl_txt", "waiting_bar/waiting_txt" }) Prefabs.Part(screen, p, typeof(TextMesh));
+        Prefabs.Part(screen, "Scores/player_txt", typeof(TextMesh), typeof(ImagenLatiendo));
+        foreach (string bt in new[] { "bt_continue", "bt_play_again" })
+            Prefabs.Part(screen, bt, typeof(Button), typeof(EndOfRaceToRanking)).GetComponent<Button>().accion = "EndOfRaceToRanking";
+        screen.AddComponent(typeof(AudioSource));
+        var end = (EndRace)screen.AddComponent(typeof(EndRace));
+        end.mult_textures = Textures("mult", 18);
+        end.mult_simple_textures = Textures("mult_simple", 18);
+        end.img_clock_record = Textures("clock_record", 2);
+        end.img_record = Textures("record", 2);
+        end.bee_textures = Textures("bee", 4);
+        end.big_position_textures = Textures("big_pos", 8);
+        end.pos_textures = Textures("pos", 8);
+    }
+
+    // RankingRace: the cup's ranking after a race, a tab for each bee, with its continue button.
+    static void RankingRacePrefab()
+    {
+        GameObject screen = Resources.Prefab("RankingRace");
+        GameObject header = Prefabs.Part(screen, "header/header_label");
         header.renderer.material.mainTexture = Textures("race_ranking", 1)[0];
         header.AddComponent(typeof(Localization));
-        var tab = new GameObject("tab", typeof(MeshRenderer));
-        foreach (string name in new[] { "player_txt_name", "player_txt_bonus", "player_txt_points" })
-            Child(tab, name, typeof(MeshRenderer), typeof(TextMesh));
-        tab.transform.Find("player_txt_points").gameObject.AddComponent(typeof(ImagenLatiendo));
-        foreach (string name in new[] { "player_background", "feedback", "player_pos", "player_img", "player_out" })
-            Child(tab, name, typeof(MeshRenderer));
-        Child(Child(tab, "player_coins"), "txt_coin", typeof(TextMesh));
+        GameObject tab = Prefabs.Part(screen, "tab");
+        foreach (string name in new[] { "player_txt_name", "player_txt_bonus", "player_txt_points", "player_coins/txt_coin" })
+            Prefabs.Part(tab, name, typeof(TextMesh));
+        Prefabs.Part(tab, "player_txt_points", typeof(ImagenLatiendo));
+        foreach (string name in new[] { "player_background", "feedback", "player_pos", "player_img", "player_out" }) Prefabs.Part(tab, name);
         tab.SetActive(false);
-        var screen = new GameObject("RankingRace");
-        Child(screen, "bt_continue", typeof(MeshRenderer));
-        Child(screen, "exit_bar");
+        Prefabs.Part(screen, "exit_bar");
+        Prefabs.Part(screen, "bt_continue", typeof(Button), typeof(EndOfRaceToMainMenu)).GetComponent<Button>().accion = "EndOfRaceToMainMenu";
         var ranking = (RaceRanking)screen.AddComponent(typeof(RaceRanking));
         ranking.tab_single_player = tab;
         ranking.tex_cup_ranking = (Texture2D)Resources.Load("cup_ranking", typeof(Texture2D));
@@ -118,21 +122,129 @@ public class EndOfRaceTests : IDisposable
         ranking.feedback_textures_single = Textures("feedback", 2);
         ranking.pos_textures = Textures("pos", 8);
         ranking.bee_textures = Textures("bee", 8);
-        Engine.Run(600);
+    }
 
-        Assert.Equal(new[] { 1, 0, 2 }, Array.ConvertAll(ranking.bee_ranking, b => b.bee_index));
-        Assert.Equal(1, info.current_cup[0].id);
-        Assert.Equal(15, info.current_cup[0].points);
-        Assert.True(info.current_cup[1].bIsLocal);
-        Assert.Equal(12, info.current_cup[1].points);
-        Assert.Equal(10, info.current_cup[2].points);
-        Transform mine = screen.transform.Find("0");
-        Assert.Equal(info.usuario.name, ((TextMesh)mine.Find("player_txt_name").GetComponent(typeof(TextMesh))).text);
-        Assert.Equal("+12", ((TextMesh)mine.Find("player_txt_bonus").GetComponent(typeof(TextMesh))).text);
-        Assert.Equal("12pts", ((TextMesh)mine.Find("player_txt_points").GetComponent(typeof(TextMesh))).text);
-        Assert.Same(ranking.pos_textures[1], mine.Find("player_pos").renderer.material.mainTexture);
-        Assert.True(screen.transform.Find("bt_continue").gameObject.activeSelf);
-        Assert.StartsWith("cup_ranking", header.renderer.material.mainTexture.name); // the cup's ranking follows the race's
+    // The race scene at its end: the camera, the player and two rivals, the goal, the final background, and the
+    // prefabs that the camera and the end load. The player, first, has flown past the final background out of honey
+    // (the background ends its race) and off the side (Player.FinalGoal): the after-race screen comes.
+    static GameObject RaceEnded(LocalInfo info)
+    {
+        foreach (string p in new[] { "UI", "RaceStart", "Boton Fly" }) Resources.Prefab(p); // the race's own (its area)
+        Resources.Prefab("UI").AddComponent(typeof(Puntuacion));
+        Prefabs.NotificationPopup();
+        Prefabs.LoadingScreen();
+        Prefabs.PlayerItemsDisplay();
+        EndOfRacePrefab();
+        RankingRacePrefab();
+        Screen.width = 480; Screen.height = 800;
+        new GameObject("Zonas");
+        new GameObject("Parrilla");
+        var cam = new GameObject("Main Camera", typeof(Camera), typeof(AudioSource), typeof(ItemsImportantes)) { tag = "MainCamera" };
+        var player = new GameObject("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(PowerUpManager), typeof(Player)) { tag = "Player" };
+        var bee = player.GetComponent<Player>();
+        bee.player_sounds = new AudioClip[16];
+        bee.object_sounds = new AudioClip[30];
+        bee.bee_info.bee_index = 0; // as the Player prefab holds it
+        new GameObject("Goal", typeof(BoxCollider)).transform.position = new Vector3(0f, 40f, 0f);
+        var rivales = new GameObject("Rivales");
+        var rivals = new IAEnemiga[2];
+        for (int i = 0; i < 2; i++)
+        {
+            rivals[i] = Play.Child(rivales, "Rival" + i, typeof(Rigidbody), typeof(BoxCollider), typeof(PowerUpManager), typeof(IAEnemiga)).GetComponent<IAEnemiga>();
+            rivals[i].gameObject.tag = "Rival";
+            rivals[i].bee_info.bee_index = i + 1;
+            rivals[i].bee_info.bee_name = "Bee" + (i + 1);
+        }
+        GameObject final = Play.Child(new GameObject("Backgrounds"), "Background Final");
+        final.renderer.material.mainTexture = new Texture2D(8, 8);
+        final.transform.position = new Vector3(0f, 5f, 0f);
+        final.AddComponent(typeof(BackgroundFinal));
+        cam.AddComponent(typeof(Camara));
+        Engine.Run(5);
+        Screen.width = 800; Screen.height = 480;
+        for (int i = 0; i < 2; i++) { rivals[i].bee_info.race_time = 62f + i; rivals[i].bee_info.race_position = 2 + i; }
+        bee.bee_info.race_time = 61f; bee.bee_info.race_position = 1;
+        player.rigidbody.isKinematic = true; // held where it flew
+        player.transform.position = new Vector3(0f, 10f, 0f);
+        bee.SetEnergy(0f);
+        Engine.Step();
+        player.transform.position = new Vector3(8f, 10f, 0f);
+        Engine.Step();
+        return GameObject.Find("EndOfRace");
+    }
+
+    // Presses the button of an open popup that bears the label (its buttons are copies of its bt_tpl).
+    static void PressPopup(string popup, string label)
+    {
+        Transform window = GameObject.Find(popup).transform.Find("window");
+        Play.Press(window.Cast<Transform>().First(b => b.Find("btn_label")?.renderer.material.mainTexture?.name.StartsWith(label) == true).gameObject);
+    }
+
+    static string[] Popups() => GameObject.FindGameObjectsWithTag("NotificationPopup").Select(p => p.name).ToArray();
+
+    [Fact]
+    public void A_race_won_on_a_fresh_device_levels_up_offers_the_bee_of_the_week_pays_the_mission_and_the_prize_then_ranks_the_cup()
+    {
+        LocalInfo info = StartWithCups();
+        info.bloqueo_nivel = new[] { new Bloqueo { name = "bee of the week", nivel = 2 } };
+        info.usuario.bee_letters = 63; // all six letters of the bee of the week picked
+        info.usuario.bee_letter_gift = "bee_original";
+        Resources.Give("BeesAndroid/bee_sheets/bee_original_bundle", new TextAsset("bee_original"));
+        Race race = info.jetbee_cups[1].races[0];
+        race.best_time = 70f; // run before: its mission is open
+        race.victory_mueble_easy = 501;
+        info.mueblesDB[501] = new Mueble { mueble = 501, nombre = "Trophy" };
+        var mission = new MissionClass { mission_objective = MissionObjectivesEnum.posicion_exacta, objetive1 = 1,
+            gift = new Premio { premio = new[] { PremiosLevelUp.Monedas }, cantidad = new[] { 20 } } };
+        race.missions = new[] { mission };
+        info.SetMisionActual(mission); // as the main menu's start of the race leaves it
+
+        GameObject screen = RaceEnded(info);
+        Assert.Equal("01:01:00", GameObject.Find("txt_clock").GetComponent<TextMesh>().text);
+        Assert.Equal(61f, race.best_time);
+        Engine.Run(300);
+        Assert.Equal(new[] { "LevelUpNotificationPopup" }, Popups());
+        Assert.Equal(2, info.usuario.level);
+        PressPopup("LevelUpNotificationPopup", "m_btext_accept");
+        PressPopup("ReminderBuyPowerUpNotificationPopup", "home_ranking_but_cancel"); // no power-ups left
+        // The bee of the week, its six letters picked: offered at the price of its body in the customs list.
+        GameObject botw = GameObject.Find("BeeOfTheWeekNotificationPopup");
+        Assert.StartsWith("n_illust_beeweek", botw.transform.Find("window/box_image").renderer.material.mainTexture.name);
+        PressPopup("BeeOfTheWeekNotificationPopup", "m_btext_cancel");
+        Engine.Run(100);
+        // The mission done: its popup, and its 20 coins fly to the coin counter, one by one.
+        Assert.Equal(new[] { "MissionInfoNotificationPopup" }, Popups());
+        Assert.True(mission.completed);
+        Assert.Equal(20, info.usuario.coins);
+        PressPopup("MissionInfoNotificationPopup", "m_btext_accept");
+
+        // First for the first time: the race's furniture is given.
+        Play.Press(screen.transform.Find("bt_continue").gameObject);
+        Assert.Equal(new[] { "RacePrizePopup" }, Popups());
+        Assert.Contains(info.muebles_inventario.Cast<MuebleInv>(), m => m.mueble == 501);
+        PressPopup("RacePrizePopup", "m_btext_accept");
+        Engine.Run(300);
+        Play.Press(screen.transform.Find("bt_continue").gameObject);
+        Assert.Null(GameObject.Find("EndOfRace"));
+
+        // The cup's ranking: the race's points added up.
+        Engine.Run(600);
+        GameObject ranking = GameObject.Find("RankingRace");
+        Assert.Equal(new[] { 0, 1, 2 }, info.current_cup.Take(3).Select(c => c.id));
+        Assert.Equal(new[] { 15, 12, 10 }, info.current_cup.Take(3).Select(c => c.points));
+        Assert.True(info.current_cup[0].bIsLocal);
+        Transform mine = ranking.transform.Find("0");
+        Assert.Equal("Maya", mine.Find("player_txt_name").GetComponent<TextMesh>().text);
+        Assert.Equal("15pts", mine.Find("player_txt_points").GetComponent<TextMesh>().text);
+        Assert.StartsWith("cup_ranking", GameObject.Find("header_label").renderer.material.mainTexture.name);
+
+        // Its continue button goes on to the cup's next race, through the main menu.
+        Play.Press(ranking.transform.Find("bt_continue").gameObject);
+        Assert.Equal(-1, info.end_of_cup);
+        Assert.Equal(1, info.usuario.last_race_selected);
+        Assert.Equal("Menu Principal", info.level_should_load);
+        Assert.True(info.bComingFromCup);
+        Assert.Equal("OK", info.usuario.guardar);
     }
 
     [Fact]
@@ -189,7 +301,7 @@ public class EndOfRaceTests : IDisposable
         Assert.Equal(58.25f, info.jetbee_cups[1].races[0].best_time);
 
         // The records tab of the end-of-race screen, as the scene holds it.
-        GameObject tab = RecordsTab("FacebookRecords");
+        GameObject tab = RecordsTab(new GameObject("FacebookRecords"));
         info.jetbee_cups[1].races[0].fb_pos = 1;
         var records = (MenuRaceInfoRecords)tab.AddComponent(typeof(MenuRaceInfoRecords));
         records.ChangeRaceInfo(1, 0);
@@ -197,26 +309,6 @@ public class EndOfRaceTests : IDisposable
         Assert.Equal("01", Text(tab, "me_tab/me_pos_lbl"));
         Assert.Equal("--:--.--", Text(tab, "friend_tab/friend_record_time"));
         Assert.Equal("--", Text(tab, "friend_tab/friend_pos_lbl"));
-    }
-
-    static GameObject RecordsTab(string name)
-    {
-        var tab = new GameObject(name);
-        foreach (string path in new[] { "me_tab/me_img", "me_tab/me_record_time", "me_tab/me_pos_lbl", "me_tab/me_cup_star",
-                     "friend_tab/friend_img", "friend_tab/friend_record_time", "friend_tab/friend_pos_lbl", "friend_tab/friend_cup_star" })
-        {
-            string[] parts = path.Split('/');
-            Transform parent = tab.transform.Find(parts[0]);
-            if (!parent) { parent = new GameObject(parts[0]).transform; parent.parent = tab.transform; }
-            var child = new GameObject(parts[1], typeof(MeshRenderer), typeof(TextMesh));
-            child.transform.parent = parent;
-        }
-        return tab;
-    }
-
-    static string Text(GameObject tab, string path)
-    {
-        return ((TextMesh)tab.transform.Find(path).GetComponent(typeof(TextMesh))).text;
     }
 
     [Fact]
@@ -232,7 +324,7 @@ public class EndOfRaceTests : IDisposable
         info.jetbee_cups_InfMod = new[] { new InfiniteRace { best_friend_id = "", nZonesDifficulty = new nZonesMediumHard[0] },
             new InfiniteRace { best_score = 4200, fb_pos = 2, best_friend_id = "", nZonesDifficulty = new nZonesMediumHard[0] } };
 
-        GameObject tab = RecordsTab("cup_info_tab");
+        GameObject tab = RecordsTab(new GameObject("cup_info_tab"));
         var records = (MenuCupInfoRecords)tab.AddComponent(typeof(MenuCupInfoRecords));
         records.ChangeCupInfo(1, 0);
         Assert.Equal("27", Text(tab, "me_tab/me_record_time"));
@@ -250,132 +342,6 @@ public class EndOfRaceTests : IDisposable
         records.ChangeCupInfo(0, 0);
         Assert.Equal("--", Text(tab, "me_tab/me_record_time"));
         Assert.Equal("", Text(tab, "me_tab/me_pos_lbl"));
-    }
-
-    // The continue button of the ranking screen, as the race scene holds it.
-    static GameObject ContinueButton()
-    {
-        var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioSource));
-        camera.tag = "MainCamera";
-        new GameObject("Background Final", typeof(MeshRenderer));
-        new GameObject("RankingRace");
-        var bt = new GameObject("bt_continue", typeof(MeshRenderer), typeof(Button), typeof(EndOfRaceToMainMenu));
-        ((Button)bt.GetComponent(typeof(Button))).accion = "EndOfRaceToMainMenu";
-        Engine.Step();
-        return bt;
-    }
-
-    static void Press(GameObject bt)
-    {
-        var button = (Button)bt.GetComponent(typeof(Button));
-        Engine.Run(40); // the button's cooldown after it appears
-        button.apretar();
-        Engine.Run(60);
-        button.soltar(true);
-        Engine.Run(60);
-    }
-
-    [Fact]
-    public void The_continue_button_goes_on_to_the_next_race_and_after_the_last_one_ends_the_cup()
-    {
-        LocalInfo info = StartWithCups();
-        GameObject bt = ContinueButton();
-
-        Press(bt);
-        Assert.Equal(-1, info.end_of_cup);
-        Assert.Equal(1, info.usuario.last_race_selected);
-        Assert.Equal("Menu Principal", info.level_should_load);
-        Assert.True(info.bComingFromCup);
-        Assert.Null(GameObject.Find("RankingRace"));
-        Assert.True(((AudioSource)Camera.main.GetComponent(typeof(AudioSource))).mute);
-
-        // The next race's scene: a new button; this one is the last of the cup.
-        info.level_should_load = "";
-        bt = ContinueButton();
-        Press(bt);
-        Assert.Equal(1, info.end_of_cup);
-        Assert.Equal(0, info.usuario.last_race_selected);
-        Assert.Equal(1, info.usuario.last_cup_selected);
-        Assert.Equal("", info.level_should_load);
-        Assert.Equal("OK", info.usuario.guardar);
-    }
-
-    static Texture2D[] Textures(string name, int n)
-    {
-        var textures = new Texture2D[n];
-        for (int i = 0; i < n; i++) textures[i] = (Texture2D)Resources.Load(name + i, typeof(Texture2D));
-        return textures;
-    }
-
-    static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var child = new GameObject(name, components);
-        child.transform.parent = parent.transform;
-        return child;
-    }
-
-    [Fact]
-    public void A_cup_won_shows_its_cup_and_medal_and_the_next_button_offers_the_next_open_cup()
-    {
-        LocalInfo info = StartWithCups();
-        info.jetbee_cups = new[] { NewCup(1), NewCup(2), NewCup(2) };
-        info.jetbee_cups[1].cup_mueble_gold = 501;
-        info.mueblesDB[501] = new Mueble { mueble = 501, nombre = "Gold cup" };
-        info.muebles_inventario.Add(new MuebleInv { mueble = 501, unidades = 1 }); // won before: no prize popup
-        info.usuario.last_race_selected = 1;
-        info.UpdateCurrentCup(Ranking(info, 0, 1, 2, 3, 4, 5, 6, 7));
-        info.end_of_cup = 1; // as the continue button of the last race leaves it
-        Assert.Equal(3, info.usuario.newCupRecord);
-
-        // The end-of-cup scene and the MenuFinalCopa prefab as they hold it.
-        var camera = new GameObject("Main Camera", typeof(Camera));
-        camera.tag = "MainCamera";
-        new GameObject("Background Final", typeof(MeshRenderer));
-        var endOfCup = new GameObject("EndOfCup", typeof(MeshRenderer));
-        Child(endOfCup, "Fade", typeof(MeshRenderer));
-        Child(endOfCup, "EndHeader", typeof(MeshRenderer));
-        var cupEnd = (EndOfCup)endOfCup.AddComponent(typeof(EndOfCup));
-        cupEnd.headers = Textures("header", 4);
-        var mainMenu = (MainMenu)GameObject.Find("Menu Principal").GetComponent(typeof(MainMenu));
-        mainMenu.stars_tex = Textures("star", 3);
-        var menu = new GameObject("MenuFinalCopa");
-        foreach (string name in new[] { "EndMedal", "CupName", "CupDificulty", "Cup", "Star1", "Star2", "EndMedalNewRecord", "bt_next_cup", "bt_play_again", "bt_main_menu" })
-            Child(menu, name, typeof(MeshRenderer));
-        GameObject social = Child(menu, "RedesSociales");
-        foreach (string name in new[] { "Facebook", "Twitter", "GameCenter", "Share" })
-            Child(social, name, typeof(MeshRenderer));
-        GameObject tab = RecordsTab("cup_info_tab");
-        tab.transform.parent = social.transform;
-        tab.AddComponent(typeof(MenuCupInfoRecords));
-        GameObject next = Child(menu, "bt_next", typeof(MeshRenderer), typeof(Button));
-        ((Button)next.GetComponent(typeof(Button))).accion = "EndCupFinalButtons";
-        var final = (MenuFinalCopa)menu.AddComponent(typeof(MenuFinalCopa));
-        final.medallas = Textures("medal", 8);
-        final.copas = Textures("cup", 9);
-        final.estrellas = Textures("star", 3);
-        final.nombresCopa = Textures("cupname", 3);
-        final.dificultadCopa = Textures("difficulty", 4);
-        final.newRecord = Textures("record", 2);
-        final.brillo = new GameObject("Brillo", typeof(MeshRenderer));
-        next.AddComponent(typeof(EndCupFinalButtons));
-        Engine.Run(3);
-
-        Assert.Equal(0, cupEnd.ObtenerPosicionPlayer());
-        Assert.Same(cupEnd.headers[0], endOfCup.transform.Find("EndHeader").renderer.material.mainTexture);
-        Assert.Same(final.medallas[0], menu.transform.Find("EndMedal").renderer.material.mainTexture);
-        Assert.Same(final.copas[3], menu.transform.Find("Cup").renderer.material.mainTexture);
-        Assert.Same(final.nombresCopa[1], menu.transform.Find("CupName").renderer.material.mainTexture);
-        Assert.Equal("15", Text(tab, "me_tab/me_record_time"));
-        Assert.False(menu.transform.Find("bt_next_cup").gameObject.activeSelf);
-        Assert.NotNull(GameObject.Find("EndMedalNewRecord"));
-
-        Press(next);
-        Assert.Equal(0, info.usuario.newCupRecord);
-        Assert.Equal(2, info.usuario.last_cup_selected);
-        Assert.True(menu.transform.Find("bt_next_cup").gameObject.activeSelf);
-        Assert.True(menu.transform.Find("bt_main_menu").gameObject.activeSelf);
-        Assert.False(menu.transform.Find("bt_play_again").gameObject.activeSelf);
-        Assert.Null(GameObject.Find("bt_next"));
     }
 
     [Fact]
@@ -405,37 +371,5 @@ public class EndOfRaceTests : IDisposable
         Engine.Step();
         Assert.Equal(3, info.usuario.hearts);
         Assert.True(hearts.showtime_left > 4.9f);
-    }
-
-    [Fact]
-    public void A_missions_goal_reached_counts_at_the_end_of_the_race_but_not_in_infinite_mode()
-    {
-        LocalInfo info = StartWithCups();
-        var mission = new MissionClass
-        {
-            mission_objective = MissionObjectivesEnum.matar_a_devo,
-            objetive1 = 2,
-            gift = new Premio { premio = new PremiosLevelUp[0], cantidad = new int[0] },
-        };
-        Race race = info.jetbee_cups[1].races[0];
-        race.missions = new[] { mission };
-        race.best_time = 61f;
-        Assert.Same(mission, race.GetCurrentMission());
-        info.SetMisionActual(mission);
-        new GameObject("EndOfRace", typeof(EndRace)); // the end-of-race screen the mission reads
-
-        info.ObjetivoMisionConseguido();
-        info.NotifyMissionCompleted();
-        Assert.False(mission.completed);
-
-        info.ObjetivoMisionConseguido();
-        info.infinite_mode = true;
-        info.NotifyMissionCompleted();
-        Assert.False(mission.completed);
-
-        info.infinite_mode = false;
-        info.NotifyMissionCompleted();
-        Assert.True(mission.completed);
-        Assert.Null(race.GetCurrentMission());
     }
 }

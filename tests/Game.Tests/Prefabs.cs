@@ -87,7 +87,7 @@ public static class Prefabs
         Part(screen, "loading/info_bar/text bar", typeof(TextMesh));
         foreach (string cloud in new[] { "back", "middle", "front" }) Part(screen, "loading/bg_cloud_" + cloud);
         var loading = (LoadingScreen)screen.AddComponent(typeof(LoadingScreen));
-        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading." } } };
+        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading.", "Almost there." } } }; // two at least: it picks one not yet shown
         return screen;
     }
 

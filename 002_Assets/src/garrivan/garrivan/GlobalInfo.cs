@@ -22,6 +22,9 @@ public class GlobalInfo
 
 	public virtual BeeBODYInfo GetBeeInfo(string bee_name)
 	{
+		// The bee bodies are the body customs that LocalInfo holds, priced as BuyBeeOfTheWeek sells them (0.75), with the bee of the week's picture
+		LocalInfo info = (LocalInfo)UnityEngine.Object.FindObjectOfType(typeof(LocalInfo));
+		bee_bodies = Array.ConvertAll((CustomInfo[])info.custom_bodies_list.ToBuiltin(typeof(CustomInfo)), c => new BeeBODYInfo { name = c.id_name, preview_picture = "n_illust_beeweek", bee_letter_price = (int)(c.value * 0.75f), discount_print = string.Empty });
 		return Array.Find(bee_bodies, b => b.name == bee_name);
 	}
 

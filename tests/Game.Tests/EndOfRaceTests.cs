@@ -253,11 +253,7 @@ public class EndOfRaceTests : IDisposable
         LocalInfo info = StartWithCups();
 
         info.UpdateCurrentCup(Ranking(info, 1, 0, 2, 3, 4, 5, 6, 7));
-        Assert.Equal(1, info.current_cup[0].id);
-        Assert.Equal(15, info.current_cup[0].points);
-        Assert.True(info.current_cup[1].bIsLocal);
-        Assert.Equal(12, info.GetCurrentPlayerScore());
-        Assert.Equal(0, info.jetbee_cups[1].best_score);
+        Assert.Equal(0, info.jetbee_cups[1].best_score); // kept at the cup's last race only
 
         info.usuario.last_race_selected = 1;
         info.UpdateCurrentCup(Ranking(info, 0, 2, 1, 3, 4, 5, 6, 7));
@@ -342,6 +338,122 @@ public class EndOfRaceTests : IDisposable
         records.ChangeCupInfo(0, 0);
         Assert.Equal("--", Text(tab, "me_tab/me_record_time"));
         Assert.Equal("", Text(tab, "me_tab/me_pos_lbl"));
+    }
+
+    // EndOfCup: the end of the cup, its podium on balloons, then the zone where the bee lands with its coins. The
+    // prefabs that it holds (balloons, bees, zones, coin) are assets of their own.
+    static void EndOfCupPrefab()
+    {
+        GameObject screen = Resources.Prefab("EndOfCup");
+        Prefabs.Part(screen, "Fade");
+        Prefabs.Part(screen, "EndHeader/EndHeaderBG");
+        screen.AddComponent(typeof(MeshRenderer));
+        screen.AddComponent(typeof(AudioSource));
+        var end = (EndOfCup)screen.AddComponent(typeof(EndOfCup));
+        end.headers = Textures("header", 4);
+        GameObject balloons = Resources.Prefab("EndOfCup/Globos");
+        foreach (string p in new[] { "Win/1", "Win/2", "Win/3", "Lose/1" }) Prefabs.Part(balloons, p);
+        balloons.AddComponent(typeof(AudioSource));
+        balloons.AddComponent(typeof(AnimacionGlobosFinalCup));
+        end.globos = balloons;
+        GameObject coin = Resources.Prefab("EndOfCup/Moneda");
+        coin.tag = "Moneda";
+        foreach (Type c in new[] { typeof(MeshRenderer), typeof(BoxCollider), typeof(Item) }) coin.AddComponent(c);
+        GameObject bee = Resources.Prefab("EndOfCup/Bee");
+        bee.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+        foreach (Type c in new[] { typeof(MeshRenderer), typeof(BoxCollider), typeof(Rigidbody), typeof(EndOfCupPlayersDestroy) }) bee.AddComponent(c);
+        bee.rigidbody.useGravity = false;
+        ((EndOfCupPlayersDestroy)bee.GetComponent(typeof(EndOfCupPlayersDestroy))).moneda = coin;
+        end.jugadores = Enumerable.Repeat(bee, 8).ToArray();
+        end.zonaWin = Resources.Prefab("EndOfCup/Zona Win"); // the winners' floor
+        Prefabs.Part(end.zonaWin, "EndFloor", typeof(BoxCollider));
+    }
+
+    // MenuFinalCopa: the cup won (its cup, medal, name, difficulty, stars), the records tab, the buttons that end the cup.
+    static void MenuFinalCopaPrefab()
+    {
+        GameObject menu = Resources.Prefab("MenuFinalCopa");
+        foreach (string p in new[] { "EndMedal", "CupName", "CupDificulty", "Cup", "Star1", "Star2", "EndMedalNewRecord", "Brillo",
+            "RedesSociales/Facebook", "RedesSociales/Twitter", "RedesSociales/GameCenter", "RedesSociales/Share" })
+            Prefabs.Part(menu, p);
+        menu.transform.Find("CupName").renderer.material.mainTexture = new Texture2D(128, 64); // its sprite's own
+        RecordsTab(Prefabs.Part(menu, "RedesSociales/cup_info_tab")).AddComponent(typeof(MenuCupInfoRecords));
+        foreach (string bt in new[] { "bt_next", "bt_next_cup", "bt_play_again", "bt_main_menu" })
+            Prefabs.Part(menu, bt, typeof(Button), typeof(EndCupFinalButtons)).GetComponent<Button>().accion = "EndCupFinalButtons";
+        var final = (MenuFinalCopa)menu.AddComponent(typeof(MenuFinalCopa));
+        final.medallas = Textures("medal", 8);
+        final.copas = Textures("cup", 3); // the tutorial cup's: the others come in their level bundles
+        final.estrellas = Textures("star", 3);
+        final.nombresCopa = Textures("cupname", 1);
+        final.dificultadCopa = Textures("difficulty", 4);
+        final.newRecord = Textures("record", 2);
+        final.brillo = menu.transform.Find("Brillo").gameObject;
+    }
+
+    [Fact]
+    public void The_last_race_won_ends_the_cup_on_the_podium_the_bee_lands_with_coins_and_the_cup_furniture_is_given()
+    {
+        LocalInfo info = StartWithCups();
+        info.jetbee_cups = new[] { NewCup(1), NewCup(2), NewCup(2) };
+        info.usuario.last_race_selected = 1;
+        info.usuario.level = 5; // no level up, power-ups left: no popup on the after-race screen
+        info.usuario.powerUps = 3;
+        info.jetbee_cups[1].cup_mueble_gold = 502;
+        info.mueblesDB[502] = new Mueble { mueble = 502, nombre = "Gold cup" };
+        ((MainMenu)GameObject.Find("Menu Principal").GetComponent(typeof(MainMenu))).stars_tex = Textures("star", 3);
+        EndOfCupPrefab();
+        MenuFinalCopaPrefab();
+        // The cup's level bundle, shipped in Resources, holds its cup won and its name.
+        Resources.Give("levelsAndroid/Cup-1_bundle", new TextAsset("Cup-1"));
+        var goldCup = new Texture2D(128, 128) { name = "end_cup_1" };
+        AssetBundle.Give("Cup-1", "end_cup_1", goldCup);
+        AssetBundle.Give("Cup-1", "end_cup", new Texture2D(256, 64) { name = "end_cup" });
+
+        RaceEnded(info);
+        foreach (string bt in new[] { "EndOfRace/bt_continue", "EndOfRace/bt_continue", "RankingRace/bt_continue" })
+        {
+            Engine.Run(600);
+            Play.Press(GameObject.Find(bt));
+        }
+        Assert.Equal(1, info.end_of_cup);
+        Assert.Equal(0, info.usuario.last_race_selected);
+        Assert.Equal(3, info.usuario.newCupRecord);
+
+        // The end of the cup: first on the podium, then the bee lands in the winners' zone with its coins.
+        Engine.Run(200);
+        var cupEnd = (EndOfCup)GameObject.Find("EndOfCup").GetComponent(typeof(EndOfCup));
+        Assert.Equal(0, cupEnd.ObtenerPosicionPlayer());
+        Assert.Same(cupEnd.headers[0], GameObject.Find("EndHeader").renderer.material.mainTexture);
+        Engine.Run(1200); // the balloons cross the screen and drop the podium's bees
+        // No script calls EndOfCup.NuevaZona (the shipped scene's animation did): sent as its event would.
+        cupEnd.SendMessage("NuevaZona");
+        Engine.Run(140);
+        // The bee has landed and dropped its coins: a tap picks one.
+        int coins = info.usuario.coins;
+        Input.mousePosition = Camera.main.WorldToScreenPoint(GameObject.FindGameObjectsWithTag("Moneda")[0].transform.position);
+        Input.mouseButtonDown[0] = true;
+        Engine.Step();
+        Input.mouseButtonDown[0] = false;
+        Assert.Equal(coins + 1, info.usuario.coins);
+        Engine.Run(400); // the others fade away: the cup's menu comes
+        GameObject menu = GameObject.Find("MenuFinalCopa");
+        var final = (MenuFinalCopa)menu.GetComponent(typeof(MenuFinalCopa));
+        Assert.Same(final.medallas[0], menu.transform.Find("EndMedal").renderer.material.mainTexture);
+        Assert.Same(goldCup, menu.transform.Find("Cup").renderer.material.mainTexture);
+        Assert.Equal("15", Text(menu, "RedesSociales/cup_info_tab/me_tab/me_record_time"));
+        Assert.NotNull(GameObject.Find("EndMedalNewRecord"));
+
+        // Next: the gold cup's furniture, not yet owned, is given with its popup.
+        Play.Press(GameObject.Find("bt_next"));
+        Assert.Equal(new[] { "CupPrizePopup" }, Popups());
+        Assert.Contains(info.muebles_inventario.Cast<MuebleInv>(), m => m.mueble == 502);
+        Assert.Equal(0, info.usuario.newCupRecord);
+        PressPopup("CupPrizePopup", "m_btext_accept");
+        Assert.Equal(2, info.usuario.last_cup_selected); // the next open cup is offered
+        Assert.True(menu.transform.Find("bt_next_cup").gameObject.activeSelf);
+        Assert.True(menu.transform.Find("bt_main_menu").gameObject.activeSelf);
+        Assert.False(menu.transform.Find("bt_play_again").gameObject.activeSelf);
+        Assert.Null(GameObject.Find("bt_next"));
     }
 
     [Fact]

@@ -160,7 +160,7 @@ namespace UnityEngine
             if (useGravity) velocity += Physics.gravity * dt;
             velocity = velocity * Mathf.Clamp01(1f - drag * dt);
             Freeze();
-            Collider own = GetComponent<Collider>();
+            Collider own = GetComponent<Collider>() ?? (Collider)GetComponentInChildren(typeof(Collider));   // or its children's (a compound body)
             Vector3 step = velocity * dt;
             transform.position += own != null && own.enabled && !own.isTrigger ? Physics.Blocked(own, step, ref velocity) : step;
         }

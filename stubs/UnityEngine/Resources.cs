@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Type[] art = { typeof(Texture2D), typeof(Texture), typeof(AudioClip), typeof(Material) };
-        static readonly Dictionary<string, Object> given = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Object> given = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);   // paths are not case-sensitive
         static readonly HashSet<string> notShipped = new HashSet<string>();
 
         // A prefab as the project's Resources/<path> holds it: an empty object named after its file, which the

@@ -4,37 +4,38 @@ using UnityEngine;
 using Xunit;
 
 // The home: the player's furniture placed and scored, and a neighbour's home visited.
-public class HomeTests
+public class HomeTests : IDisposable
 {
+    public void Dispose()
+    {
+        Input.touches = new Touch[0];
+        Time.timeScale = 1f;
+    }
+
     static LocalInfo Start(string url = "")
     {
         LocalInfo info = Play.Start(url);
         Assert.True(Play.RunUntil(() => info.mueblesDB.Count > 0));
-        info.sonidos_menu = new AudioClip[16];
-        for (int i = 0; i < 16; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("sound" + i, typeof(AudioClip));
         return info;
     }
 
-    static GameObject Child(GameObject parent, string name, params Type[] components)
+    static GameObject Button(GameObject parent, string name, Type callback)
     {
-        var go = new GameObject(name, components);
-        go.transform.parent = parent.transform;
+        GameObject go = Play.Child(parent, name, typeof(Button), callback);
+        go.GetComponent<Button>().accion = callback.Name;
         return go;
     }
 
     // The score panel of the home as the scene holds it, with its floor bonuses.
     static UpdateHomeScore ScorePanel(GameObject parent)
     {
-        var panel = new GameObject("home_score");
-        if (parent != null) panel.transform.parent = parent.transform;
-        Child(panel, "home_score_text", typeof(TextMesh));
-        GameObject bonus = Child(panel, "home_current_bonus");
-        Child(bonus, "home_bonuscombo_text", typeof(TextMesh));
-        Child(bonus, "home_bonus_color");
-        Child(bonus, "home_bonus_category");
-        Child(bonus, "home_bonus_colection");
-        Child(Child(panel, "home_current_points"), "home_points_text", typeof(TextMesh));
-        Child(panel, "home_fullroom");
+        GameObject panel = Play.Child(parent, "home_score");
+        Play.Child(panel, "home_score_text", typeof(TextMesh));
+        GameObject bonus = Play.Child(panel, "home_current_bonus");
+        Play.Child(bonus, "home_bonuscombo_text", typeof(TextMesh));
+        foreach (string b in new[] { "home_bonus_color", "home_bonus_category", "home_bonus_colection" }) Play.Child(bonus, b);
+        Play.Child(Play.Child(panel, "home_current_points"), "home_points_text", typeof(TextMesh));
+        Play.Child(panel, "home_fullroom");
         var score = (UpdateHomeScore)panel.AddComponent(typeof(UpdateHomeScore));
         for (int i = 0; i < 14; i++)
         {
@@ -45,77 +46,189 @@ public class HomeTests
         return score;
     }
 
-    [Fact]
-    public void A_piece_from_the_inventory_is_placed_in_the_home_scored_and_saved()
+    // MenuPrincipalHome: the home's menu that RecargaCasa puts before the camera, with its My Home button.
+    static void MenuPrincipalHome()
     {
-        LocalInfo info = Start();
+        GameObject menu = Resources.Prefab("MenuPrincipalHome");
+        Prefabs.Part(menu, "Menu Principal/contador/Texto Puntos", typeof(TextMesh));
+        Prefabs.Part(menu, "Menu Principal/Upgrade Home/Texto Upgrade", typeof(TextMesh));
+        Prefabs.Part(menu, "Menu Principal/Botones/My Home", typeof(Button), typeof(AbrirHomeMenu)).GetComponent<Button>().accion = "AbrirHomeMenu";
+        ((AbrirHomeMenu)menu.transform.Find("Menu Principal/Botones/My Home").GetComponent(typeof(AbrirHomeMenu))).menu = MenuCasa.miCasa;
+        foreach (string m in new[] { "Ranking", "Daily Score", "Weekly Bonus", "NextGift" }) Prefabs.Part(menu, m);
+        menu.AddComponent(typeof(MenuPrincipalHome));
+    }
+
+    // The bee (Player) that the home loads, and a room of the home (DulceHogar/Habitacion) with its floors,
+    // solid, their tops 0.82 above the room as homeMouse's floor heights say.
+    static void HomePrefabs()
+    {
+        Prefabs.NotificationPopup();
+        Prefabs.LoadingScreen();
+        MenuPrincipalHome();
+        GameObject bee = Resources.Prefab("Player");
+        Prefabs.Part(bee, "name_bg");
+        bee.AddComponent(typeof(MeshRenderer));
+        bee.AddComponent(typeof(Rigidbody));
+        bee.AddComponent(typeof(CapsuleCollider));
+        bee.AddComponent(typeof(PowerUpManager));
+        var player = (Player)bee.AddComponent(typeof(Player));
+        player.player_sounds = new AudioClip[16];
+        GameObject room = Resources.Prefab("DulceHogar/Habitacion");
+        foreach (string floor in new[] { "suelo", "par", "inpar" })
+        {
+            GameObject f = Prefabs.Part(room, floor, typeof(BoxCollider));
+            f.transform.localPosition = new Vector3(0f, 0.32f, 0f);
+            f.transform.localScale = new Vector3(30f, 1f, 10f);
+        }
+        foreach (string p in new[] { "tejado/Decorado", "pared/Pared", "pared/sueloUp", "pared/sueloDown" }) Prefabs.Part(room, p);
+    }
+
+    // DulceHogar: the home's camera as the scene holds it, its edit controls and home loading off until a home is entered.
+    static GameObject HomeScene(LocalInfo info)
+    {
+        HomePrefabs();
         // The furniture's pictures, downloaded before onto the device.
         foreach (string dir in new[] { "img/muebles", "img/muebles_inv" })
         {
             Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, dir));
             foreach (Mueble m in info.mueblesDB.Values)
-            {
-                string file = m.imagen;
-                File.WriteAllBytes(Path.Combine(Application.persistentDataPath, dir, file), new byte[] { 0x89, 0x50, 0x4E, 0x47 });
-            }
+                File.WriteAllBytes(Path.Combine(Application.persistentDataPath, dir, m.imagen), new byte[] { 0x89, 0x50, 0x4E, 0x47 });
         }
-        // The home scene: the player's bee, the rooms, and the camera with its inventory, trash and score.
-        new GameObject("PlayerHome", typeof(Player));
-        var rooms = new GameObject("Habitaciones");
-        Child(rooms, "Habitacion 0");
-        Child(rooms, "Habitacion 1");
-        var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        Child(cam, "Edit");
-        Child(cam, "Kamcord");
-        Child(cam, "Eliminar", typeof(EliminarMueble));
-        GameObject inventory = Child(cam, "Inventario");
-        var tabs = (ControladorInventario)inventory.AddComponent(typeof(ControladorInventario));
-        tabs.idInventario = new[] { Child(inventory, "Categoria0", typeof(MeshRenderer), typeof(Button), typeof(homeCategoriesButton)) };
-        Child(inventory, "Fondo_Central", typeof(MeshRenderer));
-        Child(inventory, "Options", typeof(MeshRenderer), typeof(Button), typeof(homeOptionButton));
-        GameObject items = Child(inventory, "Items", typeof(BoxCollider), typeof(MenuScrollStrip));
-        ScorePanel(cam);
-        var empty = new GameObject("MuebleVacio", typeof(MeshRenderer), typeof(Rigidbody), typeof(InfoMueble)) { tag = "Mueble" };
-        Child(empty, "Box", typeof(BoxCollider));
-        var slot = new GameObject("ItemInventario");
-        GameObject slotInfo = Child(slot, "Informacion", typeof(InfoMueble));
-        Child(slotInfo, "Nombre", typeof(TextMesh));
-        Child(slotInfo, "Cantidad", typeof(TextMesh));
-        // The camera's components all there before it wakes, as in the scene.
+        var cam = new GameObject("CamaraHome", typeof(Camera), typeof(AudioSource), typeof(FadeMusica)) { tag = "MainCamera" };
         cam.SetActive(false);
+        GameObject sky = Play.Child(cam, "Fondo");
+        foreach (string p in new[] { "sky_bg", "hojas_menu", "nubes_menu" }) Play.Child(sky, p);
+        var fondo = (FondoHome)sky.AddComponent(typeof(FondoHome));
+        fondo.menu_deco = Resources.Prefab("hoja");
+        fondo.home_deco = new[] { Resources.Prefab("nube") };
+        foreach (string p in new[] { "Home", "Kamcord", "Challenge" }) Play.Child(cam, p);
+        Button(cam, "Edit", typeof(homeEditButton));
+        Button(cam, "Exit", typeof(homeExitButton));
+        Play.Child(cam, "Eliminar", typeof(EliminarMueble));
+        GameObject inventory = Play.Child(cam, "Inventario");
+        Play.Child(inventory, "Fondo_Central");
+        Button(inventory, "Options", typeof(homeOptionButton));
+        Button(inventory, "Categoria0", typeof(homeCategoriesButton));
+        GameObject items = Play.Child(inventory, "Items", typeof(BoxCollider), typeof(MenuScrollStrip));
+        ((ControladorInventario)inventory.AddComponent(typeof(ControladorInventario))).idInventario = new[] { inventory.transform.Find("Categoria0").gameObject };
+        ScorePanel(cam);
+        // The prefabs that the camera's components hold: an empty piece of furniture and an inventory slot.
+        GameObject empty = Resources.Prefab("MuebleVacio");
+        empty.tag = "Mueble";
+        Prefabs.Part(empty, "Box", typeof(BoxCollider));
+        foreach (Type t in new[] { typeof(MeshRenderer), typeof(Rigidbody), typeof(InfoMueble) }) empty.AddComponent(t);
+        GameObject slot = Resources.Prefab("ItemInventario");
+        Prefabs.Part(slot, "Informacion/Nombre", typeof(TextMesh));
+        Prefabs.Part(slot, "Informacion/Cantidad", typeof(TextMesh));
+        Prefabs.Part(slot, "Informacion", typeof(InfoMueble));
+        ((CamaraPlayer)cam.AddComponent(typeof(CamaraPlayer))).enabled = false;
+        cam.AddComponent(typeof(RecargaCasa));
         var carga = (CargaInicial)cam.AddComponent(typeof(CargaInicial));
         carga.muebleVacio = empty;
+        carga.enabled = false;
         var mouse = (homeMouse)cam.AddComponent(typeof(homeMouse));
         mouse.items = items;
         mouse.itemInventario = slot;
         mouse.muebleVacio = empty;
+        mouse.minX = -15f;
+        mouse.maxX = 15f;
+        mouse.enabled = false;
         cam.SetActive(true);
-        Engine.Step();
-
-        // The saved home loads: its three pieces in their rooms, then the inventory bar.
-        Assert.True(Play.RunUntil(() => items.transform.Find("ItemInventario0") != null));
-        for (int i = 0; i < 3; i++)
-            Assert.Equal("Habitacion 0", ((MueblePos)info.muebles_casa[i]).obj_mueble.transform.parent.name);
-        int score = info.usuario.home_score;
-        Assert.True(score > 0);
-        Assert.Equal("Wooden Chair", ((TextMesh)items.transform.Find("ItemInventario0/Informacion/Nombre").GetComponent(typeof(TextMesh))).text);
-
-        // The chair taken out of the inventory and anchored in the home.
-        mouse.StartCoroutine(mouse.SacarMuebleInventario(0));
-        Assert.True(Play.RunUntil(() => info.muebles_inventario.Count == 1));
-        Assert.NotNull(carga.ultimoMuebleGenerado);
-        mouse.AnclarMuebleTutorial(2f, -4f);
         Engine.Run(5);
+        return cam;
+    }
 
-        Assert.Equal(4, info.muebles_casa.Count);
-        var chair = (MueblePos)info.muebles_casa[3];
-        Assert.Equal(83, chair.mueble);
-        Assert.True(chair.piso >= 0);
-        Assert.Equal("Habitacion " + chair.piso, chair.obj_mueble.transform.parent.name);
-        Assert.True(info.usuario.home_score > score);
+    [Fact]
+    public void A_piece_of_the_home_is_moved_and_dropped_on_a_floor_and_another_stored_back()
+    {
+        LocalInfo info = Start();
+        info.usuario.SetVisited(FirstVisit.TutoSweetHome);   // the home's tutorial done before
+        info.last_date_weekly_bonus = DateTime.Today;         // and today's weekly bonus taken
+        GameObject cam = HomeScene(info);
+        Accept("FirstVisitNotificationPopup", 0);   // MaryBee's welcome to the home's menu
+        Play.Press(GameObject.Find("MenuPrincipalHome/Menu Principal/Botones/My Home"));
+        var mouse = (homeMouse)cam.GetComponent(typeof(homeMouse));
+        Assert.True(Play.RunUntil(() => ((CargaInicial)cam.GetComponent(typeof(CargaInicial))).CargaCompleta() && GameObject.Find("LoadingScreen") == null));
+        Assert.Null(GameObject.Find("MenuPrincipalHome"));
+        GameObject sofa = ((MueblePos)info.muebles_casa[0]).obj_mueble, table = ((MueblePos)info.muebles_casa[1]).obj_mueble;
+        Assert.Equal("Habitacion 0", sofa.transform.parent.name);
+        Assert.Equal(-4.8f, sofa.transform.position.y, 2);
+        Accept("FirstVisitNotificationPopup", 0);   // and to the house, which stops the game until accepted
+
+        // Edit wakes the furniture: the saved sofa, table and pot fall onto the ground floor (its top at -7.01).
+        Play.Press(GameObject.Find("Edit"));
+        Assert.True(Play.RunUntil(() => mouse.modoEdicion));
+        Engine.Run(100);
+        foreach (MueblePos m in info.muebles_casa) Assert.Equal(-6.51f, m.obj_mueble.transform.position.y, 2);
+
+        // The sofa taken by the finger to x 3 and let go above the floor: it falls onto it there, and is saved.
+        Drag(sofa.transform.position, new Vector3(3f, -6f, 0f));
+        Assert.Equal(3f, sofa.transform.position.x, 2);
+        Assert.Equal(-6.51f, sofa.transform.position.y, 2);
         string folder = Application.persistentDataPath;
-        Assert.Contains("{\"codmue\":83,\"posX\":", File.ReadAllText(Path.Combine(folder, "JB_MueblesPos.json")));
-        Assert.DoesNotContain("\"codmue\":83,", File.ReadAllText(Path.Combine(folder, "JB_MueblesInv.json")));
+        Assert.Matches("{\"codmue\":136,\"posX\":(3|2\\.99+[0-9]?),\"posY\":-4,", File.ReadAllText(Path.Combine(folder, "JB_MueblesPos.json")));   // where it was let go
+        // The table taken down onto the inventory bar leaves the home for the inventory (homeMouse.incrementar).
+        Drag(table.transform.position, mouse.items.transform.position);
+        Assert.True(table == null);
+        Assert.DoesNotContain(info.muebles_casa.ToArray(), m => ((MueblePos)m).mueble == 444);
+        Assert.Contains("{\"codmue\":444,\"unidades\":1}", File.ReadAllText(Path.Combine(folder, "JB_MueblesInv.json")));
+    }
+
+    [Fact]
+    public void A_neighbours_home_is_visited_from_the_ranking_and_voted_on_leaving()
+    {
+        string data = Play.NewFolder();
+        File.WriteAllText(Path.Combine(data, "Vecinos.json"),
+            "{\"end\":\"OK\",\"mueblesPos\":{\"muebles\":[{\"codmue\":\"136\",\"posX\":\"1.5\",\"posY\":\"-6\",\"posZ\":\"-0.1\",\"piso\":\"0\"}," +
+            "{\"codmue\":\"83\",\"posX\":\"-2\",\"posY\":\"0.5\",\"posZ\":\"-0.1\",\"piso\":\"1\"}]}," +
+            "\"casa\":{\"paredes\":[\"349\",\"351\"]},\"Visitas\":{\"numVisitas\":\"3\"},\"obtenerPremio\":\"N\",\"votarcasa\":\"S\"}");
+        LocalInfo info = Start(Play.Server(data));
+        GameObject cam = HomeScene(info);
+        Accept("FirstVisitNotificationPopup", 0);
+        // A slot of the home ranking as HomeRanking makes it from the server's list: its Home button visits player 77.
+        GameObject visit = Button(Play.Child(null, "Posicion 2"), "Home", typeof(VisitHome));
+        ((VisitHome)visit.GetComponent(typeof(VisitHome))).idCasa = 77;
+        Play.Press(visit);
+        Accept("NotificationPopup", 0);   // "visit house"
+        Assert.NotNull(GameObject.Find("LoadingScreen"));
+        Assert.True(Play.RunUntil(() => ((CargaInicial)cam.GetComponent(typeof(CargaInicial))).CargaCompleta() && GameObject.Find("LoadingScreen") == null));
+
+        // The neighbour's two floors with its walls, and its pieces in them; the player's own home and edit controls untouched.
+        Assert.Equal(77, info.visitar_vecino);
+        Assert.Equal("Habitacion 1", ((MueblePos)info.muebles_vecino[1]).obj_mueble.transform.parent.name);
+        Assert.NotNull(GameObject.Find("Habitaciones/Habitacion 0/suelo"));
+        Assert.Equal(3, info.muebles_casa.Count);
+        Assert.Null(GameObject.Find("Edit"));
+        Assert.NotNull(GameObject.Find("PlayerHome"));
+
+        // Leaving asks for a vote (the server said so); "great" sends it and goes back to the home's menu.
+        var mouse = (homeMouse)cam.GetComponent(typeof(homeMouse));
+        Assert.True(mouse.votar);
+        Play.Press(GameObject.Find("Exit"));
+        Assert.Equal(0f, Time.timeScale);
+        Accept("NotificationPopup", 0);
+        Assert.Equal(1, ((CargaInicial)cam.GetComponent(typeof(CargaInicial))).puntuacion_casa);
+        Assert.True(Play.RunUntil(() => GameObject.Find("MenuPrincipalHome") != null));
+        Assert.Null(GameObject.Find("Habitaciones"));
+        Assert.Empty(info.muebles_vecino);
+    }
+
+    // A button of a popup pressed.
+    static void Accept(string popup, int button)
+    {
+        Play.Press((GameObject)((NotificationPopup)GameObject.Find(popup).GetComponent(typeof(NotificationPopup))).current_buttons[button]);
+    }
+
+    // The player's finger put on a point of the home, moved to another and lifted.
+    static void Drag(Vector3 from, Vector3 to)
+    {
+        Camera cam = Camera.main;
+        Input.touches = new[] { new Touch { position = cam.WorldToScreenPoint(from), phase = TouchPhase.Began } };
+        Engine.Step();
+        Input.touches = new[] { new Touch { position = cam.WorldToScreenPoint(to), phase = TouchPhase.Moved } };
+        Engine.Run(3);
+        Input.touches = new Touch[0];
+        Engine.Run(100);
     }
 
     [Fact]
@@ -136,35 +249,6 @@ public class HomeTests
         score.RecomputeHomeScore(0, (Mueble)info.mueblesDB[83], 1);
         Assert.Equal(50 + 10 + 10 + 10, info.usuario.home_score);
         Assert.Equal(80, score.home_score);
-    }
-
-    [Fact]
-    public void A_neighbours_home_is_visited_from_the_servers_answer()
-    {
-        string data = Play.NewFolder();
-        File.WriteAllText(Path.Combine(data, "Vecinos.json"),
-            "{\"end\":\"OK\",\"mueblesPos\":{\"muebles\":[{\"codmue\":\"136\",\"posX\":\"1.5\",\"posY\":\"-6\",\"posZ\":\"-0.1\",\"piso\":\"0\"}," +
-            "{\"codmue\":\"83\",\"posX\":\"-2\",\"posY\":\"0.5\",\"posZ\":\"-0.1\",\"piso\":\"1\"}]}," +
-            "\"casa\":{\"paredes\":[\"349\",\"351\"]},\"Visitas\":{\"numVisitas\":\"3\"},\"obtenerPremio\":\"N\",\"votarcasa\":\"S\"}");
-        LocalInfo info = Start(Play.Server(data));
-        // The home's camera, with its edit controls off while visiting.
-        var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        var mouse = (homeMouse)cam.AddComponent(typeof(homeMouse));
-        mouse.enabled = false;
-        Engine.Step();
-
-        // What RecargaCasa.EnterVisitHome does once its loading screen (a prefab) is up.
-        info.visitar_vecino = 77;
-        info.getCasaVecino();
-        Assert.True(Play.RunUntil(() => info.muebles_vecino.Count == 2));
-        Assert.Equal(83, ((MueblePos)info.muebles_vecino[1]).mueble);
-        Assert.Equal(1, ((MueblePos)info.muebles_vecino[1]).piso);
-        Assert.Equal(-2f, ((MueblePos)info.muebles_vecino[1]).pos.x);
-        Assert.Equal(2, info.casa_vecino.Count);
-        Assert.Equal(351, Convert.ToInt32(info.casa_vecino[1]));
-        Assert.True(mouse.votar);
-        Assert.False(mouse.recompensa);
-        Assert.Equal(3, info.muebles_casa.Count);
     }
 
     [Fact]

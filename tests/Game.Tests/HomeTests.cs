@@ -19,9 +19,10 @@ public class HomeTests : IDisposable
         return info;
     }
 
-    static GameObject Button(GameObject parent, string name, Type callback)
+    // A button at a path under its root, with its callback named by accion.
+    internal static GameObject Button(GameObject root, string path, Type callback)
     {
-        GameObject go = Play.Child(parent, name, typeof(Button), callback);
+        GameObject go = Prefabs.Part(root, path, typeof(Button), callback);
         go.GetComponent<Button>().accion = callback.Name;
         return go;
     }
@@ -46,14 +47,15 @@ public class HomeTests : IDisposable
         return score;
     }
 
-    // MenuPrincipalHome: the home's menu that RecargaCasa puts before the camera, with its My Home button.
+    // MenuPrincipalHome: the home's menu that RecargaCasa puts before the camera, with its Shop and My Home buttons.
     static void MenuPrincipalHome()
     {
         GameObject menu = Resources.Prefab("MenuPrincipalHome");
         Prefabs.Part(menu, "Menu Principal/contador/Texto Puntos", typeof(TextMesh));
         Prefabs.Part(menu, "Menu Principal/Upgrade Home/Texto Upgrade", typeof(TextMesh));
-        Prefabs.Part(menu, "Menu Principal/Botones/My Home", typeof(Button), typeof(AbrirHomeMenu)).GetComponent<Button>().accion = "AbrirHomeMenu";
-        ((AbrirHomeMenu)menu.transform.Find("Menu Principal/Botones/My Home").GetComponent(typeof(AbrirHomeMenu))).menu = MenuCasa.miCasa;
+        Prefabs.Part(menu, "Menu Principal/Header");
+        Button(menu, "Menu Principal/Botones/Shop", typeof(MenuHomeGoToShop));
+        ((AbrirHomeMenu)Button(menu, "Menu Principal/Botones/My Home", typeof(AbrirHomeMenu)).GetComponent(typeof(AbrirHomeMenu))).menu = MenuCasa.miCasa;
         foreach (string m in new[] { "Ranking", "Daily Score", "Weekly Bonus", "NextGift" }) Prefabs.Part(menu, m);
         menu.AddComponent(typeof(MenuPrincipalHome));
     }
@@ -83,17 +85,22 @@ public class HomeTests : IDisposable
         foreach (string p in new[] { "tejado/Decorado", "pared/Pared", "pared/sueloUp", "pared/sueloDown" }) Prefabs.Part(room, p);
     }
 
-    // DulceHogar: the home's camera as the scene holds it, its edit controls and home loading off until a home is entered.
-    static GameObject HomeScene(LocalInfo info)
+    // The furniture's pictures, downloaded before onto the device.
+    internal static void Pictures(LocalInfo info)
     {
-        HomePrefabs();
-        // The furniture's pictures, downloaded before onto the device.
         foreach (string dir in new[] { "img/muebles", "img/muebles_inv" })
         {
             Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, dir));
             foreach (Mueble m in info.mueblesDB.Values)
                 File.WriteAllBytes(Path.Combine(Application.persistentDataPath, dir, m.imagen), new byte[] { 0x89, 0x50, 0x4E, 0x47 });
         }
+    }
+
+    // DulceHogar: the home's camera as the scene holds it, its edit controls and home loading off until a home is entered.
+    internal static GameObject HomeScene(LocalInfo info)
+    {
+        HomePrefabs();
+        Pictures(info);
         var cam = new GameObject("CamaraHome", typeof(Camera), typeof(AudioSource), typeof(FadeMusica)) { tag = "MainCamera" };
         cam.SetActive(false);
         GameObject sky = Play.Child(cam, "Fondo");
@@ -153,6 +160,7 @@ public class HomeTests : IDisposable
         GameObject sofa = ((MueblePos)info.muebles_casa[0]).obj_mueble, table = ((MueblePos)info.muebles_casa[1]).obj_mueble;
         Assert.Equal("Habitacion 0", sofa.transform.parent.name);
         Assert.Equal(-4.8f, sofa.transform.position.y, 2);
+        Assert.Equal(60, info.usuario.home_score);   // the sofa 20, table 15 and pot 5, and their category's and collection's bonuses
         Accept("FirstVisitNotificationPopup", 0);   // and to the house, which stops the game until accepted
 
         // Edit wakes the furniture: the saved sofa, table and pot fall onto the ground floor (its top at -7.01).
@@ -172,6 +180,7 @@ public class HomeTests : IDisposable
         Assert.True(table == null);
         Assert.DoesNotContain(info.muebles_casa.ToArray(), m => ((MueblePos)m).mueble == 444);
         Assert.Contains("{\"codmue\":444,\"unidades\":1}", File.ReadAllText(Path.Combine(folder, "JB_MueblesInv.json")));
+        Assert.Equal(60 - 15, info.usuario.home_score);
     }
 
     [Fact]
@@ -186,7 +195,7 @@ public class HomeTests : IDisposable
         GameObject cam = HomeScene(info);
         Accept("FirstVisitNotificationPopup", 0);
         // A slot of the home ranking as HomeRanking makes it from the server's list: its Home button visits player 77.
-        GameObject visit = Button(Play.Child(null, "Posicion 2"), "Home", typeof(VisitHome));
+        GameObject visit = Button(new GameObject("Posicion 2"), "Home", typeof(VisitHome));
         ((VisitHome)visit.GetComponent(typeof(VisitHome))).idCasa = 77;
         Play.Press(visit);
         Accept("NotificationPopup", 0);   // "visit house"
@@ -214,13 +223,13 @@ public class HomeTests : IDisposable
     }
 
     // A button of a popup pressed.
-    static void Accept(string popup, int button)
+    internal static void Accept(string popup, int button)
     {
         Play.Press((GameObject)((NotificationPopup)GameObject.Find(popup).GetComponent(typeof(NotificationPopup))).current_buttons[button]);
     }
 
     // The player's finger put on a point of the home, moved to another and lifted.
-    static void Drag(Vector3 from, Vector3 to)
+    internal static void Drag(Vector3 from, Vector3 to)
     {
         Camera cam = Camera.main;
         Input.touches = new[] { new Touch { position = cam.WorldToScreenPoint(from), phase = TouchPhase.Began } };
@@ -229,26 +238,6 @@ public class HomeTests : IDisposable
         Engine.Run(3);
         Input.touches = new Touch[0];
         Engine.Run(100);
-    }
-
-    [Fact]
-    public void The_home_score_counts_the_saved_furniture_and_a_piece_placed_on_its_floor()
-    {
-        LocalInfo info = Start();
-        UpdateHomeScore score = ScorePanel(null);
-        Engine.Step();
-
-        // Floor 0 holds the sofa (20), the table (15) and the pot (5): one category and one collection, 3 each.
-        score.RecomputeHomeScore(-1, null, 0);
-        Assert.Equal(40 + 10 + 10, info.usuario.home_score);
-        Assert.Equal("00060", ((TextMesh)score.transform.Find("home_score_text").GetComponent(typeof(TextMesh))).text);
-
-        // A chair (10) placed on floor 0 repeats the table's colour; a second sofa adds nothing.
-        info.muebles_casa.Add(new MueblePos { mueble = 83, piso = 0 });
-        info.muebles_casa.Add(new MueblePos { mueble = 136, piso = 0 });
-        score.RecomputeHomeScore(0, (Mueble)info.mueblesDB[83], 1);
-        Assert.Equal(50 + 10 + 10 + 10, info.usuario.home_score);
-        Assert.Equal(80, score.home_score);
     }
 
     [Fact]

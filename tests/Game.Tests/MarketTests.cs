@@ -1,147 +1,167 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // The flea market, the vending machine and the purchases, on the furniture of Resources/CargaInicial.
-public class MarketTests
+public class MarketTests : IDisposable
 {
-    static LocalInfo Start()
+    public void Dispose()
     {
-        LocalInfo info = Play.Start();
+        Input.touches = new Touch[0];
+        Time.timeScale = 1f;
+    }
+
+    static int Units(LocalInfo info) => info.muebles_inventario.Cast<MuebleInv>().Sum(m => m.unidades);
+
+    static string Saved(string file) => File.ReadAllText(Path.Combine(Application.persistentDataPath, file));
+
+    // The shop's list that LocalInfo's prefab holds: six packs of coins paid with money, then hearts and power-ups.
+    static ShopItemInfo[] ShopList() => Enumerable.Range(0, 16).Select(i => new ShopItemInfo
+        { shopId = i, name = "item" + i, value = 100, productStoreId = i < 6 ? "com.melvifen.jetbee.inapp.00" + i : "" }).ToArray();
+
+    // The first scene as Program.Open makes it, with the main menu's header and marquee that the scene holds.
+    static LocalInfo MainMenuScene()
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Play.NewFolder());
+        LocalInfo info = Program.Open("");
+        info.shop_item_list = ShopList();
+        info.bloqueo_nivel = new[] { new Bloqueo { name = "vending machine", nivel = 0 } };
+        new GameObject("MenuCamera", typeof(Camera), typeof(CamaraMenu)) { tag = "MainCamera" };
+        GameObject menu = GameObject.Find("Menu Principal");
+        ((MainMenu)menu.GetComponent(typeof(MainMenu))).header_label_tex = new Texture2D[12];
+        GameObject header = Play.Child(menu, "mainmenu_header");
+        Play.Child(header, "mainmenu_header_label");
+        Play.Child(header, "bt_home", typeof(Button));
+        Play.Child(header, "bt_back", typeof(Button));   // (the vending machine disables it while it plays)
+        Play.Child(menu, "mainmenu_marquee");
         Assert.True(Play.RunUntil(() => info.mueblesDB.Count > 0));
-        // The menu sounds that the scene gives LocalInfo.
-        info.sonidos_menu = new AudioClip[16];
-        for (int i = 0; i < 16; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("sound" + i, typeof(AudioClip));
         return info;
     }
 
-    // A button as the scene holds it, with its callback named by accion, pressed and released.
-    static GameObject MakeButton(string name, Type callback, Transform parent = null)
+    // MainMenu/mainmenu_vending: the capsule machine, the way its coin goes in, its capsule, and its odds: here always a piece.
+    static void VendingMachine()
     {
-        var go = new GameObject(name, typeof(MeshRenderer), typeof(Button));
-        if (parent != null) go.transform.parent = parent;
-        ((Button)go.GetComponent(typeof(Button))).accion = callback.Name;
-        go.AddComponent(callback);
-        return go;
-    }
-
-    static void Press(GameObject go)
-    {
-        Engine.Run(50);
-        var button = (Button)go.GetComponent(typeof(Button));
-        button.apretar();
-        button.soltar(true);
-        Engine.Run(30);
-    }
-
-    [Fact]
-    public void The_home_shop_button_fills_the_flea_market_from_the_furniture_list()
-    {
-        LocalInfo info = Start();
-        new GameObject("MenuPrincipalHome");
-        GameObject shop = MakeButton("Shop", typeof(MenuHomeGoToShop));
-        Press(shop);
-
-        // Only buyable furniture ("N" or premium), each once, at most 5 of a category group.
-        Assert.Equal(5, info.muebles_shop.Count);
-        var seen = new System.Collections.Generic.HashSet<int>();
-        foreach (MuebleShop m in info.muebles_shop)
-        {
-            Assert.True(seen.Add(m.mueble));
-            Assert.Equal("N", ((Mueble)info.mueblesDB[m.mueble]).premium);
-        }
-        Assert.False(info.CambiaHashTableWare());
+        GameObject machine = Resources.Prefab("MainMenu/mainmenu_vending");
+        Prefabs.Part(machine, "v_machine_marquee/mainmenu_marquee_text", typeof(TextMesh));
+        Prefabs.Part(machine, "v_machine_marquee", typeof(MainMenuMarquee));
+        foreach (string p in new[] { "v_machine_pricetag", "v_machine_freetag", "v_machine_balls_00", "v_machine_balls_01", "Flash", "bg_hole", "path", "slot" })
+            Prefabs.Part(machine, p);
+        Prefabs.PlayerItemsDisplay().transform.parent = machine.transform;
+        GameObject coin = Resources.Prefab("v_machine_coin"), capsule = Resources.Prefab("v_machine_capsule");
+        foreach (Type t in new[] { typeof(MeshRenderer), typeof(Rigidbody), typeof(AnimacionSheet) }) coin.AddComponent(t);
+        Prefabs.Part(capsule, "Ball");
+        Prefabs.Part(capsule, "Ball_Glow");
+        capsule.AddComponent(typeof(Rigidbody));
+        var push = (MenuVendingPushPay)HomeTests.Button(machine, "bt_push", typeof(MenuVendingPushPay)).GetComponent(typeof(MenuVendingPushPay));
+        push.moneda_prefab = coin;
+        push.capsula_prefab = capsule;
+        push.capsula_tex = new[] { new Texture2D(8, 8) };
+        push.camino_moneda = new[] { machine.transform.Find("path").gameObject };
+        push.pago_moneda = new[] { machine.transform.Find("slot").gameObject };
+        push.price_prob_premium_furniture = push.price_prob_heart_refill = push.price_prob_heart_24h = 0;
+        push.price_prob_powerup_3 = push.price_prob_powerup_5 = push.price_prob_powerup_10 = push.price_prob_powerup_25 = 0;
+        push.price_prob_powerup_50 = push.price_prob_powerup_100 = push.price_prob_powerup_200 = 0;
+        push.price_prob_10coins = push.price_prob_25coins = push.price_prob_50coins = push.price_prob_100coins = push.price_prob_200coins = 0;
     }
 
     [Fact]
-    public void A_flea_market_item_is_refused_without_coins_and_given_and_saved_when_bought()
+    public void The_vending_machine_takes_its_coins_and_gives_a_piece_in_its_capsule_and_money_buys_nothing()
     {
-        LocalInfo info = Start();
-        var market = (MenuFleaMarket)new GameObject("FleaMarket").AddComponent(typeof(MenuFleaMarket));
-        Engine.Step();
-        var sofa = new ShopItemInfo { shopId = 2136, name = "Sofa", value = 200, category = ShopItemCategories.Furniture };
-        market.current_shop_list.Add(sofa);
-        int units = Units(info, 136);
+        LocalInfo info = MainMenuScene();
+        Prefabs.NotificationPopup();
+        Prefabs.LoadingScreen();
+        VendingMachine();
+        Resources.Prefab("NewAlert");   // the "new!" badge put on the machine's button
+        HomeTests.Pictures(info);
+        Play.Press(HomeTests.Button(GameObject.Find("Menu Principal"), "bt_vending", typeof(MainMenuGoVendingMachine)));
+        Assert.True(Play.RunUntil(() => GameObject.Find("Menu Principal/mainmenu_vending/bt_push") != null));
+        HomeTests.Accept("FirstVisitNotificationPopup", 0);   // "press PUSH to get a gift"
+        GameObject push = GameObject.Find("mainmenu_vending/bt_push");
 
+        // The first ball is free: a capsule drops and opens on its prize, a piece, given to the inventory.
         info.usuario.coins = 50;
-        market.StartCoroutine(market.DoAcceptPurchase());
-        Engine.Run(5);
-        Assert.True(market.coin_offer_opened);
+        int units = Units(info);
+        Play.Press(push);
+        Assert.True(Play.RunUntil(() => GameObject.Find("NotificationPopupVending") != null && Units(info) > units));
+        HomeTests.Accept("NotificationPopupVending", 0);   // "play again"
+        // Then without 100 coins it offers coins for money: the billing answers unpaid, so nothing comes.
+        Play.Press(push);
+        HomeTests.Accept("MoreCoinsNotificationPopup", 1);
+        HomeTests.Accept("NotificationPopup", 0);   // "you need internet connection to buy"
         Assert.Equal(50, info.usuario.coins);
-        Assert.Equal(units, Units(info, 136));
-
-        MenuFleaMarket.StaticMakePurchase(sofa);
-        Assert.Equal(units + 1, Units(info, 136));
-        Assert.Contains("\"codmue\":136,\"unidades\":" + (units + 1),
-            File.ReadAllText(Path.Combine(Application.persistentDataPath, "JB_MueblesInv.json")));
-    }
-
-    static int Units(LocalInfo info, int mueble)
-    {
-        foreach (MuebleInv m in info.muebles_inventario)
-            if (m.mueble == mueble) return m.unidades;
-        return 0;
-    }
-
-    [Fact]
-    public void The_vending_machine_takes_its_price_in_coins_for_a_ball()
-    {
-        LocalInfo info = Start();
+        Assert.Equal(units + 1, Units(info));
+        // With them, the coin goes in for the next capsule; its piece is saved with the first.
         info.usuario.coins = 500;
-        info.usuario.hearts = 1;
-        info.usuario.last_vending_free = DateTime.Now;
-        info.usuario.num_vending_free = 0;
-        info.shop_item_list = new ShopItemInfo[16];
-        for (int i = 0; i < 16; i++) info.shop_item_list[i] = new ShopItemInfo { shopId = i, name = "item" + i };
-
-        // The vending machine menu as the scene holds it.
-        var menu = new GameObject("VendingMachine");
-        var header = new GameObject("mainmenu_header");
-        header.transform.parent = menu.transform;
-        new GameObject("bt_back", typeof(MeshRenderer), typeof(Button)).transform.parent = header.transform;
-        var machine = new GameObject("machine");
-        machine.transform.parent = menu.transform;
-        new GameObject("v_machine_marquee", typeof(MainMenuMarquee)).transform.parent = machine.transform;
-        foreach (string part in new[] { "v_machine_pricetag", "v_machine_freetag", "v_machine_balls_00", "v_machine_balls_01", "Flash", "bg_hole" })
-            new GameObject(part, typeof(MeshRenderer)).transform.parent = machine.transform;
-        new GameObject("PlayerItemsDisplay", typeof(PlayerItemsDisplay)).transform.parent = machine.transform;
-        new GameObject("coins_display_bg_icon");
-        GameObject push = MakeButton("bt_push", typeof(MenuVendingPushPay), machine.transform);
-        var pay = (MenuVendingPushPay)push.GetComponent(typeof(MenuVendingPushPay));
-        pay.moneda_prefab = new GameObject("moneda", typeof(MeshRenderer), typeof(Rigidbody), typeof(AnimacionSheet));
-        pay.camino_moneda = new[] { new GameObject("path0") };
-        pay.pago_moneda = new[] { new GameObject("pay0") };
-        pay.price_prob_normal_furniture = pay.price_prob_premium_furniture = 0;
-        pay.price_prob_powerup_3 = pay.price_prob_powerup_5 = pay.price_prob_powerup_10 = pay.price_prob_powerup_25 = 0;
-        pay.price_prob_powerup_50 = pay.price_prob_powerup_100 = pay.price_prob_powerup_200 = pay.price_prob_heart_24h = 0;
-        pay.price_prob_10coins = pay.price_prob_25coins = pay.price_prob_50coins = pay.price_prob_100coins = pay.price_prob_200coins = 0;
-        pay.price_prob_heart_refill = 1;
-
-        Press(push);
+        Play.Press(push);
+        Assert.True(Play.RunUntil(() => GameObject.Find("NotificationPopupVending") != null && Units(info) > units + 1));
         Assert.Equal(400, info.usuario.coins);
-        Assert.False(pay.IsIdle());
+        Assert.Equal(units + 2, Regex.Matches(Saved("JB_MueblesInv.json"), "\"unidades\":(\\d+)").Sum(m => int.Parse(m.Groups[1].Value)));
+    }
+
+    // mainmenu_homeshop: the home's flea market, the level that the home's Shop button loads, with its strip of wares.
+    static MenuFleaMarket HomeShop()
+    {
+        GameObject shop = Play.Child(null, "mainmenu_homemarket");
+        shop.SetActive(false);
+        Play.Child(shop, "info_floor_text", typeof(TextMesh));
+        Play.Child(shop, "bg_market").renderer.material.mainTexture = new Texture2D(8, 8);
+        Play.Child(shop, "market_category_strip");
+        GameObject strip = Play.Child(shop, "market_items_strip", typeof(BoxCollider));
+        GameObject item = Play.Child(strip, "market_item_tpl");
+        foreach (string p in new[] { "market_item_text", "info_level_lock/Texto" }) Prefabs.Part(item, p, typeof(TextMesh));
+        foreach (string p in new[] { "market_bt_sold", "market_item_icon", "market_bt_purcharse_coin/coins_display_bg_icon" }) Prefabs.Part(item, p);
+        foreach (string way in new[] { "coin", "money" })
+        {
+            Prefabs.Part(item, "market_bt_purcharse_" + way + "/market_purchase_" + way + "_text", typeof(TextMesh));
+            Prefabs.Part(item, "market_bt_purcharse_" + way, typeof(BoxCollider), typeof(Button)).transform.localPosition = new Vector3(0f, 0f, -1f);
+        }
+        strip.AddComponent(typeof(MenuScrollStrip));
+        var market = (MenuFleaMarket)shop.AddComponent(typeof(MenuFleaMarket));
+        market.marketType = MarketType.HomeMarket;
+        shop.SetActive(true);
+        return market;
     }
 
     [Fact]
-    public void A_real_money_purchase_stays_unpaid_and_gives_nothing()
+    public void A_piece_bought_in_the_home_flea_market_costs_its_coins_and_is_saved_in_the_inventory()
     {
-        LocalInfo info = Start();
-        StoreKitUnity.InitPlugin();
-        var market = (MenuFleaMarket)new GameObject("FleaMarket").AddComponent(typeof(MenuFleaMarket));
-        Engine.Step();
-        info.usuario.coins = 100;
-        info.usuario.hearts = 1;
-        var refill = new ShopItemInfo { shopId = 6, name = "Hearts", productStoreId = "com.melvifen.jetbee.inapp.016", category = ShopItemCategories.Heart };
-        Assert.True(refill.pay_in_money());
-        market.current_shop_list.Add(refill);
+        LocalInfo info = Play.Start();
+        Assert.True(Play.RunUntil(() => info.mueblesDB.Count > 0));
+        info.shop_item_list = ShopList();
+        HomeTests.HomeScene(info);
+        HomeTests.Accept("FirstVisitNotificationPopup", 0);
+        Prefabs.Coin();
+        Play.Press(GameObject.Find("MenuPrincipalHome/Menu Principal/Botones/Shop"));
+        Assert.True(Play.RunUntil(() => GameObject.Find("MenuPrincipalHome") == null));
+        Assert.Equal(TiposPantallas.MenuPrincipalFleaMarket, info.getDestiniLoad());
+        // The shop's wares: five pieces for coins, each once (the level mainmenu_homeshop is then made, as the scene holds it).
+        Assert.Equal(5, info.muebles_shop.Cast<MuebleShop>().Select(m => m.mueble).Distinct().Count());
+        MenuFleaMarket market = HomeShop();
+        Assert.True(Play.RunUntil(() => !market.filling_shop && GameObject.Find("LoadingScreen") == null));
+        int k = Enumerable.Range(0, market.shop_items.Length).First(i => ((ShopItemInfo)market.current_shop_list[i]).shopId >= 2000);
+        var piece = (ShopItemInfo)market.current_shop_list[k];
+        Vector3 price = market.shop_items[k].transform.Find("market_bt_purcharse_coin").position;
+        int units = Units(info);
 
-        market.StartCoroutine(market.MakePurchase(false));
-        Engine.Run(5);
-        Assert.False(StoreKitUnity.WaitingForPurchase());
-        Assert.False(StoreKitUnity.isOKTransaction());
-        Assert.Equal(1, info.usuario.hearts);
-        Assert.Equal(100, info.usuario.coins);
-        Assert.False(info.usuario.comprarConDineroReal);
+        // The player touches a piece's price, then buy on its popup: short of coins, the market offers coins for money instead.
+        info.usuario.coins = (int)piece.value - 1;
+        HomeTests.Drag(price, price);
+        HomeTests.Accept("MarketNotificationPopup", 1);
+        Assert.True(Play.RunUntil(() => GameObject.Find("CoinOfferNotificationPopup") != null));
+        HomeTests.Accept("CoinOfferNotificationPopup", 0);   // "no thanks"
+        Assert.Equal(piece.value - 1, info.usuario.coins);
+        Assert.Equal(units, Units(info));
+        // With them, its coins go and the piece is in the inventory, saved.
+        info.usuario.coins = 500;
+        HomeTests.Drag(price, price);
+        HomeTests.Accept("MarketNotificationPopup", 1);
+        Assert.True(Play.RunUntil(() => GameObject.Find("MarketNotificationPopup") == null));
+        Assert.Equal(500 - piece.value, info.usuario.coins);
+        Assert.Equal(units + 1, Units(info));
+        Assert.Contains("\"codmue\":" + (piece.shopId - 2000) + ",\"unidades\":", Saved("JB_MueblesInv.json"));
     }
 }

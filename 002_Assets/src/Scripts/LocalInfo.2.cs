@@ -11,7 +11,13 @@ public partial class LocalInfo : MonoBehaviour{
 	public string user_body_asset_cached = string.Empty;
 	public string requesting_bodyasset = string.Empty;
 	public string requesting_bodyimg = string.Empty;
+	private float prev_time;
 
+	// The frame's time that the coin animations step by (read below, set nowhere else)
+	public virtual void Update(){
+		my_delta_time = Time.realtimeSinceStartup - prev_time;
+		prev_time = Time.realtimeSinceStartup;
+	}
 
 	public virtual IEnumerator InitCoinAnim(int shop_value, bool do_inverse){
 		doing_coin_anim = 1;

@@ -43,6 +43,7 @@ public class Conexion : MonoBehaviour
 {
 	public string typeGame = string.Empty;
 	public Jugador[] jugadores = new Jugador[0];
+	private Jugador[] nuevos = new Jugador[0]; // la lista de /PLAYERS hasta que llegan todos sus /PLAYER
 	public int miNumPlayer;
 	public int multi_cup_selected;
 	public int multi_race_selected;
@@ -164,7 +165,7 @@ public class Conexion : MonoBehaviour
 				if (mainMenu) mainMenu.StartCoroutine(mainMenu.GoToMenu(typeGame == "VIP" ? "MultiplayerTournamentVip" : "MultiplayerTournamentOpen"));
 				break;
 			case "/PLAYERS":
-				jugadores = new Jugador[int.Parse(m[1])];
+				nuevos = new Jugador[int.Parse(m[1])];
 				break;
 			case "/PLAYER":
 			{
@@ -179,8 +180,9 @@ public class Conexion : MonoBehaviour
 				jugador.trail = m[7];
 				jugador.points = int.Parse(m[8]);
 				jugador.powerUp = new UnityScript.Lang.Array();
-				if (jugadores[num] != null) jugador.race_time = jugadores[num].race_time;
-				jugadores[num] = jugador;
+				if (num < jugadores.Length && jugadores[num] != null) jugador.race_time = jugadores[num].race_time;
+				nuevos[num] = jugador;
+				if (Array.IndexOf(nuevos, null) < 0) jugadores = nuevos;
 				if (jugador.id == info.usuario.idUser) miNumPlayer = num;
 				break;
 			}

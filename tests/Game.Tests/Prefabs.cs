@@ -83,11 +83,12 @@ public static class Prefabs
     {
         Curtain();
         GameObject screen = Resources.Prefab("LoadingScreen");
-        Part(screen, "loading/bee_round", typeof(AnimacionSheet));
+        Part(screen, "loading/bee_round", typeof(AnimacionSheet)).renderer.material.mainTexture = new Texture2D(8, 8);   // its bee's sheet
         Part(screen, "loading/info_bar/text bar", typeof(TextMesh));
         foreach (string cloud in new[] { "back", "middle", "front" }) Part(screen, "loading/bg_cloud_" + cloud);
         var loading = (LoadingScreen)screen.AddComponent(typeof(LoadingScreen));
-        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading." } } };
+        // Its phrases, more than one: a loading screen shown for a while picks one that it has not shown yet.
+        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading.", "Please wait." } } };
         return screen;
     }
 

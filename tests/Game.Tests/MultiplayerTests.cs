@@ -15,94 +15,78 @@ public class MultiplayerTests : IDisposable
 
     LocalInfo info;
     MainMenu menu;
+    int port;
     List<string> heard = new List<string>();
 
     public void Dispose() => Engine.Reset();
 
-    static int FreePort()
+    GameObject Menu(string path) => menu.transform.FindChild(path).gameObject;
+
+    // The prefab that the multiplayer button's multiplayer_object holds: the connection, kept across levels.
+    static GameObject Connection()
+    {
+        GameObject connection = Resources.Prefab("multiplayerConnection");
+        connection.AddComponent(typeof(Conexion));
+        return connection;
+    }
+
+    // The first scene with the main menu's modes and multiplayer content, as the scene holds it, and the servers (the
+    // multiplayer one when a room is given); the player presses the multiplayer button, which connects through its prefab.
+    void Open(string room)
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        return port;
-    }
-
-    GameObject Menu(string path) => menu.transform.FindChild(path).gameObject;
-
-    // The first scene with the main menu's multiplayer content, as the scene holds it; the server runs when a room is given.
-    void Open(string room)
-    {
-        int port = FreePort();
+        string data = Play.NewFolder();
         if (room != null)
         {
-            string data = Play.NewFolder();
             File.WriteAllText(Path.Combine(data, "Room.json"), room);
             heard = GameServer.StartMultiplayer(port, data);
         }
         Engine.Reset();
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Play.NewFolder());
-        info = Program.Open("");
+        info = Program.Open(Play.Server(data));
         info.url_game_server = "127.0.0.1";
         info.port_game_server = port;
-        info.sonidos_menu = Enumerable.Range(0, 8).Select(i => (AudioClip)Resources.Load("sound" + i, typeof(AudioClip))).ToArray();
+        info.bloqueo_nivel = new[] { new Bloqueo { name = "multiplayer", nivel = 2 } };   // as the scene's LocalInfo holds it
+        // The bee and trail that the game ships, and the prefab that the button loads.
+        Resources.Give("BeesAndroid/bee_sheets/bee_original_bundle", new TextAsset("bee_original"));
+        Resources.Give("BeesAndroid/bee_trails/trail_basic_fire_bundle", new TextAsset("trail_basic_fire"));
+        Prefabs.LoadingScreen();
         menu = (MainMenu)GameObject.Find("Menu Principal").GetComponent(typeof(MainMenu));
         menu.header_label_tex = new Texture2D[12];
-        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-        foreach (string top in new[] { "mainmenu_header", "mainmenu_marquee", "mainmenu_infopanel", "mainmenu_modeselect", "mainmenu_modeMulti", "mainmenu_modeConecting", "mainmenu_modeTournament" })
-        {
-            Make(menu.transform, top);
-            if (top != "mainmenu_header") Menu(top).SetActive(false);
-        }
-        Make(menu.transform, "mainmenu_header/mainmenu_header_label");
-        Make(menu.transform, "mainmenu_header/bt_home");
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.AddComponent(typeof(CamaraMenu));
+        foreach (string top in new[] { "mainmenu_marquee", "mainmenu_infopanel", "mainmenu_modeMulti", "mainmenu_modeConecting", "mainmenu_modeTournament" })
+            Prefabs.Part(menu.gameObject, top).SetActive(false);
+        foreach (string path in new[] { "mainmenu_header/mainmenu_header_label", "mainmenu_header/bt_home", "mainmenu_modeselect/bt_multiplayer/Mano Multiplayer", "mainmenu_modeTournament/jugadores" })
+            Prefabs.Part(menu.gameObject, path);
         Button("mainmenu_header/bt_back", typeof(MainMenuBack));
-        Make(menu.transform, "mainmenu_modeConecting/bee_round");
+        Prefabs.Part(menu.gameObject, "mainmenu_modeConecting/bee_round", typeof(AnimacionSheet));
         Button("mainmenu_modeMulti/bt_open", typeof(MenuMultiSendAndLoad));
         Button("mainmenu_modeTournament/bt_acept_multiplayer", typeof(MenuMultiStartGame));
-        Make(menu.transform, "mainmenu_modeTournament/info_bar/Waiting for more bees...").AddComponent(typeof(TextMesh));
-        Make(menu.transform, "mainmenu_modeTournament/jugadores");
-        Menu("mainmenu_modeTournament").AddComponent(typeof(MenuMultiModeTournament));
+        Prefabs.Part(menu.gameObject, "mainmenu_modeTournament/info_bar/Waiting for more bees...", typeof(TextMesh));
+        Prefabs.Part(menu.gameObject, "mainmenu_modeTournament", typeof(MenuMultiModeTournament));
+        Prefabs.Part(menu.gameObject, "mainmenu_modeselect/bt_multiplayer", typeof(BotonParpadeante));
+        Button("mainmenu_modeselect/bt_multiplayer", typeof(MainMenuMultiPlayer)).GetComponent<MainMenuMultiPlayer>().multiplayer_object = Connection();
         Engine.Step();
+        info.usuario.level = 2;   // the player, once loaded, has reached multiplayer and seen its welcome
         info.usuario.idUser = 1234;
         info.usuario.name = "Me";
         info.usuario.SetVisited(FirstVisit.Multiplayer);
-        // What MainMenuMultiPlayer.conectar does with its prefab (prefabs are not written): the connection object, then findMultiplayer.
-        new GameObject("multiplayerConnection", typeof(Conexion));
-        menu.StartCoroutine(menu.findMultiplayer(true));
+        menu.StartCoroutine(menu.GoToMenu("ModeSelect")); // where the main menu's play button leads (MainMenuPlay)
+        Assert.True(Play.RunUntil(() => info.there_is_internet));
+        Play.Press(Menu("mainmenu_modeselect/bt_multiplayer"));
     }
 
-    static GameObject Make(Transform parent, string path)
+    GameObject Button(string path, Type callback)
     {
-        foreach (string name in path.Split('/'))
-        {
-            Transform child = parent.FindChild(name);
-            if (!child)
-            {
-                child = new GameObject(name, typeof(MeshRenderer)).transform;
-                child.parent = parent;
-            }
-            parent = child;
-        }
-        return parent.gameObject;
-    }
-
-    void Button(string path, Type callback)
-    {
-        GameObject go = Make(menu.transform, path);
-        go.AddComponent(callback);
-        ((Button)go.AddComponent(typeof(Button))).accion = callback.Name;
+        GameObject button = Prefabs.Part(menu.gameObject, path, callback, typeof(Button));
+        button.GetComponent<Button>().accion = callback.Name;
+        return button;
     }
 
     Conexion Conexion => (Conexion)GameObject.Find("multiplayerConnection").GetComponent(typeof(Conexion));
-
-    void Press(string path)
-    {
-        Engine.Run(40); // the button's cooldown
-        var button = (Button)Menu(path).GetComponent(typeof(Button));
-        button.apretar();
-        button.soltar(true);
-    }
 
     bool Heard(string line) { lock (heard) return heard.Contains(line); }
 
@@ -110,25 +94,22 @@ public class MultiplayerTests : IDisposable
     {
         Open(Room);
         Assert.True(Play.RunUntil(() => Menu("mainmenu_modeMulti").activeSelf));
-        Press("mainmenu_modeMulti/bt_open");
+        Play.Press(Menu("mainmenu_modeMulti/bt_open"));
         Assert.True(Play.RunUntil(() => Menu("mainmenu_modeTournament/bt_acept_multiplayer").activeSelf));
     }
 
     [Fact]
     public void EnteringAnOpenTournament_LogsInThenJoinsTheRoomAndShowsTheTournament()
     {
-        Open(Room);
-        Assert.True(Play.RunUntil(() => Menu("mainmenu_modeMulti").activeSelf)); // /LOGIN#OK opens the choice of tournament
+        EnterOpen(); // /LOGIN#OK opens the choice of tournament, /PARTIDA turns the start on
         lock (heard) Assert.StartsWith("/LOGIN#1234#Me#", heard[0]);
-        Press("mainmenu_modeMulti/bt_open");
-        Assert.True(Play.RunUntil(() => Menu("mainmenu_modeTournament/bt_acept_multiplayer").activeSelf)); // /PARTIDA turns the start on
         Assert.True(Heard("/MULTIPLAYER#OPEN") && Heard("/PARTIDA"));
         Assert.Equal("OPEN", Conexion.typeGame);
         Assert.False(Menu("mainmenu_modeMulti").activeSelf || Menu("mainmenu_modeConecting").activeSelf);
     }
 
     [Fact]
-    public void TheRoomsPlayersAreListed_TheClientFirstThenTheRival()
+    public void TheRoomsPlayersAreListed_AndAListThatComesAgainKeepsTheGoalTimes()
     {
         EnterOpen();
         Jugador[] players = Conexion.jugadores;
@@ -136,13 +117,27 @@ public class MultiplayerTests : IDisposable
         Assert.Equal((1234, "Me"), (players[0].id, players[0].nombre));
         Assert.Equal((77, "Rival", 4, 34, "5", "2", 40), (players[1].id, players[1].nombre, players[1].level, players[1].codCountry, players[1].skin, players[1].trail, players[1].points));
         Assert.Equal(0, Conexion.miNumPlayer);
+
+        // Another player's phone joins the room and reaches the goal; then the room's list comes again.
+        using var other = new StreamWriter(new TcpClient("127.0.0.1", port).GetStream()) { NewLine = "\n", AutoFlush = true };
+        bool nulls = false;
+        bool Seen(Func<Jugador[], bool> done) => Play.RunUntil(() => (nulls |= Conexion.jugadores.Contains(null)) || done(Conexion.jugadores));
+        other.WriteLine("/LOGIN#88#Other#3#34#bee_original#trail_basic_fire#20\n/MULTIPLAYER#OPEN");
+        Assert.True(Seen(p => p.Length == 3));
+        other.WriteLine("/GOAL#61.5");
+        Assert.True(Seen(p => p[1].race_time == 61.5f));
+        Jugador before = Conexion.jugadores[1];
+        other.WriteLine("/MULTIPLAYER#OPEN");
+        Assert.True(Seen(p => p[1] != before));
+        Assert.False(nulls);
+        Assert.Equal((88, 61.5f, 0f), (Conexion.jugadores[1].id, Conexion.jugadores[1].race_time, Conexion.jugadores[2].race_time));
     }
 
     [Fact]
     public void TheStartButton_SendsPreparedAndTakesTheRoomsRace()
     {
         EnterOpen();
-        Press("mainmenu_modeTournament/bt_acept_multiplayer");
+        Play.Press(Menu("mainmenu_modeTournament/bt_acept_multiplayer"));
         Assert.True(Play.RunUntil(() => Conexion.multi_cup_selected == 2));
         Assert.True(Heard("/PREPARED#START"));
         Assert.Equal(3, Conexion.multi_race_selected);
@@ -153,7 +148,7 @@ public class MultiplayerTests : IDisposable
     public void ARivalsPosition_IsAppliedToItsPlayer()
     {
         EnterOpen();
-        Press("mainmenu_modeTournament/bt_acept_multiplayer");
+        Play.Press(Menu("mainmenu_modeTournament/bt_acept_multiplayer"));
         Jugador rival = null;
         Assert.True(Play.RunUntil(() => (rival = Conexion.jugadores[1]).actualizar));
         Assert.Equal((1.5f, -2.25f), (rival.posicion.x, rival.posicion.y));
@@ -165,7 +160,7 @@ public class MultiplayerTests : IDisposable
     public void LeavingTheTournament_SendsSalirAndGoesBackToTheChoiceOfTournament()
     {
         EnterOpen();
-        Press("mainmenu_header/bt_back");
+        Play.Press(Menu("mainmenu_header/bt_back"));
         Assert.True(Play.RunUntil(() => Heard("/SALIR#GAME") && Menu("mainmenu_modeMulti").activeSelf));
         Assert.Equal("", Conexion.typeGame);
         Assert.Empty(Conexion.jugadores);
@@ -177,7 +172,7 @@ public class MultiplayerTests : IDisposable
     {
         Open(null);
         Engine.Run(100);
-        Assert.False(Menu("mainmenu_modeMulti").activeSelf);
+        Assert.True(Menu("mainmenu_modeConecting").activeSelf && !Menu("mainmenu_modeMulti").activeSelf);
         Assert.Equal("", Conexion.typeGame);
         Assert.Empty(Conexion.jugadores);
     }

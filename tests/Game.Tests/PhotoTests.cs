@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,19 +17,7 @@ public class PhotoTests : IDisposable
         AndroidJavaObject.Calls.Clear();
     }
 
-    public void Dispose()
-    {
-        AndroidJavaObject.Answers.Clear();
-        Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null);
-    }
-
-    static LocalInfo Open(string serverUrl = "")
-    {
-        LocalInfo info = Play.Start(serverUrl);
-        info.sonidos_menu = new AudioClip[30];
-        for (int i = 0; i < 30; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("sound" + i, typeof(AudioClip));
-        return info;
-    }
+    public void Dispose() => AndroidJavaObject.Answers.Clear();
 
     static GameObject MakeButton(GameObject parent, string name, Type callback)
     {
@@ -41,7 +30,7 @@ public class PhotoTests : IDisposable
     [Fact]
     public void The_photo_button_opens_the_photo_scene_and_its_back_button_leaves_it()
     {
-        LocalInfo info = Open();
+        LocalInfo info = Play.Start();
         info.bloqueo_nivel = new[] { new Bloqueo { name = "photo", nivel = 4 } };   // as the scene's LocalInfo holds it
         info.usuario.level = 4;
         GameObject menu = GameObject.Find("Menu Principal");
@@ -58,30 +47,24 @@ public class PhotoTests : IDisposable
     }
 
     [Fact]
-    public void The_photo_menu_loads_the_servers_frames_shows_the_camera_and_frames_the_photo_taken()
+    public void The_photo_menu_downloads_the_servers_new_frame_shows_the_camera_and_frames_the_photo_taken()
     {
-        // The game ships its default frames; the server names one of them and one downloaded before.
-        string resources = Play.NewFolder(), shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
-        foreach (string file in Directory.Exists(shipped) ? Directory.GetFiles(shipped, "*", SearchOption.AllDirectories) : new string[0])
-        {
-            string to = Path.Combine(resources, Path.GetRelativePath(shipped, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(file, to);
-        }
-        Directory.CreateDirectory(Path.Combine(resources, "CargaInicial"));
-        File.WriteAllText(Path.Combine(resources, "CargaInicial", "photoframes.json"), "{\"photoframes\":{\"frames\":[\"frame_a\",\"frame_b\"]},\"end\":\"OK\"}");
-        Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
+        // The server names the frame that the game ships (CargaInicial/photoframes) and a new one, which it serves.
         string data = Play.NewFolder();
-        File.WriteAllText(Path.Combine(data, "PhotoFrames.json"), "{\"end\":\"OK\",\"photoframes\":{\"Status\":\"OK\",\"frames\":[\"frame_b\",\"frame_c\"]}}");
-        LocalInfo info = Open(Play.Server(data));
-        Assert.True(Play.RunUntil(() => info.there_is_internet));
+        File.WriteAllText(Path.Combine(data, "PhotoFrames.json"), "{\"end\":\"OK\",\"photoframes\":{\"Status\":\"OK\",\"frames\":[\"frame_basic\",\"frame_c\"]}}");
         byte[] png = new Texture2D(4, 4).EncodeToPNG();
         foreach (string size in new[] { "frames_512", "frames_1024" })
         {
-            string dir = Path.Combine(Application.persistentDataPath, "asset_bundles", "photo_frames", size);
-            Directory.CreateDirectory(dir);
-            File.WriteAllBytes(Path.Combine(dir, "frame_c.png"), png);
+            Directory.CreateDirectory(Path.Combine(data, "asset_bundles", "photo_frames", size));
+            File.WriteAllBytes(Path.Combine(data, "asset_bundles", "photo_frames", size, "frame_c.png"), png);
         }
+        LocalInfo info = Play.Start(Play.Server(data));
+        info.url_download_server = info.url;   // the download server, as the player's data (URLDownloadServer) names it
+        Resources.NotShipped("PhotoFrames/frames_512/frame_c");
+        Resources.NotShipped("PhotoFrames/frames_1024/frame_c");
+        Prefabs.NotificationPopup();
+        Prefabs.LoadingScreen();
+        Assert.True(Play.RunUntil(() => info.there_is_internet));
 
         // The camera plug-in saves the photo where the game asks it to.
         string photoPath = null;
@@ -102,32 +85,39 @@ public class PhotoTests : IDisposable
         take.AddComponent<PhotoFrames>();
         MenuPhoto photo = take.AddComponent<MenuPhoto>();
         photo.photo_texture = new RenderTexture { width = 8, height = 8 };
+
+        // The new frame is not on the device: the game offers to download it, the player accepts, then the camera shows.
+        GameObject popup = null;
+        Assert.True(Play.RunUntil(() => (popup = GameObject.Find("NotificationPopup")) != null));
+        Play.Press((GameObject)popup.GetComponent<NotificationPopup>().current_buttons[0]);
         Assert.True(Play.RunUntil(() => photoPath != null));
         Engine.Run(3);
         Assert.Null(take.transform.Find("botones/bt_twitter"));   // the share buttons are taken out at Awake
         Assert.NotNull(take.transform.Find("botones/bt_back"));
         Assert.Equal(Application.persistentDataPath + "/media.png", photoPath);
-        Assert.Equal(new object[] { "frame_b", "frame_c" }, take.GetComponent<PhotoFrames>().photo_frames.ToBuiltin(typeof(object)));
+        Assert.Equal(new object[] { "frame_basic", "frame_c" }, take.GetComponent<PhotoFrames>().photo_frames.ToBuiltin(typeof(object)));
         Assert.Contains("frame_c", File.ReadAllText(Path.Combine(Application.persistentDataPath, "JB_PhotoFrames.json")));
-        Assert.Single(Play.JavaCalls.FindAll(c => c == Camera_ + "._SetFrame"));
+        Assert.Equal(png, File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "asset_bundles", "photo_frames", "frames_1024", "frame_c.png")));
+        Assert.DoesNotContain(Camera_ + "._SetFrame", Play.JavaCalls);   // after a download the camera gets no frame until one is picked
 
-        // The player picks the next frame on the camera screen, then takes the photo.
+        // The player picks the next frame (the downloaded one) on the camera screen, then takes the photo.
         take.SendMessage("changeFrame", "1");
-        Engine.Run(3);
-        Assert.Equal(2, Play.JavaCalls.FindAll(c => c == Camera_ + "._SetFrame").Count);
+        Assert.True(Play.RunUntil(() => Play.JavaCalls.Contains(Camera_ + "._SetFrame")));
+        Assert.Equal(png, (byte[])AndroidJavaObject.Calls.Single(c => c.name == Camera_ + "._SetFrame").args[0]);
         File.WriteAllBytes(photoPath, png);
         take.SendMessage("PhotoSeted", "reflect#0.5");
         Engine.Run(3);
         Assert.True(Play.RunUntil(() => photo.last_pick != null));
-        Assert.Equal("frame_c", snap.transform.Find("frame").renderer.material.mainTexture.name);
+        Assert.NotNull(snap.transform.Find("frame").renderer.material.mainTexture);
         Assert.True(snap.transform.Find("visor").localScale.y < 0);
         Assert.Same(photo.last_pick, take.transform.Find("visor").renderer.material.mainTexture);
         Assert.True(botones.activeSelf);
         Assert.True((DateTime.Now - info.photo_coldown).TotalMinutes < 1);
 
-        // Saving it to the gallery asks the wallpaper plug-in, which has no permission: nothing is saved.
+        // Saving it to the gallery asks the wallpaper plug-in, which has no permission: nothing is saved, the player is told.
         Engine.Run(3);
         Assert.Contains(Wallpaper + ".havePermisions", Play.JavaCalls);
         Assert.DoesNotContain(Wallpaper + ".saveImage", Play.JavaCalls);
+        Assert.NotNull(GameObject.Find("NotPermisionsNotificationPopup"));
     }
 }

@@ -21,7 +21,7 @@ public static class Program
     }
 
     // The objects of the first scene that the game's code finds by name: LocalInfo (with the countries
-    // list, the language and the menu sounds that its prefab holds), kept across levels by its own Main, and the main menu with its music.
+    // list, the language, the menu sounds and the cup's standings that its prefab holds), kept across levels by its own Main, and the main menu with its music.
     public static LocalInfo Open(string serverUrl)
     {
         var go = new GameObject("LocalInfo");
@@ -30,6 +30,8 @@ public static class Program
         info.idioma = "English";
         info.sonidos_menu = new AudioClip[17];   // its menu sounds (art: blank placeholders)
         for (int i = 0; i < info.sonidos_menu.Length; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("Sounds/menu_" + i, typeof(AudioClip));
+        info.current_cup = new BeeCupInfo[8];   // the standings of the cup in play, a place for each bee of a race
+        for (int i = 0; i < info.current_cup.Length; i++) info.current_cup[i] = new BeeCupInfo();
         info.url = serverUrl;
         var menu = new GameObject("Menu Principal");
         menu.AddComponent(typeof(AudioSource));

@@ -21,7 +21,7 @@ public static class Prefabs
         return at;
     }
 
-    static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
+    internal static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
 
     // Notification/NotificationPopup: the window that every message, question and purchase of the game opens.
     public static GameObject NotificationPopup()
@@ -83,11 +83,11 @@ public static class Prefabs
     {
         Curtain();
         GameObject screen = Resources.Prefab("LoadingScreen");
-        Part(screen, "loading/bee_round", typeof(AnimacionSheet));
+        Part(screen, "loading/bee_round", typeof(AnimacionSheet)).renderer.material.mainTexture = new Texture2D(8, 8); // the bee that spins
         Part(screen, "loading/info_bar/text bar", typeof(TextMesh));
         foreach (string cloud in new[] { "back", "middle", "front" }) Part(screen, "loading/bg_cloud_" + cloud);
         var loading = (LoadingScreen)screen.AddComponent(typeof(LoadingScreen));
-        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading." } } };
+        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading.", "Please wait." } } }; // more than one: it never shows the same phrase twice in a row
         return screen;
     }
 

@@ -16,15 +16,6 @@ public class TutorialTests : IDisposable
         Time.timeScale = 1f;
     }
 
-    static void Press(GameObject button)
-    {
-        Engine.Run(40);
-        var b = button.GetComponent<Button>();
-        b.apretar();
-        b.soltar(true);
-        Engine.Run(20);
-    }
-
     static GameObject Camera()
     {
         var cam = new GameObject("Camera", typeof(Camera), typeof(AudioSource));
@@ -39,7 +30,6 @@ public class TutorialTests : IDisposable
         File.WriteAllText(Path.Combine(data, "aplicarCheto.json"),
             "{\"end\":\"OK\",\"aplicarCheto\":{\"Status\":\"OK\",\"chetoNew\":{\"tipo\":\"inccoi\",\"valor\":1000}}}");
         LocalInfo info = Play.Start(Play.Server(data));
-        info.sonidos_menu = MainMenuTests.Sounds();
         Assert.True(Play.RunUntil(() => info.there_is_internet));
         Camera();
         // The cheat panel as the scene holds it under the main menu: the display, its keys and the floor.
@@ -58,12 +48,12 @@ public class TutorialTests : IDisposable
 
         int coins = info.usuario.coins;
         foreach (string key in new[] { "bt_1", "bt_2", "bt_3", "bt_back_space" })
-            Press(GameObject.Find("panel/" + key));
+            Play.Press(GameObject.Find("panel/" + key));
         Assert.Equal("12", panel.numberDisplay);
         Assert.Equal(2, panelObject.transform.Find("display").childCount);
         Assert.False(panel.txt_checking.activeSelf);
 
-        Press(GameObject.Find("panel/bt_ok"));
+        Play.Press(GameObject.Find("panel/bt_ok"));
         Assert.Equal("12", info.cheatCode);
         Assert.Equal(string.Empty, panel.numberDisplay);
         Assert.True(panel.txt_checking.activeSelf);
@@ -71,8 +61,8 @@ public class TutorialTests : IDisposable
 
         // A code the server refuses changes nothing.
         File.WriteAllText(Path.Combine(data, "aplicarCheto.json"), "{\"end\":\"OK\",\"aplicarCheto\":{\"Status\":\"KO\"}}");
-        Press(GameObject.Find("panel/bt_3"));
-        Press(GameObject.Find("panel/bt_ok"));
+        Play.Press(GameObject.Find("panel/bt_3"));
+        Play.Press(GameObject.Find("panel/bt_ok"));
         Assert.Equal("3", info.cheatCode);
         Engine.Run(100);
         Assert.Equal(coins + 1000, info.usuario.coins);
@@ -92,7 +82,6 @@ public class TutorialTests : IDisposable
     public void The_how_to_play_pages_turn_both_ways_and_stop_at_the_ends()
     {
         LocalInfo info = Play.Start();
-        info.sonidos_menu = MainMenuTests.Sounds();
         Screen.width = 480; // the phone held upright
         Screen.height = 800;
         GameObject cam = Camera();
@@ -124,80 +113,92 @@ public class TutorialTests : IDisposable
         Touch(left);
         Assert.Equal(2, howToPlay.paginaActual);
 
-        Press(GameObject.Find("Header/bt_back")); // back to the first page
+        Play.Press(GameObject.Find("Header/bt_back")); // back to the first page
         Assert.Equal(1, howToPlay.paginaActual);
         Assert.False(header.transform.Find("bt_home").gameObject.activeSelf);
-        Press(GameObject.Find("Header/bt_back")); // and from the first page, out to the main menu
+        Play.Press(GameObject.Find("Header/bt_back")); // and from the first page, out to the main menu
         Assert.Equal("Menu Principal", info.level_should_load);
         Assert.True(info.bOpenWelcomeMenu);
     }
 
     [Fact]
-    public void The_tutorial_race_stops_at_its_zone()
+    public void The_tutorial_goes_on_after_its_welcome_and_stops_the_flying_bee_at_its_zone()
     {
         LocalInfo info = Play.Start();
-        info.usuario.control_type = 0;
-        Camera();
-        // The tutorial level: Yayo with its scrim, notification and hand, the player and the stopping zone.
-        var yayoObject = new GameObject("Yayo");
-        var yayo = (Yayo)yayoObject.AddComponent(typeof(Yayo));
-        yayo.nigth = new GameObject("nigth", typeof(MeshRenderer));
-        yayo.notificacion_tutorial = new GameObject("notificacion_tutorial");
-        Play.Child(yayo.notificacion_tutorial, "Flecha");
-        GameObject box = Play.Child(yayo.notificacion_tutorial, "Caja Texto");
-        for (int i = 1; i <= 3; i++) Play.Child(box, "Linea " + i, typeof(TextMesh));
-        yayo.manoTutorialInversa = new GameObject("mano", typeof(MeshRenderer));
+        RaceTests.Level(info, "Nivel-Tutorial");
+        // The tutorial level: Yayo with his scrim, notification and hands, the start buttons, and the zone that
+        // stops the bee before its special platform.
+        var yayo = (Yayo)new GameObject("Yayo").AddComponent(typeof(Yayo));
+        yayo.nigth = Resources.Prefab("Tutorial/nigth");
+        yayo.nigth.AddComponent(typeof(MeshRenderer));
+        yayo.notificacion_tutorial = Resources.Prefab("Tutorial/notificacion_tutorial");
+        Prefabs.Part(yayo.notificacion_tutorial, "Flecha");
+        for (int i = 1; i <= 3; i++) Prefabs.Part(yayo.notificacion_tutorial, "Caja Texto/Linea " + i, typeof(TextMesh));
+        foreach (string hand in new[] { "mano", "mano_inversa" })
+        {
+            GameObject mano = Resources.Prefab("Tutorial/" + hand);
+            mano.AddComponent(typeof(MeshRenderer));
+            ((Animacion)mano.AddComponent(typeof(Animacion))).imagenes = Prefabs.Textures(2);
+            if (hand != "mano") yayo.manoTutorialInversa = mano;
+            else (yayo.manoTutorial = mano).AddComponent(typeof(ManoTutorial));
+        }
+        Play.Child(new GameObject("AutoJetTutorialButtons", typeof(AudioSource)), "BotonNormal", typeof(Button), typeof(TutorialStartButton))
+            .GetComponent<Button>().accion = "TutorialStartButton";
         new GameObject("Plataforma Especial");
-        new GameObject("Posicion");
         var zone = new GameObject("Zona Detencion", typeof(BoxCollider), typeof(ZonaDetencionTutorial));
-        zone.GetComponent<BoxCollider>().isTrigger = true;
-        zone.transform.position = new Vector3(0, 5, 0);
-        var player = new GameObject("Player", typeof(BoxCollider), typeof(Rigidbody));
-        player.tag = "Player";
-        player.GetComponent<Rigidbody>().useGravity = false;
-        Engine.Run(2);
-        Assert.Equal(1f, Time.timeScale);
+        zone.collider.isTrigger = true;
+        zone.transform.localScale = new Vector3(10f, 1f, 1f);
 
-        player.GetComponent<Rigidbody>().velocity = new Vector3(0, 20, 0);
+        // The normal controls: Yayo's welcome, and the bee kept on the ground until it is accepted.
+        Play.Press(GameObject.Find("AutoJetTutorialButtons/BotonNormal"));
+        var bee = GameObject.Find("Player").GetComponent<Player>();
+        var welcome = GameObject.Find("YayoInitNotificationPopup").GetComponent<NotificationPopup>();
+        Input.touches = RaceTests.Tap;
         Engine.Run(20);
-        Assert.Equal(0f, Time.timeScale);
+        Assert.False(bee.bIsFlying);
+        Input.touches = new Touch[0];
+        Play.Press((GameObject)welcome.current_buttons[0]);
+        Assert.Null(GameObject.Find("YayoInitNotificationPopup"));
+
+        Input.touches = RaceTests.Tap;
+        RaceTests.Until(() => Time.timeScale == 0f);
         Assert.True(zone.GetComponent<ZonaDetencionTutorial>().interruptor);
         Assert.NotNull(UnityEngine.Camera.main.transform.Find("Night"));
-        Assert.NotNull(UnityEngine.Camera.main.transform.Find("Mini Notificacion"));
         Assert.Equal("Release your", GameObject.Find("Mini Notificacion/Caja Texto/Linea 1").GetComponent<TextMesh>().text);
-        float stopped = Time.time;
-        Engine.Run(20);
-        Assert.Equal(stopped, Time.time);
+        // Let go, then a touch on the scrim lets the bee go on.
+        Input.touches = new Touch[0];
+        Engine.Step();
+        Input.touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(240f, 400f) } };
+        Engine.Step();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.Find("Night"));
     }
 
     [Fact]
-    public void Touching_pause_stops_the_race_time()
+    public void A_paused_race_goes_on_or_is_left_for_the_menu_through_the_loading_screen()
     {
         LocalInfo info = Play.Start();
-        GameObject cam = Camera();
-        cam.AddComponent(typeof(Camara));
-        // The race camera's pause button beside the auto-jet one, and its in-game popup.
-        GameObject ui = Play.Child(Play.Child(cam, "UI"), "MenuPause");
-        Play.Child(ui, "AutoJet");
-        GameObject pauseButton = new GameObject("Pause", typeof(MeshRenderer));
-        pauseButton.transform.parent = ui.transform;
-        pauseButton.SetActive(false);
-        var pause = (MenuPause)pauseButton.AddComponent(typeof(MenuPause));
-        pause.texturaOFF = (Texture2D)Resources.Load("m_game_pause_off", typeof(Texture2D));
-        pause.texturaON = (Texture2D)Resources.Load("m_game_pause_on", typeof(Texture2D));
-        pauseButton.SetActive(true);
-        Play.Child(cam, "IngameNotificationPopup");
-        Engine.Run(5);
-        Assert.Equal(1f, Time.timeScale);
-
-        Input.mousePosition = UnityEngine.Camera.main.WorldToScreenPoint(pauseButton.transform.position);
-        Input.mouseButton[0] = Input.mouseButtonDown[0] = true;
-        Engine.Step();
-        Input.mouseButton[0] = Input.mouseButtonDown[0] = false;
+        RaceTests.Level(info, "Nivel-1-1");
+        RaceTests.Started();
+        GameObject pause = GameObject.Find("UI/MenuPause/Pause");
+        var popup = UnityEngine.Camera.main.transform.Find("IngameNotificationPopup").GetComponent<NotificationPopup>();
+        Touch(pause);
         Assert.Equal(0f, Time.timeScale);
-        Assert.Same(pause.texturaON, pauseButton.GetComponent<Renderer>().material.mainTexture);
+        Assert.True(popup.gameObject.activeSelf);
         float stopped = Time.time;
-        Engine.Run(10);
-        Assert.Equal(stopped, Time.time);
+        Play.Press((GameObject)popup.current_buttons[0]); // resume
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(popup.gameObject.activeSelf);
+        Assert.True(Time.time > stopped);
+
+        // Back to the menu: the loading screen comes over the race and clears it for the menu (whose level it then
+        // never loads: the race camera that it disables never ends the music fade that it waits for).
+        Touch(pause);
+        Play.Press((GameObject)popup.current_buttons[1]);
+        Assert.NotNull(info.loading_screen);
+        RaceTests.Until(() => !GameObject.Find("Zonas"));
+        Assert.Equal("Menu Principal", info.level_should_load);
+        Assert.True(info.bOpenWelcomeMenu);
+        Assert.Null(GameObject.Find("Player"));
     }
 }

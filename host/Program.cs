@@ -21,7 +21,7 @@ public static class Program
     }
 
     // The objects of the first scene that the game's code finds by name: LocalInfo (with the countries
-    // list, the language and the menu sounds that its prefab holds), kept across levels by its own Main, and the main menu with its music.
+    // list, the language, the menu sounds and the cup's standings that its prefab holds), kept across levels by its own Main, and the main menu with its music.
     public static LocalInfo Open(string serverUrl)
     {
         var go = new GameObject("LocalInfo");
@@ -32,6 +32,8 @@ public static class Program
         info.sonidos_menu = new AudioClip[17];   // its menu sounds (art: blank placeholders)
         for (int i = 0; i < info.sonidos_menu.Length; i++) info.sonidos_menu[i] = (AudioClip)Resources.Load("Sounds/menu_" + i, typeof(AudioClip));
         info.usuario.level = 1;   // a new player's level (its XP bar is a share of the level's XP, none at level 0)
+        info.current_cup = new BeeCupInfo[8];   // the standings of the cup in play, a place for each bee of a race
+        for (int i = 0; i < info.current_cup.Length; i++) info.current_cup[i] = new BeeCupInfo();
         info.url = serverUrl;
         go.SetActive(true);
         var menu = new GameObject("Menu Principal");

@@ -21,7 +21,7 @@ public static class Prefabs
         return at;
     }
 
-    static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
+    internal static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
 
     // Notification/NotificationPopup: the window that every message, question and purchase of the game opens.
     public static GameObject NotificationPopup()

@@ -87,7 +87,7 @@ public static class Prefabs
         Part(screen, "loading/info_bar/text bar", typeof(TextMesh));
         foreach (string cloud in new[] { "back", "middle", "front" }) Part(screen, "loading/bg_cloud_" + cloud);
         var loading = (LoadingScreen)screen.AddComponent(typeof(LoadingScreen));
-        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading.", "Almost there." } } }; // two at least: it picks one not yet shown
+        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading.", "Almost there.", "Tip 1", "Tip 2", "Tip 3", "Tip 4", "Tip 5", "Tip 6" } } }; // its tips: each fade in takes one, and Update picks one not yet shown
         return screen;
     }
 

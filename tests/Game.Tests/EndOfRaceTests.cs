@@ -124,52 +124,27 @@ public class EndOfRaceTests : IDisposable
         ranking.bee_textures = Textures("bee", 8);
     }
 
-    // The race scene at its end: the camera, the player and two rivals, the goal, the final background, and the
-    // prefabs that the camera and the end load. The player, first, has flown past the final background out of honey
-    // (the background ends its race) and off the side (Player.FinalGoal): the after-race screen comes.
+    // The race of the cup in course, opened as the game opens it, with two rivals of the level too weak to climb far
+    // (Bee1 the stronger), and the after-race screens that its end loads. The bee flies through the goal, first, then on
+    // its own past the final background (which goes with the camera) until its bonus honey is spent, and drifts off the
+    // side (Player.FinalGoal): the after-race screen comes.
     static GameObject RaceEnded(LocalInfo info)
     {
-        foreach (string p in new[] { "UI", "RaceStart", "Boton Fly" }) Resources.Prefab(p); // the race's own (its area)
-        Resources.Prefab("UI").AddComponent(typeof(Puntuacion));
-        Prefabs.NotificationPopup();
-        Prefabs.LoadingScreen();
-        Prefabs.PlayerItemsDisplay();
         EndOfRacePrefab();
         RankingRacePrefab();
-        Screen.width = 480; Screen.height = 800;
-        new GameObject("Zonas");
-        new GameObject("Parrilla");
-        var cam = new GameObject("Main Camera", typeof(Camera), typeof(AudioSource), typeof(ItemsImportantes)) { tag = "MainCamera" };
-        var player = new GameObject("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(PowerUpManager), typeof(Player)) { tag = "Player" };
-        var bee = player.GetComponent<Player>();
-        bee.player_sounds = new AudioClip[16];
-        bee.object_sounds = new AudioClip[30];
-        bee.bee_info.bee_index = 0; // as the Player prefab holds it
-        new GameObject("Goal", typeof(BoxCollider)).transform.position = new Vector3(0f, 40f, 0f);
-        var rivales = new GameObject("Rivales");
-        var rivals = new IAEnemiga[2];
-        for (int i = 0; i < 2; i++)
+        RaceTests.Level(info, "Nivel-1-" + (info.usuario.last_race_selected + 1));
+        for (int i = 1; i <= 2; i++)
         {
-            rivals[i] = Play.Child(rivales, "Rival" + i, typeof(Rigidbody), typeof(BoxCollider), typeof(PowerUpManager), typeof(IAEnemiga)).GetComponent<IAEnemiga>();
-            rivals[i].gameObject.tag = "Rival";
-            rivals[i].bee_info.bee_index = i + 1;
-            rivals[i].bee_info.bee_name = "Bee" + (i + 1);
+            var rival = RaceTests.Rival("Rival" + i, 3f - i, 10f - 4f * i).GetComponent<IAEnemiga>();
+            rival.bee_info.bee_index = i; // as the level's rivals hold them
+            rival.bee_info.bee_name = "Bee" + i;
         }
-        GameObject final = Play.Child(new GameObject("Backgrounds"), "Background Final");
-        final.renderer.material.mainTexture = new Texture2D(8, 8);
-        final.transform.position = new Vector3(0f, 5f, 0f);
-        final.AddComponent(typeof(BackgroundFinal));
-        cam.AddComponent(typeof(Camara));
-        Engine.Run(5);
-        Screen.width = 800; Screen.height = 480;
-        for (int i = 0; i < 2; i++) { rivals[i].bee_info.race_time = 62f + i; rivals[i].bee_info.race_position = 2 + i; }
-        bee.bee_info.race_time = 61f; bee.bee_info.race_position = 1;
-        player.rigidbody.isKinematic = true; // held where it flew
-        player.transform.position = new Vector3(0f, 10f, 0f);
-        bee.SetEnergy(0f);
-        Engine.Step();
-        player.transform.position = new Vector3(8f, 10f, 0f);
-        Engine.Step();
+        RaceTests.Started();
+        var bee = GameObject.Find("Player").GetComponent<Player>();
+        Input.touches = RaceTests.Tap;
+        RaceTests.Until(() => bee.bee_info.race_time > 0f);
+        Input.touches = new Touch[0];
+        RaceTests.Until(() => GameObject.Find("EndOfRace"));
         return GameObject.Find("EndOfRace");
     }
 
@@ -200,8 +175,8 @@ public class EndOfRaceTests : IDisposable
         info.SetMisionActual(mission); // as the main menu's start of the race leaves it
 
         GameObject screen = RaceEnded(info);
-        Assert.Equal("01:01:00", GameObject.Find("txt_clock").GetComponent<TextMesh>().text);
-        Assert.Equal(61f, race.best_time);
+        Assert.Equal("00:01:15", GameObject.Find("txt_clock").GetComponent<TextMesh>().text); // from the start to the goal
+        Assert.Equal(1.16f, race.best_time, 2);
         Engine.Run(300);
         Assert.Equal(new[] { "LevelUpNotificationPopup" }, Popups());
         Assert.Equal(2, info.usuario.level);

@@ -67,14 +67,7 @@ public class HomeTests : IDisposable
         Prefabs.NotificationPopup();
         Prefabs.LoadingScreen();
         MenuPrincipalHome();
-        GameObject bee = Resources.Prefab("Player");
-        Prefabs.Part(bee, "name_bg");
-        bee.AddComponent(typeof(MeshRenderer));
-        bee.AddComponent(typeof(Rigidbody));
-        bee.AddComponent(typeof(CapsuleCollider));
-        bee.AddComponent(typeof(PowerUpManager));
-        var player = (Player)bee.AddComponent(typeof(Player));
-        player.player_sounds = new AudioClip[16];
+        Prefabs.Player();
         GameObject room = Resources.Prefab("DulceHogar/Habitacion");
         foreach (string floor in new[] { "suelo", "par", "inpar" })
         {

@@ -21,7 +21,7 @@ public static class Prefabs
         return at;
     }
 
-    internal static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
+    public static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
 
     // Notification/NotificationPopup: the window that every message, question and purchase of the game opens.
     public static GameObject NotificationPopup()
@@ -112,5 +112,71 @@ public static class Prefabs
         GameObject coin = Resources.Prefab("MainMenu/MarketIcons/market_icon_coin_single");
         coin.AddComponent(typeof(MeshRenderer));
         return coin;
+    }
+
+    // Player: the bee, as the race and the home load it.
+    public static GameObject Player()
+    {
+        GameObject bee = Resources.Prefab("Player");
+        bee.tag = "Player";
+        Part(bee, "name_bg");
+        bee.AddComponent(typeof(MeshRenderer));
+        bee.AddComponent(typeof(Rigidbody));
+        ((CapsuleCollider)bee.AddComponent(typeof(CapsuleCollider))).height = 1f; // as tall as the bee that DoStart stands on the grid
+        bee.AddComponent(typeof(PowerUpManager));
+        var player = (Player)bee.AddComponent(typeof(Player));
+        player.bee_info.bee_index = 0; // the player's bee is bee 0 of the race's ranking
+        player.player_sounds = new AudioClip[16];
+        player.object_sounds = new AudioClip[30];
+        player.walk_sounds = new AudioClip[3];
+        player.accel = 30f; // the jetpack lifts the bee against gravity (the code's default, 10, barely does)
+        return bee;
+    }
+
+    // The prefabs that the race camera loads (Camara.DoStart): the bee, its UI, the countdown, the fly button, the flea market, the power-up
+    // button and the trails' bundles (BeesAndroid/bee_trails/<trail>_bundle, a text asset holding the bundle's name).
+    public static void Race()
+    {
+        NotificationPopup();
+        PlayerItemsDisplay();
+        LoadingScreen();
+        Player();
+        GameObject ui = Resources.Prefab("UI");
+        ui.AddComponent(typeof(Puntuacion));
+        Part(ui, "Posicion", typeof(Posicion)).GetComponent<Posicion>().posiciones = Textures(8);
+        Part(ui, "MenuPause/AutoJet");
+        var pause = (MenuPause)Part(ui, "MenuPause/Pause", typeof(MenuPause)).GetComponent<MenuPause>();
+        pause.texturaOFF = new Texture2D(8, 8);
+        pause.texturaON = new Texture2D(8, 8);
+        foreach (string p in new[] { "player_goal_distance/display_number_tpl", "player_blue_flowers", "player_bee_letters" })
+            Part(ui, "PlayerLeftDisplay/" + p);
+        var left = (PlayerLeftDisplay)Part(ui, "PlayerLeftDisplay", typeof(PlayerLeftDisplay)).GetComponent<PlayerLeftDisplay>();
+        left.digits_mat = new Material[10];
+        left.blue_flower_text = Textures(4);
+        GameObject start = Resources.Prefab("RaceStart");
+        Part(start, "StartLine/StartCounter");
+        start.AddComponent(typeof(AudioSource));
+        ((RaceStart)start.AddComponent(typeof(RaceStart))).countdown_tex = Textures(4);
+        GameObject fly = Resources.Prefab("Boton Fly");
+        fly.AddComponent(typeof(MeshRenderer));
+        fly.AddComponent(typeof(BoxCollider));
+        fly.AddComponent(typeof(AudioSource));
+        var flyButton = (BotonFly)fly.AddComponent(typeof(BotonFly));
+        flyButton.botonFlyOff = flyButton.botonFlyOn = new Texture2D(8, 8);
+        GameObject market = Resources.Prefab("FleaMarketExpress");
+        Part(market, "market_items_strip/market_item_tpl");
+        Part(market, "market_items_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
+        Part(market, "market_category_strip");
+        ((MenuFleaMarket)market.AddComponent(typeof(MenuFleaMarket))).marketType = MarketType.ExpressMarket;
+        GameObject powerUp = Resources.Prefab("PowerUps/PowerUpButton");
+        powerUp.AddComponent(typeof(MeshRenderer));
+        powerUp.AddComponent(typeof(BoxCollider));
+        Part(powerUp, "Touch");
+        ((PowerUpButton)powerUp.AddComponent(typeof(PowerUpButton))).powerUpsText = Textures(16);
+        foreach (string trail in new[] { "trail_basic_fire", "trail_basic_smoke", "trail_basic_turbo" })
+        {
+            Resources.Give("BeesAndroid/bee_trails/" + trail + "_bundle", new TextAsset(trail));
+            AssetBundle.Give(trail, trail, Resources.Prefab(trail));
+        }
     }
 }

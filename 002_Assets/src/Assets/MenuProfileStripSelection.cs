@@ -8,12 +8,12 @@ public class MenuProfileStripSelection : ButtonCallback
     public string presh_category;
     public string presh_item;
     
-    public virtual void Start()
+    public override void Start()
     {
         profile = ((MainMenuBeeProfile)((UnityEngine.GameObject)UnityEngine.GameObject.Find("mainmenu_beeprofile")).GetComponent(typeof(MainMenuBeeProfile)));
     }
     
-    public virtual void click()
+    public override void click()
     {
         if (!((UnityEngine.Object)profile)) profile = ((MainMenuBeeProfile)((UnityEngine.GameObject)UnityEngine.GameObject.Find("mainmenu_beeprofile")).GetComponent(typeof(MainMenuBeeProfile)));
         if (presh_category == "body")

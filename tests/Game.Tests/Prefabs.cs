@@ -83,11 +83,11 @@ public static class Prefabs
     {
         Curtain();
         GameObject screen = Resources.Prefab("LoadingScreen");
-        Part(screen, "loading/bee_round", typeof(AnimacionSheet));
+        Part(screen, "loading/bee_round", typeof(AnimacionSheet)).renderer.material.mainTexture = new Texture2D(8, 8); // the bee it shows until its sheet comes
         Part(screen, "loading/info_bar/text bar", typeof(TextMesh));
         foreach (string cloud in new[] { "back", "middle", "front" }) Part(screen, "loading/bg_cloud_" + cloud);
         var loading = (LoadingScreen)screen.AddComponent(typeof(LoadingScreen));
-        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading." } } };
+        loading.agrupacionPantallas = new[] { new GrupoPantalla { gruposPantalla = new TiposPantallas[0], frasesGrupo = new[] { "Loading.", "Please wait", "Almost there", "Get ready" } } }; // Update picks one not yet shown
         return screen;
     }
 

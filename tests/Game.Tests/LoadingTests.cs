@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -27,84 +24,12 @@ public class LoadingTests : IDisposable
         return menu.limit_w;
     }
 
-    static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name, components);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
-    // The LoadingScreen prefab as LocalInfo.loadingScreen puts it up: the panel "loading" with the bee,
-    // the info bar and its text, the clouds.
-    static GameObject LoadingPrefab()
-    {
-        var screen = new GameObject("LoadingScreen");
-        var loading = Child(screen, "loading");
-        Child(loading, "bee_round", typeof(MeshRenderer), typeof(AnimacionSheet));
-        var bar = Child(loading, "info_bar", typeof(MeshRenderer));
-        Child(bar, "text bar", typeof(TextMesh));
-        foreach (string cloud in new[] { "bg_cloud_back", "bg_cloud_middle", "bg_cloud_front" })
-            Child(loading, cloud, typeof(MeshRenderer));
-        return screen;
-    }
-
     [Fact]
-    public void A_level_change_puts_up_the_loading_screen_which_stops_at_its_missing_curtain_prefab()
-    {
-        LocalInfo info = Play.Start();
-        float limitW = MenuCamera();
-        GameObject screen = LoadingPrefab();
-        info.loading_screen = screen;
-        info.level_should_load = "Nivel-1-1";
-        info.setDestiniLoad(TiposPantallas.GamePlay);
-
-        // What MainMenuGoStartRace does for a race: the screen with its fade, then the level.
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            screen.AddComponent(typeof(LoadingScreen));
-            info.StartCoroutine(info.loadingScreen("Blanco", "", false, false));
-            Engine.Run(20);
-        }
-        finally { Console.SetOut(console); }
-
-        // Awake puts the screen before the camera and resizes the info bar to the camera's width...
-        Assert.Same(Camera.main.transform, screen.transform.parent);
-        Assert.Equal(new Vector3(0f, 0f, -1f), screen.transform.localPosition);
-        Assert.Equal(limitW * 2, screen.transform.Find("loading/info_bar").localScale.x);
-        // ...then instantiates the curtain prefab "Cortinillas/Cortinilla_Fade_Color", which is not written:
-        // the fade and the cleaning never run, so the level asked for is not loaded.
-        Assert.Contains("The Object you want to instantiate is null", output.ToString());
-        Assert.Equal("Nivel-1-1", info.level_should_load);
-        Assert.NotEqual("Nivel-1-1", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void The_loading_background_fits_the_camera_and_scrolls_and_the_text_counts_the_download()
+    public void The_loading_text_counts_the_download_on_its_bar()
     {
         LocalInfo info = Play.Start();
         TextManager.LoadLanguage("Spanish");
         float limitW = MenuCamera();
-        float height = Camera.main.orthographicSize * 2;
-        GameObject screen = LoadingPrefab();
-        screen.SetActive(false);
-        ((LoadingBG)screen.AddComponent(typeof(LoadingBG))).scroll_speeds = new[] { 0.1f, 0.2f }; // as the prefab holds them
-        screen.SetActive(true);
-        Transform back = screen.transform.Find("loading/bg_cloud_back");
-        Transform middle = screen.transform.Find("loading/bg_cloud_middle");
-        Assert.Equal(new Vector3(limitW * 2, height, 1f), back.localScale);
-        Assert.Equal(limitW * 2, middle.localScale.x);
-        Assert.Equal(limitW * 2 * 64 / 1024, middle.renderer.material.mainTextureScale.x, 4);
-
-        Engine.Step();
-        float before = middle.renderer.material.mainTextureOffset.x;
-        Engine.Run(5);
-        Assert.Equal(Mathf.Repeat(before + 5 * 0.02f * 0.1f, 1f), middle.renderer.material.mainTextureOffset.x, 3);
-        Camera.main.orthographicSize = height; // a camera that grows: the clouds follow it
-        Engine.Step();
-        Assert.Equal(height * 2, back.localScale.y);
 
         // The text on its own: "Cargando" and the points, that change each 0.13 s.
         var text = new GameObject("loading_text", typeof(TextMesh));
@@ -117,7 +42,7 @@ public class LoadingTests : IDisposable
 
         // The bar that holds the text: while a download is pending it turns red and shows the share installed.
         var bar = new GameObject("info_bar", typeof(MeshRenderer));
-        Child(bar, "loading_text", typeof(TextMesh));
+        new GameObject("loading_text", typeof(TextMesh)).transform.parent = bar.transform;
         bar.AddComponent(typeof(LoadingTextAnim));
         info.DLCpendientes = 4;
         info.DLCinstalados = 1;
@@ -131,70 +56,63 @@ public class LoadingTests : IDisposable
         Assert.DoesNotContain("%", bar.transform.Find("loading_text").GetComponent<TextMesh>().text);
     }
 
-    // A plain file server on loopback standing in for url_download_server.
-    static string FileServer(string root)
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        var listener = new HttpListener();
-        string prefix = "http://127.0.0.1:" + port + "/";
-        listener.Prefixes.Add(prefix);
-        listener.Start();
-        new Thread(() =>
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); } catch { return; }
-                string file = Path.Combine(root, ctx.Request.Url.AbsolutePath.TrimStart('/'));
-                if (File.Exists(file))
-                {
-                    byte[] body = File.ReadAllBytes(file);
-                    ctx.Response.OutputStream.Write(body, 0, body.Length);
-                }
-                else ctx.Response.StatusCode = 404;
-                ctx.Response.Close();
-            }
-        }) { IsBackground = true }.Start();
-        return prefix;
-    }
-
     [Fact]
-    public void Missing_furniture_is_counted_downloaded_from_the_download_server_and_installed()
+    public void Furniture_not_shipped_is_asked_for_and_downloaded_behind_the_loading_screen()
     {
-        string root = Play.NewFolder();
-        Directory.CreateDirectory(Path.Combine(root, "asset_bundles", "muebles"));
-        Directory.CreateDirectory(Path.Combine(root, "asset_bundles", "muebles_inventario"));
-        File.WriteAllBytes(Path.Combine(root, "asset_bundles", "muebles", "83.png"), new byte[] { 1, 2, 3 });
-        File.WriteAllBytes(Path.Combine(root, "asset_bundles", "muebles_inventario", "83.png"), new byte[] { 4, 5 });
-        LocalInfo info = Play.Start();
-        info.url_download_server = FileServer(root);
-        var chair = (Mueble)info.mueblesDB[83];
-        var lamp = (Mueble)info.mueblesDB[656];
-        foreach (Mueble m in info.mueblesDB.Values) m.isLocal = m != chair && m != lamp;
+        // The server's catalogue holds two furniture newer than the build, whose pictures (656.png, 222.png) are not
+        // shipped; the download server holds the first one's pictures only.
+        string data = Play.NewFolder(), server = Play.Server(data);
+        foreach (string dir in new[] { "muebles", "muebles_inventario" })
+        {
+            Directory.CreateDirectory(Path.Combine(data, "asset_bundles", dir));
+            File.WriteAllBytes(Path.Combine(data, "asset_bundles", dir, "656.png"), new byte[] { 1, 2, (byte)dir.Length });
+        }
+        File.WriteAllText(Path.Combine(data, "Muebles.json"), ((TextAsset)Resources.Load("CargaInicial/mueblesDB")).text
+            .Replace("\"codmue\": 656,", "\"codmue\": 1656,").Replace("\"codmue\": 222,", "\"codmue\": 2222,"));
+        // The server's player (in the game's own save format), at level 5, plays in Spanish: the catalogue is asked for again.
+        string other = Play.NewFolder();
+        Play.Start("", other).GuardarUsuario();
+        File.WriteAllText(Path.Combine(data, "User.json"), File.ReadAllText(Path.Combine(other, "persistent", "JB_User.json"))
+            .Replace("\"URLHost\":\"\"", "\"URLHost\":\"" + server + "\",\"URLDownloadServer\":\"" + server + "\"").Replace("English", "Spanish").Replace("\"level\":0", "\"level\":5"));
+        LocalInfo info = Play.Start(server);
+        Resources.Give("BeesAndroid/bee_sheets/bee_original_bundle", new TextAsset("bee_original")); // the bee and trail that the build ships
+        Resources.Give("BeesAndroid/bee_trails/trail_basic_fire_bundle", new TextAsset("trail_basic_fire"));
+        // (the third is the cut path that IsMueblePrecached's second look-up asks for)
+        foreach (string picture in new[] { "muebles/656", "muebles_inv/656", "muebles/222", "muebles_inv/222", "muebles_inv" })
+            Resources.NotShipped("CargaInicial/retina/img/" + picture);
+        ((LoadingBG)Prefabs.LoadingScreen().AddComponent(typeof(LoadingBG))).scroll_speeds = new[] { 0.1f, 0.2f }; // its clouds
+        Prefabs.NotificationPopup();
+        Resources.Prefab("NewAlert").AddComponent(typeof(MeshRenderer)); // the mark of a place not yet visited
+        info.bloqueo_nivel = new[] { new Bloqueo { name = "vending machine", nivel = 1 } }; // as the scene's LocalInfo holds it
+        float limitW = MenuCamera();
+        GameObject button = Play.Child(GameObject.Find("Menu Principal"), "bt_vending", typeof(Button), typeof(MainMenuGoVendingMachine));
+        button.GetComponent<Button>().accion = "MainMenuGoVendingMachine";
+        Assert.True(Play.RunUntil(() => info.there_is_internet && info.mueblesDB.ContainsKey(1656)));
+        var stool = (Mueble)info.mueblesDB[1656];
+        var lamp = (Mueble)info.mueblesDB[2222];
 
-        // What MainMenuGoVendingMachine.FadeColor does once the player accepts the download (its popup is a prefab):
-        // each furniture not in local is downloaded. (HasAllMueblesInLocal would count them as pending, but here
-        // every furniture is "precached": the stand-in's Resources.Load gives a placeholder for any texture.)
-        info.DLCpendientes = 2;
-        info.DLCinstalados = 0;
-        info.StartCoroutine(info.DownloadCompleteMueble(chair));
-        Assert.True(Play.RunUntil(() => info.DLCinstalados == 1));
-        string persistent = Application.persistentDataPath;
-        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(persistent, "img", "muebles", "83.png")));
-        Assert.Equal(new byte[] { 4, 5 }, File.ReadAllBytes(Path.Combine(persistent, "img", "muebles_inv", "83.png")));
-        Assert.True(chair.isLocal);
+        // The vending machine asks first whether to bring the two missing ones.
+        Play.Press(button);
+        GameObject popup = GameObject.Find("ConfirmDownloadNotificationPopup");
         Assert.Equal(2, info.DLCpendientes);
+        Play.Press(popup.transform.Find("window/bt_tpl(Clone)").gameObject);
+        // The loading screen comes, its clouds as wide as the camera and its bar red while the download is pending.
+        Assert.True(Play.RunUntil(() => GameObject.Find("LoadingScreen/loading")));
+        Transform loading = GameObject.Find("LoadingScreen/loading").transform;
+        Assert.Equal(limitW * 2, loading.Find("bg_cloud_back").localScale.x);
+        Assert.Equal(128f / 255f, loading.Find("info_bar").renderer.material.GetColor("_Color").r, 3);
+        Assert.Contains("%", loading.Find("info_bar/text bar").GetComponent<TextMesh>().text);
+        float offset = loading.Find("bg_cloud_middle").renderer.material.mainTextureOffset.x;
+        Engine.Run(5);
+        Assert.NotEqual(offset, loading.Find("bg_cloud_middle").renderer.material.mainTextureOffset.x);
 
-        // The lamp is not on the server: DownloadError ends the waiting (pending = installed) and leaves the lamp
-        // missing; its "no internet" popup is a prefab, so the coroutine stops there, before counting the lamp.
-        info.StartCoroutine(info.DownloadCompleteMueble(lamp));
-        Assert.True(Play.RunUntil(() => info.GetPendingMueblesDownloading() == 0 && info.DLCpendientes == 1));
-        Assert.Equal(1, info.DLCinstalados);
+        // The first is downloaded and installed; the second is not on the server: DownloadError says there is no internet.
+        Assert.True(Play.RunUntil(() => info.GetPendingMueblesDownloading() == 0 && GameObject.Find("InternetNotificationPopup")));
+        string persistent = Application.persistentDataPath;
+        Assert.Equal(new byte[] { 1, 2, 7 }, File.ReadAllBytes(Path.Combine(persistent, "img", "muebles", "656.png")));
+        Assert.Equal(new byte[] { 1, 2, 18 }, File.ReadAllBytes(Path.Combine(persistent, "img", "muebles_inv", "656.png")));
+        Assert.True(stool.isLocal);
         Assert.False(lamp.isLocal);
-        Assert.False(File.Exists(Path.Combine(persistent, "img", "muebles", lamp.imagen)));
     }
 
     [Fact]

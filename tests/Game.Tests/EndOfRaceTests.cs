@@ -88,7 +88,7 @@ public class EndOfRaceTests : IDisposable
         foreach (string p in new[] { "Scores/txt_clock", "Scores/lvl_txt", "waiting_bar/waiting_txt" }) Prefabs.Part(screen, p, typeof(TextMesh));
         Prefabs.Part(screen, "Scores/player_txt", typeof(TextMesh), typeof(ImagenLatiendo));
         foreach (string bt in new[] { "bt_continue", "bt_play_again" })
-            Prefabs.Part(screen, bt, typeof(Button), typeof(EndOfRaceToRanking)).GetComponent<Button>().accion = "EndOfRaceToRanking";
+            Play.Button(screen, bt, typeof(EndOfRaceToRanking));
         screen.AddComponent(typeof(AudioSource));
         var end = (EndRace)screen.AddComponent(typeof(EndRace));
         end.mult_textures = Textures("mult", 18);
@@ -114,7 +114,7 @@ public class EndOfRaceTests : IDisposable
         foreach (string name in new[] { "player_background", "feedback", "player_pos", "player_img", "player_out" }) Prefabs.Part(tab, name);
         tab.SetActive(false);
         Prefabs.Part(screen, "exit_bar");
-        Prefabs.Part(screen, "bt_continue", typeof(Button), typeof(EndOfRaceToMainMenu)).GetComponent<Button>().accion = "EndOfRaceToMainMenu";
+        Play.Button(screen, "bt_continue", typeof(EndOfRaceToMainMenu));
         var ranking = (RaceRanking)screen.AddComponent(typeof(RaceRanking));
         ranking.tab_single_player = tab;
         ranking.tex_cup_ranking = (Texture2D)Resources.Load("cup_ranking", typeof(Texture2D));
@@ -354,7 +354,7 @@ public class EndOfRaceTests : IDisposable
         menu.transform.Find("CupName").renderer.material.mainTexture = new Texture2D(128, 64); // its sprite's own
         RecordsTab(Prefabs.Part(menu, "RedesSociales/cup_info_tab")).AddComponent(typeof(MenuCupInfoRecords));
         foreach (string bt in new[] { "bt_next", "bt_next_cup", "bt_play_again", "bt_main_menu" })
-            Prefabs.Part(menu, bt, typeof(Button), typeof(EndCupFinalButtons)).GetComponent<Button>().accion = "EndCupFinalButtons";
+            Play.Button(menu, bt, typeof(EndCupFinalButtons));
         var final = (MenuFinalCopa)menu.AddComponent(typeof(MenuFinalCopa));
         final.medallas = Textures("medal", 8);
         final.copas = Textures("cup", 3); // the tutorial cup's: the others come in their level bundles

@@ -106,7 +106,7 @@ public class GiftTests : IDisposable
         ((homeMouse)camera.AddComponent(typeof(homeMouse))).enabled = false;   // off in the home's menus
         camera.SetActive(true);
         var screen = new GameObject("WeeklyBonus", typeof(AudioSource));
-        Prefabs.Part(screen, "Botones/MyHome", typeof(Button), typeof(MyHomeButton)).GetComponent<Button>().accion = "MyHomeButton";
+        Play.Button(screen, "Botones/MyHome", typeof(MyHomeButton));
         dias = new GameObject[5];
         for (int i = 0; i < 5; i++)
         {
@@ -169,8 +169,7 @@ public class GiftTests : IDisposable
         foreach (string p in new[] { "Header/Boton_Back", "Fade", "bg_cinema_curtains/bg_cinema_curtain_l", "bg_cinema_curtains/bg_cinema_curtain_r" })
             Prefabs.Part(menu, p);
         Prefabs.Part(menu, "Boton_Play", typeof(Button));
-        GameObject intro = Prefabs.Part(menu, "VideoIntro", typeof(Button), typeof(PlayVideo));
-        intro.GetComponent<Button>().accion = "PlayVideo";
+        GameObject intro = Play.Button(menu, "VideoIntro", typeof(PlayVideo));
         menu.AddComponent(typeof(MenuCinema));
         AndroidJavaObject.Calls.Clear();
         Engine.Run(5);

@@ -19,14 +19,6 @@ public class HomeTests : IDisposable
         return info;
     }
 
-    // A button at a path under its root, with its callback named by accion.
-    internal static GameObject Button(GameObject root, string path, Type callback)
-    {
-        GameObject go = Prefabs.Part(root, path, typeof(Button), callback);
-        go.GetComponent<Button>().accion = callback.Name;
-        return go;
-    }
-
     // The score panel of the home as the scene holds it, with its floor bonuses.
     static UpdateHomeScore ScorePanel(GameObject parent)
     {
@@ -54,8 +46,8 @@ public class HomeTests : IDisposable
         Prefabs.Part(menu, "Menu Principal/contador/Texto Puntos", typeof(TextMesh));
         Prefabs.Part(menu, "Menu Principal/Upgrade Home/Texto Upgrade", typeof(TextMesh));
         Prefabs.Part(menu, "Menu Principal/Header");
-        Button(menu, "Menu Principal/Botones/Shop", typeof(MenuHomeGoToShop));
-        ((AbrirHomeMenu)Button(menu, "Menu Principal/Botones/My Home", typeof(AbrirHomeMenu)).GetComponent(typeof(AbrirHomeMenu))).menu = MenuCasa.miCasa;
+        Play.Button(menu, "Menu Principal/Botones/Shop", typeof(MenuHomeGoToShop));
+        ((AbrirHomeMenu)Play.Button(menu, "Menu Principal/Botones/My Home", typeof(AbrirHomeMenu)).GetComponent(typeof(AbrirHomeMenu))).menu = MenuCasa.miCasa;
         foreach (string m in new[] { "Ranking", "Daily Score", "Weekly Bonus", "NextGift" }) Prefabs.Part(menu, m);
         menu.AddComponent(typeof(MenuPrincipalHome));
     }
@@ -102,13 +94,13 @@ public class HomeTests : IDisposable
         fondo.menu_deco = Resources.Prefab("hoja");
         fondo.home_deco = new[] { Resources.Prefab("nube") };
         foreach (string p in new[] { "Home", "Kamcord", "Challenge" }) Play.Child(cam, p);
-        Button(cam, "Edit", typeof(homeEditButton));
-        Button(cam, "Exit", typeof(homeExitButton));
+        Play.Button(cam, "Edit", typeof(homeEditButton));
+        Play.Button(cam, "Exit", typeof(homeExitButton));
         Play.Child(cam, "Eliminar", typeof(EliminarMueble));
         GameObject inventory = Play.Child(cam, "Inventario");
         Play.Child(inventory, "Fondo_Central");
-        Button(inventory, "Options", typeof(homeOptionButton));
-        Button(inventory, "Categoria0", typeof(homeCategoriesButton));
+        Play.Button(inventory, "Options", typeof(homeOptionButton));
+        Play.Button(inventory, "Categoria0", typeof(homeCategoriesButton));
         GameObject items = Play.Child(inventory, "Items", typeof(BoxCollider), typeof(MenuScrollStrip));
         ((ControladorInventario)inventory.AddComponent(typeof(ControladorInventario))).idInventario = new[] { inventory.transform.Find("Categoria0").gameObject };
         ScorePanel(cam);
@@ -188,7 +180,7 @@ public class HomeTests : IDisposable
         GameObject cam = HomeScene(info);
         Accept("FirstVisitNotificationPopup", 0);
         // A slot of the home ranking as HomeRanking makes it from the server's list: its Home button visits player 77.
-        GameObject visit = Button(new GameObject("Posicion 2"), "Home", typeof(VisitHome));
+        GameObject visit = Play.Button(new GameObject("Posicion 2"), "Home", typeof(VisitHome));
         ((VisitHome)visit.GetComponent(typeof(VisitHome))).idCasa = 77;
         Play.Press(visit);
         Accept("NotificationPopup", 0);   // "visit house"
@@ -241,9 +233,7 @@ public class HomeTests : IDisposable
         info.bloqueo_nivel = new[] { new Bloqueo { name = "home", nivel = 2 } };
         new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
         new GameObject("bee_flying", typeof(MeshRenderer), typeof(AnimacionSheet));
-        var home = new GameObject("Home", typeof(MeshRenderer), typeof(Button));
-        ((Button)home.GetComponent(typeof(Button))).accion = "MainMenuHome";
-        home.AddComponent(typeof(MainMenuHome));
+        var home = Play.Button(null, "Home", typeof(MainMenuHome));
         Engine.Run(50);
 
         ((Button)home.GetComponent(typeof(Button))).apretar();

@@ -85,8 +85,7 @@ public class LoadingTests : IDisposable
         Resources.Prefab("NewAlert").AddComponent(typeof(MeshRenderer)); // the mark of a place not yet visited
         info.bloqueo_nivel = new[] { new Bloqueo { name = "vending machine", nivel = 1 } }; // as the scene's LocalInfo holds it
         float limitW = MenuCamera();
-        GameObject button = Play.Child(GameObject.Find("Menu Principal"), "bt_vending", typeof(Button), typeof(MainMenuGoVendingMachine));
-        button.GetComponent<Button>().accion = "MainMenuGoVendingMachine";
+        GameObject button = Play.Button(GameObject.Find("Menu Principal"), "bt_vending", typeof(MainMenuGoVendingMachine));
         Assert.True(Play.RunUntil(() => info.there_is_internet && info.mueblesDB.ContainsKey(1656)));
         var stool = (Mueble)info.mueblesDB[1656];
         var lamp = (Mueble)info.mueblesDB[2222];

@@ -44,7 +44,7 @@ public class MainMenuTests : IDisposable
         GameObject header = Play.Child(menu, "mainmenu_header");
         Play.Child(header, "mainmenu_header_label");
         Play.Child(header, "bt_home", typeof(Button));
-        Play.Child(header, "bt_back", typeof(Button), typeof(MainMenuBack)).GetComponent<Button>().accion = "MainMenuBack";
+        Play.Button(header, "bt_back", typeof(MainMenuBack));
         foreach (string name in new[] { "mainmenu_infopanel", "mainmenu_marquee", "mainmenu_modeselect" })
             Play.Child(menu, name);
         Engine.Run(100);
@@ -55,7 +55,7 @@ public class MainMenuTests : IDisposable
     {
         GameObject splash = Resources.Prefab("MainMenu/mainmenu_gamesplash");
         foreach (string bt in new[] { "mm_startscreen_FB_bt", "mm_startscreen_weibo_bt" })
-            Prefabs.Part(splash, "mm_startscreen_FB/" + bt, typeof(Button), typeof(MainMenuFacebookLogin)).GetComponent<Button>().accion = "MainMenuFacebookLogin";
+            Play.Button(splash, "mm_startscreen_FB/" + bt, typeof(MainMenuFacebookLogin));
     }
 
     // The cups that the scene's LocalInfo holds: the tutorial and a cup of four races that costs coins.
@@ -92,7 +92,7 @@ public class MainMenuTests : IDisposable
         GameObject cups = Play.Child(menu, "mainmenu_sp_cupselect");
         Play.Child(cups, "mainmenu_cup_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
         Play.Child(cups, "mainmenu_difficult_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
-        Play.Child(cups, "bt_accept", typeof(Button), buttonCallback).GetComponent<Button>().accion = buttonCallback.Name;
+        Play.Button(cups, "bt_accept", buttonCallback);
         Play.Child(cups, "FondoMenuInfinito");
         cups.AddComponent(typeof(MainMenuCupSelect));
         mainMenu.StartCoroutine(mainMenu.GoToMenu("SingleCupSelect"));
@@ -120,7 +120,7 @@ public class MainMenuTests : IDisposable
             Prefabs.Part(race, p, typeof(TextMesh));
         Prefabs.Part(race, "mainmenu_ready_bg/FacebookRecords", typeof(MenuRaceInfoRecords));
         Prefabs.Part(race, "mainmenu_starttrace_marquee", typeof(MainMenuMarquee));
-        Prefabs.Part(race, "bt_start", typeof(Button), typeof(MainMenuStart)).GetComponent<Button>().accion = "MainMenuStart";
+        Play.Button(race, "bt_start", typeof(MainMenuStart));
         race.AddComponent(typeof(MainMenuStartRace));
     }
 
@@ -200,9 +200,9 @@ public class MainMenuTests : IDisposable
             Prefabs.Part(profile, p, typeof(TextMesh));
         Prefabs.Part(profile, "profile_main_img/bee_flying", typeof(AnimacionSheet));
         Prefabs.Part(profile, country + "country_flags_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
-        Prefabs.Part(profile, item + "country_item_bt", typeof(Button), typeof(MenuProfileStripSelection)).GetComponent<Button>().accion = "MenuProfileStripSelection";
+        Play.Button(profile, item + "country_item_bt", typeof(MenuProfileStripSelection));
         foreach (string bt in new[] { up + "profile_bg_bee_country/bt_editcountry", country + "bt_acceptcountry" })
-            Prefabs.Part(profile, bt, typeof(Button), typeof(MenuBeeProfileButtons)).GetComponent<Button>().accion = "MenuBeeProfileButtons";
+            Play.Button(profile, bt, typeof(MenuBeeProfileButtons));
         var bee = (MainMenuBeeProfile)profile.AddComponent(typeof(MainMenuBeeProfile));
         bee.imgA = new Texture2D(8, 8);
         bee.imgB = new Texture2D(8, 8);
@@ -225,8 +225,7 @@ public class MainMenuTests : IDisposable
             new PaisInfo { id = 1, imgFile = "United States", nom3char = "USA", nomPais = "United States", continente = 1 },
         };
         // The player's card on the mode menu's info panel opens the profile.
-        GameObject button = Play.Child(menu.transform.Find("mainmenu_infopanel").gameObject, "bt_profile", typeof(Button), typeof(MainMenuGoBeeProfile));
-        button.GetComponent<Button>().accion = "MainMenuGoBeeProfile";
+        GameObject button = Play.Button(menu.transform.Find("mainmenu_infopanel").gameObject, "bt_profile", typeof(MainMenuGoBeeProfile));
         mainMenu.StartCoroutine(mainMenu.GoToMenu("ModeSelect"));
         Assert.True(Play.RunUntil(() => info.there_is_internet));
 
@@ -258,7 +257,7 @@ public class MainMenuTests : IDisposable
             System.IO.File.WriteAllText(bodies + "bee_punk_bundle.unity3d", "");
             Play.Child(menu, "mainmenu_sp_cupselect");
             GameObject beeMenu = Play.Child(menu, "mainmenu_beeselect", typeof(MainMenuBeeSelect));
-            Play.Child(beeMenu, "bt_accept_beeselection", typeof(Button), typeof(MainMenuSinglePlayer)).GetComponent<Button>().accion = "MainMenuSinglePlayer";
+            Play.Button(beeMenu, "bt_accept_beeselection", typeof(MainMenuSinglePlayer));
             // (GoToMenu("BeeSelection") makes the bee menu anew from its prefab: here it stands as the scene holds it.)
             ((MainMenuBeeSelect)beeMenu.GetComponent(typeof(MainMenuBeeSelect))).current_selected_bee = bee;
             Play.Press(GameObject.Find("mainmenu_beeselect/bt_accept_beeselection"));

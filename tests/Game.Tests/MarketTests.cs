@@ -56,7 +56,7 @@ public class MarketTests : IDisposable
         Prefabs.Part(capsule, "Ball");
         Prefabs.Part(capsule, "Ball_Glow");
         capsule.AddComponent(typeof(Rigidbody));
-        var push = (MenuVendingPushPay)HomeTests.Button(machine, "bt_push", typeof(MenuVendingPushPay)).GetComponent(typeof(MenuVendingPushPay));
+        var push = (MenuVendingPushPay)Play.Button(machine, "bt_push", typeof(MenuVendingPushPay)).GetComponent(typeof(MenuVendingPushPay));
         push.moneda_prefab = coin;
         push.capsula_prefab = capsule;
         push.capsula_tex = new[] { new Texture2D(8, 8) };
@@ -77,7 +77,7 @@ public class MarketTests : IDisposable
         VendingMachine();
         Resources.Prefab("NewAlert");   // the "new!" badge put on the machine's button
         HomeTests.Pictures(info);
-        Play.Press(HomeTests.Button(GameObject.Find("Menu Principal"), "bt_vending", typeof(MainMenuGoVendingMachine)));
+        Play.Press(Play.Button(GameObject.Find("Menu Principal"), "bt_vending", typeof(MainMenuGoVendingMachine)));
         Assert.True(Play.RunUntil(() => GameObject.Find("Menu Principal/mainmenu_vending/bt_push") != null));
         HomeTests.Accept("FirstVisitNotificationPopup", 0);   // "press PUSH to get a gift"
         GameObject push = GameObject.Find("mainmenu_vending/bt_push");

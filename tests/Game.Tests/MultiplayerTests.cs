@@ -61,14 +61,14 @@ public class MultiplayerTests : IDisposable
             Prefabs.Part(menu.gameObject, top).SetActive(false);
         foreach (string path in new[] { "mainmenu_header/mainmenu_header_label", "mainmenu_header/bt_home", "mainmenu_modeselect/bt_multiplayer/Mano Multiplayer", "mainmenu_modeTournament/jugadores" })
             Prefabs.Part(menu.gameObject, path);
-        Button("mainmenu_header/bt_back", typeof(MainMenuBack));
+        Play.Button(menu.gameObject, "mainmenu_header/bt_back", typeof(MainMenuBack));
         Prefabs.Part(menu.gameObject, "mainmenu_modeConecting/bee_round", typeof(AnimacionSheet));
-        Button("mainmenu_modeMulti/bt_open", typeof(MenuMultiSendAndLoad));
-        Button("mainmenu_modeTournament/bt_acept_multiplayer", typeof(MenuMultiStartGame));
+        Play.Button(menu.gameObject, "mainmenu_modeMulti/bt_open", typeof(MenuMultiSendAndLoad));
+        Play.Button(menu.gameObject, "mainmenu_modeTournament/bt_acept_multiplayer", typeof(MenuMultiStartGame));
         Prefabs.Part(menu.gameObject, "mainmenu_modeTournament/info_bar/Waiting for more bees...", typeof(TextMesh));
         Prefabs.Part(menu.gameObject, "mainmenu_modeTournament", typeof(MenuMultiModeTournament));
         Prefabs.Part(menu.gameObject, "mainmenu_modeselect/bt_multiplayer", typeof(BotonParpadeante));
-        Button("mainmenu_modeselect/bt_multiplayer", typeof(MainMenuMultiPlayer)).GetComponent<MainMenuMultiPlayer>().multiplayer_object = Connection();
+        Play.Button(menu.gameObject, "mainmenu_modeselect/bt_multiplayer", typeof(MainMenuMultiPlayer)).GetComponent<MainMenuMultiPlayer>().multiplayer_object = Connection();
         Engine.Step();
         info.usuario.level = 2;   // the player, once loaded, has reached multiplayer and seen its welcome
         info.usuario.idUser = 1234;
@@ -77,13 +77,6 @@ public class MultiplayerTests : IDisposable
         menu.StartCoroutine(menu.GoToMenu("ModeSelect")); // where the main menu's play button leads (MainMenuPlay)
         Assert.True(Play.RunUntil(() => info.there_is_internet));
         Play.Press(Menu("mainmenu_modeselect/bt_multiplayer"));
-    }
-
-    GameObject Button(string path, Type callback)
-    {
-        GameObject button = Prefabs.Part(menu.gameObject, path, callback, typeof(Button));
-        button.GetComponent<Button>().accion = callback.Name;
-        return button;
     }
 
     Conexion Conexion => (Conexion)GameObject.Find("multiplayerConnection").GetComponent(typeof(Conexion));

@@ -19,14 +19,6 @@ public class PhotoTests : IDisposable
 
     public void Dispose() => AndroidJavaObject.Answers.Clear();
 
-    static GameObject MakeButton(GameObject parent, string name, Type callback)
-    {
-        GameObject go = Play.Child(parent, name);
-        go.AddComponent<Button>().accion = callback.Name;
-        go.AddComponent(callback);
-        return go;
-    }
-
     [Fact]
     public void The_photo_button_opens_the_photo_scene_and_its_back_button_leaves_it()
     {
@@ -34,11 +26,11 @@ public class PhotoTests : IDisposable
         info.bloqueo_nivel = new[] { new Bloqueo { name = "photo", nivel = 4 } };   // as the scene's LocalInfo holds it
         info.usuario.level = 4;
         GameObject menu = GameObject.Find("Menu Principal");
-        Play.Press(MakeButton(menu, "bt_photo", typeof(MainMenuPhoto)));
+        Play.Press(Play.Button(menu, "bt_photo", typeof(MainMenuPhoto)));
         Assert.Equal("TakePhoto", info.level_should_load);
         Assert.Equal(TiposPantallas.MenuPrincipalPhoto, info.getDestiniLoad());
 
-        GameObject back = MakeButton(menu, "bt_back_photo", typeof(MenuPhotoBack));
+        GameObject back = Play.Button(menu, "bt_back_photo", typeof(MenuPhotoBack));
         back.GetComponent<MenuPhotoBack>().exit = true;
         Play.Press(back);
         Assert.Equal("Menu Principal", info.level_should_load);

@@ -59,6 +59,14 @@ public static class Play
         return go;
     }
 
+    // A button at a path under its parent (or a new object of the scene), its Button naming the ButtonCallback that it clicks.
+    public static GameObject Button(GameObject parent, string path, Type callback)
+    {
+        GameObject go = parent != null ? Prefabs.Part(parent, path, typeof(Button), callback) : new GameObject(path, typeof(MeshRenderer), typeof(Button), callback);
+        go.GetComponent<Button>().accion = callback.Name;
+        return go;
+    }
+
     // A button pressed and let go as the player's finger does, once its cool-down has passed.
     public static void Press(GameObject button)
     {

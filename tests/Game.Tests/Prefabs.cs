@@ -38,7 +38,7 @@ public static class Prefabs
         foreach (string template in new[] { "window/bt_tpl", "window/bt_big_tpl" })
         {
             Part(popup, template + "/btn_label");
-            Part(popup, template, typeof(Button), typeof(NotificationPopupButton)).GetComponent<Button>().accion = "NotificationPopupButton";
+            Play.Button(popup, template, typeof(NotificationPopupButton));
         }
         foreach (string p in new[] { "notification_item_name", "notification_coins_number" })
             Part(popup, "window/notification_market_info/" + p, typeof(TextMesh));
@@ -49,8 +49,7 @@ public static class Prefabs
         foreach (string way in new[] { "coin", "money" })
         {
             Part(popup, "window/notification_market_button/market_bt_purcharse_" + way + "/market_purchase_" + way + "_text", typeof(TextMesh));
-            Part(popup, "window/notification_market_button/market_bt_purcharse_" + way, typeof(Button), typeof(NotificationPopupSelectItem))
-                .GetComponent<Button>().accion = "NotificationPopupSelectItem";
+            Play.Button(popup, "window/notification_market_button/market_bt_purcharse_" + way, typeof(NotificationPopupSelectItem));
         }
         Part(popup, "window/notification_level_info/notification_level_number", typeof(TextMesh));
         Part(popup, "notification_bee_bg");

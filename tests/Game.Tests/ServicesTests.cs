@@ -16,7 +16,7 @@ public class ServicesTests
         Assert.Contains("com.weldator.jetbee.Launcher.launcher", Play.JavaCalls);
 
         new GameObject("bee_flying", typeof(MeshRenderer), typeof(AnimacionSheet));
-        GameObject play = SocialTests.MakeButton("Play", typeof(MainMenuPlay));
+        GameObject play = Play.Button(null, "Play", typeof(MainMenuPlay));
         info.num_ejecuciones_date = 1;
         Engine.Run(2);
         AndroidJavaObject.Calls.Clear();
@@ -37,7 +37,7 @@ public class ServicesTests
     {
         LocalInfo info = Play.Start();
         info.usuario.unlockAll = true;
-        GameObject more = SocialTests.MakeButton("MoreGames", typeof(MoreGames));
+        GameObject more = Play.Button(null, "MoreGames", typeof(MoreGames));
         Engine.Run(2);
         AndroidJavaObject.Calls.Clear();
         Play.Press(more);
@@ -60,7 +60,7 @@ public class ServicesTests
         var bar = new GameObject("Barra");
         GameObject window = Play.Child(bar, "KamcordWindow");
         window.SetActive(false);
-        GameObject record = SocialTests.MakeButton("Kamcord", typeof(KamcordButton), bar.transform);
+        GameObject record = Play.Button(bar, "Kamcord", typeof(KamcordButton));
         Play.Child(record, "Text");
         Engine.Run(2);
         AndroidJavaObject.Calls.Clear();

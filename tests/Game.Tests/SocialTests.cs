@@ -30,19 +30,9 @@ public class SocialTests : IDisposable
         foreach (string gift in new[] { "corazon", "letra", "powerup", "random" })
         {
             Prefabs.Part(gifts, gift + "/letter");
-            Prefabs.Part(gifts, gift, typeof(Button), typeof(selectGift)).GetComponent<Button>().accion = "selectGift";
+            Play.Button(gifts, gift, typeof(selectGift));
             Prefabs.Part(gifts, gift).GetComponent<selectGift>().regalo = gift;
         }
-    }
-
-    // A button of the scene: its Button names the ButtonCallback that it clicks.
-    internal static GameObject MakeButton(string name, Type callback, Transform parent = null)
-    {
-        var go = new GameObject(name, typeof(MeshRenderer));
-        if (parent != null) go.transform.parent = parent;
-        go.AddComponent<Button>().accion = callback.Name;
-        go.AddComponent(callback);
-        return go;
     }
 
     [Fact]
@@ -53,7 +43,7 @@ public class SocialTests : IDisposable
         System.IO.File.WriteAllText(System.IO.Path.Combine(data, "amigos.json"), "{\"end\":\"OK\",\"listadoAmigos\":{\"Status\":\"OK\",\"amigos\":"
             + "[{\"codigo\":8,\"nombre\":\"Cy\",\"facebook\":\"102\",\"gamecenter\":\"\",\"deseo_regalo\":\"\"}]}}");
         LocalInfo info = Play.Start(Play.Server(data));
-        GameObject login = MakeButton("bt_login_fb", typeof(LoginFacebook));
+        GameObject login = Play.Button(null, "bt_login_fb", typeof(LoginFacebook));
         Play.Press(login);
         Assert.True(FacebookUnityPlugin.isPending());
         Assert.Contains(Weibo + ".isSessionValid", Play.JavaCalls);
@@ -93,7 +83,7 @@ public class SocialTests : IDisposable
         {
             GameObject card = Play.Child(Prefabs.Part(menu, "amigos_strip"), "ficha_amigo");
             Play.Child(card, "item_fondo");
-            buttons[i] = MakeButton("bt_amigo", typeof(MenuFbSelFriend), card.transform);
+            buttons[i] = Play.Button(card, "bt_amigo", typeof(MenuFbSelFriend));
             buttons[i].GetComponent<MenuFbSelFriend>().amigo = FacebookUnityPlugin.GetAllFacebookFriends()[i].friend_id;
             Play.Child(buttons[i], "bt_text");
         }
@@ -112,7 +102,7 @@ public class SocialTests : IDisposable
         Prefabs.NotificationPopup();
         GiftButtons();
         friends.seleccion_al_enviar = true;
-        GameObject send = MakeButton("bt_invitar", typeof(MenuFBAccion), menu.transform);
+        GameObject send = Play.Button(menu, "bt_invitar", typeof(MenuFBAccion));
         send.GetComponent<MenuFBAccion>().tipoTransaccion = "Send";
         Play.Press(send);
         GameObject choice = GameObject.Find("NotificationPopup(Clone)");
@@ -136,7 +126,7 @@ public class SocialTests : IDisposable
         fondo.transform.parent = daily.transform;
         var panel = new GameObject("panel");
         panel.transform.parent = daily.transform;
-        GameObject twitter = MakeButton("Twitter", typeof(DailyScoreTwitterPost), panel.transform);
+        GameObject twitter = Play.Button(panel, "Twitter", typeof(DailyScoreTwitterPost));
         int coins = info.usuario.coins;
 
         Play.Press(twitter);
@@ -157,7 +147,7 @@ public class SocialTests : IDisposable
         info.num_ejecuciones = 5;   // the saved player has started the game five times
         info.usuario.level = 7;
         info.jetbee_cups_InfMod = new[] { new InfiniteRace { best_score = 1234 } };   // the endless cup's record
-        GameObject mail = MakeButton("bt_mail", typeof(MainMenuGoMail));
+        GameObject mail = Play.Button(null, "bt_mail", typeof(MainMenuGoMail));
         Engine.Step();
         Assert.NotNull(mail.transform.Find("NewGift(Clone)"));
 
@@ -193,7 +183,7 @@ public class SocialTests : IDisposable
         Assert.Equal(52, GameCenterSingleton.Instance.GetAllAchivementsLength());
 
         // The achievements button asks the platform's UI, which is not signed in: nothing else changes.
-        Play.Press(MakeButton("bt_achievements", typeof(GameCenterAchievements)));
+        Play.Press(Play.Button(null, "bt_achievements", typeof(GameCenterAchievements)));
         Assert.Equal(2, GameCenterSingleton.Instance.GetAchievementsCompletedLength());
     }
 
@@ -228,7 +218,7 @@ public class SocialTests : IDisposable
         HomeRanking home = fondo.AddComponent<HomeRanking>();
         home.slot = slot;
         home.tex_slots = new Texture2D[2];
-        GameObject next = MakeButton("bt_down", typeof(HomeRankingSelectPage), ranking.transform);
+        GameObject next = Play.Button(ranking, "bt_down", typeof(HomeRankingSelectPage));
         next.GetComponent<HomeRankingSelectPage>().move = 1;
         Engine.Run(2);
 
@@ -274,7 +264,7 @@ public class SocialTests : IDisposable
         // The home's daily score window: its buttons and the texts that the server's answer fills.
         var daily = new GameObject("Daily Score");
         foreach (string name in new[] { "Accept", "Facebook", "Twitter" }) Prefabs.Part(daily, "Botones/" + name);
-        GameObject share = MakeButton("Share", typeof(ShareContent), daily.transform.Find("Botones"));
+        GameObject share = Play.Button(daily.transform.Find("Botones").gameObject, "Share", typeof(ShareContent));
         share.GetComponent<ShareContent>().origen = OrigenPost.DailyScore;
         var fondo = Prefabs.Part(daily, "Fondo");
         string[] parts = { "Decoration", "Number of visits", "Visit votes", "Challenges won", "Total Score", "Daily Reward" };

@@ -43,7 +43,7 @@ public class TutorialTests : IDisposable
         panel.obj_numero = new GameObject("numero", typeof(MeshRenderer));
         panel.digits_mat = new Material[10];
         foreach (string key in new[] { "bt_1", "bt_2", "bt_3", "bt_back_space", "bt_ok" })
-            Play.Child(panelObject, key, typeof(Button), typeof(cheatKey)).GetComponent<Button>().accion = "cheatKey";
+            Play.Button(panelObject, key, typeof(cheatKey));
         Engine.Run(50);
 
         int coins = info.usuario.coins;
@@ -92,7 +92,7 @@ public class TutorialTests : IDisposable
         Play.Child(book, "bg");
         GameObject header = Play.Child(book, "Header");
         Play.Child(header, "bt_home");
-        Play.Child(header, "bt_back", typeof(Button), typeof(HowToPlayHome)).GetComponent<Button>().accion = "HowToPlayHome";
+        Play.Button(header, "bt_back", typeof(HowToPlayHome));
         for (int i = 1; i <= 3; i++) Play.Child(book, "Pagina" + i, typeof(Animation)).SetActive(false);
         var howToPlay = (HowToPlay)book.AddComponent(typeof(HowToPlay));
         GameObject right = Play.Child(null, "ZonaDerecha", typeof(BoxCollider));
@@ -142,8 +142,7 @@ public class TutorialTests : IDisposable
             if (hand != "mano") yayo.manoTutorialInversa = mano;
             else (yayo.manoTutorial = mano).AddComponent(typeof(ManoTutorial));
         }
-        Play.Child(new GameObject("AutoJetTutorialButtons", typeof(AudioSource)), "BotonNormal", typeof(Button), typeof(TutorialStartButton))
-            .GetComponent<Button>().accion = "TutorialStartButton";
+        Play.Button(new GameObject("AutoJetTutorialButtons", typeof(AudioSource)), "BotonNormal", typeof(TutorialStartButton));
         new GameObject("Plataforma Especial");
         var zone = new GameObject("Zona Detencion", typeof(BoxCollider), typeof(ZonaDetencionTutorial));
         zone.collider.isTrigger = true;

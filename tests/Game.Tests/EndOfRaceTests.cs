@@ -148,13 +148,6 @@ public class EndOfRaceTests : IDisposable
         return GameObject.Find("EndOfRace");
     }
 
-    // Presses the button of an open popup that bears the label (its buttons are copies of its bt_tpl).
-    static void PressPopup(string popup, string label)
-    {
-        Transform window = GameObject.Find(popup).transform.Find("window");
-        Play.Press(window.Cast<Transform>().First(b => b.Find("btn_label")?.renderer.material.mainTexture?.name.StartsWith(label) == true).gameObject);
-    }
-
     static string[] Popups() => GameObject.FindGameObjectsWithTag("NotificationPopup").Select(p => p.name).ToArray();
 
     [Fact]
@@ -180,24 +173,24 @@ public class EndOfRaceTests : IDisposable
         Engine.Run(300);
         Assert.Equal(new[] { "LevelUpNotificationPopup" }, Popups());
         Assert.Equal(2, info.usuario.level);
-        PressPopup("LevelUpNotificationPopup", "m_btext_accept");
-        PressPopup("ReminderBuyPowerUpNotificationPopup", "home_ranking_but_cancel"); // no power-ups left
+        Play.Choose(GameObject.Find("LevelUpNotificationPopup"), "m_btext_accept");
+        Play.Choose(GameObject.Find("ReminderBuyPowerUpNotificationPopup"), "home_ranking_but_cancel"); // no power-ups left
         // The bee of the week, its six letters picked: offered at the price of its body in the customs list.
         GameObject botw = GameObject.Find("BeeOfTheWeekNotificationPopup");
         Assert.StartsWith("n_illust_beeweek", botw.transform.Find("window/box_image").renderer.material.mainTexture.name);
-        PressPopup("BeeOfTheWeekNotificationPopup", "m_btext_cancel");
+        Play.Choose(GameObject.Find("BeeOfTheWeekNotificationPopup"), "m_btext_cancel");
         Engine.Run(100);
         // The mission done: its popup, and its 20 coins fly to the coin counter, one by one.
         Assert.Equal(new[] { "MissionInfoNotificationPopup" }, Popups());
         Assert.True(mission.completed);
         Assert.Equal(20, info.usuario.coins);
-        PressPopup("MissionInfoNotificationPopup", "m_btext_accept");
+        Play.Choose(GameObject.Find("MissionInfoNotificationPopup"), "m_btext_accept");
 
         // First for the first time: the race's furniture is given.
         Play.Press(screen.transform.Find("bt_continue").gameObject);
         Assert.Equal(new[] { "RacePrizePopup" }, Popups());
         Assert.Contains(info.muebles_inventario.Cast<MuebleInv>(), m => m.mueble == 501);
-        PressPopup("RacePrizePopup", "m_btext_accept");
+        Play.Choose(GameObject.Find("RacePrizePopup"), "m_btext_accept");
         Engine.Run(300);
         Play.Press(screen.transform.Find("bt_continue").gameObject);
         Assert.Null(GameObject.Find("EndOfRace"));
@@ -423,7 +416,7 @@ public class EndOfRaceTests : IDisposable
         Assert.Equal(new[] { "CupPrizePopup" }, Popups());
         Assert.Contains(info.muebles_inventario.Cast<MuebleInv>(), m => m.mueble == 502);
         Assert.Equal(0, info.usuario.newCupRecord);
-        PressPopup("CupPrizePopup", "m_btext_accept");
+        Play.Choose(GameObject.Find("CupPrizePopup"), "m_btext_accept");
         Assert.Equal(2, info.usuario.last_cup_selected); // the next open cup is offered
         Assert.True(menu.transform.Find("bt_next_cup").gameObject.activeSelf);
         Assert.True(menu.transform.Find("bt_main_menu").gameObject.activeSelf);

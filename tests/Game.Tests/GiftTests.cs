@@ -14,10 +14,6 @@ public class GiftTests : IDisposable
         Time.timeScale = 1f;
     }
 
-    // The popup's button that shows the label (in the player's language), pressed.
-    internal static void Choose(GameObject popup, string label) => Play.Press(popup.GetComponentsInChildren(typeof(NotificationPopupButton))
-        .Select(b => b.gameObject).First(b => b.transform.Find("btn_label").renderer.material.mainTexture.name.StartsWith(label)));
-
     // The lines of text that a popup shows.
     internal static string Shown(GameObject popup) =>
         string.Join(" ", popup.GetComponentsInChildren(typeof(TextMesh)).Select(t => ((TextMesh)t).text));
@@ -84,13 +80,13 @@ public class GiftTests : IDisposable
 
         // The welcome's first popup tells of a new version; once declined, the gifts' popup follows.
         Assert.True(Play.RunUntil(() => GameObject.Find("NewVersionNotificationPopup") != null));
-        Choose(GameObject.Find("NewVersionNotificationPopup"), "v_btext_decline");
+        Play.Choose(GameObject.Find("NewVersionNotificationPopup"), "v_btext_decline");
         Assert.True(Play.RunUntil(() => GameObject.Find("NotifiRegaloNotificationPopup") != null));
         GameObject popup = GameObject.Find("NotifiRegaloNotificationPopup");
         Assert.Equal("Bo and 2 friends more have sent you gifts!", Shown(popup));
 
         // Accepted, each gift flies to its counter and is given; then the popup closes.
-        Choose(popup, "m_btext_accept");
+        Play.Choose(popup, "m_btext_accept");
         Assert.True(Play.RunUntil(() => !popup));
         Assert.Equal(3, info.usuario.hearts);
         Assert.Equal(powerUps + 1, info.usuario.powerUps);

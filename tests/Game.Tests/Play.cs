@@ -67,6 +67,10 @@ public static class Play
         return go;
     }
 
+    // The open popup's button that shows the label (in the player's language), pressed.
+    public static void Choose(GameObject popup, string label) => Press(popup.GetComponentsInChildren(typeof(NotificationPopupButton))
+        .Select(b => b.gameObject).First(b => b.transform.Find("btn_label").renderer.material.mainTexture.name.StartsWith(label)));
+
     // A button pressed and let go as the player's finger does, once its cool-down has passed.
     public static void Press(GameObject button)
     {

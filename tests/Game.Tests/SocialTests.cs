@@ -274,7 +274,7 @@ public class SocialTests : IDisposable
         // The first visit tells what the window is; then the server's score shows, and no coins are given until it says so.
         GameObject welcome = GameObject.Find("FirstVisitNotificationPopup");
         Assert.StartsWith("I just want to be wonderful!", GiftTests.Shown(welcome));
-        GiftTests.Choose(welcome, "m_btext_accept");
+        Play.Choose(welcome, "m_btext_accept");
         Assert.True(Play.RunUntil(() => score.puntuacion_total == 1200));
         Assert.Equal(new[] { "12", "3", "4", "1", "1200", "+30" }, parts.Select(p => fondo.transform.Find(p + "/Texto").GetComponent<TextMesh>().text));
         Assert.True(daily.transform.Find("Botones/Accept").gameObject.activeSelf);

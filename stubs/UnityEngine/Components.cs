@@ -154,7 +154,7 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
         }
 
-        internal void Move(float dt)
+        internal void Move(float dt, Collider[] colliders)
         {
             if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * dt;
@@ -162,7 +162,7 @@ namespace UnityEngine
             Freeze();
             Collider own = GetComponent<Collider>() ?? (Collider)GetComponentInChildren(typeof(Collider));   // or its children's (a compound body)
             Vector3 step = velocity * dt;
-            transform.position += own != null && own.enabled && !own.isTrigger ? Physics.Blocked(own, step, ref velocity) : step;
+            transform.position += own != null && own.enabled && !own.isTrigger ? Physics.Blocked(own, colliders, step, ref velocity) : step;
         }
     }
 

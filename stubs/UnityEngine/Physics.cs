@@ -132,9 +132,9 @@ namespace UnityEngine
 
         // The part of a body's step that it makes before it meets a solid collider's face, axis by axis; the
         // velocity along an axis where it meets one is lost.
-        internal static Vector3 Blocked(Collider self, Vector3 step, ref Vector3 velocity)
+        internal static Vector3 Blocked(Collider self, Collider[] all, Vector3 step, ref Vector3 velocity)
         {
-            Collider[] solids = Colliders(~0).Where(c => !c.isTrigger && !c.transform.IsChildOf(self.transform) && !ignored.Contains((self, c))
+            Collider[] solids = all.Where(c => !c.isTrigger && !c.transform.IsChildOf(self.transform) && !ignored.Contains((self, c))
                 && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer))).ToArray();
             Vector3 center = self.bounds.center, e = self.bounds.extents;
             float[] moved = { step.x, step.y, step.z }, v = { velocity.x, velocity.y, velocity.z };
@@ -167,9 +167,9 @@ namespace UnityEngine
         // Each frame: move the rigidbodies, then send Enter/Stay/Exit for the pairs that touch.
         internal static void Simulate()
         {
-            foreach (Rigidbody body in Scene.Objects.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
-                body.Move(Time.deltaTime);
             Collider[] all = Colliders(~0).ToArray();
+            foreach (Rigidbody body in Scene.Objects.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
+                body.Move(Time.deltaTime, all);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)

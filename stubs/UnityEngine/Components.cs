@@ -1,6 +1,7 @@
 // Stand-in for Unity's built-in components (Unity engine): they hold the state that the game sets
 // and reads; nothing is drawn or played.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -241,8 +242,8 @@ namespace UnityEngine
         {
             get
             {
-                GameObject go = GameObject.FindWithTag("MainCamera");
-                return go != null ? go.GetComponent<Camera>() : null;
+                // the first enabled Camera of an active object tagged MainCamera
+                return (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).CompareTag("MainCamera"));
             }
         }
 

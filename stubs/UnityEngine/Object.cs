@@ -84,7 +84,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keptOnLoad = true;
+            if (go == null) return;
+            if (go.transform.parent == null) go.keptOnLoad = true;
+            else Debug.Log("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
         }
 
         public static Object FindObjectOfType(Type type)

@@ -161,7 +161,7 @@ namespace UnityEngine
         static bool Overlap(Bounds a, Bounds b)
         {
             Vector3 d = a.center - b.center, e = a.extents + b.extents;
-            return Mathf.Abs(d.x) <= e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) <= e.z;
+            return Mathf.Abs(d.x) <= e.x + 0.001f && Mathf.Abs(d.y) <= e.y + 0.001f && Mathf.Abs(d.z) <= e.z + 0.001f; // the tolerance of Blocked's stop
         }
 
         // Each frame: move the rigidbodies, then send Enter/Stay/Exit for the pairs that touch.

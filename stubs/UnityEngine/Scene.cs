@@ -182,12 +182,16 @@ namespace UnityEngine
             if (!c.enableSent) return;
             c.enableSent = false;
             Call(c, "OnDisable", null);
-            if (c is MonoBehaviour mb) StopCoroutines(mb);
         }
 
+        // A deactivated object's behaviours stop their coroutines too (a behaviour disabled alone keeps them).
         internal static void Deactivated(GameObject go)
         {
-            foreach (Component c in go.components.ToArray()) Disabled(c);
+            foreach (Component c in go.components.ToArray())
+            {
+                Disabled(c);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
+            }
             foreach (Transform child in go.transform.children.ToArray()) Deactivated(child.gameObject);
         }
 

@@ -179,6 +179,9 @@ public class TutorialTests : IDisposable
         LocalInfo info = Play.Start();
         RaceTests.Level(info, "Nivel-1-1");
         RaceTests.Started();
+        AudioSource music = UnityEngine.Camera.main.audio; // the level's music, playing
+        music.clip = new AudioClip { length = 100f };
+        music.volume = 0.55f;
         GameObject pause = GameObject.Find("UI/MenuPause/Pause");
         var popup = UnityEngine.Camera.main.transform.Find("IngameNotificationPopup").GetComponent<NotificationPopup>();
         Touch(pause);
@@ -190,14 +193,15 @@ public class TutorialTests : IDisposable
         Assert.False(popup.gameObject.activeSelf);
         Assert.True(Time.time > stopped);
 
-        // Back to the menu: the loading screen comes over the race and clears it for the menu (whose level it then
-        // never loads: the race camera that it disables never ends the music fade that it waits for).
+        // Back to the menu: the loading screen comes over the race, clears it, fades its music out and loads the menu.
         Touch(pause);
         Play.Press((GameObject)popup.current_buttons[1]);
         Assert.NotNull(info.loading_screen);
-        RaceTests.Until(() => !GameObject.Find("Zonas"));
         Assert.Equal("Menu Principal", info.level_should_load);
+        RaceTests.Until(() => Application.loadedLevelName == "Menu Principal");
+        Assert.Equal("Menu Principal", Application.loadedLevelName);
         Assert.True(info.bOpenWelcomeMenu);
         Assert.Null(GameObject.Find("Player"));
+        Assert.Null(GameObject.Find("Zonas"));
     }
 }

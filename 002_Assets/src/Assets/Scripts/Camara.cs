@@ -858,7 +858,11 @@ public class Camara : MonoBehaviour
     {
         this.fadeOutLimit = 0;
         this.musicaFadeOut = true;
-        while (this.musicaFadeOut) yield return null;
+        while (this.musicaFadeOut && music_source && music_source.clip)
+        {
+            if (!enabled) UpdateMusic(); // the loading screen disables the race camera before it waits for its music
+            yield return null;
+        }
     }
     public virtual void UpdateMusic()
     {

@@ -18,17 +18,13 @@ public class MarketTests : IDisposable
 
     static string Saved(string file) => File.ReadAllText(Path.Combine(Application.persistentDataPath, file));
 
-    // The shop's list that LocalInfo's prefab holds: six packs of coins paid with money, then hearts and power-ups.
-    static ShopItemInfo[] ShopList() => Enumerable.Range(0, 16).Select(i => new ShopItemInfo
-        { shopId = i, name = "item" + i, value = 100, productStoreId = i < 6 ? "com.melvifen.jetbee.inapp.00" + i : "" }).ToArray();
-
     // The first scene as Program.Open makes it, with the main menu's header and marquee that the scene holds.
     static LocalInfo MainMenuScene()
     {
         Engine.Reset();
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Play.NewFolder());
         LocalInfo info = Program.Open("");
-        info.shop_item_list = ShopList();
+        info.shop_item_list = Prefabs.ShopList();
         info.bloqueo_nivel = new[] { new Bloqueo { name = "vending machine", nivel = 0 } };
         new GameObject("MenuCamera", typeof(Camera), typeof(CamaraMenu)) { tag = "MainCamera" };
         GameObject menu = GameObject.Find("Menu Principal");
@@ -111,14 +107,7 @@ public class MarketTests : IDisposable
         Play.Child(shop, "bg_market").renderer.material.mainTexture = new Texture2D(8, 8);
         Play.Child(shop, "market_category_strip");
         GameObject strip = Play.Child(shop, "market_items_strip", typeof(BoxCollider));
-        GameObject item = Play.Child(strip, "market_item_tpl");
-        foreach (string p in new[] { "market_item_text", "info_level_lock/Texto" }) Prefabs.Part(item, p, typeof(TextMesh));
-        foreach (string p in new[] { "market_bt_sold", "market_item_icon", "market_bt_purcharse_coin/coins_display_bg_icon" }) Prefabs.Part(item, p);
-        foreach (string way in new[] { "coin", "money" })
-        {
-            Prefabs.Part(item, "market_bt_purcharse_" + way + "/market_purchase_" + way + "_text", typeof(TextMesh));
-            Prefabs.Part(item, "market_bt_purcharse_" + way, typeof(BoxCollider), typeof(Button)).transform.localPosition = new Vector3(0f, 0f, -1f);
-        }
+        Prefabs.MarketItem(strip);
         strip.AddComponent(typeof(MenuScrollStrip));
         var market = (MenuFleaMarket)shop.AddComponent(typeof(MenuFleaMarket));
         market.marketType = MarketType.HomeMarket;
@@ -131,7 +120,7 @@ public class MarketTests : IDisposable
     {
         LocalInfo info = Play.Start();
         Assert.True(Play.RunUntil(() => info.mueblesDB.Count > 0));
-        info.shop_item_list = ShopList();
+        info.shop_item_list = Prefabs.ShopList();
         HomeTests.HomeScene(info);
         HomeTests.Accept("FirstVisitNotificationPopup", 0);
         Prefabs.Coin();

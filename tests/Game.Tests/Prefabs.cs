@@ -21,6 +21,23 @@ public static class Prefabs
         return at;
     }
 
+    // The shop's list that LocalInfo's prefab holds: six packs of coins paid with money, then hearts and power-ups.
+    public static ShopItemInfo[] ShopList() => Enumerable.Range(0, 16).Select(i => new ShopItemInfo
+        { shopId = i, name = "item" + i, value = 100, productStoreId = i < 6 ? "com.melvifen.jetbee.inapp.00" + i : "" }).ToArray();
+
+    // market_item_tpl: the ware of a flea market's strip that MenuFleaMarket copies for each item of its list.
+    public static void MarketItem(GameObject strip)
+    {
+        GameObject item = Part(strip, "market_item_tpl");
+        foreach (string p in new[] { "market_item_text", "info_level_lock/Texto" }) Part(item, p, typeof(TextMesh));
+        foreach (string p in new[] { "market_bt_sold", "market_item_icon", "market_bt_purcharse_coin/coins_display_bg_icon" }) Part(item, p);
+        foreach (string way in new[] { "coin", "money" })
+        {
+            Part(item, "market_bt_purcharse_" + way + "/market_purchase_" + way + "_text", typeof(TextMesh));
+            Part(item, "market_bt_purcharse_" + way, typeof(BoxCollider), typeof(Button)).transform.localPosition = new Vector3(0f, 0f, -1f);
+        }
+    }
+
     public static Texture2D[] Textures(int n) => Enumerable.Range(0, n).Select(i => new Texture2D(8, 8)).ToArray();
 
     // Notification/NotificationPopup: the window that every message, question and purchase of the game opens.
@@ -38,6 +55,7 @@ public static class Prefabs
         foreach (string template in new[] { "window/bt_tpl", "window/bt_big_tpl" })
         {
             Part(popup, template + "/btn_label");
+            Part(popup, template + "/click");
             Play.Button(popup, template, typeof(NotificationPopupButton));
         }
         foreach (string p in new[] { "notification_item_name", "notification_coins_number" })
@@ -163,7 +181,7 @@ public static class Prefabs
         var flyButton = (BotonFly)fly.AddComponent(typeof(BotonFly));
         flyButton.botonFlyOff = flyButton.botonFlyOn = new Texture2D(8, 8);
         GameObject market = Resources.Prefab("FleaMarketExpress");
-        Part(market, "market_items_strip/market_item_tpl");
+        MarketItem(Part(market, "market_items_strip"));
         Part(market, "market_items_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
         Part(market, "market_category_strip");
         ((MenuFleaMarket)market.AddComponent(typeof(MenuFleaMarket))).marketType = MarketType.ExpressMarket;

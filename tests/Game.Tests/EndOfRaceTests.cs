@@ -98,6 +98,7 @@ public class EndOfRaceTests : IDisposable
         end.bee_textures = Textures("bee", 4);
         end.big_position_textures = Textures("big_pos", 8);
         end.pos_textures = Textures("pos", 8);
+        end.premios = Enumerable.Range(0, 10).Select(level => new Premio { premio = new[] { PremiosLevelUp.Monedas }, cantidad = new[] { 50 * level } }).ToArray(); // each new level's coins
     }
 
     // RankingRace: the cup's ranking after a race, a tab for each bee, with its continue button.
@@ -166,6 +167,10 @@ public class EndOfRaceTests : IDisposable
             gift = new Premio { premio = new[] { PremiosLevelUp.Monedas }, cantidad = new[] { 20 } } };
         race.missions = new[] { mission };
         info.SetMisionActual(mission); // as the main menu's start of the race leaves it
+        Cup honey = NewCup(2);
+        honey.cup_name = "Honey Cup";
+        honey.level_block = new[] { 2, 4, 6 }; // open in easy mode from level 2
+        info.jetbee_cups = new[] { info.jetbee_cups[0], info.jetbee_cups[1], honey };
 
         GameObject screen = RaceEnded(info);
         Assert.Equal("00:01:15", GameObject.Find("txt_clock").GetComponent<TextMesh>().text); // from the start to the goal
@@ -173,7 +178,21 @@ public class EndOfRaceTests : IDisposable
         Engine.Run(300);
         Assert.Equal(new[] { "LevelUpNotificationPopup" }, Popups());
         Assert.Equal(2, info.usuario.level);
-        Play.Choose(GameObject.Find("LevelUpNotificationPopup"), "m_btext_accept");
+        // Level 2: the after-race screen's reward for it, then the cup and the feature that it opens, a popup each.
+        string[] shown = new string[4];
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject levelUp = GameObject.Find("LevelUpNotificationPopup");
+            shown[i] = levelUp.transform.Find("window/box_image").renderer.material.mainTexture.name + ": "
+                + string.Join("|", levelUp.GetComponentsInChildren(typeof(TextMesh)).Select(t => ((TextMesh)t).text).Where(t => t != ""));
+            Play.Choose(levelUp, "m_btext_accept");
+        }
+        Assert.StartsWith("n_illust_lvl", shown[0]);
+        Assert.Contains("100 Beechips", shown[1]);
+        Assert.StartsWith("m_main_cup_honey", shown[2]);
+        Assert.Contains("Honey Cup in Easy mode!", shown[2]);
+        Assert.StartsWith("n_illust_beeweek", shown[3]);
+        Assert.Equal(100, info.usuario.coins);
         Play.Choose(GameObject.Find("ReminderBuyPowerUpNotificationPopup"), "home_ranking_but_cancel"); // no power-ups left
         // The bee of the week, its six letters picked: offered at the price of its body in the customs list.
         GameObject botw = GameObject.Find("BeeOfTheWeekNotificationPopup");
@@ -183,7 +202,7 @@ public class EndOfRaceTests : IDisposable
         // The mission done: its popup, and its 20 coins fly to the coin counter, one by one.
         Assert.Equal(new[] { "MissionInfoNotificationPopup" }, Popups());
         Assert.True(mission.completed);
-        Assert.Equal(20, info.usuario.coins);
+        Assert.Equal(120, info.usuario.coins);
         Play.Choose(GameObject.Find("MissionInfoNotificationPopup"), "m_btext_accept");
 
         // First for the first time: the race's furniture is given.

@@ -39,7 +39,7 @@ public class EndOfRaceTests : IDisposable
     {
         var cup = new Cup { cup_name = "Cup", races = new Race[races], level_block = new int[0], best_friend_id = "" };
         for (int r = 0; r < races; r++)
-            cup.races[r] = new Race { race_name = "Race" + r, best_friend_id = "", missions = new MissionClass[0] };
+            cup.races[r] = new Race { race_name = "Race" + r, level_name = "Nivel-1-" + (r + 1), best_friend_id = "", missions = new MissionClass[0] };
         return cup;
     }
 
@@ -152,12 +152,14 @@ public class EndOfRaceTests : IDisposable
     static string[] Popups() => GameObject.FindGameObjectsWithTag("NotificationPopup").Select(p => p.name).ToArray();
 
     [Fact]
-    public void A_race_won_on_a_fresh_device_levels_up_offers_the_bee_of_the_week_pays_the_mission_and_the_prize_then_ranks_the_cup()
+    public void A_race_won_on_a_fresh_device_levels_up_with_its_reward_and_cup_offers_the_bee_of_the_week_pays_the_mission_and_the_prize_ranks_the_cup_and_goes_on_to_its_next_race()
     {
         LocalInfo info = StartWithCups();
         info.bloqueo_nivel = new[] { new Bloqueo { name = "bee of the week", nivel = 2 } };
         info.usuario.bee_letters = 63; // all six letters of the bee of the week picked
         info.usuario.bee_letter_gift = "bee_original";
+        info.usuario.maxHearts = 5;
+        info.usuario.hearts = 3; // enough for the cup's next race
         Resources.Give("BeesAndroid/bee_sheets/bee_original_bundle", new TextAsset("bee_original"));
         Race race = info.jetbee_cups[1].races[0];
         race.best_time = 70f; // run before: its mission is open
@@ -232,6 +234,18 @@ public class EndOfRaceTests : IDisposable
         Assert.Equal("Menu Principal", info.level_should_load);
         Assert.True(info.bComingFromCup);
         Assert.Equal("OK", info.usuario.guardar);
+
+        // The loading screen clears the race and loads the menu level, which opens on the cup's next race: its start loads it.
+        RaceTests.Until(() => Application.loadedLevelName == "Menu Principal");
+        Assert.Equal("Menu Principal", Application.loadedLevelName);
+        MainMenu menu = MainMenuTests.Scene(new GameObject("Menu Principal", typeof(AudioSource), typeof(MainMenu)));
+        MainMenuTests.StartRaceMenu();
+        RaceTests.Until(() => GameObject.Find("bt_start") && !GameObject.Find("LoadingScreen"));
+        Assert.Equal("StartRace", menu.GetCurrentMenu());
+        Assert.Null(GameObject.Find("LoadingScreen"));
+        Play.Press(GameObject.Find("bt_start"));
+        RaceTests.Until(() => Application.loadedLevelName != "Menu Principal");
+        Assert.Equal("Nivel-1-2", Application.loadedLevelName);
     }
 
     [Fact]

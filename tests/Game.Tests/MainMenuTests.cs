@@ -33,11 +33,18 @@ public class MainMenuTests : IDisposable
         Prefabs.Coin();
         Prefabs.PlayerItemsDisplay();
         GameSplash();
+        menu = GameObject.Find("Menu Principal");
+        mainMenu = Scene(menu);
+        Engine.Run(100);
+    }
+
+    // The menu level's scene: its camera and the children of "Menu Principal" that the menu finds.
+    internal static MainMenu Scene(GameObject menu)
+    {
         var cam = new GameObject("MenuCamera", typeof(Camera));
         cam.tag = "MainCamera";
         cam.AddComponent(typeof(CamaraMenu));
-        menu = GameObject.Find("Menu Principal");
-        mainMenu = (MainMenu)menu.GetComponent(typeof(MainMenu));
+        var mainMenu = (MainMenu)menu.GetComponent(typeof(MainMenu));
         mainMenu.header_label_tex = new Texture2D[12];
         Play.Child(menu, "bg_main");
         Play.Child(menu, "mainmenu_mutantsplash");
@@ -47,7 +54,7 @@ public class MainMenuTests : IDisposable
         Play.Button(header, "bt_back", typeof(MainMenuBack));
         foreach (string name in new[] { "mainmenu_infopanel", "mainmenu_marquee", "mainmenu_modeselect" })
             Play.Child(menu, name);
-        Engine.Run(100);
+        return mainMenu;
     }
 
     // MainMenu/mainmenu_gamesplash: the title screen that the menu opens on, with its sign-in box.
@@ -107,7 +114,7 @@ public class MainMenuTests : IDisposable
 
     // MainMenu/mainmenu_sp_startrace: the race menu that GoToMenu("StartRace") makes, with the race's records
     // and marquee and the start button; it holds the heart shop (FleaMarketExpress, not opened while there are hearts).
-    static void StartRaceMenu()
+    internal static void StartRaceMenu()
     {
         Resources.Prefab("FleaMarketExpress");
         GameObject race = Resources.Prefab("MainMenu/mainmenu_sp_startrace");

@@ -455,6 +455,12 @@ public class EndOfRaceTests : IDisposable
         Assert.True(menu.transform.Find("bt_main_menu").gameObject.activeSelf);
         Assert.False(menu.transform.Find("bt_play_again").gameObject.activeSelf);
         Assert.Null(GameObject.Find("bt_next"));
+
+        // Main menu: the reminder to rate the game, declined, then the loading screen clears the cup's end and loads the menu level.
+        Play.Press(menu.transform.Find("bt_main_menu").gameObject);
+        Play.Choose(GameObject.Find("ReminderPopup"), "home_ranking_but_cancel");
+        RaceTests.Until(() => Application.loadedLevelName == "Menu Principal");
+        Assert.Equal("Menu Principal", Application.loadedLevelName);
     }
 
     [Fact]

@@ -39,6 +39,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         internal static string pendingLevel;
         internal static int pendingLevelIndex;
+        static int levelWasLoaded = -1;   // sent at the next frame, once the new level's objects are in, before their Start (as Unity does)
 
         class Invocation
         {
@@ -64,6 +65,7 @@ namespace UnityEngine
             invocations.Clear();
             destroys.Clear();
             pendingLevel = null;
+            levelWasLoaded = -1;
             Time.Reset();
             Application.ResetLevel();
             Resources.Reset();
@@ -240,6 +242,8 @@ namespace UnityEngine
         internal static void Step()
         {
             Time.Advance();
+            if (levelWasLoaded >= 0) foreach (MonoBehaviour mb in Live().ToArray()) Send(mb, "OnLevelWasLoaded", levelWasLoaded);
+            levelWasLoaded = -1;
             foreach (MonoBehaviour mb in Live().ToArray())
             {
                 if (mb.destroyed || !mb.enabled || mb.started || !mb.gameObject.activeInHierarchy) continue;
@@ -273,7 +277,7 @@ namespace UnityEngine
             pendingLevel = null;
             foreach (GameObject go in Objects.Where(g => g.transform.parent == null && !g.keptOnLoad).ToArray()) DestroyNow(go);
             Application.LevelLoaded(level, pendingLevelIndex);
-            foreach (MonoBehaviour mb in Live().ToArray()) Send(mb, "OnLevelWasLoaded", pendingLevelIndex);
+            levelWasLoaded = pendingLevelIndex;
         }
 
         internal static void Invoke(MonoBehaviour target, string method, float time)

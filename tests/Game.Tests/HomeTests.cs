@@ -203,6 +203,7 @@ public class HomeTests : IDisposable
         Accept("NotificationPopup", 0);
         Assert.Equal(1, ((CargaInicial)cam.GetComponent(typeof(CargaInicial))).puntuacion_casa);
         Assert.True(Play.RunUntil(() => GameObject.Find("MenuPrincipalHome") != null));
+        Assert.True(Play.RunUntil(() => GameObject.Find("LoadingScreen") == null));
         Assert.Null(GameObject.Find("Habitaciones"));
         Assert.Empty(info.muebles_vecino);
     }

@@ -126,7 +126,7 @@ public class Cortinilla_Fade_Color : MonoBehaviour {
 			color.a = alpha_orig;
 			this.renderer.material.color = color;
 			float cur_a = alpha_orig;
-			while( this.renderer.material.color.a != alpha_target ){
+			while( cur_a != alpha_target ){
                 dt = Mathf.Min(max_dt_allow, dt);
 				cur_a = Mathf.MoveTowards( cur_a, alpha_target, dt/transition_time );
 				color = this.renderer.material.color;

@@ -10,7 +10,7 @@
 // Multiplayer (Conexion's line protocol over TCP, see the top of Conexion.cs), one room, when a third argument <port> is
 // given (then set LocalInfo.url_game_server = 127.0.0.1, port_game_server = <port>). Its players: the clients that joined,
 // then the rivals of <data>/Room.json {"cup":1,"race":0,"players":[{"id","name","level","country","skin","trail","points",
-// "x","y"}],"games":[...]}. /LOGIN -> /LOGIN#OK; /MULTIPLAYER#OPEN|VIP, /CREATE, /JOIN -> /TYPE#.. and the players
+// "x","y"}],"games":[...]}. /LOGIN -> /LOGIN#OK after 0.3 s; /MULTIPLAYER#OPEN|VIP, /CREATE, /JOIN -> /TYPE#.. and the players
 // (/PLAYERS#n, /PLAYER#num#...) to the whole room, after 0.3 s; /PARTIDA -> the players and /PARTIDA; /RANKING -> the players;
 // /PREPARED#START -> /START#cup#race and each rival's /POS from its x,y; /PREPARED#RACE -> /GO; /POS, /POWERUP, /GOAL
 // relayed to the other clients with the sender's num; /FRIEND -> /FRIEND#{"games":...}; /SALIR#GAME leaves the room.
@@ -186,8 +186,8 @@ public static class GameServer
                 lock (heard) heard.Add(line);
                 string[] m = line.Split('#');
                 JsonElement json = File.Exists(Path.Combine(data, "Room.json")) ? JsonDocument.Parse(File.ReadAllText(Path.Combine(data, "Room.json"))).RootElement : JsonDocument.Parse("{}").RootElement;
-                // A room takes a moment to gather, as over the network (the client shows its "connecting" menu meanwhile).
-                if (m[0] == "/MULTIPLAYER" || m[0] == "/CREATE" || m[0] == "/JOIN") System.Threading.Thread.Sleep(300);
+                // A login or a room takes a moment, as over the network (the client shows its "connecting" menu meanwhile).
+                if (m[0] == "/LOGIN" || m[0] == "/MULTIPLAYER" || m[0] == "/CREATE" || m[0] == "/JOIN") System.Threading.Thread.Sleep(300);
                 lock (room)
                     switch (m[0])
                     {

@@ -19,13 +19,20 @@ public class MainMenuTests : IDisposable
         FacebookUnityPlugin.use_weibo = true;
     }
 
+    void Open(string serverUrl = "")
+    {
+        info = FirstScene(serverUrl);
+        menu = GameObject.Find("Menu Principal");
+        mainMenu = (MainMenu)menu.GetComponent(typeof(MainMenu));
+    }
+
     // The first scene as Program.Open makes it, with the children of "Menu Principal" that the scene holds,
     // and the prefabs that every menu loads: the loading screen with its curtain, the popup, the coin.
-    void Open(string serverUrl = "")
+    internal static LocalInfo FirstScene(string serverUrl = "")
     {
         Engine.Reset();
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Play.NewFolder());
-        info = Program.Open(serverUrl);
+        LocalInfo info = Program.Open(serverUrl);
         info.jetbee_cups = Cups();
         info.current_cup = Enumerable.Range(0, 6).Select(_ => new BeeCupInfo()).ToArray();
         Prefabs.LoadingScreen();
@@ -36,9 +43,8 @@ public class MainMenuTests : IDisposable
         var cam = new GameObject("MenuCamera", typeof(Camera));
         cam.tag = "MainCamera";
         cam.AddComponent(typeof(CamaraMenu));
-        menu = GameObject.Find("Menu Principal");
-        mainMenu = (MainMenu)menu.GetComponent(typeof(MainMenu));
-        mainMenu.header_label_tex = new Texture2D[12];
+        GameObject menu = GameObject.Find("Menu Principal");
+        ((MainMenu)menu.GetComponent(typeof(MainMenu))).header_label_tex = new Texture2D[12];
         Play.Child(menu, "bg_main");
         Play.Child(menu, "mainmenu_mutantsplash");
         GameObject header = Play.Child(menu, "mainmenu_header");
@@ -48,6 +54,7 @@ public class MainMenuTests : IDisposable
         foreach (string name in new[] { "mainmenu_infopanel", "mainmenu_marquee", "mainmenu_modeselect" })
             Play.Child(menu, name);
         Engine.Run(100);
+        return info;
     }
 
     // MainMenu/mainmenu_gamesplash: the title screen that the menu opens on, with its sign-in box.
@@ -107,14 +114,14 @@ public class MainMenuTests : IDisposable
 
     // MainMenu/mainmenu_sp_startrace: the race menu that GoToMenu("StartRace") makes, with the race's records
     // and marquee and the start button; it holds the heart shop (FleaMarketExpress, not opened while there are hearts).
-    static void StartRaceMenu()
+    internal static void StartRaceMenu()
     {
         Resources.Prefab("FleaMarketExpress");
         GameObject race = Resources.Prefab("MainMenu/mainmenu_sp_startrace");
         foreach (string p in new[] { "bg_startrace", "PlayerItemsDisplay", "bt_mission", "bt_mission_done", "mainmenu_start_rank_strip",
-            "info_bar", "coste_coins", "mainmenu_ready_bg/FacebookRecords/me_tab/me_img", "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_img" })
+            "info_bar", "coste_coins", "mainmenu_startrace_icon", "mainmenu_startrace_star", "mainmenu_ready_bg/FacebookRecords/me_tab/me_img", "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_img" })
             Prefabs.Part(race, p);
-        foreach (string p in new[] { "mainmenu_startrace_rank_label", "mainmenu_startrace_record_label", "mainmenu_starttrace_marquee/mainmenu_marquee_text",
+        foreach (string p in new[] { "mainmenu_startrace_rank_label", "mainmenu_startrace_record_label", "mainmenu_starttrace_marquee/mainmenu_marquee_text", "info_bar/Waiting for more bees...",
             "mainmenu_ready_bg/FacebookRecords/me_tab/me_record_time", "mainmenu_ready_bg/FacebookRecords/me_tab/me_pos_lbl",
             "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_record_time", "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_pos_lbl" })
             Prefabs.Part(race, p, typeof(TextMesh));
@@ -125,7 +132,7 @@ public class MainMenuTests : IDisposable
     }
 
     [Fact]
-    public void A_cup_chosen_has_its_races_downloaded_and_start_loads_the_first_from_its_bundle()
+    public void A_cup_chosen_has_its_races_downloaded_and_its_race_menu_opens()
     {
         // The cup's levels are left out of the build: the download server holds their bundles.
         string data = Play.NewFolder();
@@ -148,15 +155,6 @@ public class MainMenuTests : IDisposable
         Assert.Equal(2, info.usuario.last_difficult_selected);
         string saved = Application.persistentDataPath + "/asset_bundles/Niveles/" + info.folder_version + "/Streamed-Nivel-1-";
         Assert.All(Enumerable.Range(1, 4), race => Assert.Equal("Nivel-1-" + race, File.ReadAllText(saved + race + ".unity3d")));
-
-        info.heart_inc_interval = 1800; // a heart back every half hour, as the scene's LocalInfo says
-        info.usuario.maxHearts = 5;
-        info.usuario.hearts = 3;
-        Play.Press(GameObject.Find("bt_start"));
-        Assert.Equal(2, info.usuario.hearts);
-        Assert.True(Play.RunUntil(() => info.level_should_load == string.Empty));
-        Assert.Equal("Nivel-1-1", Application.loadedLevelName);
-        Assert.Null(GameObject.Find("Menu Principal"));
     }
 
     [Fact]

@@ -11,14 +11,18 @@ using Xunit;
 // reached through the main menu's buttons as the scene holds them.
 public class MultiplayerTests : IDisposable
 {
-    const string Room = "{\"cup\":2,\"race\":3,\"players\":[{\"id\":77,\"name\":\"Rival\",\"level\":4,\"country\":34,\"skin\":\"5\",\"trail\":\"2\",\"points\":40,\"x\":1.5,\"y\":-2.25}]}";
+    const string Room = "{\"cup\":1,\"race\":2,\"players\":[{\"id\":77,\"name\":\"Rival\",\"level\":4,\"country\":34,\"skin\":\"bee_original\",\"trail\":\"trail_basic_fire\",\"points\":40,\"x\":1.5,\"y\":-2.25}]}";
 
     LocalInfo info;
     MainMenu menu;
     int port;
     List<string> heard = new List<string>();
 
-    public void Dispose() => Engine.Reset();
+    public void Dispose()
+    {
+        Engine.Reset();
+        Screen.width = 800; Screen.height = 480;
+    }
 
     GameObject Menu(string path) => menu.transform.FindChild(path).gameObject;
 
@@ -56,6 +60,8 @@ public class MultiplayerTests : IDisposable
         Prefabs.LoadingScreen();
         menu = (MainMenu)GameObject.Find("Menu Principal").GetComponent(typeof(MainMenu));
         menu.header_label_tex = new Texture2D[12];
+        menu.race_icons_tex = Prefabs.Textures(4);   // the icons of the cups' races that the build ships
+        info.jetbee_cups = MainMenuTests.Cups();
         new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.AddComponent(typeof(CamaraMenu));
         foreach (string top in new[] { "mainmenu_marquee", "mainmenu_infopanel", "mainmenu_modeMulti", "mainmenu_modeConecting", "mainmenu_modeTournament" })
             Prefabs.Part(menu.gameObject, top).SetActive(false);
@@ -108,7 +114,7 @@ public class MultiplayerTests : IDisposable
         Jugador[] players = Conexion.jugadores;
         Assert.Equal(2, players.Length);
         Assert.Equal((1234, "Me"), (players[0].id, players[0].nombre));
-        Assert.Equal((77, "Rival", 4, 34, "5", "2", 40), (players[1].id, players[1].nombre, players[1].level, players[1].codCountry, players[1].skin, players[1].trail, players[1].points));
+        Assert.Equal((77, "Rival", 4, 34, "bee_original", "trail_basic_fire", 40), (players[1].id, players[1].nombre, players[1].level, players[1].codCountry, players[1].skin, players[1].trail, players[1].points));
         Assert.Equal(0, Conexion.miNumPlayer);
 
         // Another player's phone joins the room and reaches the goal; then the room's list comes again.
@@ -127,14 +133,28 @@ public class MultiplayerTests : IDisposable
     }
 
     [Fact]
-    public void TheStartButton_SendsPreparedAndTakesTheRoomsRace()
+    public void TheRoomsRace_StartedFromTheRaceMenu_CountsDownOnGoAndSendsThePlayersPosition()
     {
         EnterOpen();
+        MainMenuTests.StartRaceMenu();
+        RaceTests.Bundle(info);
+        info.usuario.hearts = info.usuario.maxHearts = 5;
         Play.Press(Menu("mainmenu_modeTournament/bt_acept_multiplayer"));
-        Assert.True(Play.RunUntil(() => Conexion.multi_cup_selected == 2));
+        Assert.True(Play.RunUntil(() => Conexion.multi_cup_selected == 1));
         Assert.True(Heard("/PREPARED#START"));
-        Assert.Equal(3, Conexion.multi_race_selected);
-        Assert.Equal(TiposPantallas.MenuMultiplayerStartRace, info.getDestiniLoad());
+        Assert.Equal(2, Conexion.multi_race_selected);
+        // The race menu draws the room's race, then lets the player start it; the race's level loads, with its content.
+        GameObject start = null;
+        Assert.True(Play.RunUntil(() => (start = GameObject.Find("bt_start")) && start.GetComponent<Button>().enabled));
+        Play.Press(start);
+        Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Nivel-1-3"));
+        RaceTests.Content();
+        // The race camera places the room's bees and tells the room it is ready; /GO starts the countdown, then the bee's position goes out.
+        Assert.True(Play.RunUntil(() => Heard("/PREPARED#RACE")));
+        Assert.NotNull(GameObject.Find("Rival1"));
+        Camara race = null;
+        Assert.True(Play.RunUntil(() => (race = Camera.main ? Camera.main.GetComponent<Camara>() : null) && race.GetRaceStartTime() > 0f));
+        Assert.True(Play.RunUntil(() => { lock (heard) return heard.Any(l => l.StartsWith("/POS#1#")); })); // its place on the grid
     }
 
     [Fact]

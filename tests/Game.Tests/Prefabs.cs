@@ -136,7 +136,7 @@ public static class Prefabs
     {
         GameObject bee = Resources.Prefab("Player");
         bee.tag = "Player";
-        Part(bee, "name_bg");
+        Part(bee, "name_bg/name", typeof(TextMesh));
         bee.AddComponent(typeof(MeshRenderer));
         bee.AddComponent(typeof(Rigidbody));
         ((CapsuleCollider)bee.AddComponent(typeof(CapsuleCollider))).height = 1f; // as tall as the bee that DoStart stands on the grid

@@ -17,15 +17,23 @@ public class MainMenuTests : IDisposable
         Input.mouseButton = new bool[3];
         Input.mouseButtonDown = new bool[3];
         FacebookUnityPlugin.use_weibo = true;
+        Screen.width = 800; Screen.height = 480;
+    }
+
+    void Open(string serverUrl = "")
+    {
+        info = FirstScene(serverUrl);
+        menu = GameObject.Find("Menu Principal");
+        mainMenu = (MainMenu)menu.GetComponent(typeof(MainMenu));
     }
 
     // The first scene as Program.Open makes it, with the children of "Menu Principal" that the scene holds,
     // and the prefabs that every menu loads: the loading screen with its curtain, the popup, the coin.
-    void Open(string serverUrl = "")
+    internal static LocalInfo FirstScene(string serverUrl = "")
     {
         Engine.Reset();
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Play.NewFolder());
-        info = Program.Open(serverUrl);
+        LocalInfo info = Program.Open(serverUrl);
         info.jetbee_cups = Cups();
         info.current_cup = Enumerable.Range(0, 6).Select(_ => new BeeCupInfo()).ToArray();
         Prefabs.LoadingScreen();
@@ -33,9 +41,9 @@ public class MainMenuTests : IDisposable
         Prefabs.Coin();
         Prefabs.PlayerItemsDisplay();
         GameSplash();
-        menu = GameObject.Find("Menu Principal");
-        mainMenu = Scene(menu);
+        Scene(GameObject.Find("Menu Principal"));
         Engine.Run(100);
+        return info;
     }
 
     // The menu level's scene: its camera and the children of "Menu Principal" that the menu finds.
@@ -119,9 +127,9 @@ public class MainMenuTests : IDisposable
         Resources.Prefab("FleaMarketExpress");
         GameObject race = Resources.Prefab("MainMenu/mainmenu_sp_startrace");
         foreach (string p in new[] { "bg_startrace", "PlayerItemsDisplay", "bt_mission", "bt_mission_done", "mainmenu_start_rank_strip",
-            "info_bar", "coste_coins", "mainmenu_ready_bg/FacebookRecords/me_tab/me_img", "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_img" })
+            "info_bar", "coste_coins", "mainmenu_startrace_icon", "mainmenu_startrace_star", "mainmenu_ready_bg/FacebookRecords/me_tab/me_img", "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_img" })
             Prefabs.Part(race, p);
-        foreach (string p in new[] { "mainmenu_startrace_rank_label", "mainmenu_startrace_record_label", "mainmenu_starttrace_marquee/mainmenu_marquee_text",
+        foreach (string p in new[] { "mainmenu_startrace_rank_label", "mainmenu_startrace_record_label", "mainmenu_starttrace_marquee/mainmenu_marquee_text", "info_bar/Waiting for more bees...",
             "mainmenu_ready_bg/FacebookRecords/me_tab/me_record_time", "mainmenu_ready_bg/FacebookRecords/me_tab/me_pos_lbl",
             "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_record_time", "mainmenu_ready_bg/FacebookRecords/friend_tab/friend_pos_lbl" })
             Prefabs.Part(race, p, typeof(TextMesh));
@@ -132,7 +140,7 @@ public class MainMenuTests : IDisposable
     }
 
     [Fact]
-    public void A_cup_chosen_has_its_races_downloaded_and_start_loads_the_first_from_its_bundle()
+    public void A_cup_chosen_has_its_races_downloaded_and_start_loads_the_first_from_its_bundle_and_counts_down()
     {
         // The cup's levels are left out of the build: the download server holds their bundles.
         string data = Play.NewFolder();
@@ -156,14 +164,17 @@ public class MainMenuTests : IDisposable
         string saved = Application.persistentDataPath + "/asset_bundles/Niveles/" + info.folder_version + "/Streamed-Nivel-1-";
         Assert.All(Enumerable.Range(1, 4), race => Assert.Equal("Nivel-1-" + race, File.ReadAllText(saved + race + ".unity3d")));
 
+        // Start takes a heart and loads the first race's level; its content comes with it, and the race counts down.
         info.heart_inc_interval = 1800; // a heart back every half hour, as the scene's LocalInfo says
         info.usuario.maxHearts = 5;
         info.usuario.hearts = 3;
+        RaceTests.Bundle(info);
         Play.Press(GameObject.Find("bt_start"));
         Assert.Equal(2, info.usuario.hearts);
-        Assert.True(Play.RunUntil(() => info.level_should_load == string.Empty));
-        Assert.Equal("Nivel-1-1", Application.loadedLevelName);
+        Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Nivel-1-1"));
         Assert.Null(GameObject.Find("Menu Principal"));
+        RaceTests.Content();
+        Assert.True(RaceTests.Started().GetRaceStartTime() > 0f);
     }
 
     [Fact]

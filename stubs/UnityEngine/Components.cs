@@ -243,7 +243,7 @@ namespace UnityEngine
             get
             {
                 // the first enabled Camera of an active object tagged MainCamera
-                return (Camera)Object.FindObjectsOfType(typeof(Camera)).FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).CompareTag("MainCamera"));
+                return Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
             }
         }
 

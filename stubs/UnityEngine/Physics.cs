@@ -130,6 +130,8 @@ namespace UnityEngine
             return near <= far;
         }
 
+        const float contact = 0.001f;   // how far apart two faces still touch (a body stopped at a face, by float rounding)
+
         // The part of a body's step that it makes before it meets a solid collider's face, axis by axis; the
         // velocity along an axis where it meets one is lost.
         internal static Vector3 Blocked(Collider self, Collider[] all, Vector3 step, ref Vector3 velocity)
@@ -148,7 +150,7 @@ namespace UnityEngine
                     for (int k = 0; k < 3; k++)
                         if (k != axis && Mathf.Abs(d[k]) >= r[k]) across = false;
                     float gap = Mathf.Abs(d[axis]) - r[axis];
-                    if (!across || gap < -0.001f || d[axis] * moved[axis] <= 0f || gap >= Mathf.Abs(moved[axis])) continue;
+                    if (!across || gap < -contact || d[axis] * moved[axis] <= 0f || gap >= Mathf.Abs(moved[axis])) continue;
                     moved[axis] = moved[axis] > 0f ? Mathf.Max(gap, 0f) : -Mathf.Max(gap, 0f);
                     v[axis] = 0f;
                 }
@@ -161,7 +163,7 @@ namespace UnityEngine
         static bool Overlap(Bounds a, Bounds b)
         {
             Vector3 d = a.center - b.center, e = a.extents + b.extents;
-            return Mathf.Abs(d.x) <= e.x + 0.001f && Mathf.Abs(d.y) <= e.y + 0.001f && Mathf.Abs(d.z) <= e.z + 0.001f; // the tolerance of Blocked's stop
+            return Mathf.Abs(d.x) <= e.x + contact && Mathf.Abs(d.y) <= e.y + contact && Mathf.Abs(d.z) <= e.z + contact;
         }
 
         // Each frame: move the rigidbodies, then send Enter/Stay/Exit for the pairs that touch.

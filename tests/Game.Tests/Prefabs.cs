@@ -181,8 +181,7 @@ public static class Prefabs
         var flyButton = (BotonFly)fly.AddComponent(typeof(BotonFly));
         flyButton.botonFlyOff = flyButton.botonFlyOn = new Texture2D(8, 8);
         GameObject market = Resources.Prefab("FleaMarketExpress");
-        MarketItem(Part(market, "market_items_strip"));
-        Part(market, "market_items_strip", typeof(BoxCollider), typeof(MenuScrollStrip));
+        MarketItem(Part(market, "market_items_strip", typeof(BoxCollider), typeof(MenuScrollStrip)));
         Part(market, "market_category_strip");
         ((MenuFleaMarket)market.AddComponent(typeof(MenuFleaMarket))).marketType = MarketType.ExpressMarket;
         GameObject powerUp = Resources.Prefab("PowerUps/PowerUpButton");

@@ -137,7 +137,7 @@ public class MultiplayerTests : IDisposable
     {
         EnterOpen();
         MainMenuTests.StartRaceMenu();
-        RaceTests.Bundle(info);
+        RaceTests.Bundle(info, "Nivel-1-3"); // the room's race only, not the player's last single race (Nivel-0-1)
         info.usuario.hearts = info.usuario.maxHearts = 5;
         Play.Press(Menu("mainmenu_modeTournament/bt_acept_multiplayer"));
         Assert.True(Play.RunUntil(() => Conexion.multi_cup_selected == 1));

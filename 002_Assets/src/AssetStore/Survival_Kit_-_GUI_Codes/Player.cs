@@ -1431,7 +1431,7 @@ public class Player : MonoBehaviour
 
                     Camara camara = (Camara)Camera.mainCamera.GetComponent(typeof(Camara));
                     if (camara)
-                        if (transform.position.y > camara.posGoal)
+                        if (transform.position.y > camara.posGoal && info.mision_actual != null)
                             if (colision.gameObject.name == "Diamante Lila(Clone)" && info.mision_actual.mission_objective == MissionObjectivesEnum.morados_en_bonus ||
                                 colision.gameObject.name == "Diamante Rojo(Clone)" && info.mision_actual.mission_objective == MissionObjectivesEnum.rojos_en_bonus ||
                                 colision.gameObject.name == "Diamante Amarillo(Clone)" && info.mision_actual.mission_objective == MissionObjectivesEnum.amarillos_en_bonus)

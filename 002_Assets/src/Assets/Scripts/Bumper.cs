@@ -43,7 +43,7 @@ public class Bumper : MonoBehaviour
 				player.AddImpact(-contactPoint.normal * hit_strenght_down, base.gameObject);
 				break;
 			}
-			if (info.mision_actual.mission_objective == MissionObjectivesEnum.rebote_bumper_y_posicion)
+			if (info.mision_actual != null && info.mision_actual.mission_objective == MissionObjectivesEnum.rebote_bumper_y_posicion)
 			{
 				info.ObjetivoMisionConseguido();
 			}

@@ -717,7 +717,7 @@ public class Camara : MonoBehaviour
             menuPos.z = 2.5f;
             mensajeMuerte.transform.position = menuPos;
         }
-        if (info.mision_actual.mission_objective == MissionObjectivesEnum.muere_y_posicion) info.ObjetivoMisionConseguido();
+        if (info.mision_actual != null && info.mision_actual.mission_objective == MissionObjectivesEnum.muere_y_posicion) info.ObjetivoMisionConseguido();
     }
     public virtual UnityScript.Lang.Array GetRivales()
     {

@@ -536,7 +536,7 @@ using System.Collections.Generic;
             {
                 last_impact_time = Time.time;
 
-                if(isPlayer)    
+                if(isPlayer && info.mision_actual != null)    
                     if((bee_info.bee_name == "Devo" && info.mision_actual.mission_objective == MissionObjectivesEnum.matar_a_devo) || 
                        (bee_info.bee_name == "Rocky" && info.mision_actual.mission_objective == MissionObjectivesEnum.matar_a_rocky) || 
                        (bee_info.bee_name == "Rojo" && info.mision_actual.mission_objective == MissionObjectivesEnum.matar_a_rojo)) info.ObjetivoMisionConseguido();

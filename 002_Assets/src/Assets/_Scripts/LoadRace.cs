@@ -22,6 +22,12 @@ public class LoadRace : MonoBehaviour {
 		LocalInfo info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent( "LocalInfo" );
 		int copaActual = info.usuario.last_cup_selected;
 		int carreraActual = info.usuario.last_race_selected + 1;
+		if( GameObject.Find( "multiplayerConnection" ) != null )
+		{
+			Conexion conexion = (Conexion)GameObject.Find( "multiplayerConnection" ).GetComponent( typeof(Conexion) );
+			copaActual = conexion.multi_cup_selected;
+			carreraActual = conexion.multi_race_selected + 1;
+		}
 		
 		// Instanciamos la meta del nivel
 		GameObject goal = (GameObject)Instantiate( pre_goal );

@@ -84,7 +84,7 @@ public class PowerUpTela : MonoBehaviour
                     }
                     manager.AddImpact(direction * 1f, gameObject, creador == "Player");
                     manager.ActivateSpiderweb();
-                    if (other.gameObject.CompareTag("Rival") && creador == "Player" && info.mision_actual.mission_objective == MissionObjectivesEnum.telarana_en_rival)
+                    if (other.gameObject.CompareTag("Rival") && creador == "Player" && info.mision_actual != null && info.mision_actual.mission_objective == MissionObjectivesEnum.telarana_en_rival)
                     {
                         info.ObjetivoMisionConseguido();
                     }

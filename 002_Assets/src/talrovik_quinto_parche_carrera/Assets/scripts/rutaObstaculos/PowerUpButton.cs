@@ -125,7 +125,7 @@ public class PowerUpButton : MonoBehaviour {
 				powerUpDisponible = false;
 				PowerUpButton.cogido = false;
 				
-				if (info.mision_actual.mission_objective == MissionObjectivesEnum.powerups_y_posicion) info.ObjetivoMisionConseguido();
+				if (info.mision_actual != null && info.mision_actual.mission_objective == MissionObjectivesEnum.powerups_y_posicion) info.ObjetivoMisionConseguido();
 				
 				switch(objetoPremiado){
 					case 0: //turbo

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        // Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, then destroys and loads levels.
+        // Runs one frame: Start (of scripts made during it too), FixedUpdate, Update, Invoke, coroutines, LateUpdate, then destroys and loads levels.
         public static void Step()
         {
             Scene.Step();
@@ -244,11 +244,16 @@ namespace UnityEngine
             Time.Advance();
             if (levelWasLoaded >= 0) foreach (MonoBehaviour mb in Live().ToArray()) Send(mb, "OnLevelWasLoaded", levelWasLoaded);
             levelWasLoaded = -1;
-            foreach (MonoBehaviour mb in Live().ToArray())
+            // Start goes over again until no script made during this pass is left unstarted (Unity's delayed start, before this frame's physics).
+            for (bool again = true; again;)
             {
-                if (mb.destroyed || !mb.enabled || mb.started || !mb.gameObject.activeInHierarchy) continue;
-                mb.started = true;
-                Call(mb, "Start", null);
+                again = false;
+                foreach (MonoBehaviour mb in Live().ToArray())
+                {
+                    if (mb.destroyed || !mb.enabled || mb.started || !mb.gameObject.activeInHierarchy) continue;
+                    mb.started = again = true;
+                    Call(mb, "Start", null);
+                }
             }
             SendToLive("FixedUpdate");
             Physics.Simulate();

@@ -77,7 +77,7 @@ public class EndOfRaceTests : IDisposable
     }
 
     // EndOfRace: the after-race screen (place, time, points, level bar) with its continue button.
-    static void EndOfRacePrefab()
+    internal static void EndOfRacePrefab()
     {
         GameObject screen = Resources.Prefab("EndOfRace");
         foreach (string p in new[] { "Position/big_bee", "Position/big_position", "Position/big_reward", "Position/player_img", "Position/Facebook",
@@ -101,8 +101,8 @@ public class EndOfRaceTests : IDisposable
         end.premios = Enumerable.Range(0, 10).Select(level => new Premio { premio = new[] { PremiosLevelUp.Monedas }, cantidad = new[] { 50 * level } }).ToArray(); // each new level's coins
     }
 
-    // RankingRace: the cup's ranking after a race, a tab for each bee, with its continue button.
-    static void RankingRacePrefab()
+    // RankingRace: the cup's ranking after a race (or the room's, with the players' flags), a tab for each bee, with its continue button.
+    internal static void RankingRacePrefab()
     {
         GameObject screen = Resources.Prefab("RankingRace");
         GameObject header = Prefabs.Part(screen, "header/header_label");
@@ -112,15 +112,15 @@ public class EndOfRaceTests : IDisposable
         foreach (string name in new[] { "player_txt_name", "player_txt_bonus", "player_txt_points", "player_coins/txt_coin" })
             Prefabs.Part(tab, name, typeof(TextMesh));
         Prefabs.Part(tab, "player_txt_points", typeof(ImagenLatiendo));
-        foreach (string name in new[] { "player_background", "feedback", "player_pos", "player_img", "player_out" }) Prefabs.Part(tab, name);
+        foreach (string name in new[] { "player_background", "feedback", "player_pos", "player_img", "player_out", "player_flag" }) Prefabs.Part(tab, name);
         tab.SetActive(false);
-        Prefabs.Part(screen, "exit_bar");
+        Prefabs.Part(screen, "exit_bar/exit_txt", typeof(TextMesh));
         Play.Button(screen, "bt_continue", typeof(EndOfRaceToMainMenu));
         var ranking = (RaceRanking)screen.AddComponent(typeof(RaceRanking));
-        ranking.tab_single_player = tab;
+        ranking.tab_single_player = ranking.tab_multi_player = tab;
         ranking.tex_cup_ranking = (Texture2D)Resources.Load("cup_ranking", typeof(Texture2D));
-        ranking.tab_textures_single = Textures("tab", 2);
-        ranking.feedback_textures_single = Textures("feedback", 2);
+        ranking.tab_textures_single = ranking.tab_textures_multi = Textures("tab", 2);
+        ranking.feedback_textures_single = ranking.feedback_textures_multi = Textures("feedback", 2);
         ranking.pos_textures = Textures("pos", 8);
         ranking.bee_textures = Textures("bee", 8);
     }

@@ -133,9 +133,15 @@ public class MultiplayerTests : IDisposable
     }
 
     [Fact]
-    public void TheRoomsRace_StartedFromTheRaceMenu_CountsDownOnGoAndSendsThePlayersPosition()
+    public void TheRoomsRace_StartedFromTheRaceMenu_CountsDownOnGoSendsThePlayersPosition_AndRanksTheRoomByItsGoalTimes()
     {
         EnterOpen();
+        // Another player's phone in the room, and the after-race screens that the race's end loads.
+        using var other = new StreamWriter(new TcpClient("127.0.0.1", port).GetStream()) { NewLine = "\n", AutoFlush = true };
+        other.WriteLine("/LOGIN#88#Other#3#34#bee_original#trail_basic_fire#20\n/MULTIPLAYER#OPEN");
+        Assert.True(Play.RunUntil(() => Conexion.jugadores.Length == 3));
+        EndOfRaceTests.EndOfRacePrefab();
+        EndOfRaceTests.RankingRacePrefab();
         MainMenuTests.StartRaceMenu();
         RaceTests.Bundle(info, "Nivel-1-3"); // the room's race only, not the player's last single race (Nivel-0-1)
         info.usuario.hearts = info.usuario.maxHearts = 5;
@@ -155,6 +161,53 @@ public class MultiplayerTests : IDisposable
         Camara race = null;
         Assert.True(Play.RunUntil(() => (race = Camera.main ? Camera.main.GetComponent<Camara>() : null) && race.GetRaceStartTime() > 0f));
         Assert.True(Play.RunUntil(() => { lock (heard) return heard.Any(l => l.StartsWith("/POS#1#")); })); // its place on the grid
+
+        // The other player reaches the goal in 9.75 s, then leaves the screen on its bonus run; the player flies to the goal.
+        other.WriteLine("/GOAL#9.75\n/GOAL#-1.0\n/POS#3#4#0#0#1#0");
+        Assert.True(Play.RunUntil(() => Conexion.jugadores[1].posicion.x == 3f));
+        var bee = GameObject.Find("Player").GetComponent<Player>();
+        Input.touches = RaceTests.Tap;
+        Assert.True(Play.RunUntil(() => bee.bee_info.race_time > 0f));
+        Input.touches = new Touch[0];
+        Assert.Equal((bee.bee_info.race_time, 9.75f, 0f), (Conexion.jugadores[0].race_time, Conexion.jugadores[1].race_time, Conexion.jugadores[2].race_time));
+        // The room's ranking: the player first, the other second, the rival that never arrived out.
+        int points = info.usuario.puntos_online;
+        Assert.True(Play.RunUntil(() => GameObject.Find("ReminderBuyPowerUpNotificationPopup")));
+        Play.Choose(GameObject.Find("ReminderBuyPowerUpNotificationPopup"), "home_ranking_but_cancel"); // no power-ups left
+        Assert.True(Play.RunUntil(() => GameObject.Find("RankingRace") && GameObject.Find("77")));
+        Transform ranking = GameObject.Find("RankingRace").transform;
+        Assert.Equal(new[] { "1234", "88", "77" }, new[] { "1234", "88", "77" }.OrderByDescending(id => ranking.Find(id).localPosition.y));
+        Assert.Equal(new[] { false, false, true }, new[] { "1234", "88", "77" }.Select(id => ranking.Find(id + "/player_out").gameObject.activeSelf));
+        Assert.Equal(points + 15 + 5, info.usuario.puntos_online);
+    }
+
+    [Fact]
+    public void AFriendsGame_IsListedInTheFriendsMenu_AndItsJoinSendsItsCode()
+    {
+        Open("{\"games\":[{\"codigo\":\"R-77\",\"nombre\":\"Colmena de Ana\",\"img\":\"\",\"capacidad\":\"3/8\"}]}");
+        info.amigos.push(new Amigo { codigo = 5, nombre = "Ana" });
+        // The friends' menu prefab: two slots for games, each with its join button.
+        GameObject friends = Resources.Prefab("MainMenu/mainmenu_modeMultiFriends");
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject slot = Prefabs.Part(friends, i == 0 ? "GameInCurse" : "GameInCurse ");
+            slot.name = "GameInCurse";
+            foreach (string text in new[] { "Name", "Capacity" }) Prefabs.Part(slot, text, typeof(TextMesh));
+            Prefabs.Part(slot, "player_img");
+            Play.Button(slot, "bt_join", typeof(MenuMultiSendAndLoad)).GetComponent<MenuMultiSendAndLoad>().accion = PeticionesMenuMulti.join_room;
+        }
+        friends.AddComponent(typeof(MenuMultiFriends));
+        Play.Button(menu.gameObject, "mainmenu_modeMulti/bt_friends", typeof(MenuMultiSendAndLoad)).GetComponent<MenuMultiSendAndLoad>().accion = PeticionesMenuMulti.search_friends;
+        Assert.True(Play.RunUntil(() => Menu("mainmenu_modeMulti").activeSelf));
+        Play.Press(Menu("mainmenu_modeMulti/bt_friends"));
+        Assert.True(Heard("/FRIEND#5"));
+        GameObject[] slots = null;
+        Assert.True(Play.RunUntil(() => menu.transform.FindChild("mainmenu_modeMultiFriends")
+            && (slots = Menu("mainmenu_modeMultiFriends").transform.Cast<Transform>().Select(t => t.gameObject).ToArray())[1].transform.Find("Name").GetComponent<TextMesh>().text != ""));
+        Assert.Equal(("Colmena de Ana", "3/8"), (slots[0].transform.Find("Name").GetComponent<TextMesh>().text, slots[0].transform.Find("Capacity").GetComponent<TextMesh>().text));
+        Assert.Equal(("Available", "0/8", false), (slots[1].transform.Find("Name").GetComponent<TextMesh>().text, slots[1].transform.Find("Capacity").GetComponent<TextMesh>().text, slots[1].transform.Find("bt_join").gameObject.activeSelf));
+        Play.Press(slots[0].transform.Find("bt_join").gameObject);
+        Assert.True(Play.RunUntil(() => Heard("/JOIN#R-77")));
     }
 
     [Fact]

@@ -26,7 +26,7 @@
 //   /GO                                         all the bees are in the race: the countdown starts
 //   /POS#num#x#y#vel_y#vel_x#flying(0|1)#zone   a rival's bee
 //   /POWERUP#num#TYPE#Y|S|N                     a rival's power-up
-//   /GOAL#num#race_time                         a rival reached the goal
+//   /GOAL#num#race_time                         a rival reached the goal (-1.0 keeps the time it had: only a time reached is stored)
 //   /FRIEND#{json}                              the friends' rooms: {"games":[{"codigo","nombre","img","capacidad"}...]}
 // With no server connected, every call logs and does nothing, as the game does offline.
 using System;
@@ -225,7 +225,7 @@ public class Conexion : MonoBehaviour
 				break;
 			}
 			case "/GOAL":
-				jugadores[int.Parse(m[1])].race_time = Num(m[2]);
+				if (Num(m[2]) >= 0) jugadores[int.Parse(m[1])].race_time = Num(m[2]);
 				break;
 			case "/FRIEND":
 			{
@@ -274,6 +274,7 @@ public class Conexion : MonoBehaviour
 	public virtual void endRace()
 	{
 		inRace = false;
+		jugadores[miNumPlayer].race_time = jetBeePlayer.bee_info.race_time;
 	}
 
 	// Abandona la carrera en curso

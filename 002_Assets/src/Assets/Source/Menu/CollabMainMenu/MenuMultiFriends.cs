@@ -65,6 +65,7 @@ public class MenuMultiFriends : MonoBehaviour{
 					
 					(child.FindChild("bt_join").GetComponent(typeof(MenuMultiSendAndLoad)) as MenuMultiSendAndLoad).room_code = (games[count_child] as Game).id;
 					
+					LocalInfo.MutantSetActiveRecursively(child.gameObject, false);
 					LocalInfo.MutantSetActiveRecursively(child.gameObject, true);
 				}
 				else{//si no hay juegos

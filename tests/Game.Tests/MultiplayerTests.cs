@@ -178,7 +178,7 @@ public class MultiplayerTests : IDisposable
         Transform ranking = GameObject.Find("RankingRace").transform;
         Assert.Equal(new[] { "1234", "88", "77" }, new[] { "1234", "88", "77" }.OrderByDescending(id => ranking.Find(id).localPosition.y));
         Assert.Equal(new[] { false, false, true }, new[] { "1234", "88", "77" }.Select(id => ranking.Find(id + "/player_out").gameObject.activeSelf));
-        Assert.Equal(points + 15 + 5, info.usuario.puntos_online);
+        Assert.Equal(points + 15 + 5, info.usuario.puntos_online); // first of an open room: its 15 points and the 5 of the entry back
     }
 
     [Fact]
@@ -190,8 +190,7 @@ public class MultiplayerTests : IDisposable
         GameObject friends = Resources.Prefab("MainMenu/mainmenu_modeMultiFriends");
         for (int i = 0; i < 2; i++)
         {
-            GameObject slot = Prefabs.Part(friends, i == 0 ? "GameInCurse" : "GameInCurse ");
-            slot.name = "GameInCurse";
+            GameObject slot = Play.Child(friends, "GameInCurse");
             foreach (string text in new[] { "Name", "Capacity" }) Prefabs.Part(slot, text, typeof(TextMesh));
             Prefabs.Part(slot, "player_img");
             Play.Button(slot, "bt_join", typeof(MenuMultiSendAndLoad)).GetComponent<MenuMultiSendAndLoad>().accion = PeticionesMenuMulti.join_room;
@@ -200,7 +199,7 @@ public class MultiplayerTests : IDisposable
         Play.Button(menu.gameObject, "mainmenu_modeMulti/bt_friends", typeof(MenuMultiSendAndLoad)).GetComponent<MenuMultiSendAndLoad>().accion = PeticionesMenuMulti.search_friends;
         Assert.True(Play.RunUntil(() => Menu("mainmenu_modeMulti").activeSelf));
         Play.Press(Menu("mainmenu_modeMulti/bt_friends"));
-        Assert.True(Heard("/FRIEND#5"));
+        Assert.True(Play.RunUntil(() => Heard("/FRIEND#5")));
         GameObject[] slots = null;
         Assert.True(Play.RunUntil(() => menu.transform.FindChild("mainmenu_modeMultiFriends")
             && (slots = Menu("mainmenu_modeMultiFriends").transform.Cast<Transform>().Select(t => t.gameObject).ToArray())[1].transform.Find("Name").GetComponent<TextMesh>().text != ""));

@@ -65,7 +65,7 @@ public class EndOfRaceTests : IDisposable
 
     static Texture2D[] Textures(string name, int n) => Enumerable.Range(0, n).Select(i => (Texture2D)Resources.Load(name + i, typeof(Texture2D))).ToArray();
 
-    static string Text(GameObject tab, string path) => tab.transform.Find(path).GetComponent<TextMesh>().text;
+    internal static string Text(GameObject tab, string path) => tab.transform.Find(path).GetComponent<TextMesh>().text;
 
     // The records tab (the race's or the cup's), mine beside my best friend's.
     static GameObject RecordsTab(GameObject tab)

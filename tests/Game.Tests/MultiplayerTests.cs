@@ -89,6 +89,14 @@ public class MultiplayerTests : IDisposable
 
     bool Heard(string line) { lock (heard) return heard.Contains(line); }
 
+    // Another player's phone: it logs in and joins the open room.
+    StreamWriter OtherPhoneJoins()
+    {
+        var other = new StreamWriter(new TcpClient("127.0.0.1", port).GetStream()) { NewLine = "\n", AutoFlush = true };
+        other.WriteLine("/LOGIN#88#Other#3#34#bee_original#trail_basic_fire#20\n/MULTIPLAYER#OPEN");
+        return other;
+    }
+
     void EnterOpen()
     {
         Open(Room);
@@ -118,10 +126,9 @@ public class MultiplayerTests : IDisposable
         Assert.Equal(0, Conexion.miNumPlayer);
 
         // Another player's phone joins the room and reaches the goal; then the room's list comes again.
-        using var other = new StreamWriter(new TcpClient("127.0.0.1", port).GetStream()) { NewLine = "\n", AutoFlush = true };
+        using var other = OtherPhoneJoins();
         bool nulls = false;
         bool Seen(Func<Jugador[], bool> done) => Play.RunUntil(() => (nulls |= Conexion.jugadores.Contains(null)) || done(Conexion.jugadores));
-        other.WriteLine("/LOGIN#88#Other#3#34#bee_original#trail_basic_fire#20\n/MULTIPLAYER#OPEN");
         Assert.True(Seen(p => p.Length == 3));
         other.WriteLine("/GOAL#61.5");
         Assert.True(Seen(p => p[1].race_time == 61.5f));
@@ -137,8 +144,7 @@ public class MultiplayerTests : IDisposable
     {
         EnterOpen();
         // Another player's phone in the room, and the after-race screens that the race's end loads.
-        using var other = new StreamWriter(new TcpClient("127.0.0.1", port).GetStream()) { NewLine = "\n", AutoFlush = true };
-        other.WriteLine("/LOGIN#88#Other#3#34#bee_original#trail_basic_fire#20\n/MULTIPLAYER#OPEN");
+        using var other = OtherPhoneJoins();
         Assert.True(Play.RunUntil(() => Conexion.jugadores.Length == 3));
         EndOfRaceTests.EndOfRacePrefab();
         EndOfRaceTests.RankingRacePrefab();
@@ -202,9 +208,9 @@ public class MultiplayerTests : IDisposable
         Assert.True(Play.RunUntil(() => Heard("/FRIEND#5")));
         GameObject[] slots = null;
         Assert.True(Play.RunUntil(() => menu.transform.FindChild("mainmenu_modeMultiFriends")
-            && (slots = Menu("mainmenu_modeMultiFriends").transform.Cast<Transform>().Select(t => t.gameObject).ToArray())[1].transform.Find("Name").GetComponent<TextMesh>().text != ""));
-        Assert.Equal(("Colmena de Ana", "3/8"), (slots[0].transform.Find("Name").GetComponent<TextMesh>().text, slots[0].transform.Find("Capacity").GetComponent<TextMesh>().text));
-        Assert.Equal(("Available", "0/8", false), (slots[1].transform.Find("Name").GetComponent<TextMesh>().text, slots[1].transform.Find("Capacity").GetComponent<TextMesh>().text, slots[1].transform.Find("bt_join").gameObject.activeSelf));
+            && EndOfRaceTests.Text((slots = Menu("mainmenu_modeMultiFriends").transform.Cast<Transform>().Select(t => t.gameObject).ToArray())[1], "Name") != ""));
+        Assert.Equal(("Colmena de Ana", "3/8"), (EndOfRaceTests.Text(slots[0], "Name"), EndOfRaceTests.Text(slots[0], "Capacity")));
+        Assert.Equal(("Available", "0/8", false), (EndOfRaceTests.Text(slots[1], "Name"), EndOfRaceTests.Text(slots[1], "Capacity"), slots[1].transform.Find("bt_join").gameObject.activeSelf));
         Play.Press(slots[0].transform.Find("bt_join").gameObject);
         Assert.True(Play.RunUntil(() => Heard("/JOIN#R-77")));
     }

@@ -139,17 +139,18 @@ public class MultiplayerTests : IDisposable
         Assert.Equal((88, 61.5f, 0f), (Conexion.jugadores[1].id, Conexion.jugadores[1].race_time, Conexion.jugadores[2].race_time));
     }
 
-    [Fact]
-    public void TheRoomsRace_StartedFromTheRaceMenu_CountsDownOnGoSendsThePlayersPosition_AndRanksTheRoomByItsGoalTimes()
+    // The room's race as the player starts it, with another player's phone in the room and the after-race screens that
+    // the race's end loads: the race menu's start, the race's level with its content, then /GO's countdown up to the start.
+    StreamWriter RoomsRace()
     {
         EnterOpen();
-        // Another player's phone in the room, and the after-race screens that the race's end loads.
-        using var other = OtherPhoneJoins();
+        var other = OtherPhoneJoins();
         Assert.True(Play.RunUntil(() => Conexion.jugadores.Length == 3));
         EndOfRaceTests.EndOfRacePrefab();
         EndOfRaceTests.RankingRacePrefab();
         MainMenuTests.StartRaceMenu();
         RaceTests.Bundle(info, "Nivel-1-3"); // the room's race only, not the player's last single race (Nivel-0-1)
+        info.jetbee_cups[1].races[2].max_time = 15f; // as the server's cups give it; its last 10 s are the sudden death's
         info.usuario.hearts = info.usuario.maxHearts = 5;
         Play.Press(Menu("mainmenu_modeTournament/bt_acept_multiplayer"));
         Assert.True(Play.RunUntil(() => Conexion.multi_cup_selected == 1));
@@ -167,7 +168,13 @@ public class MultiplayerTests : IDisposable
         Camara race = null;
         Assert.True(Play.RunUntil(() => (race = Camera.main ? Camera.main.GetComponent<Camara>() : null) && race.GetRaceStartTime() > 0f));
         Assert.True(Play.RunUntil(() => { lock (heard) return heard.Any(l => l.StartsWith("/POS#1#")); })); // its place on the grid
+        return other;
+    }
 
+    [Fact]
+    public void TheRoomsRace_StartedFromTheRaceMenu_CountsDownOnGoSendsThePlayersPosition_AndRanksTheRoomByItsGoalTimes()
+    {
+        using var other = RoomsRace();
         // The other player reaches the goal in 9.75 s, then leaves the screen on its bonus run; the player flies to the goal.
         other.WriteLine("/GOAL#9.75\n/GOAL#-1.0\n/POS#3#4#0#0#1#0");
         Assert.True(Play.RunUntil(() => Conexion.jugadores[1].posicion.x == 3f));
@@ -180,11 +187,26 @@ public class MultiplayerTests : IDisposable
         int points = info.usuario.puntos_online;
         Assert.True(Play.RunUntil(() => GameObject.Find("ReminderBuyPowerUpNotificationPopup")));
         Play.Choose(GameObject.Find("ReminderBuyPowerUpNotificationPopup"), "home_ranking_but_cancel"); // no power-ups left
+        Engine.Run(1000); // the room's after-race screens wait out the race's 15 s and its end times (Conexion.TE_end_*)
         Assert.True(Play.RunUntil(() => GameObject.Find("RankingRace") && GameObject.Find("77")));
         Transform ranking = GameObject.Find("RankingRace").transform;
         Assert.Equal(new[] { "1234", "88", "77" }, new[] { "1234", "88", "77" }.OrderByDescending(id => ranking.Find(id).localPosition.y));
         Assert.Equal(new[] { false, false, true }, new[] { "1234", "88", "77" }.Select(id => ranking.Find(id + "/player_out").gameObject.activeSelf));
         Assert.Equal(points + 15 + 5, info.usuario.puntos_online); // first of an open room: its 15 points and the 5 of the entry back
+    }
+
+    [Fact]
+    public void TheRoomsRace_GoesOnWithNoBeeAtTheGoal_AndInItsLast10SecondsARivalsGoalEndsThePlayersRace()
+    {
+        using var other = RoomsRace();
+        // 6 s into the race of 15: its last 10 s, and with no bee at the goal the player's race goes on.
+        Engine.Run(300);
+        Assert.True(Conexion.inRace && GameObject.Find("Player") && !GameObject.Find("EndOfRace"));
+        // The other player reaches the goal: the player, still on the grid, is taken to the end of the race.
+        other.WriteLine("/GOAL#5.5");
+        Assert.True(Play.RunUntil(() => GameObject.Find("EndOfRace")));
+        Assert.False(Conexion.inRace);
+        Assert.Null(GameObject.Find("Player"));
     }
 
     [Fact]

@@ -26,7 +26,8 @@
 //   /GO                                         all the bees are in the race: the countdown starts
 //   /POS#num#x#y#vel_y#vel_x#flying(0|1)#zone   a rival's bee
 //   /POWERUP#num#TYPE#Y|S|N                     a rival's power-up
-//   /GOAL#num#race_time                         a rival reached the goal (-1.0 keeps the time it had: only a time reached is stored)
+//   /GOAL#num#race_time                         a rival reached the goal (-1.0 keeps the time it had: only a time reached is stored,
+//                                               and starts the race camera's sudden death: Camara.StartMuerteSubita)
 //   /FRIEND#{json}                              the friends' rooms: {"games":[{"codigo","nombre","img","capacidad"}...]}
 // With no server connected, every call logs and does nothing, as the game does offline.
 using System;
@@ -225,7 +226,10 @@ public class Conexion : MonoBehaviour
 				break;
 			}
 			case "/GOAL":
-				if (Num(m[2]) >= 0) jugadores[int.Parse(m[1])].race_time = Num(m[2]);
+				if (Num(m[2]) < 0) break;
+				jugadores[int.Parse(m[1])].race_time = Num(m[2]);
+				Camara camara = FindObjectOfType(typeof(Camara)) as Camara;
+				if (camara) camara.StartMuerteSubita();
 				break;
 			case "/FRIEND":
 			{

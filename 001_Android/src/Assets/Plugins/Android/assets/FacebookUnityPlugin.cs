@@ -39,7 +39,7 @@ public class FacebookUnityPlugin : MonoBehaviour
 	{
 #if UNITY_ANDROID
 		if(facebook_android == null) FacebookInit();
-		else facebook_android.Call("authorize");
+		facebook_android.Call("authorize");
 
 #endif
 	}
@@ -112,8 +112,9 @@ public class FacebookUnityPlugin : MonoBehaviour
 	{
 #if UNITY_ANDROID
 			if(use_weibo && FacebookIsSessionValid()) {
-				postOKFacebookUnity();
+				facebook_android.Call("_ShareText", description + " " + link);
 			}
+			else postKOFacebookUnity();
 #endif
 	}
 	

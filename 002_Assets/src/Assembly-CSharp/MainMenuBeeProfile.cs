@@ -265,6 +265,11 @@ public class MainMenuBeeProfile : MonoBehaviour
 				UnityEngine.Object.Destroy(beecustom_items[k]);
 				continue;
 			}
+			if (!beecustom_items[k])
+			{
+				beecustom_items[k] = (GameObject)UnityEngine.Object.Instantiate(beecustom_item_tpl);
+				LocalInfo.MutantSetActiveRecursively(beecustom_items[k], true);
+			}
 			beecustom_items[k].transform.parent = beecustom_item_strip.transform;
 			beecustom_items[k].transform.position = beecustom_item_tpl.transform.position;
 			Vector3 localPosition = beecustom_items[k].transform.localPosition;
@@ -341,6 +346,11 @@ public class MainMenuBeeProfile : MonoBehaviour
 			{
 				UnityEngine.Object.Destroy(beecustom_items[l]);
 				continue;
+			}
+			if (!beecustom_items[l])
+			{
+				beecustom_items[l] = (GameObject)UnityEngine.Object.Instantiate(beecustom_item_tpl);
+				LocalInfo.MutantSetActiveRecursively(beecustom_items[l], true);
 			}
 			beecustom_items[l].transform.parent = beecustom_item_strip.transform;
 			beecustom_items[l].transform.position = beecustom_item_tpl.transform.position;

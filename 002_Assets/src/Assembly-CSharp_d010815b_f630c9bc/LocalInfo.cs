@@ -381,7 +381,7 @@ public partial class LocalInfo : MonoBehaviour
 				case 1:
 					return false;
 				case 2:
-					if (requested_id != owner.usuario.custom_body)
+					if (requested_id != owner.usuario.custom_body && (bool)owner.last_cached_body_asset)
 					{
 						owner.last_cached_body_asset.Unload(false);
 					}
@@ -473,6 +473,16 @@ public partial class LocalInfo : MonoBehaviour
 					{
 						loaded_data = Resources.LoadAll(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Bees/bee_sheets/", requested_id), "/"), typeof(TextAsset));
 						loaded_textures = Resources.LoadAll(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Bees/bee_sheets/", requested_id), "/"), typeof(Texture2D));
+						data_sheets = new TextAsset[loaded_data.Length];
+						for (index = 0; index < data_sheets.Length; index++)
+						{
+							data_sheets[index] = loaded_data[index] as TextAsset;
+						}
+						texture_sheets = new Texture2D[loaded_textures.Length];
+						for (index = 0; index < texture_sheets.Length; index++)
+						{
+							texture_sheets[index] = loaded_textures[index] as Texture2D;
+						}
 					}
 					if ((bool)bundle && requested_id != owner.user_body_asset_cached)
 					{
@@ -770,7 +780,10 @@ public partial class LocalInfo : MonoBehaviour
 					www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("file:///", Application.persistentDataPath), "/asset_bundles/bodies/"), owner.folder_version), "/"), requested_id), "_"), img_name), ".png"));
 					return Yield(3, www);
 				}
-				owner.last_loaded_customimg.wrapMode = TextureWrapMode.Clamp;
+				if ((bool)owner.last_loaded_customimg)
+				{
+					owner.last_loaded_customimg.wrapMode = TextureWrapMode.Clamp;
+				}
 				owner.requesting_bodyimg = string.Empty;
 				YieldDefault(1);
 				return false;

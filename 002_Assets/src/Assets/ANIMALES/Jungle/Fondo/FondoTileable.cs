@@ -12,6 +12,6 @@ public class FondoTileable : MonoBehaviour
 		float size_h = Camera.mainCamera.orthographicSize * 2.0f;
 		transform.localScale = new Vector3(transform.localScale.x, size_h, transform.localScale.z);
 		
-		this.renderer.material.SetTextureScale("_MainTex", new Vector2(8, 0));
+		this.renderer.material.SetTextureScale("_MainTex", new Vector2(8, 8 * size_h / size_w));
 	}
 }

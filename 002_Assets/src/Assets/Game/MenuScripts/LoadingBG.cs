@@ -80,6 +80,7 @@ public class LoadingBG : MonoBehaviour {
 			CamaraMenu camMenu;
 			CamaraPlayer camPlayer;
 			Camara camJega;
+			CameraMenuPhoto camPhoto;
 			float limit_w = 0;
 			camMenu = (CamaraMenu) Camera.mainCamera.GetComponent(typeof(CamaraMenu));
 			if(camMenu) limit_w = camMenu.limit_w;
@@ -87,6 +88,8 @@ public class LoadingBG : MonoBehaviour {
 			if(camPlayer) limit_w = camPlayer.limit_w;
 			camJega = (Camara) Camera.mainCamera.GetComponent(typeof(Camara));
 			if(camJega) limit_w = camJega.limit_w;
+			camPhoto = (CameraMenuPhoto) Camera.mainCamera.GetComponent(typeof(CameraMenuPhoto));
+			if(camPhoto) limit_w = camPhoto.limit_w;
 			float scale_x = limit_w * 2;
 			bg.localScale = new Vector3(
 				scale_x,

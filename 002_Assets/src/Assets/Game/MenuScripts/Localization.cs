@@ -59,7 +59,8 @@ public class Localization : MonoBehaviour {
 			else ((TextMesh) GetComponent(typeof(TextMesh))).text = text;
 		} else if(info) {
 			// es una GUITexture??
-			Texture2D img = (Texture2D) Resources.Load("Localization/" + info.idioma + "/" + gameObject.renderer.material.mainTexture.name + "_" + info.idioma, typeof(Texture2D));
+			string nombre = GetComponent(typeof(GUITexture)) ? guiTexture.texture.name : gameObject.renderer.material.mainTexture.name;
+			Texture2D img = (Texture2D) Resources.Load("Localization/" + info.idioma + "/" + nombre + "_" + info.idioma, typeof(Texture2D));
 			
 			if(img) if(GetComponent(typeof(GUITexture))){
 				if(img) guiTexture.texture = img;

@@ -241,7 +241,6 @@ public partial class LocalInfo : MonoBehaviour {
 		{
 			if(amigo.codigo == codigo)
 				return amigo;
-			tmp_amigo = amigo;
 		}
 		return tmp_amigo;
 	}

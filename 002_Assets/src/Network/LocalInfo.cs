@@ -587,7 +587,7 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					t = TextManager.GetText(t);
 				}
-				t = t.Replace("#FRIENDNAME#", self.getAmigoByCodigo((self.peticiones_regalos[0] as Regalo).usuario).nombre);
+				t = t.Replace("#FRIENDNAME#", (self.getAmigoByCodigo((self.peticiones_regalos[0] as Regalo).usuario) ?? new Amigo()).nombre);
 				t = t.Replace("#TOTAL#", RuntimeServices.op_Addition((object)(self.peticiones_regalos.Count - 1), string.Empty));
 				newPopUp.AddText(t);
 				newPopUp.RepositionNotification(false);

@@ -134,7 +134,7 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					t2 = TextManager.GetText(t2);
 				}
-				t2 = t2.Replace("#FRIENDNAME#", self.getAmigoByCodigo(total2).nombre);
+				t2 = t2.Replace("#FRIENDNAME#", (self.getAmigoByCodigo(total2) ?? new Amigo()).nombre);
 				t2 = t2.Replace("#TOTAL#", (self.usuarios_regalos.Count - 1) + string.Empty);
 				newPopUp.AddText(t2);
 				newPopUp.RepositionNotification(false);

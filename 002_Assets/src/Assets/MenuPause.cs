@@ -130,7 +130,8 @@ public class MenuPause : UnityEngine.MonoBehaviour
             for (int i = 0, objs_Length = objs.Length; i < objs_Length; i++) ((UnityEngine.AudioSource)objs[i].GetComponent(typeof(UnityEngine.AudioSource))).audio.volume = 0;
             if (((UnityEngine.Object)multiplayer)) player.rigidbody.isKinematic = true; else UnityEngine.Time.timeScale = 0;
             ((UnityEngine.Component)this).renderer.material.mainTexture = texturaON;
-            notification = ((UnityEngine.GameObject)((UnityEngine.Component)((UnityEngine.Component)(UnityEngine.Camera.mainCamera)).transform.FindChild("IngameNotificationPopup")).gameObject);
+            UnityEngine.Transform notification_t = ((UnityEngine.Component)(UnityEngine.Camera.mainCamera)).transform.FindChild("IngameNotificationPopup");
+            notification = ((UnityEngine.Object)notification_t) ? ((UnityEngine.Component)notification_t).gameObject : null;
             if (!((UnityEngine.Object)notification))
             {
                 notification = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Notification/NotificationPopup")) as UnityEngine.GameObject;

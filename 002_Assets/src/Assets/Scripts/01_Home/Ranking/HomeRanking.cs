@@ -233,6 +233,19 @@ public class HomeRanking : MonoBehaviour
 					}
 					num -= 1.2f;
 				}
+				if (thumb_pending <= 0)
+				{
+					LocalInfo.MutantSetActiveRecursively((Loading_bar).gameObject, false);
+					if (paginaAnterior >= 0)
+					{
+						LocalInfo.MutantSetActiveRecursively(botonUp, true);
+					}
+					if (paginaSiguiente > 0)
+					{
+						LocalInfo.MutantSetActiveRecursively(botonDown, true);
+					}
+					LocalInfo.MutantSetActiveRecursively(myPosition, true);
+				}
 			}
 		}
 	}

@@ -172,7 +172,7 @@ public class AnimacionSheet : MonoBehaviour
 					dt -= timeFrame;
 					if(doPingPong)
 					{
-						if(current_frame == current_anim.length - 1) inc_dir = -1; else if(current_frame == 0) inc_dir = 1;
+						if(current_frame >= current_anim.length - 1) inc_dir = -1; else if(current_frame <= 0) inc_dir = 1;
 						current_frame += inc_dir;
 					}
 					else
@@ -191,7 +191,7 @@ public class AnimacionSheet : MonoBehaviour
 	
 	public virtual IEnumerator SetBeeSheet(string new_bee)
 	{
-		if(!info) info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent(typeof(LocalInfo));
+		if(!info && GameObject.Find("LocalInfo")) info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent(typeof(LocalInfo));
 		if(current_bee_sheet == new_bee || !info) yield break; // Same sheet, no need to reset;
 		
 		current_bee_sheet = new_bee;
@@ -460,6 +460,7 @@ public class AnimacionSheet : MonoBehaviour
 			
 			if(json == null || !json.ContainsKey("frames"))
 			{
+				index_sheet++;
 				continue;
 			}
 			

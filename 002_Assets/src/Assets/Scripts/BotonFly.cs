@@ -23,6 +23,11 @@ public class BotonFly : MonoBehaviour
 
 	public virtual void Awake()
 	{
+		if (!GameObject.Find("LocalInfo"))
+		{
+			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("LocalInfo"));
+			gameObject.name = "LocalInfo";
+		}
 		info = (LocalInfo)GameObject.Find("LocalInfo").GetComponent("LocalInfo");
 		UnityEngine.Object x = Resources.Load("Localization/" + info.idioma + "/" + botonFlyOff.name + "_" + info.idioma);
 		if ((bool)x)

@@ -374,7 +374,7 @@ public class Camara : MonoBehaviour
         realpath = "jar:file://" + realpath + "!/assets/" + musicaGoalName;
         WWW www = new WWW(realpath);
         yield return www;
-        musicaNivel = www.audioClip;
+        musicaGoal = www.audioClip;
     }
     public virtual IEnumerator StartLevelMusic()
     {

@@ -302,7 +302,7 @@ using System.Collections.Generic;
                     if(push_strength > 30) force = Mathf.Max(force, ((try_to_push)?push_strength:0));
 
 
-                    Vector3 lateral_direction = force / dif * (new Vector3(lateral_lifeness,transform.position.y,transform.position.z) - transform.position); 
+                    Vector3 lateral_direction = (dif > 0)? force / dif * (new Vector3(lateral_lifeness,transform.position.y,transform.position.z) - transform.position) : Vector3.zero; 
 
                     //Para elevar
                     lateral_direction.y = actual_maxspeed * 1.5f;

@@ -200,7 +200,7 @@ public class IAManager : MonoBehaviour
     {
         float player_offset = enemy.transform.position.y - player.transform.position.y;
         if (player_offset > -0.9f && player_offset < 4.5f)
-            if (!(UnityEngine.Random.value > enemy.GetCurrentAIParams().push_agressivity))
+            if (enemy.GetCurrentAIParams() != null && !(UnityEngine.Random.value > enemy.GetCurrentAIParams().push_agressivity))
                 enemy.TryToPush(player); //Push player
     }
 }

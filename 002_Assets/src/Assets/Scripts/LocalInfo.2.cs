@@ -657,12 +657,12 @@ public partial class LocalInfo : MonoBehaviour
                     return YieldDefault(2);
                 }
 
-                owner.popup_visible = true;
                 if (owner.popups_mostrados < owner.limite_popups_mostrados && owner.no_more_popups)
                 {
                 }
                 else
                 {
+                    owner.popup_visible = true;
                     owner.popups_mostrados = owner.popups_mostrados + 1;
                     popup = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
                     popup.name = "DownloadBeeOfTheWeekNotificationPopup";

@@ -46,7 +46,7 @@ public partial class LocalInfo : MonoBehaviour{
 		
 		bool end_filling = false;
 		while( end_filling == false ){
-			int rand_idx = UnityEngine.Random.Range(0, keys_array.Length-1);
+			int rand_idx = UnityEngine.Random.Range(0, keys_array.Length);
 			Mueble rand_mueble = mueblesDB[ keys_array[rand_idx] ] as Mueble;
 			int rand_group = MenuFleaMarket.TranslateMuebleCategoryToButtonCategory( rand_mueble.categoria, this ) + (rand_mueble.isPremium()?100:0);
 			//buscamos al siguiente mueble que no este repetido y que sea premium si hace falta
@@ -54,13 +54,13 @@ public partial class LocalInfo : MonoBehaviour{
 			while( rand_idx != init_idx && (rand_mueble.isPremium() == false && rand_mueble.premium != "N"
 											|| AlreadyInShop(rand_mueble.mueble) || (bOnlyLocals && !IsMuebleInLocal( rand_mueble.mueble))
 											|| (mueble_group_count.ContainsKey(rand_group) && mueble_group_count[rand_group] >= 5) ) ){
-				rand_idx = rand_idx % (keys_array.Length-1);
+				rand_idx = rand_idx % keys_array.Length;
 				rand_mueble = mueblesDB[ keys_array[rand_idx] ] as Mueble;
 				rand_group = MenuFleaMarket.TranslateMuebleCategoryToButtonCategory( rand_mueble.categoria, this ) + (rand_mueble.isPremium()?100:0);
 				
 				if( bOnlyLocals && ((rand_idx-init_idx) % 500 == 0) ) //cada 500 vueltas damos prioridad a la UI
 					yield return null;
-				rand_idx = (rand_idx + 1) % (keys_array.Length-1);
+				rand_idx = (rand_idx + 1) % keys_array.Length;
 			}
 			if( rand_idx == init_idx ){ //Estamos en el mismo idx, que significa que ya no quedan más muebles válidos
 				end_filling = true;

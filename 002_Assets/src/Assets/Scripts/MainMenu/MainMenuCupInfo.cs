@@ -76,6 +76,11 @@ public class MainMenuCupInfo : MonoBehaviour {
 		StartCoroutine(init());
 	}
 	
+	public virtual void OnDisable(){
+		//Move back in front of the camera if init did not finish
+		if(!initiated) transform.position += new Vector3(0f, 0f, 10000f);
+	}
+	
 	public virtual IEnumerator init(){
 		initiated = false;
 		

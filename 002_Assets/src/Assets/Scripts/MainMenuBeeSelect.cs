@@ -99,6 +99,8 @@ public class MainMenuBeeSelect : MonoBehaviour
     {
         if (!this.info)
             Start();
+        this.updating_panel = false;
+        this.thumb_bee_state = 0;
         this.current_selected_bee = this.info.usuario.custom_body;
         this.current_selected_trail = this.info.usuario.custom_trail;
         RepositionBasedOnResolution();

@@ -25,9 +25,9 @@ public class Platform : MonoBehaviour {
 		//Quitamos la colisión entre el player y la plataforma
 		if(gameObject.CompareTag("Plataforma")) {
 
-			if(!block)block = transform.FindChild("Block").collider;
+			if(!block && transform.FindChild("Block"))block = transform.FindChild("Block").collider;
 			if(!player)player = GameObject.Find("Player");
-			if(player)Physics.IgnoreCollision(player.collider,block,true);
+			if(player && block)Physics.IgnoreCollision(player.collider,block,true);
 
 		}
 	}
@@ -64,7 +64,7 @@ public class Platform : MonoBehaviour {
 					
 			if(puntoA != puntoB)accion = "Moviendo";
 		}
-		block = transform.FindChild("Block").collider;
+		if(transform.FindChild("Block"))block = transform.FindChild("Block").collider;
 			
 		if(gameObject.CompareTag("Plataforma")) {
 			//Si tiene algunos soporte, le asignamos el tag y layer
@@ -83,13 +83,13 @@ public class Platform : MonoBehaviour {
 			
 			collider.isTrigger = true;
 			if(!player)player = GameObject.Find("Player");
-			if(player)Physics.IgnoreCollision(player.collider,block,true);
+			if(player && block)Physics.IgnoreCollision(player.collider,block,true);
 		} else {
 			gameObject.tag = "Plataforma Solida";			
-			block.tag = "Plataforma Solida";
+			if(block)block.tag = "Plataforma Solida";
 			
 			gameObject.layer = 11;
-			block.gameObject.layer = 11;
+			if(block)block.gameObject.layer = 11;
 		}
 			
 		//Ajustamos todas las plataformas a una profundidad determinada

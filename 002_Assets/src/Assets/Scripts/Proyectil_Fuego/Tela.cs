@@ -5,6 +5,7 @@ public class Tela : MonoBehaviour {
 
 	string direccion;
 	float shoot_speed;
+	float origen_y;
 
 	// Use this for initialization
 	public virtual void Start () {
@@ -29,12 +30,13 @@ public class Tela : MonoBehaviour {
 			transform.position = Vector3.MoveTowards(transform.position,
 													new Vector3(transform.position.x,transform.position.y-100,-0.5f),
 													Time.deltaTime*shoot_speed);
-		if(transform.position.x >= 6 || transform.position.x <= -6 || transform.position.y >= transform.position.y + 12 || transform.position.y <= transform.position.y - 12)
+		if(transform.position.x >= 6 || transform.position.x <= -6 || transform.position.y >= origen_y + 12 || transform.position.y <= origen_y - 12)
 			Destroy(gameObject);
 	}
 
 	public virtual void Direccion (string dir, float speed) {
 		direccion = dir;
 		shoot_speed = speed;
+		origen_y = transform.position.y;
 	}
 }

@@ -528,13 +528,19 @@ public class RaceRanking : MonoBehaviour
 		tab_pos = new float[n_jugadores];
 		rangkingBee = new RangkingBee[n_jugadores];
 		Jugador[] ordered_jugadores = new Jugador[n_jugadores];
+		int n_ordered = 0;
 		for (jl = 0; jl < conexion.jugadores.Length; jl++)
 		{
-			ordered_jugadores[jl] = conexion.jugadores[jl];
+			if (conexion.jugadores[jl].id == 0)
+			{
+				continue;
+			}
+			ordered_jugadores[n_ordered] = conexion.jugadores[jl];
 			if (conexion.jugadores[jl].race_time == 0)
 			{
-				ordered_jugadores[jl].race_time = 1200f;
+				ordered_jugadores[n_ordered].race_time = 1200f;
 			}
+			n_ordered++;
 		}
 		Array.Sort(ordered_jugadores, (Jugador x, Jugador y) => x.race_time.CompareTo(y.race_time));
 		for (jl = 0; jl < ordered_jugadores.Length; jl++)

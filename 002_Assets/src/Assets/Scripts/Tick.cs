@@ -29,7 +29,7 @@ public class Tick : MonoBehaviour {
 		}
 		player = GameObject.FindWithTag("Player");
 	    playerScript = player.GetComponent("Player") as Player;
-		salto = true;
+		salto = false;
 	}
 	
 	// Actualizar una vez por fotograma

@@ -451,6 +451,7 @@ public class MenuFleaMarket : MonoBehaviour
 						id_name = customInfo3.id_name;
 						if (id_name == "tapjoy_offerwall")
 						{
+							num++;
 							continue;
 						}
 						if (id_name == "FB_like")
@@ -485,6 +486,10 @@ public class MenuFleaMarket : MonoBehaviour
 						{
 							current_shop_list.Add(shopItemInfo3);
 						}
+						num++;
+					}
+					else
+					{
 						num++;
 					}
 				}

@@ -122,6 +122,8 @@ public class LoadingScreen : MonoBehaviour
 		this.last_dlc_change = 0;
 		this.current_dlc_frase = (int)Mathf.Floor((float)UnityEngine.Random.Range(0, this.frases.Length));
 		this.frasesUsadas.Push(this.current_dlc_frase);
+		if(this.frasesUsadas.length >= this.frases.Length)
+			this.frasesUsadas.Clear();
 		this.dlc_pct = 0;
 		LocalInfo.MutantSetActiveRecursively(this.cortinilla, true);
 		yield return this.StartCoroutine(this.cortinilla.GetComponent<Cortinilla_Fade_Color>().FadeTo(nuevoColor, true));

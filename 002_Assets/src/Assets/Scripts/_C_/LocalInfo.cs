@@ -206,6 +206,10 @@ public partial class LocalInfo : MonoBehaviour
 			
 			new_popup.RepositionNotification();
 		}
+		else
+		{
+			popup_visible = false;
+		}
 	}
 	
 	public virtual void AceptarFacebook()
@@ -267,8 +271,10 @@ public partial class LocalInfo : MonoBehaviour
 				new_popup.RepositionNotification();
 			
 				usuario.SetVisited(FirstVisit.InviteFriends);
+				yield break;
 			}
 		}
+		popup_visible = false;
 	}
 	
 	public virtual void AceptarInviteFB()
@@ -326,6 +332,10 @@ public partial class LocalInfo : MonoBehaviour
 				new_popup.AddTextLine("for your collections?");
 				
 				new_popup.RepositionNotification();
+			}
+			else
+			{
+				popup_visible = false;
 			}
 			
 		}
@@ -393,8 +403,10 @@ public partial class LocalInfo : MonoBehaviour
 				new_popup.RepositionNotification();
 			
 				usuario.amigosFacebook = amigosFB.Count;
+				yield break;
 			}
 		}
+		popup_visible = false;
 	}
 	
 	public virtual void AceptarInviteFBFriends()
@@ -513,6 +525,10 @@ public partial class LocalInfo : MonoBehaviour
 			
           
             usuario.SetVisited(FirstVisit.BuyCharms);
+        }
+        else
+        {
+            popup_visible = false;
         }
 	}
 	
@@ -653,7 +669,10 @@ public partial class LocalInfo : MonoBehaviour
 			popup_visible = true;
 			
 			if(popups_mostrados < limite_popups_mostrados && no_more_popups)
+			{
+				popup_visible = false;
 				yield break;
+			}
 			
 			popups_mostrados++;
 			
@@ -876,7 +895,10 @@ public partial class LocalInfo : MonoBehaviour
 		popup_visible = true;
 		
 		if(popups_mostrados < limite_popups_mostrados && !(usuario.HasAlreadyVisited(FirstVisit.ReferalCodes) != 0))
+		{
+			popup_visible = false;
 			yield break;
+		}
 	
 		popups_mostrados++;
 		

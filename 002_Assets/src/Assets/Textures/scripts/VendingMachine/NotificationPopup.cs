@@ -242,6 +242,7 @@ public class NotificationPopup : MonoBehaviour
 				GameObject new_icon = Instantiate(icon_resource) as GameObject;
 				LocalInfo.MutantSetActiveRecursively(new_icon, true);
 				GameObject parent_icon = market_info_elem_center.transform.FindChild("notification_item_icon").gameObject;
+				foreach (Transform old_icon in parent_icon.transform) Destroy(old_icon.gameObject);
 				new_icon.transform.position = parent_icon.transform.position;
 				new_icon.transform.parent = parent_icon.transform;
 				Texture2D img = null;
@@ -292,6 +293,7 @@ public class NotificationPopup : MonoBehaviour
 	}
 	public virtual IEnumerator  ChangeMarketInfoMulti(UnityScript.Lang.Array new_market_info)
 	{
+		for (int i = 0; i < current_items.Count; i++) Destroy((GameObject)current_items[i]);
 		current_items = new UnityScript.Lang.Array();
 		for (int i = 0; i < new_market_info.length; i++)
 		{

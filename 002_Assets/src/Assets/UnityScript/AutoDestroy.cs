@@ -9,6 +9,7 @@ public class AutoDestroy : MonoBehaviour
 	public bool fadeOut;
 	public bool is_pooled;
 	private bool desvanecer;
+	private float alphaInicial;
 	
 	// Métodos
 	public void  OnEnable () {StartCoroutine(this.StartAutoDestroyCount());}
@@ -16,7 +17,10 @@ public class AutoDestroy : MonoBehaviour
 	public IEnumerator  StartAutoDestroyCount (){
 		yield return new WaitForSeconds(tiempo);
 		
-		if(fadeOut) desvanecer = true;
+		if(fadeOut){
+			alphaInicial = renderer.material.color.a;
+			desvanecer = true;
+		}
 		else this.DoDestroy();
 	}
 	
@@ -25,7 +29,12 @@ public class AutoDestroy : MonoBehaviour
 			Color color = renderer.material.color;
 			color.a = Mathf.Lerp(color.a, 0, Time.deltaTime * 10);
 			renderer.material.color = color;
-			if(renderer.material.color.a < 0.01f) this.DoDestroy();
+			if(renderer.material.color.a < 0.01f){
+				desvanecer = false;
+				color.a = alphaInicial;
+				renderer.material.color = color;
+				this.DoDestroy();
+			}
 		}
 	}
 	

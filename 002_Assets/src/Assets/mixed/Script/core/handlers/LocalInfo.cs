@@ -191,7 +191,7 @@ public partial class LocalInfo : MonoBehaviour
 		{
 			cached_trail_assets[request_id] = last_cached_trail_asset;
 		}
-		else if (request_id != usuario.custom_trail)
+		else if (request_id != usuario.custom_trail && (bool)last_cached_trail_asset)
 		{
 			last_cached_trail_asset.Unload(false);
 		}

@@ -106,6 +106,7 @@ public class TrayectoriaYGiro : MonoBehaviour
 			
 			puntoA.y += diferenciaY.y;
 			puntoB.y += diferenciaY.y;
+			siguientePunto.y += diferenciaY.y;
 		}
 	}
 	

@@ -980,6 +980,7 @@ public class PowerUpManager : MonoBehaviour
 			}
 			if (bubble_left < 0)
 			{
+				bubble_left = 0;
 				StartCoroutine_Auto(DeactivateBubble());
 			}
 		}

@@ -3,6 +3,7 @@ using UnityScript.Lang;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public partial class LocalInfo : UnityEngine.MonoBehaviour
 {
@@ -21,9 +22,9 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
         {
             str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, "{");
             str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition("\"codmue\":", ((MueblePos)muebles_casa[i]).mueble));
-            str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"posX\":", ((MueblePos)muebles_casa[i]).pos.x));
-            str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"posY\":", ((MueblePos)muebles_casa[i]).pos.y));
-            str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"posZ\":", ((MueblePos)muebles_casa[i]).pos.z));
+            str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"posX\":", ((MueblePos)muebles_casa[i]).pos.x.ToString(CultureInfo.InvariantCulture)));
+            str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"posY\":", ((MueblePos)muebles_casa[i]).pos.y.ToString(CultureInfo.InvariantCulture)));
+            str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"posZ\":", ((MueblePos)muebles_casa[i]).pos.z.ToString(CultureInfo.InvariantCulture)));
             str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition(",\"piso\":", ((MueblePos)muebles_casa[i]).piso));
             str = Boo.Lang.Runtime.RuntimeServices.op_Addition(str, Boo.Lang.Runtime.RuntimeServices.op_Addition("}", ((i != muebles_casa.Count - 1) ? "," : string.Empty)));
         }

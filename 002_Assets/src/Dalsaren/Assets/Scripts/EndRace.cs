@@ -188,7 +188,7 @@ public class EndRace : MonoBehaviour
 			
 						player_bee = (GameObject.Find ("Player").GetComponent (typeof(Player)) as Player).bee_info;
 
-						float final_score = player_bee.item_points * this.GetPointMult () * (!info.usuario.charm_xpx2 ? 1F : 2F);
+						float final_score = player_bee.item_points * ((info.infinite_mode || player_bee.race_position > 0) ? this.GetPointMult () : 1F) * (!info.usuario.charm_xpx2 ? 1F : 2F);
 
 						show_lvl_txt = info.usuario.level;
 						show_lvl_bar = info.usuario.GetCurrentPercentXP ();

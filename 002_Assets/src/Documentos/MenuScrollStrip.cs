@@ -210,7 +210,7 @@ public class MenuScrollStrip : MonoBehaviour
 
     public virtual void GoTo(int new_selection, bool bInmediate)
     {
-        ForceGoSpeed = (Mathf.Abs((new_selection - last_selected)) * item_dist) / 0.5f;
+        ForceGoSpeed = (Mathf.Max(Mathf.Abs((new_selection - last_selected)), 1) * item_dist) / 0.5f;
         if (((new_selection >= 0) && (new_selection < item_count)) || ((new_selection == 0) && (item_count == 0)))
         {
             bForceGo = true;

@@ -61,8 +61,10 @@ public partial class LocalInfo : MonoBehaviour
                 }
                 break;
             case "DailyScore": 
-                HomeMenuDailyScore hmds = GameObject.Find("Daily Score/Fondo").GetComponent("HomeMenuDailyScore") as HomeMenuDailyScore;
-				StartCoroutine(hmds.ActualizarDailyScore(reply));                
+                GameObject dailyScoreObj = GameObject.Find("Daily Score/Fondo");
+                HomeMenuDailyScore hmds = dailyScoreObj ? dailyScoreObj.GetComponent("HomeMenuDailyScore") as HomeMenuDailyScore : null;
+				if (hmds)
+					StartCoroutine(hmds.ActualizarDailyScore(reply));                
 				break;
             case "aplicarCheto": 
                 StartCoroutine(aplicarCheto(reply));

@@ -110,8 +110,8 @@ public class KamcordButton : ButtonCallback
             this.salir.position = vector;
             LocalInfo.MutantSetActiveRecursively(((Component) this.editar).gameObject, true);
             LocalInfo.MutantSetActiveRecursively(((Component) this.score).gameObject, true);
+            KCCallbackHandler.setViewDidDisappear(false);
             Kamcord.ShowView();
-            KCCallbackHandler.setViewDidDisappear(true);
             ((AudioSource) GameObject.Find("CamaraHome").GetComponent(typeof(AudioSource))).mute = true;
             ((Player) GameObject.Find("PlayerHome").GetComponent(typeof(Player))).Mute(true);
             Time.timeScale = 0f;

@@ -86,7 +86,8 @@ public class MenuCupInfoRecords : MonoBehaviour
                 ((TextMesh)transform.FindChild("me_tab/me_pos_lbl").gameObject.GetComponent(typeof(TextMesh))).text = (!IsValidSelf) ? "" : info.jetbee_cups_InfMod[cup_id].fb_pos.ToString("00");
                 ((TextMesh)transform.FindChild("me_tab/me_record_time").gameObject.GetComponent(typeof(TextMesh))).text = (!IsValidSelf) ? "--" : info.jetbee_cups_InfMod[cup_id].best_score.ToString("00");
                     
-                transform.FindChild("me_tab/me_cup_star").position = new Vector3(transform.FindChild("me_tab/me_cup_star").position.x, transform.FindChild("me_tab/me_cup_star").position.y,transform.FindChild("me_tab/me_cup_star").position.z - 1000);
+                if (transform.FindChild("me_tab/me_cup_star").position.z > -100)
+                    transform.FindChild("me_tab/me_cup_star").position = new Vector3(transform.FindChild("me_tab/me_cup_star").position.x, transform.FindChild("me_tab/me_cup_star").position.y,transform.FindChild("me_tab/me_cup_star").position.z - 1000);
                     
                 IsValidFriend = (info.jetbee_cups_InfMod[cup_id].best_friend_id != "" && info.jetbee_cups_InfMod[cup_id].best_friend_score > 0);
                 transform.FindChild("friend_tab/friend_img").renderer.material.mainTexture = fb_thumb_tex;

@@ -508,6 +508,9 @@ public class MenuCinema : MonoBehaviour {
 				FlurryUnityPlugin.AdMobShowFullscreenAd(FlurryUnityPlugin.AdMobJetBeeZones["JetBeeCinema1.03"]);
 				yield return new WaitForSeconds(0.33f);
 				StartCoroutine(WaitForFlurryEnd());
+			}else {
+				init_video_time = System.DateTime.MinValue;
+				AdVideoFailed();
 			}
 		}
 	}

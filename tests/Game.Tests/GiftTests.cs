@@ -175,7 +175,7 @@ public class GiftTests : IDisposable
 
         Play.Press(intro);
         Engine.Run(150);
-        Assert.Equal(0f, ((AudioSource)cinema.GetComponent(typeof(AudioSource))).volume);
+        Assert.Equal(1f, ((AudioSource)cinema.GetComponent(typeof(AudioSource))).volume);
         Assert.DoesNotContain("launcher.displayIncentivizedAdvert", Play.JavaCalls);
         Assert.Equal(coins, info.usuario.coins);
         Assert.Equal(10, info.intentos_cinema);

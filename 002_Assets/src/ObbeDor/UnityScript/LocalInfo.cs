@@ -538,6 +538,7 @@ public partial class LocalInfo : MonoBehaviour
                             {
                                 this.self.there_is_internet = false;
                             }
+                            WallpaperInterface.error = true;
                             this.UpdateMarketButtons();
                             break;
                         }
@@ -754,8 +755,8 @@ public partial class LocalInfo : MonoBehaviour
                         }
                         return this.RequestFromPersistentData();
                     case 2:
-                        this.texture = this.www.texture;
-                        if (this.loadInLastLoaded)
+                        this.texture = String.IsNullOrEmpty(this.www.error) ? this.www.texture : null;
+                        if (this.loadInLastLoaded && this.texture != null)
                         {
                             this.self.last_loaded_mueble = this.texture;
                         }

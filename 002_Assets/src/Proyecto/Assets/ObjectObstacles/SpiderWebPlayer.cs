@@ -27,6 +27,8 @@ public class SpiderWebPlayer : MonoBehaviour {
 	public virtual void Centrar()
 	{
 		accion = "Centrar";
+		if (player == null)
+			player = (Player)transform.parent.GetComponent(typeof(Player));
 		Autodestruccion();
 	}
 	

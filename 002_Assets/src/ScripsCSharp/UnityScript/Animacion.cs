@@ -21,13 +21,13 @@ public class Animacion : UnityEngine.MonoBehaviour
             LocalInfo localizator = (LocalInfo)UnityEngine.Object.FindObjectOfType(typeof(LocalInfo));
             if ((bool)(UnityEngine.Object)localizator)
             {
-                this.renderer.enabled = false;
+                if ((bool)(UnityEngine.Object)this.renderer) this.renderer.enabled = false;
                 for (int i = 0; i < imagenes.Length; i++)
                     if ((bool)UnityEngine.Resources.Load("Localization/" + localizator.idioma + "/" + ((UnityEngine.Object)imagenes[i]).name + "_" + localizator.idioma))
                         imagenes[i] = (UnityEngine.Texture2D)UnityEngine.Resources.Load("Localization/" + localizator.idioma + "/" + ((UnityEngine.Object)imagenes[i]).name + "_" + localizator.idioma, typeof(UnityEngine.Texture2D));
             }
         }
-        this.renderer.enabled = true;
+        if ((bool)(UnityEngine.Object)this.renderer) this.renderer.enabled = true;
     }
 
     public virtual void Start()

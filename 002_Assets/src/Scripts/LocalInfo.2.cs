@@ -148,6 +148,8 @@ public partial class LocalInfo : MonoBehaviour{
 				final_pos = GameObject.Find("coins_display_bg_icon").transform;
 				init_pos.z = final_pos.position.z;					
 			}
+			if(!item)
+				continue;
 			item.transform.localScale = new Vector3(1,1,1);
 			item.transform.position = init_pos;
 			StartCoroutine(MoveItem(item,final_pos,gift_type,multiplicador));
@@ -455,8 +457,10 @@ public partial class LocalInfo : MonoBehaviour{
 						System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/asset_bundles/bodies/"+folder_version+"/");
 						System.IO.File.WriteAllBytes(file_cache_img, last_loaded_customimg.EncodeToPNG());
 					}
-					bee_asset.Unload(false);
-					Destroy(bee_asset);
+					if(bee_asset != usuario.body_asset){
+						bee_asset.Unload(false);
+						Destroy(bee_asset);
+					}
 				}
 				else
 					last_loaded_customimg = (Texture2D)Resources.Load("Bees/"+"bee_sheets/"+request_id+"/"+img, typeof(Texture2D));

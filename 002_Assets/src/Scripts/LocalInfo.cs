@@ -33,7 +33,7 @@ public partial class LocalInfo : MonoBehaviour
 				output = output + "{";
 				output = output + "\"idUser\":\"" + usuario.idUser + "\"";
 				output = output + ",\"compVer\":" + compile_version;
-				output = output + ",\"name\":\"" + usuario.name + "\"";
+				output = output + ",\"name\":\"" + (usuario.name ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 				output = output + ",\"coins\":" + usuario.coins;
 				output = output + ",\"hearts\":" + usuario.hearts;
 				output = output + ",\"maxhearts\":" + usuario.maxHearts;
@@ -91,7 +91,7 @@ public partial class LocalInfo : MonoBehaviour
 				output = output + ",\"hitBumpers\":" + usuario.hitBumpers;
 				output = output + ",\"coinsSpent\":" + usuario.coinsSpent;
 				output = output + ",\"coinsCollected\":" + usuario.coinsCollected;
-				output = output + ",\"totalGameTime\":" + (usuario.totalGameTime+Time.time);
+				output = output + ",\"totalGameTime\":" + (usuario.totalGameTime+Time.time).ToString(System.Globalization.CultureInfo.InvariantCulture);
 				output = output + ",\"incomingPendiente\":" + usuario.incoming_pendiente;
 				usuario.last_modification = System.DateTime.Now ;
 				output = output + ",\"lastmodtime\":\"" + usuario.last_modification + "\"";

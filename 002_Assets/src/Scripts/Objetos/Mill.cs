@@ -109,12 +109,11 @@ public class Mill : MonoBehaviour {
 			UpdateMillColor();
 			UpdateMillPinchos();			
 		}
-		else {
-			if(autoRotacion) rigidbody.AddTorque(Vector3.forward * velocidadRotacion, ForceMode.Acceleration);
-		}
+
 	}
 	
 	public void FixedUpdate() {
+		if(Application.isPlaying && autoRotacion) rigidbody.AddTorque(Vector3.forward * velocidadRotacion, ForceMode.Acceleration);
 	}
 	
 	

@@ -463,7 +463,7 @@ public class homeMouse : MonoBehaviour {
 		int used_pos = scroll_inv.last_selected;
 		info.muebles_inventario.Insert(0,inv);
 		int muebleid = (info.mueblesDB[inv.mueble] as Mueble).categoria;
-		int muebleg = (info.muebles_categorias[muebleid] as Categoria).grupo;
+		int muebleg = info.muebles_categorias.Contains(muebleid) ? (info.muebles_categorias[muebleid] as Categoria).grupo : grupoActual;
 		if (muebleid != 0 && (grupoActual == 0 || (info.muebles_categorias.Contains(muebleid) && muebleg == grupoActual) ) ) {
 			current_inventario.Insert(used_pos, inv);
 			

@@ -7,13 +7,22 @@ using UnityScript.Lang;
 [Serializable]
 public partial class LocalInfo : MonoBehaviour
 {
+	private static string escapeJsonText(string s)
+	{
+		if (s == null)
+		{
+			return s;
+		}
+		return s.Replace("\\", "\\\\").Replace("\"", "\\\"");
+	}
+
 	private void localSaveUser()
 	{
 		string text = null;
 		text = "{";
 		text = RuntimeServices.op_Addition(text, "\"user\":{");
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition("\"idUser\":", usuario.idUser));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"name\":\"", usuario.name), "\""));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"name\":\"", escapeJsonText(usuario.name)), "\""));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"coins\":", usuario.coins));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"hearts\":", usuario.hearts));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"maxhearts\":", usuario.maxHearts));

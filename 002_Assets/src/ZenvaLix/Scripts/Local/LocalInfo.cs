@@ -359,6 +359,13 @@ public partial class LocalInfo : MonoBehaviour
 	{
 		return false;
 	}
+	private ShopItemInfo CopyShopItem(ShopItemInfo source)
+	{
+		ShopItemInfo copy = new ShopItemInfo();
+		foreach(System.Reflection.FieldInfo field in typeof(ShopItemInfo).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+			field.SetValue(copy, field.GetValue(source));
+		return copy;
+	}
 	#endregion
 
 	#region Lista de bodies/trails/wallpapers
@@ -414,47 +421,47 @@ public partial class LocalInfo : MonoBehaviour
 					switch(item_id)
 					{
 					case -1:
-						itemShopInfo = shop_item_list[0] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[0] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "10 beechips";
 						break;
 					case -2:
-						itemShopInfo = shop_item_list[0] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[0] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "25 beechips";
 						break;
 					case -3:
-						itemShopInfo = shop_item_list[0] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[0] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "50 beechips";
 						break;
 					case -4:
-						itemShopInfo = shop_item_list[0] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[0] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "100 beechips";
 						break;
 					case -5:
-						itemShopInfo = shop_item_list[0] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[0] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "200 beechips";
 						break;
 					case -6:
-						itemShopInfo = shop_item_list[0] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[0] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "500 beechips";
 						break;
 					case -10:
-						itemShopInfo = shop_item_list[12] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[12] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "Power-Ups Pack x3";
 						break;
 					case -11:
-						itemShopInfo = shop_item_list[12] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[12] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "Power-Ups Pack x5";
 						break;
 					case -12:
-						itemShopInfo = shop_item_list[12] as ShopItemInfo;
+						itemShopInfo = CopyShopItem(shop_item_list[12] as ShopItemInfo);
 						itemShopInfo.shopId = item_id;
 						itemShopInfo.name = "Power-Ups Pack x10";
 						break;

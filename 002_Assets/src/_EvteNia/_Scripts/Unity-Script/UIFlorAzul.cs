@@ -31,6 +31,14 @@ public class UIFlorAzul : MonoBehaviour
 
     public virtual void Update()
     {
+        if (!(bool) player)
+        {
+            GameObject gameObject = GameObject.Find("Player");
+            if ((bool) gameObject)
+                player = (Player) gameObject.GetComponent(typeof (Player));
+            if (!(bool) player)
+                return;
+        }
         if (player.GetFloresAzules() <= 0 || !(bool) flor_tex[player.GetFloresAzules() - 1])
             return;
         if (!meshRenderer.enabled)

@@ -25,7 +25,7 @@ public class MutantTime : MonoBehaviour {
 		return _lastUpdate; 
 	}
 	public void Awake () 
-	{ _dt = 0; }
+	{ _dt = 0; _lastUpdate = Time.realtimeSinceStartup; }
 	
 	public void Update() { 
 

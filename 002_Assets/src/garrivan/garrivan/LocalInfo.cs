@@ -217,14 +217,14 @@ public partial class LocalInfo:MonoBehaviour
 		{
 			for (int j = i + 1; j < muebles_casa.Count; j++)
 			{
-				if (RuntimeServices.EqualityOperator(muebles_casa[i], muebles_casa[j])) num--;
+				if ((muebles_casa[i] as MueblePos).mueble == (muebles_casa[j] as MueblePos).mueble) { num--; break; }
 			}
 		}
 		for (int k = 0; k < muebles_inventario.Count; k++)
 		{
 			for (int l = 0; l < muebles_casa.Count; l++)
 			{
-				if ((muebles_inventario[k] as MuebleInv).mueble == (muebles_casa[l] as MueblePos).mueble) num--;
+				if ((muebles_inventario[k] as MuebleInv).mueble == (muebles_casa[l] as MueblePos).mueble) { num--; break; }
 			}
 		}
 		return num;

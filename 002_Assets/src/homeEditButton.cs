@@ -156,6 +156,7 @@ public class homeEditButton : ButtonCallback
                 if (info.usuario.HasAlreadyVisited(FirstVisit.TutoSweetHome) == 0 && GameObject.Find("Items").transform.childCount > 0 && !manoTutorial)
                 {
                     manoTutorial = true;
+                    mostrar = false;
                     ((homeMouse)Camera.main.GetComponent("homeMouse")).Tutorial = manoTutorial;
                     // sonido y score
                     StartCoroutine(((UpdateHomeScore)camara.transform.FindChild("home_score").GetComponent("UpdateHomeScore")).ReproducirSonido(0,1));

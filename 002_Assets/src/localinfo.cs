@@ -159,14 +159,16 @@ public partial class LocalInfo : MonoBehaviour
 			
 			if(www != null && string.IsNullOrEmpty(www.error))
 			{
+				local_loaded_mueble = www.texture;
 				if(load_in_last_loaded)
-					last_loaded_mueble = www.texture;
+					last_loaded_mueble = local_loaded_mueble;
 			}
 			
-			if(!last_loaded_mueble)
+			if(!local_loaded_mueble)
 			{
 				yield return StartCoroutine(DownloadCompleteMueble(mueblesDB[request_id] as Mueble));
-				yield return StartCoroutine(RequestMueble(request_id, bIsThumb, load_in_last_loaded));
+				if(File.Exists(file))
+					yield return StartCoroutine(RequestMueble(request_id, bIsThumb, load_in_last_loaded));
 			}
 		}
 	}
@@ -187,7 +189,10 @@ public partial class LocalInfo : MonoBehaviour
 			LoadingScreen.current_www = www;
 			yield return www;
 			LoadingScreen.current_www = null;
-			File.WriteAllText(file+".json", www.text);
+			if(www != null && string.IsNullOrEmpty(www.error))
+				File.WriteAllText(file+".json", www.text);
+			else
+				there_is_internet = false;
 			peticionesActivas--;
 			
 			www = new WWW(url_download_server+"asset_bundles/muebles_atlas/"+(mueblesDB[request_id] as Mueble).atlas+".png");
@@ -215,7 +220,10 @@ public partial class LocalInfo : MonoBehaviour
 			LoadingScreen.current_www = www;
 			yield return www;
 			LoadingScreen.current_www = null;
-			File.WriteAllText(file+".json", www.text);
+			if(www != null && string.IsNullOrEmpty(www.error))
+				File.WriteAllText(file+".json", www.text);
+			else
+				there_is_internet = false;
 			peticionesActivas--;
 			
 			www = new WWW(url_download_server+"asset_bundles/muebles_atlas/"+(mueblesDB[request_id] as Mueble).atlas_inventario+".png");

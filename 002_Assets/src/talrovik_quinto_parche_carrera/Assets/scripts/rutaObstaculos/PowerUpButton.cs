@@ -190,6 +190,7 @@ public class PowerUpButton : MonoBehaviour {
 							message += "#POISONGRANADE";
 							message += "#Y";
 							conexion.enviar(message);
+							info.usuario.powerUps = info.usuario.powerUps - subsPowerUp;
 						}
 						else
 						{

@@ -348,7 +348,7 @@ public partial class LocalInfo : MonoBehaviour{
 
 	public virtual IEnumerator CacheUserBodyAsset(string request_id){
 		yield return StartCoroutine(GetRequestedBodyAsset(request_id));
-		if(request_id != usuario.custom_body)
+		if(request_id != usuario.custom_body && last_cached_body_asset)
 			last_cached_body_asset.Unload(false);
 	}
 
@@ -453,7 +453,7 @@ public partial class LocalInfo : MonoBehaviour{
 				if(bee_asset){
 					last_loaded_customimg = (Texture2D)bee_asset.Load(img, typeof(Texture2D));
 					string file_cache_img = Application.persistentDataPath + "/asset_bundles/bodies/"+folder_version+"/"+request_id+"_"+img+".png";
-					if(!System.IO.File.Exists(file_cache_img)){
+					if(!System.IO.File.Exists(file_cache_img) && last_loaded_customimg){
 						System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/asset_bundles/bodies/"+folder_version+"/");
 						System.IO.File.WriteAllBytes(file_cache_img, last_loaded_customimg.EncodeToPNG());
 					}
@@ -465,7 +465,8 @@ public partial class LocalInfo : MonoBehaviour{
 				else
 					last_loaded_customimg = (Texture2D)Resources.Load("Bees/"+"bee_sheets/"+request_id+"/"+img, typeof(Texture2D));
 			}
-			last_loaded_customimg.wrapMode = TextureWrapMode.Clamp;
+			if(last_loaded_customimg)
+				last_loaded_customimg.wrapMode = TextureWrapMode.Clamp;
 		}
 		requesting_bodyimg = string.Empty;
 	}

@@ -72,11 +72,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self.popup_visible = true;
 				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
+				self.popup_visible = true;
 				self.popups_mostrados = self.popups_mostrados + 1;
 				i = 0;
 				total = 0;
@@ -386,11 +386,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self_.popup_visible = true;
 				if (self_.popups_mostrados < self_.limite_popups_mostrados && self_.no_more_popups)
 				{
 					return false;
 				}
+				self_.popup_visible = true;
 				self_.popups_mostrados = self_.popups_mostrados + 1;
 				notification = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
 				notification.name = "NotifiReferalCodesNotificationPopup";
@@ -461,11 +461,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self_.popup_visible = true;
 				if (self_.popups_mostrados < self_.limite_popups_mostrados && self_.no_more_popups)
 				{
 					return false;
 				}
+				self_.popup_visible = true;
 				self_.popups_mostrados = self_.popups_mostrados + 1;
 				notification = (NotificationPopup)(UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup")) as GameObject).GetComponent(typeof(NotificationPopup));
 				notification.name = "NewVersionNotificationPopup";

@@ -228,9 +228,9 @@ public partial class LocalInfo : MonoBehaviour
 			{
 				yield return null;
 			}
-			self.popup_visible = true;
 			if ( self.popups_mostrados >= self.limite_popups_mostrados || !self.no_more_popups )
 			{
+				self.popup_visible = true;
 				self.popups_mostrados++;
 				NotificationPopup p = ((UnityEngine.Object.Instantiate(Resources.Load("Notification/NotificationPopup"))) as GameObject).GetComponent<NotificationPopup>();
 				p.name = "CobroPendienteNotificationPopup";

@@ -137,9 +137,9 @@ public partial class LocalInfo : MonoBehaviour
 			www = new WWW(precached_file);
 			yield return www;
 			
-			local_loaded_mueble = www.texture;
+			local_loaded_mueble = string.IsNullOrEmpty(www.error) ? www.texture : null;
 			
-			if(load_in_last_loaded)
+			if(load_in_last_loaded && local_loaded_mueble)
 				last_loaded_mueble = local_loaded_mueble;
 		}
 		else if(File.Exists(precached_file))

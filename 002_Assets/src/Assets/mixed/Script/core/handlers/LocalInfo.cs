@@ -590,6 +590,7 @@ public partial class LocalInfo : MonoBehaviour
 			else if (www != null && !string.IsNullOrEmpty(www.error))
 			{
 				there_is_internet = false;
+				WallpaperInterface.error = true;
 			}
 			dolwnloadingWallpaper = false;
 			if (WallpaperInterface.error || !WallpaperInterface.havePermisions())

@@ -20,7 +20,8 @@ public class UIGameBar : MonoBehaviour
     {
         bar_bg = transform.FindChild("UIBackground").gameObject;
         energy_bar = transform.FindChild("EnergyBar").gameObject;
-        player = (Player) GameObject.FindWithTag("Player").GetComponent(typeof (Player));
+        if ((bool) GameObject.FindWithTag("Player"))
+            player = (Player) GameObject.FindWithTag("Player").GetComponent(typeof (Player));
         game_camara = Camera.main.GetComponent("Camara") as Camara;
         puntos = (Puntuacion) gameObject.GetComponent("Puntuacion");
         scoreboard = transform.FindChild("Scoreboard").gameObject;

@@ -43,7 +43,7 @@ public partial class LocalInfo : MonoBehaviour
 				output = output + ",\"ponline\":" + usuario.puntos_online;
 				output = output + ",\"control_type\":" + usuario.control_type;
 				output = output + ",\"control_autopowerup\":\"" + (usuario.control_autopowerup? "S" : "N") + "\"";
-				output = output + ",\"control_tilt_sensitibity\":" + usuario.control_tilt_sensitibity;
+				output = output + ",\"control_tilt_sensitibity\":" + usuario.control_tilt_sensitibity.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				output = output + ",\"facebook\":\"" + usuario.idFacebook + "\"";
 				output = output + ",\"galeria_Facebook\":\"" + usuario.galeria_Facebook + "\"";
 				output = output + ",\"gamecenter\":\"" + usuario.idGameCenter + "\"";

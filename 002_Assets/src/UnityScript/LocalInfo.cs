@@ -34,7 +34,7 @@ public partial class LocalInfo : MonoBehaviour
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"idioma\":\"", idioma), "\""));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"control_type\":", usuario.control_type));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"control_autopowerup\":\"", (!usuario.control_autopowerup) ? "N" : "S"), "\""));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"control_tilt_sensitibity\":", usuario.control_tilt_sensitibity));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"control_tilt_sensitibity\":", usuario.control_tilt_sensitibity.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"rateApp\":\"", (!usuario.rateApp) ? "N" : "S"), "\""));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"last_upgrade_suggestion\":\"", usuario.last_upgrade_suggestion), "\""));
 		text = RuntimeServices.op_Addition(text, ",\"facebook\":\"");
@@ -105,25 +105,25 @@ public partial class LocalInfo : MonoBehaviour
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"hitBumpers\":", usuario.hitBumpers));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"coinsSpent\":", usuario.coinsSpent));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"coinsCollected\":", 0));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"totalGameTime\":", usuario.totalGameTime + Time.time));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"rememberTrolTime\":", usuario.rememberTrolTime));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"totalGameTime\":", (usuario.totalGameTime + Time.time).ToString(System.Globalization.CultureInfo.InvariantCulture)));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"rememberTrolTime\":", usuario.rememberTrolTime.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"comprarConDineroReal\":\"", (!usuario.comprarConDineroReal) ? "N" : "S"), "\""));
 		if (!usuario.comprarConDineroReal)
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoMaxEntreInterstitial\":", usuario.tiempoMaxEntreInterstitial));
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccSinInvitar\":", usuario.tiempoAccSinInvitar));
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccSinVerVideos\":", usuario.tiempoAccSinVerVideos));
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccSinEntrarMoreGames\":", usuario.tiempoAccSinEntrarMoreGames));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoMaxEntreInterstitial\":", usuario.tiempoMaxEntreInterstitial.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccSinInvitar\":", usuario.tiempoAccSinInvitar.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccSinVerVideos\":", usuario.tiempoAccSinVerVideos.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccSinEntrarMoreGames\":", usuario.tiempoAccSinEntrarMoreGames.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		}
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"FirstIAP\":\"", (!FirstIAP) ? "N" : "S"), "\""));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"SecondIAP\":\"", (!SecondIAP) ? "N" : "S"), "\""));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"coinsSpentDay\":", usuario.coinsSpentDay));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"lastCoinsSpentDay\":\"", usuario.lastCoinsSpentDay.ToString()), "\""));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccFBReminder\":", usuario.tiempoAccFBReminder));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccNoLogged\":", usuario.tiempoAccNoLogged));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccFBReminder\":", usuario.tiempoAccFBReminder.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoAccNoLogged\":", usuario.tiempoAccNoLogged.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"flag_changed\":\"", (!flag_changed) ? "N" : "S"), "\""));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoReminderCharms\":", usuario.tiempoReminderCharms));
-		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoReminderChangeName\":", usuario.tiempoReminderChangeName));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoReminderCharms\":", usuario.tiempoReminderCharms.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+		text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"tiempoReminderChangeName\":", usuario.tiempoReminderChangeName.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		text = RuntimeServices.op_Addition(text, ",\"records\": { ");
 		text = RuntimeServices.op_Addition(text, " \"racerecords\" :[");
 		bool flag = true;
@@ -157,7 +157,7 @@ public partial class LocalInfo : MonoBehaviour
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition("\"cup\":", i));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"race\":", j));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"bestpos\":", race.best_pos));
-				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"besttime\":", race.best_time));
+				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"besttime\":", race.best_time.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"missioncompleted\":", num));
 				text = RuntimeServices.op_Addition(text, " }");
 				flag = false;
@@ -178,7 +178,7 @@ public partial class LocalInfo : MonoBehaviour
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"bestscore\":", cup.best_score));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"fbpos\":", cup.fb_pos));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"friendbestfb\":\"", cup.best_friend_id), "\""));
-				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"friendbestscore\":", cup.best_friend_score));
+				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"friendbestscore\":", cup.best_friend_score.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 				text = RuntimeServices.op_Addition(text, " }");
 				flag = false;
 			}
@@ -195,7 +195,7 @@ public partial class LocalInfo : MonoBehaviour
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"bestposInf\":", jetbee_cups_InfMod[i].best_score));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"fbpos\":", jetbee_cups_InfMod[i].fb_pos));
 				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(",\"friendbestfb\":\"", jetbee_cups_InfMod[i].best_friend_id), "\""));
-				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"friendbestscore\":", jetbee_cups_InfMod[i].best_friend_score));
+				text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(",\"friendbestscore\":", jetbee_cups_InfMod[i].best_friend_score.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 				text = RuntimeServices.op_Addition(text, " }");
 				flag = false;
 			}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,17 @@ public class CoreTests
         LocalInfo again = Play.Start("", device);
         Assert.Equal("Maya", again.usuario.name);
         Assert.Equal(4321, again.usuario.coins);
+
+        // A name with a quote, saved on a device whose culture writes decimal commas, loads back too.
+        again.usuario.name = "Maya \"Jet\"";
+        again.usuario.control_tilt_sensitibity = 0.5f;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { again.GuardarUsuario(); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        LocalInfo third = Play.Start("", device);
+        Assert.Equal("Maya \"Jet\"", third.usuario.name);
+        Assert.Equal(0.5f, third.usuario.control_tilt_sensitibity);
     }
 
     [Fact]

@@ -92,6 +92,11 @@ public class GiftTests : IDisposable
         Assert.Equal(powerUps + 1, info.usuario.powerUps);
         Assert.Equal(1, Enumerable.Range(0, 6).Count(l => info.usuario.HasBeeLetter(l) != 0));
         Assert.Equal(0, info.usuarios_regalos.Count);
+
+        // The welcome's reminders follow one by one, those with nothing to show let the next through.
+        Assert.True(Play.RunUntil(() => GameObject.Find("RememberFacebookNotificationPopup") != null));
+        Play.Choose(GameObject.Find("RememberFacebookNotificationPopup"), "m_btext_store_nothanks");
+        Assert.True(Play.RunUntil(() => GameObject.Find("ReminderNoLoggedInFBNotificationPopup") != null));
     }
 
     // The home's weekly bonus screen: the five days, each past, current or to come, and the button home.

@@ -239,6 +239,14 @@ public class SocialTests : IDisposable
             y = row.position.y;
         }
         Assert.True(GameObject.Find("Posicion 11").transform.Find("Home").GetComponent<VisitHome>().challenge);
+
+        // A last page with no players: it is done loading all the same, and the page up is offered.
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "Ranking.json"), "{\"end\":\"OK\",\"ranking\":{\"Status\":\"OK\",\"pagant\":1,\"pagact\":2,"
+            + "\"pagsig\":0,\"pagusr\":0,\"visitas\":5,\"tipo\":\"global\",\"usuarios\":[]}}");
+        Play.Press(next);
+        Assert.True(Play.RunUntil(() => home.paginaSiguiente == 0));
+        Assert.False(home.Loading_bar.gameObject.activeSelf);
+        Assert.NotNull(GameObject.Find("Up"));
     }
 
     [Fact]

@@ -68,7 +68,7 @@ public class HomeMenuDailyScore : UnityEngine.MonoBehaviour
             new_popup.gameObject.name = "FirstVisitNotificationPopup";
             new_popup.ChangeHeader("n_header_welcome", 1);
             new_popup.ChangeImage("n_illust_maribee");
-            new_popup.AddButton("m_btext_accept", new CompilerGenerated.acf(() => UnityEngine.GameObject.Destroy(UnityEngine.GameObject.Find("FirstVisitNotificationPopup"))), 0, false);
+            new_popup.AddButton("m_btext_accept", new System.Action(() => UnityEngine.GameObject.Destroy(UnityEngine.GameObject.Find("FirstVisitNotificationPopup"))), 0, false);
             new_popup.AddTextLine("I just want to be wonderful!");
             new_popup.AddTextLine("The Daily Score is updated each day.");
             new_popup.AddTextLine("Come back each day to collect");

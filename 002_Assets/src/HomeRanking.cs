@@ -69,7 +69,7 @@ public class HomeRanking : MonoBehaviour
 			((notificationPopup).gameObject).name = "FirstVisitNotificationPopup";
 			notificationPopup.ChangeHeader("n_header_welcome", 1);
 			notificationPopup.ChangeImage("n_illust_maribee");
-			notificationPopup.AddButton("m_btext_accept", new CompilerGenerated.acf(() => Destroy(GameObject.Find("FirstVisitNotificationPopup"))), 0, false);
+			notificationPopup.AddButton("m_btext_accept", new System.Action(() => Destroy(GameObject.Find("FirstVisitNotificationPopup"))), 0, false);
 			notificationPopup.AddTextLine("Awesome!");
 			notificationPopup.AddTextLine("You can visit your neighbors");
 			notificationPopup.AddTextLine("Your friend's houses are");

@@ -294,8 +294,8 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
                 popup.name = "RememberFacebookNotificationPopup";
                 popup.ChangeHeader("n_header_attention", 1);
                 popup.ChangeImage("n_illust_happy");
-                popup.AddButton("m_btext_accept", new CompilerGenerated.acf(owner.AceptarFacebook), 0, false);
-                popup.AddButton("home_ranking_but_cancel", new CompilerGenerated.acf(owner.CancelarFacebbok), 0, false);
+                popup.AddButton("m_btext_accept", new System.Action(owner.AceptarFacebook), 0, false);
+                popup.AddButton("home_ranking_but_cancel", new System.Action(owner.CancelarFacebbok), 0, false);
                 popup.AddTextLine("Connect to Facebook to play with your");
                 popup.AddTextLine("friends! Do you want to log in now?");
                 popup.RepositionNotification(false);
@@ -339,8 +339,8 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
                 popup.name = "RememberInviteFBNotificationPopup";
                 popup.ChangeHeader("n_header_attention", 1);
                 popup.ChangeImage("n_illust_happy");
-                popup.AddButton("m_btext_accept", new CompilerGenerated.acf(owner.AceptarInviteFB), 0, false);
-                popup.AddButton("home_ranking_but_cancel", new CompilerGenerated.acf(owner.CancelarInviteFB), 0, false);
+                popup.AddButton("m_btext_accept", new System.Action(owner.AceptarInviteFB), 0, false);
+                popup.AddButton("home_ranking_but_cancel", new System.Action(owner.CancelarInviteFB), 0, false);
                 popup.AddTextLine("You have few friends");
                 popup.AddTextLine("Do you want to invite more?");
                 popup.RepositionNotification(false);
@@ -382,8 +382,8 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
                 popup.name = "RememberTrolModeNotificationPopup";
                 popup.ChangeHeaderImage("s_flea");
                 popup.ChangeHeader("n_header_attention", 1);
-                popup.AddButton("m_btext_accept", new CompilerGenerated.acf(owner.AceptarTrolMode), 0, false);
-                popup.AddButton("m_btext_store_nothanks", new CompilerGenerated.acf(owner.CancelarTrolMode), 0, false);
+                popup.AddButton("m_btext_accept", new System.Action(owner.AceptarTrolMode), 0, false);
+                popup.AddButton("m_btext_store_nothanks", new System.Action(owner.CancelarTrolMode), 0, false);
                 popup.AddTextLine("Good goodies! Buy something with");
                 popup.AddTextLine("real money in the shop and you will");
                 popup.AddTextLine("get rid off ads! Go now?");
@@ -428,8 +428,8 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
                 popup.name = "ReminderInviteFacebookFriendsNotificationPopup";
                 popup.ChangeHeader("n_header_wait", 1);
                 popup.ChangeImage("n_illust_race");
-                popup.AddButton("m_btext_accept", new CompilerGenerated.acf(owner.AceptarInviteFBFriends), 0, false);
-                popup.AddButton("home_ranking_but_cancel", new CompilerGenerated.acf(owner.CancelarInviteFBFriends), 0, false);
+                popup.AddButton("m_btext_accept", new System.Action(owner.AceptarInviteFBFriends), 0, false);
+                popup.AddButton("home_ranking_but_cancel", new System.Action(owner.CancelarInviteFBFriends), 0, false);
                 popup.AddTextLine("Give me your force Pegasus!");
                 popup.AddTextLine("Why you don't invite your friends");
                 popup.AddTextLine("to get more rewards?");

@@ -120,7 +120,7 @@ public partial class LocalInfo : MonoBehaviour
 				newPopUp.ChangeHeader("n_header_attention", 1);
 				newPopUp.ChangeImage(string.Empty);
 				newPopUp.GiftReguard(i, total, i2);
-				newPopUp.AddButton("m_btext_accept", new CompilerGenerated.acf(self.AceptarNotifiRegalo), 0, false);
+				newPopUp.AddButton("m_btext_accept", new System.Action(self.AceptarNotifiRegalo), 0, false);
 				t2 = null;
 				if (self.usuarios_regalos.Count == 1)
 				{
@@ -396,7 +396,7 @@ public partial class LocalInfo : MonoBehaviour
 				notification.name = "NotifiReferalCodesNotificationPopup";
 				notification.ChangeHeader("n_header_attention", 1);
 				notification.ChangeImage("n_illust_paquete");
-				notification.AddButton("m_btext_accept", new CompilerGenerated.acf(self_.AceptarReferalCodes), 0, false);
+				notification.AddButton("m_btext_accept", new System.Action(self_.AceptarReferalCodes), 0, false);
 				notification.AddTextLine("Advise for dummies: Share your");
 				notification.AddTextLine("referral code with your friends");
 				notification.AddTextLine("to get extra beechips! You will");
@@ -471,8 +471,8 @@ public partial class LocalInfo : MonoBehaviour
 				notification.name = "NewVersionNotificationPopup";
 				notification.ChangeHeader("n_header_attention", 1);
 				notification.ChangeImage("n_illust_happy");
-				notification.AddButton("m_btext_accept", new CompilerGenerated.acf(self_.AceptDownloadNewVersion), 0, false);
-				notification.AddButton("home_ranking_but_cancel", new CompilerGenerated.acf(self_.CancelDownloadNewVersion), 0, false);
+				notification.AddButton("m_btext_accept", new System.Action(self_.AceptDownloadNewVersion), 0, false);
+				notification.AddButton("home_ranking_but_cancel", new System.Action(self_.CancelDownloadNewVersion), 0, false);
 				notification.AddText("New version of JetBee available!\nDo you want to update it now?");
 				notification.RepositionNotification(false);
 				YieldDefault(1);

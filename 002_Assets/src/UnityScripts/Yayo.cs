@@ -201,7 +201,7 @@ public class Yayo : UnityEngine.MonoBehaviour
         init_notification.ChangeHeader("n_header_welcome", (1));
         init_notification.ChangeImage("n_illust_yayo");
         init_notification.ChangeHeaderImage(string.Empty);
-        init_notification.AddButton("m_btext_accept", new CompilerGenerated.acf(this.PopUpAccept), ((int)Button2Style.NORMAL), ((bool)false));
+        init_notification.AddButton("m_btext_accept", new System.Action(this.PopUpAccept), ((int)Button2Style.NORMAL), ((bool)false));
         init_notification.AddTextLine("Oh, crud buckets!");
         init_notification.AddTextLine("YayoBee has been waiting for you boy.");
         init_notification.AddTextLine("Why don\'t you turn on your");
@@ -703,7 +703,7 @@ public class Yayo : UnityEngine.MonoBehaviour
                         notificacionCarrera.ChangeHeader("n_header_attention", (1));
                         notificacionCarrera.ChangeImage("n_illust_yayo");
                         notificacionCarrera.ChangeHeaderImage(string.Empty);
-                        notificacionCarrera.AddButton("m_btext_accept", new CompilerGenerated.acf(this.PopUpRace), ((int)Button2Style.NORMAL), ((bool)false));
+                        notificacionCarrera.AddButton("m_btext_accept", new System.Action(this.PopUpRace), ((int)Button2Style.NORMAL), ((bool)false));
                         notificacionCarrera.AddTextLine("Well done boy.");
                         notificacionCarrera.AddTextLine("Now you\'re ready for a real challenge!");
                         notificacionCarrera.AddTextLine("Can you beat my other apprentices?");

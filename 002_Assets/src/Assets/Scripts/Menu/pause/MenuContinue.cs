@@ -1,5 +1,4 @@
 using System.Collections;
-using CompilerGenerated;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using System;

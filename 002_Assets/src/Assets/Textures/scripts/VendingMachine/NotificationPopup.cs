@@ -636,11 +636,6 @@ public class NotificationPopup : MonoBehaviour
 	}
 	public virtual GameObject  AddButton(string new_button_id, System.Action callback, int bg_id = 0, bool bigButton = false)
 	{
-		return AddButton(new_button_id, (System.Delegate)callback, bg_id, bigButton);
-	}
-	// callback: una funcion sin parametros (System.Action, CompilerGenerated.acf...)
-	public virtual GameObject  AddButton(string new_button_id, System.Delegate callback, int bg_id, bool bigButton)
-	{
 		GameObject new_button = !bigButton ? (GameObject)Instantiate(button_tpl) : (GameObject)Instantiate(button_big_tpl);
 		LocalInfo.MutantSetActiveRecursively(new_button, true);
 		new_button.transform.position = button_tpl.transform.position;

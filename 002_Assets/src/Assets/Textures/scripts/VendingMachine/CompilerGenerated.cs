@@ -1,5 +1,0 @@
-namespace CompilerGenerated
-{
-	// NotificationPopup.AddButton's callback: function(): void
-	public delegate void acf();
-}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 [Serializable]
 [ExecuteInEditMode]
- public class bs : MonoBehaviour
+ public class FlipperColorShort : MonoBehaviour
 {
 		public ColoresFlippersShort colores;
 		public Material flipMaterial;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 [Serializable]
 [ExecuteInEditMode]
- public class br : MonoBehaviour
+ public class FlipperColorLong : MonoBehaviour
 {
 		public ColoresFlippersLong colores;
 		public Material flipMaterial;

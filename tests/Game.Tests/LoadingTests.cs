@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: the loading screen between levels, the downloads of what is missing, and the texts and
+// The loading screen between levels, the downloads of what is missing, and the texts and
 // images that follow the player's language.
 public class LoadingTests : IDisposable
 {

@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-// Multiplayer (issue 14): the connection Conexion against the multiplayer server stand-in (GameServer.StartMultiplayer),
+// Multiplayer: the connection Conexion against the multiplayer server stand-in (GameServer.StartMultiplayer),
 // reached through the main menu's buttons as the scene holds them.
 public class MultiplayerTests : IDisposable
 {

@@ -533,7 +533,7 @@ public class EndRace : MonoBehaviour
 								info.checkKiipUserLevel ();
 								
 								audio.Stop ();
-								yield return StartCoroutine (new LocalInfo.xi (info).GetEnumerator ());
+								yield return StartCoroutine (new LocalInfo.NotifyLevelUpGenerator (info).GetEnumerator ());
 								audio.Play ();
 								bar_speed = Mathf.Max (0.1F, ((show_lvl_txt >= end_user_level) ? (info.usuario.GetCurrentPercentXP () - show_lvl_bar) : (1f - show_lvl_bar)) / (xp_bar_duration));
 						}

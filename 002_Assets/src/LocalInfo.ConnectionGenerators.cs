@@ -745,22 +745,22 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed partial class xg : Boo.Lang.GenericGenerator<Coroutine>
+    internal sealed partial class NotifyBeeOfTheWeekGenerator : Boo.Lang.GenericGenerator<Coroutine>
     {
         internal LocalInfo doo;
 
-        public xg(LocalInfo self_)
+        public NotifyBeeOfTheWeekGenerator(LocalInfo self_)
         {
             doo = self_;
         }
 
         public override IEnumerator<Coroutine> GetEnumerator()
         {
-            return new LocalInfo.xg.xh(doo);
+            return new LocalInfo.NotifyBeeOfTheWeekGenerator.NotifyBeeOfTheWeekEnumerator(doo);
         }
 
         [Serializable]
-        internal sealed partial class xh : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+        internal sealed partial class NotifyBeeOfTheWeekEnumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
         {
             internal ShopItemInfo dop;
             internal CustomInfo doq;
@@ -774,7 +774,7 @@ public partial class LocalInfo : MonoBehaviour
             internal Vector3 doy;
             internal LocalInfo doz;
 
-            public xh(LocalInfo self_)
+            public NotifyBeeOfTheWeekEnumerator(LocalInfo self_)
             {
                 doz = self_;
             }

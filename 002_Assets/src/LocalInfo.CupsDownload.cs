@@ -114,7 +114,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour
 
     public virtual IEnumerator TwitterPost(string message, UnityEngine.Texture2D image)
     {
-        return new abl(message, image, this).GetEnumerator();
+        return new TwitterPostGenerator(message, image, this).GetEnumerator();
     }
 
     public virtual IEnumerator loadingScreen(string initFade, string endFade)

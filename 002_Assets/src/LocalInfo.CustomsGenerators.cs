@@ -8,9 +8,9 @@ public partial class LocalInfo : MonoBehaviour
 {
 	public int peticionesActivas;
 
-	internal sealed partial class xv : GenericGenerator<WWW>
+	internal sealed partial class DownloadCustomSpecialGenerator : GenericGenerator<WWW>
 	{
-		internal sealed partial class xw : GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
+		internal sealed partial class DownloadCustomSpecialEnumerator : GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -792,22 +792,22 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class yx : GenericGenerator<Coroutine>
+	internal sealed partial class CreateBodiesAndTrailsResourcesFromAssetBundlesGenerator : GenericGenerator<Coroutine>
 	{
 		internal LocalInfo dvx;
 
-		public yx(LocalInfo self_)
+		public CreateBodiesAndTrailsResourcesFromAssetBundlesGenerator(LocalInfo self_)
 		{
 			dvx = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new yy(dvx);
+			return new CreateBodiesAndTrailsResourcesFromAssetBundlesEnumerator(dvx);
 		}
 
 		[Serializable]
-		internal sealed partial class yy : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
+		internal sealed partial class CreateBodiesAndTrailsResourcesFromAssetBundlesEnumerator : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
 		{
 			internal object dvy;
 
@@ -843,7 +843,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo dwo;
 
-			public yy(LocalInfo self_)
+			public CreateBodiesAndTrailsResourcesFromAssetBundlesEnumerator(LocalInfo self_)
 			{
 				dwo = self_;
 			}

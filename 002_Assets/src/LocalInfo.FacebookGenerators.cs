@@ -4,13 +4,13 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
     public int num_amigosFB;
     public int muebles_downloading;
 
-    internal sealed partial class zv : Boo.Lang.GenericGenerator<UnityEngine.Coroutine> {
+    internal sealed partial class CortarMuebleToLastLoadedGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine> {
         [System.Serializable]
-        internal sealed class zw : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator {
+        internal sealed class CortarMuebleToLastLoadedEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator {
             internal int muebleId;
             internal bool isThumb;
             internal LocalInfo owner;
-            public zw(int mueble_id, bool bIsThumb, LocalInfo self_) {
+            public CortarMuebleToLastLoadedEnumerator(int mueble_id, bool bIsThumb, LocalInfo self_) {
                 muebleId = mueble_id;
                 isThumb = bIsThumb;
                 owner = self_;
@@ -28,20 +28,20 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class zx : Boo.Lang.GenericGenerator<object> {
+    internal sealed class CortarMuebleGenerator : Boo.Lang.GenericGenerator<object> {
         internal int muebleId;
         internal bool isThumb;
         internal bool loadInLastLoaded;
         internal LocalInfo owner;
-        public zx(int mueble_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_) {
+        public CortarMuebleGenerator(int mueble_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_) {
             muebleId = mueble_id;
             isThumb = bIsThumb;
             loadInLastLoaded = load_in_last_loaded;
             owner = self_;
         }
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.zx.zy(muebleId, isThumb, loadInLastLoaded, owner);
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.CortarMuebleGenerator.CortarMuebleEnumerator(muebleId, isThumb, loadInLastLoaded, owner);
         [System.Serializable]
-        internal sealed class zy : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
+        internal sealed class CortarMuebleEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
             internal string atlasPath;
             internal string imageName;
             internal System.Collections.Generic.Dictionary<string, object> atlasData;
@@ -51,7 +51,7 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
             internal bool isThumb;
             internal bool loadInLastLoaded;
             internal LocalInfo owner;
-            public zy(int mueble_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_) {
+            public CortarMuebleEnumerator(int mueble_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_) {
                 muebleId = mueble_id;
                 isThumb = bIsThumb;
                 loadInLastLoaded = load_in_last_loaded;
@@ -135,23 +135,23 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class zz : Boo.Lang.GenericGenerator<UnityEngine.WWW> {
+    internal sealed class DownloadCompleteMuebleGenerator : Boo.Lang.GenericGenerator<UnityEngine.WWW> {
         internal Mueble mueble;
         internal LocalInfo owner;
-        public zz(Mueble m, LocalInfo self_) {
+        public DownloadCompleteMuebleGenerator(Mueble m, LocalInfo self_) {
             mueble = m;
             owner = self_;
         }
-        public override System.Collections.Generic.IEnumerator<UnityEngine.WWW> GetEnumerator() => new LocalInfo.zz.aaa(mueble, owner);
+        public override System.Collections.Generic.IEnumerator<UnityEngine.WWW> GetEnumerator() => new LocalInfo.DownloadCompleteMuebleGenerator.DownloadCompleteMuebleEnumerator(mueble, owner);
         [System.Serializable]
-        internal sealed class aaa : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WWW>, System.Collections.IEnumerator {
+        internal sealed class DownloadCompleteMuebleEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WWW>, System.Collections.IEnumerator {
             internal string imagePath;
             internal UnityEngine.WWW imageRequest;
             internal string inventoryPath;
             internal UnityEngine.WWW inventoryRequest;
             internal Mueble mueble;
             internal LocalInfo owner;
-            public aaa(Mueble m, LocalInfo self_) {
+            public DownloadCompleteMuebleEnumerator(Mueble m, LocalInfo self_) {
                 mueble = m;
                 owner = self_;
             }
@@ -188,14 +188,14 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class aab : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds> {
+    internal sealed class InitFacebookGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds> {
         internal LocalInfo owner;
-        public aab(LocalInfo self_) => owner = self_;
-        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new LocalInfo.aab.aac(owner);
+        public InitFacebookGenerator(LocalInfo self_) => owner = self_;
+        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new LocalInfo.InitFacebookGenerator.InitFacebookEnumerator(owner);
         [System.Serializable]
-        internal sealed class aac : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator {
+        internal sealed class InitFacebookEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator {
             internal LocalInfo owner;
-            public aac(LocalInfo self_) => owner = self_;
+            public InitFacebookEnumerator(LocalInfo self_) => owner = self_;
             public override bool MoveNext() {
                 switch (_state) {
                 case 0:
@@ -262,14 +262,14 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class aad : Boo.Lang.GenericGenerator<object> {
+    internal sealed class RememberFacebookGenerator : Boo.Lang.GenericGenerator<object> {
         internal LocalInfo owner;
-        public aad(LocalInfo self_) => owner = self_;
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.aad.aae(owner);
+        public RememberFacebookGenerator(LocalInfo self_) => owner = self_;
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.RememberFacebookGenerator.RememberFacebookEnumerator(owner);
         [System.Serializable]
-        internal sealed class aae : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
+        internal sealed class RememberFacebookEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
             internal LocalInfo owner;
-            public aae(LocalInfo self_) => owner = self_;
+            public RememberFacebookEnumerator(LocalInfo self_) => owner = self_;
             public override bool MoveNext() {
                 switch (_state) {
                 case 0:
@@ -306,14 +306,14 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class aaf : Boo.Lang.GenericGenerator<object> {
+    internal sealed class RememberInviteFacebookGenerator : Boo.Lang.GenericGenerator<object> {
         internal LocalInfo owner;
-        public aaf(LocalInfo self_) => owner = self_;
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.aaf.aag(owner);
+        public RememberInviteFacebookGenerator(LocalInfo self_) => owner = self_;
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.RememberInviteFacebookGenerator.RememberInviteFacebookEnumerator(owner);
         [System.Serializable]
-        internal sealed class aag : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
+        internal sealed class RememberInviteFacebookEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
             internal LocalInfo owner;
-            public aag(LocalInfo self_) => owner = self_;
+            public RememberInviteFacebookEnumerator(LocalInfo self_) => owner = self_;
             public override bool MoveNext() {
                 switch (_state) {
                 case 0:
@@ -350,14 +350,14 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class aah : Boo.Lang.GenericGenerator<object> {
+    internal sealed class RememberTrolModeGenerator : Boo.Lang.GenericGenerator<object> {
         internal LocalInfo owner;
-        public aah(LocalInfo self_) => owner = self_;
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.aah.aai(owner);
+        public RememberTrolModeGenerator(LocalInfo self_) => owner = self_;
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.RememberTrolModeGenerator.RememberTrolModeEnumerator(owner);
         [System.Serializable]
-        internal sealed class aai : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
+        internal sealed class RememberTrolModeEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
             internal LocalInfo owner;
-            public aai(LocalInfo self_) => owner = self_;
+            public RememberTrolModeEnumerator(LocalInfo self_) => owner = self_;
             public override bool MoveNext() {
                 switch (_state) {
                 case 0:
@@ -394,14 +394,14 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed class aaj : Boo.Lang.GenericGenerator<object> {
+    internal sealed class ReminderInviteFacebookFriendsGenerator : Boo.Lang.GenericGenerator<object> {
         internal LocalInfo owner;
-        public aaj(LocalInfo self_) => owner = self_;
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.aaj.aak(owner);
+        public ReminderInviteFacebookFriendsGenerator(LocalInfo self_) => owner = self_;
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new LocalInfo.ReminderInviteFacebookFriendsGenerator.ReminderInviteFacebookFriendsEnumerator(owner);
         [System.Serializable]
-        internal sealed class aak : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
+        internal sealed class ReminderInviteFacebookFriendsEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator {
             internal LocalInfo owner;
-            public aak(LocalInfo self_) => owner = self_;
+            public ReminderInviteFacebookFriendsEnumerator(LocalInfo self_) => owner = self_;
             public override bool MoveNext() {
                 switch (_state) {
                 case 0:
@@ -440,17 +440,17 @@ public partial class LocalInfo : UnityEngine.MonoBehaviour {
         }
     }
     [System.Serializable]
-    internal sealed partial class aal : Boo.Lang.GenericGenerator<UnityEngine.Coroutine> {
+    internal sealed partial class ReminderNoLoggedInFBGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine> {
         internal LocalInfo ecm;
-        public aal(LocalInfo self_) => ecm = self_;
-        public override System.Collections.Generic.IEnumerator<UnityEngine.Coroutine> GetEnumerator() => new LocalInfo.aal.aam(ecm);
+        public ReminderNoLoggedInFBGenerator(LocalInfo self_) => ecm = self_;
+        public override System.Collections.Generic.IEnumerator<UnityEngine.Coroutine> GetEnumerator() => new LocalInfo.ReminderNoLoggedInFBGenerator.ReminderNoLoggedInFBEnumerator(ecm);
         [System.Serializable]
-        internal sealed partial class aam : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator {
+        internal sealed partial class ReminderNoLoggedInFBEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator {
             internal float ecn;
             internal ShopItemInfo eco;
             internal NotificationPopup ecp;
             internal LocalInfo ecq;
-            public aam(LocalInfo self_) => ecq = self_;
+            public ReminderNoLoggedInFBEnumerator(LocalInfo self_) => ecq = self_;
         }
     }
 }

@@ -8,9 +8,9 @@ using UnityScript.Lang;
 
 public partial class LocalInfo : MonoBehaviour
 {
-    internal sealed partial class yx : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed partial class CreateBodiesAndTrailsResourcesFromAssetBundlesGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
-        internal sealed partial class yy : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed partial class CreateBodiesAndTrailsResourcesFromAssetBundlesEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             public override bool MoveNext ()
             {
@@ -146,13 +146,13 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class yz : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed class CacheUserTrailAssetGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal string requestId;
         
         internal LocalInfo self;
         
-        public yz (string request_id, LocalInfo self_)
+        public CacheUserTrailAssetGenerator (string request_id, LocalInfo self_)
         {
             this.requestId = request_id;
             this.self = self_;
@@ -160,17 +160,17 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<UnityEngine.Coroutine> GetEnumerator ()
         {
-            return new za(this.requestId, this.self);
+            return new CacheUserTrailAssetEnumerator(this.requestId, this.self);
         }
         
         [Serializable]
-        internal sealed class za : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed class CacheUserTrailAssetEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             internal string requestId;
             
             internal LocalInfo self;
             
-            public za (string request_id, LocalInfo self_)
+            public CacheUserTrailAssetEnumerator (string request_id, LocalInfo self_)
             {
                 this.requestId = request_id;
                 this.self = self_;
@@ -204,13 +204,13 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zd : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed class RequestTrailThumbGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal string requestId;
         
         internal LocalInfo self;
         
-        public zd (string request_id, LocalInfo self_)
+        public RequestTrailThumbGenerator (string request_id, LocalInfo self_)
         {
             this.requestId = request_id;
             this.self = self_;
@@ -218,17 +218,17 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<UnityEngine.Coroutine> GetEnumerator ()
         {
-            return new ze(this.requestId, this.self);
+            return new RequestTrailThumbEnumerator(this.requestId, this.self);
         }
         
         [Serializable]
-        internal sealed class ze : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed class RequestTrailThumbEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             internal string requestId;
             
             internal LocalInfo self;
             
-            public ze (string request_id, LocalInfo self_)
+            public RequestTrailThumbEnumerator (string request_id, LocalInfo self_)
             {
                 this.requestId = request_id;
                 this.self = self_;
@@ -250,13 +250,13 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zf : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed class RequestTrailNameGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal string requestId;
         
         internal LocalInfo self;
         
-        public zf (string request_id, LocalInfo self_)
+        public RequestTrailNameGenerator (string request_id, LocalInfo self_)
         {
             this.requestId = request_id;
             this.self = self_;
@@ -264,17 +264,17 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<UnityEngine.Coroutine> GetEnumerator ()
         {
-            return new zg(this.requestId, this.self);
+            return new RequestTrailNameEnumerator(this.requestId, this.self);
         }
         
         [Serializable]
-        internal sealed class zg : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed class RequestTrailNameEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             internal string requestId;
             
             internal LocalInfo self;
             
-            public zg (string request_id, LocalInfo self_)
+            public RequestTrailNameEnumerator (string request_id, LocalInfo self_)
             {
                 this.requestId = request_id;
                 this.self = self_;
@@ -296,7 +296,7 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zh : Boo.Lang.GenericGenerator<object>
+    internal sealed class RequestTrailImgGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal string requestId;
         
@@ -304,7 +304,7 @@ public partial class LocalInfo : MonoBehaviour
         
         internal LocalInfo self;
         
-        public zh (string request_id, string request_img, LocalInfo self_)
+        public RequestTrailImgGenerator (string request_id, string request_img, LocalInfo self_)
         {
             this.requestId = request_id;
             this.requestImg = request_img;
@@ -313,11 +313,11 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<object> GetEnumerator ()
         {
-            return new zi(this.requestId, this.requestImg, this.self);
+            return new RequestTrailImgEnumerator(this.requestId, this.requestImg, this.self);
         }
         
         [Serializable]
-        internal sealed class zi : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class RequestTrailImgEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal string imagePath;
             
@@ -333,7 +333,7 @@ public partial class LocalInfo : MonoBehaviour
             
             internal LocalInfo self;
             
-            public zi (string request_id, string request_img, LocalInfo self_)
+            public RequestTrailImgEnumerator (string request_id, string request_img, LocalInfo self_)
             {
                 this.requestId = request_id;
                 this.requestImg = request_img;
@@ -385,13 +385,13 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zj : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed class RequestCustomizePlayerGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal Player beePlayer;
         
         internal LocalInfo self;
         
-        public zj (Player bee_player, LocalInfo self_)
+        public RequestCustomizePlayerGenerator (Player bee_player, LocalInfo self_)
         {
             this.beePlayer = bee_player;
             this.self = self_;
@@ -399,11 +399,11 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<UnityEngine.Coroutine> GetEnumerator ()
         {
-            return new zk(this.beePlayer, this.self);
+            return new RequestCustomizePlayerEnumerator(this.beePlayer, this.self);
         }
         
         [Serializable]
-        internal sealed class zk : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed class RequestCustomizePlayerEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             internal AssetBundle bodyAsset;
             
@@ -421,7 +421,7 @@ public partial class LocalInfo : MonoBehaviour
             
             internal LocalInfo self;
             
-            public zk (Player bee_player, LocalInfo self_)
+            public RequestCustomizePlayerEnumerator (Player bee_player, LocalInfo self_)
             {
                 this.beePlayer = bee_player;
                 this.self = self_;
@@ -475,7 +475,7 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zn : Boo.Lang.GenericGenerator<object>
+    internal sealed class DownloadWallpaperGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal int id;
         
@@ -483,7 +483,7 @@ public partial class LocalInfo : MonoBehaviour
         
         internal LocalInfo self;
         
-        public zn (int id, GameObject item, LocalInfo self_)
+        public DownloadWallpaperGenerator (int id, GameObject item, LocalInfo self_)
         {
             this.id = id;
             this.item = item;
@@ -492,11 +492,11 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<object> GetEnumerator ()
         {
-            return new zo(this.id, this.item, this.self);
+            return new DownloadWallpaperEnumerator(this.id, this.item, this.self);
         }
         
         [Serializable]
-        internal sealed class zo : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class DownloadWallpaperEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal WWW www;
             
@@ -510,7 +510,7 @@ public partial class LocalInfo : MonoBehaviour
             
             internal LocalInfo self;
             
-            public zo (int id, GameObject item, LocalInfo self_)
+            public DownloadWallpaperEnumerator (int id, GameObject item, LocalInfo self_)
             {
                 this.id = id;
                 this.item = item;
@@ -619,7 +619,7 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zp : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed class RequestMuebleToLastLoadedGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal int requestId;
         
@@ -627,7 +627,7 @@ public partial class LocalInfo : MonoBehaviour
         
         internal LocalInfo self;
         
-        public zp (int request_id, bool bIsThumb, LocalInfo self_)
+        public RequestMuebleToLastLoadedGenerator (int request_id, bool bIsThumb, LocalInfo self_)
         {
             this.requestId = request_id;
             this.isThumb = bIsThumb;
@@ -636,11 +636,11 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<UnityEngine.Coroutine> GetEnumerator ()
         {
-            return new zq(this.requestId, this.isThumb, this.self);
+            return new RequestMuebleToLastLoadedEnumerator(this.requestId, this.isThumb, this.self);
         }
         
         [Serializable]
-        internal sealed class zq : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
+        internal sealed class RequestMuebleToLastLoadedEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.Coroutine>, System.Collections.IEnumerator
         {
             internal int requestId;
             
@@ -648,7 +648,7 @@ public partial class LocalInfo : MonoBehaviour
             
             internal LocalInfo self;
             
-            public zq (int request_id, bool bIsThumb, LocalInfo self_)
+            public RequestMuebleToLastLoadedEnumerator (int request_id, bool bIsThumb, LocalInfo self_)
             {
                 this.requestId = request_id;
                 this.isThumb = bIsThumb;
@@ -671,7 +671,7 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed class zr : Boo.Lang.GenericGenerator<object>
+    internal sealed class RequestMuebleGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal int requestId;
         
@@ -681,7 +681,7 @@ public partial class LocalInfo : MonoBehaviour
         
         internal LocalInfo self;
         
-        public zr (int request_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_)
+        public RequestMuebleGenerator (int request_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_)
         {
             this.requestId = request_id;
             this.isThumb = bIsThumb;
@@ -691,11 +691,11 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<object> GetEnumerator ()
         {
-            return new zs(this.requestId, this.isThumb, this.loadInLastLoaded, this.self);
+            return new RequestMuebleEnumerator(this.requestId, this.isThumb, this.loadInLastLoaded, this.self);
         }
         
         [Serializable]
-        internal sealed class zs : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class RequestMuebleEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal string localPath;
             
@@ -717,7 +717,7 @@ public partial class LocalInfo : MonoBehaviour
             
             internal LocalInfo self;
             
-            public zs (int request_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_)
+            public RequestMuebleEnumerator (int request_id, bool bIsThumb, bool load_in_last_loaded, LocalInfo self_)
             {
                 this.requestId = request_id;
                 this.isThumb = bIsThumb;
@@ -797,7 +797,7 @@ public partial class LocalInfo : MonoBehaviour
     }
     
     [Serializable]
-    internal sealed partial class zv : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
+    internal sealed partial class CortarMuebleToLastLoadedGenerator : Boo.Lang.GenericGenerator<UnityEngine.Coroutine>
     {
         internal int muebleId;
         
@@ -805,7 +805,7 @@ public partial class LocalInfo : MonoBehaviour
         
         internal LocalInfo self;
         
-        public zv (int mueble_id, bool bIsThumb, LocalInfo self_)
+        public CortarMuebleToLastLoadedGenerator (int mueble_id, bool bIsThumb, LocalInfo self_)
         {
             this.muebleId = mueble_id;
             this.isThumb = bIsThumb;
@@ -814,7 +814,7 @@ public partial class LocalInfo : MonoBehaviour
         
         public override IEnumerator<UnityEngine.Coroutine> GetEnumerator ()
         {
-            return new zw(this.muebleId, this.isThumb, this.self);
+            return new CortarMuebleToLastLoadedEnumerator(this.muebleId, this.isThumb, this.self);
         }
     }
 }

@@ -36,9 +36,9 @@ public partial class LocalInfo : MonoBehaviour
         return null;
     }
 
-    internal sealed partial class xg : GenericGenerator<Coroutine>
+    internal sealed partial class NotifyBeeOfTheWeekGenerator : GenericGenerator<Coroutine>
     {
-        internal sealed partial class xh : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
+        internal sealed partial class NotifyBeeOfTheWeekEnumerator : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
         {
             public override bool MoveNext()
             {
@@ -154,22 +154,22 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class xi : GenericGenerator<object>
+    internal sealed class NotifyLevelUpGenerator : GenericGenerator<object>
     {
         internal LocalInfo self;
 
-        public xi(LocalInfo self_)
+        public NotifyLevelUpGenerator(LocalInfo self_)
         {
             self = self_;
         }
 
         public override IEnumerator<object> GetEnumerator()
         {
-            return new xj(self);
+            return new NotifyLevelUpEnumerator(self);
         }
 
         [Serializable]
-        internal sealed class xj : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class NotifyLevelUpEnumerator : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal NotificationPopup popup;
 
@@ -213,7 +213,7 @@ public partial class LocalInfo : MonoBehaviour
 
             internal LocalInfo self;
 
-            public xj(LocalInfo self_)
+            public NotifyLevelUpEnumerator(LocalInfo self_)
             {
                 self = self_;
             }
@@ -496,7 +496,7 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class xk : GenericGenerator<object>
+    internal sealed class InitCoinAnimGenerator : GenericGenerator<object>
     {
         internal int shopValue;
 
@@ -504,7 +504,7 @@ public partial class LocalInfo : MonoBehaviour
 
         internal LocalInfo self;
 
-        public xk(int shop_value, bool do_inverse, LocalInfo self_)
+        public InitCoinAnimGenerator(int shop_value, bool do_inverse, LocalInfo self_)
         {
             shopValue = shop_value;
             doInverse = do_inverse;
@@ -513,11 +513,11 @@ public partial class LocalInfo : MonoBehaviour
 
         public override IEnumerator<object> GetEnumerator()
         {
-            return new xl(shopValue, doInverse, self);
+            return new InitCoinAnimEnumerator(shopValue, doInverse, self);
         }
 
         [Serializable]
-        internal sealed class xl : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class InitCoinAnimEnumerator : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal int coinCount;
 
@@ -543,7 +543,7 @@ public partial class LocalInfo : MonoBehaviour
 
             internal LocalInfo self;
 
-            public xl(int shop_value, bool do_inverse, LocalInfo self_)
+            public InitCoinAnimEnumerator(int shop_value, bool do_inverse, LocalInfo self_)
             {
                 shopValue = shop_value;
                 doInverse = do_inverse;
@@ -627,7 +627,7 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class xm : GenericGenerator<object>
+    internal sealed class DoCoinAnimGenerator : GenericGenerator<object>
     {
         internal GameObject coin;
 
@@ -635,7 +635,7 @@ public partial class LocalInfo : MonoBehaviour
 
         internal LocalInfo self;
 
-        public xm(GameObject nuevaMoneda, bool do_inverse, LocalInfo self_)
+        public DoCoinAnimGenerator(GameObject nuevaMoneda, bool do_inverse, LocalInfo self_)
         {
             coin = nuevaMoneda;
             doInverse = do_inverse;
@@ -644,11 +644,11 @@ public partial class LocalInfo : MonoBehaviour
 
         public override IEnumerator<object> GetEnumerator()
         {
-            return new xn(coin, doInverse, self);
+            return new DoCoinAnimEnumerator(coin, doInverse, self);
         }
 
         [Serializable]
-        internal sealed class xn : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class DoCoinAnimEnumerator : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal Vector3 start;
 
@@ -678,7 +678,7 @@ public partial class LocalInfo : MonoBehaviour
 
             internal LocalInfo self;
 
-            public xn(GameObject nuevaMoneda, bool do_inverse, LocalInfo self_)
+            public DoCoinAnimEnumerator(GameObject nuevaMoneda, bool do_inverse, LocalInfo self_)
             {
                 coin = nuevaMoneda;
                 doInverse = do_inverse;
@@ -801,7 +801,7 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class xr : GenericGenerator<object>
+    internal sealed class MoveItemGenerator : GenericGenerator<object>
     {
         internal GameObject item;
 
@@ -813,7 +813,7 @@ public partial class LocalInfo : MonoBehaviour
 
         internal LocalInfo self;
 
-        public xr(GameObject item, Transform final_pos, int gift_type, int multiplicador, LocalInfo self_)
+        public MoveItemGenerator(GameObject item, Transform final_pos, int gift_type, int multiplicador, LocalInfo self_)
         {
             this.item = item;
             finalPos = final_pos;
@@ -824,11 +824,11 @@ public partial class LocalInfo : MonoBehaviour
 
         public override IEnumerator<object> GetEnumerator()
         {
-            return new xs(item, finalPos, giftType, multiplier, self);
+            return new MoveItemEnumerator(item, finalPos, giftType, multiplier, self);
         }
 
         [Serializable]
-        internal sealed class xs : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed class MoveItemEnumerator : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
             internal int gift;
 
@@ -842,7 +842,7 @@ public partial class LocalInfo : MonoBehaviour
 
             internal LocalInfo self;
 
-            public xs(GameObject item, Transform final_pos, int gift_type, int multiplicador, LocalInfo self_)
+            public MoveItemEnumerator(GameObject item, Transform final_pos, int gift_type, int multiplicador, LocalInfo self_)
             {
                 this.item = item;
                 finalPos = final_pos;
@@ -902,18 +902,18 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class xt : GenericGenerator<Coroutine>
+    internal sealed class CheckCustomsDownloadGenerator : GenericGenerator<Coroutine>
     {
         internal LocalInfo self;
 
-        public xt(LocalInfo self_)
+        public CheckCustomsDownloadGenerator(LocalInfo self_)
         {
             self = self_;
         }
-        public override IEnumerator<Coroutine> GetEnumerator() => new xu(self);
+        public override IEnumerator<Coroutine> GetEnumerator() => new CheckCustomsDownloadEnumerator(self);
 
         [Serializable]
-        internal sealed class xu : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
+        internal sealed class CheckCustomsDownloadEnumerator : GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator
         {
             internal CustomInfo custom;
 
@@ -921,7 +921,7 @@ public partial class LocalInfo : MonoBehaviour
 
             internal LocalInfo self;
 
-            public xu(LocalInfo self_)
+            public CheckCustomsDownloadEnumerator(LocalInfo self_)
             {
                 self = self_;
             }
@@ -963,13 +963,13 @@ public partial class LocalInfo : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed partial class xv : GenericGenerator<WWW>
+    internal sealed partial class DownloadCustomSpecialGenerator : GenericGenerator<WWW>
     {
         internal string dse;
 
         internal LocalInfo dsf;
 
-        public xv(string name, LocalInfo self_)
+        public DownloadCustomSpecialGenerator(string name, LocalInfo self_)
         {
             dse = name;
             dsf = self_;
@@ -977,11 +977,11 @@ public partial class LocalInfo : MonoBehaviour
 
         public override IEnumerator<WWW> GetEnumerator()
         {
-            return new xw(dse, dsf);
+            return new DownloadCustomSpecialEnumerator(dse, dsf);
         }
 
         [Serializable]
-        internal sealed partial class xw : GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
+        internal sealed partial class DownloadCustomSpecialEnumerator : GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
         {
             internal string dsg;
 
@@ -991,7 +991,7 @@ public partial class LocalInfo : MonoBehaviour
 
             internal LocalInfo dsj;
 
-            public xw(string name, LocalInfo self_)
+            public DownloadCustomSpecialEnumerator(string name, LocalInfo self_)
             {
                 dsi = name;
                 dsj = self_;

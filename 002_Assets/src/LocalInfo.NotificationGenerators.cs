@@ -12,9 +12,9 @@ public partial class LocalInfo : MonoBehaviour
 	public ArrayList peticiones_regalos = new ArrayList();
 	public string listado_regalos = string.Empty;
 
-	internal sealed partial class aal : GenericGenerator<Coroutine>
+	internal sealed partial class ReminderNoLoggedInFBGenerator : GenericGenerator<Coroutine>
 	{
-		internal sealed partial class aam : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed partial class ReminderNoLoggedInFBEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -599,22 +599,22 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class abb : GenericGenerator<YieldInstruction>
+	internal sealed partial class NotifiRegaloGenerator : GenericGenerator<YieldInstruction>
 	{
 		internal LocalInfo self;
 
-		public abb(LocalInfo self_)
+		public NotifiRegaloGenerator(LocalInfo self_)
 		{
 			self = self_;
 		}
 
 		public override IEnumerator<YieldInstruction> GetEnumerator()
 		{
-			return new abc(self);
+			return new NotifiRegaloEnumerator(self);
 		}
 
 		[Serializable]
-		internal sealed partial class abc : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+		internal sealed partial class NotifiRegaloEnumerator : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
 		{
 			internal int i;
 
@@ -672,7 +672,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self;
 
-			public abc(LocalInfo self_)
+			public NotifiRegaloEnumerator(LocalInfo self_)
 			{
 				self = self_;
 			}

@@ -11,9 +11,9 @@ public partial class LocalInfo : MonoBehaviour
 {
 	public ArrayList usuarios_regalos = new ArrayList();
 
-	internal sealed partial class abb : GenericGenerator<YieldInstruction>
+	internal sealed partial class NotifiRegaloGenerator : GenericGenerator<YieldInstruction>
 	{
-		internal sealed partial class abc : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+		internal sealed partial class NotifiRegaloEnumerator : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -265,7 +265,7 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abd : GenericGenerator<Coroutine>
+	internal sealed class DesplazarGenerator : GenericGenerator<Coroutine>
 	{
 		internal Vector3 pos_destino;
 
@@ -275,7 +275,7 @@ public partial class LocalInfo : MonoBehaviour
 
 		internal LocalInfo self_;
 
-		public abd(Vector3 pos_destino, GameObject obj, string incrementar, LocalInfo self_)
+		public DesplazarGenerator(Vector3 pos_destino, GameObject obj, string incrementar, LocalInfo self_)
 		{
 			this.pos_destino = pos_destino;
 			this.obj = obj;
@@ -285,11 +285,11 @@ public partial class LocalInfo : MonoBehaviour
 
 		public override IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new abe(pos_destino, obj, incrementar, self_);
+			return new DesplazarEnumerator(pos_destino, obj, incrementar, self_);
 		}
 
 		[Serializable]
-		internal sealed class abe : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed class DesplazarEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			internal Vector3 pos_destino;
 
@@ -299,7 +299,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abe(Vector3 pos_destino, GameObject obj, string incrementar, LocalInfo self_)
+			public DesplazarEnumerator(Vector3 pos_destino, GameObject obj, string incrementar, LocalInfo self_)
 			{
 				this.pos_destino = pos_destino;
 				this.obj = obj;
@@ -332,22 +332,22 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abh : GenericGenerator<object>
+	internal sealed class ReminderReferalCodesGenerator : GenericGenerator<object>
 	{
 		internal LocalInfo self_;
 
-		public abh(LocalInfo self_)
+		public ReminderReferalCodesGenerator(LocalInfo self_)
 		{
 			this.self_ = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new abi(self_);
+			return new ReminderReferalCodesEnumerator(self_);
 		}
 
 		[Serializable]
-		internal sealed class abi : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class ReminderReferalCodesEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal float totalTime;
 
@@ -355,7 +355,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abi(LocalInfo self_)
+			public ReminderReferalCodesEnumerator(LocalInfo self_)
 			{
 				this.self_ = self_;
 			}
@@ -411,28 +411,28 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abj : GenericGenerator<object>
+	internal sealed class NewVersionAvailableGenerator : GenericGenerator<object>
 	{
 		internal LocalInfo self_;
 
-		public abj(LocalInfo self_)
+		public NewVersionAvailableGenerator(LocalInfo self_)
 		{
 			this.self_ = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new abk(self_);
+			return new NewVersionAvailableEnumerator(self_);
 		}
 
 		[Serializable]
-		internal sealed class abk : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class NewVersionAvailableEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal NotificationPopup notification;
 
 			internal LocalInfo self_;
 
-			public abk(LocalInfo self_)
+			public NewVersionAvailableEnumerator(LocalInfo self_)
 			{
 				this.self_ = self_;
 			}
@@ -482,7 +482,7 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abl : GenericGenerator<object>
+	internal sealed class TwitterPostGenerator : GenericGenerator<object>
 	{
 		internal string message;
 
@@ -490,7 +490,7 @@ public partial class LocalInfo : MonoBehaviour
 
 		internal LocalInfo self_;
 
-		public abl(string message, Texture2D image, LocalInfo self_)
+		public TwitterPostGenerator(string message, Texture2D image, LocalInfo self_)
 		{
 			this.message = message;
 			this.image = image;
@@ -499,11 +499,11 @@ public partial class LocalInfo : MonoBehaviour
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new abm(message, image, self_);
+			return new TwitterPostEnumerator(message, image, self_);
 		}
 
 		[Serializable]
-		internal sealed class abm : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class TwitterPostEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal string message;
 
@@ -511,7 +511,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abm(string message, Texture2D image, LocalInfo self_)
+			public TwitterPostEnumerator(string message, Texture2D image, LocalInfo self_)
 			{
 				this.message = message;
 				this.image = image;
@@ -558,7 +558,7 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abn : GenericGenerator<Coroutine>
+	internal sealed class LoadingScreenNoUnloadGenerator : GenericGenerator<Coroutine>
 	{
 		internal string initFade;
 
@@ -566,7 +566,7 @@ public partial class LocalInfo : MonoBehaviour
 
 		internal LocalInfo self_;
 
-		public abn(string initFade, string endFade, LocalInfo self_)
+		public LoadingScreenNoUnloadGenerator(string initFade, string endFade, LocalInfo self_)
 		{
 			this.initFade = initFade;
 			this.endFade = endFade;
@@ -575,11 +575,11 @@ public partial class LocalInfo : MonoBehaviour
 
 		public override IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new abo(initFade, endFade, self_);
+			return new LoadingScreenNoUnloadEnumerator(initFade, endFade, self_);
 		}
 
 		[Serializable]
-		internal sealed class abo : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed class LoadingScreenNoUnloadEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			internal string initFade;
 
@@ -587,7 +587,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abo(string initFade, string endFade, LocalInfo self_)
+			public LoadingScreenNoUnloadEnumerator(string initFade, string endFade, LocalInfo self_)
 			{
 				this.initFade = initFade;
 				this.endFade = endFade;
@@ -611,7 +611,7 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abp : GenericGenerator<Coroutine>
+	internal sealed class LoadingScreenQuickGenerator : GenericGenerator<Coroutine>
 	{
 		internal string initFade;
 
@@ -621,7 +621,7 @@ public partial class LocalInfo : MonoBehaviour
 
 		internal LocalInfo self_;
 
-		public abp(string initFade, string endFade, bool limpiar, LocalInfo self_)
+		public LoadingScreenQuickGenerator(string initFade, string endFade, bool limpiar, LocalInfo self_)
 		{
 			this.initFade = initFade;
 			this.endFade = endFade;
@@ -631,11 +631,11 @@ public partial class LocalInfo : MonoBehaviour
 
 		public override IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new abq(initFade, endFade, limpiar, self_);
+			return new LoadingScreenQuickEnumerator(initFade, endFade, limpiar, self_);
 		}
 
 		[Serializable]
-		internal sealed class abq : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed class LoadingScreenQuickEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			internal string initFade;
 
@@ -645,7 +645,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abq(string initFade, string endFade, bool limpiar, LocalInfo self_)
+			public LoadingScreenQuickEnumerator(string initFade, string endFade, bool limpiar, LocalInfo self_)
 			{
 				this.initFade = initFade;
 				this.endFade = endFade;
@@ -670,7 +670,7 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abr : GenericGenerator<Coroutine>
+	internal sealed class LoadingScreenGenerator : GenericGenerator<Coroutine>
 	{
 		internal string initFade;
 
@@ -682,7 +682,7 @@ public partial class LocalInfo : MonoBehaviour
 
 		internal LocalInfo self_;
 
-		public abr(string initFade, string endFade, bool limpiar, bool _bDoQuick, LocalInfo self_)
+		public LoadingScreenGenerator(string initFade, string endFade, bool limpiar, bool _bDoQuick, LocalInfo self_)
 		{
 			this.initFade = initFade;
 			this.endFade = endFade;
@@ -693,11 +693,11 @@ public partial class LocalInfo : MonoBehaviour
 
 		public override IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new abs(initFade, endFade, limpiar, bDoQuick, self_);
+			return new LoadingScreenEnumerator(initFade, endFade, limpiar, bDoQuick, self_);
 		}
 
 		[Serializable]
-		internal sealed class abs : GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed class LoadingScreenEnumerator : GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			internal string initFade;
 
@@ -709,7 +709,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abs(string initFade, string endFade, bool limpiar, bool _bDoQuick, LocalInfo self_)
+			public LoadingScreenEnumerator(string initFade, string endFade, bool limpiar, bool _bDoQuick, LocalInfo self_)
 			{
 				this.initFade = initFade;
 				this.endFade = endFade;
@@ -766,22 +766,22 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class abt : GenericGenerator<object>
+	internal sealed class CheckCupsDownloadGenerator : GenericGenerator<object>
 	{
 		internal LocalInfo self_;
 
-		public abt(LocalInfo self_)
+		public CheckCupsDownloadGenerator(LocalInfo self_)
 		{
 			this.self_ = self_;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
 		{
-			return new abu(self_);
+			return new CheckCupsDownloadEnumerator(self_);
 		}
 
 		[Serializable]
-		internal sealed class abu : GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed class CheckCupsDownloadEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			internal Dictionary<string, object> response;
 
@@ -799,7 +799,7 @@ public partial class LocalInfo : MonoBehaviour
 
 			internal LocalInfo self_;
 
-			public abu(LocalInfo self_)
+			public CheckCupsDownloadEnumerator(LocalInfo self_)
 			{
 				this.self_ = self_;
 			}
@@ -888,7 +888,7 @@ public partial class LocalInfo : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class abv : GenericGenerator<object>
+	internal sealed partial class CheckRacesDownloadGenerator : GenericGenerator<object>
 	{
 		internal int ehj;
 

@@ -1448,7 +1448,7 @@ public class Player : MonoBehaviour
                             info.usuario.level = 99;
                         Time.timeScale = 0;
                         rigidbody.isKinematic = true;
-                        yield return StartCoroutine(new LocalInfo.xi(info).GetEnumerator());
+                        yield return StartCoroutine(new LocalInfo.NotifyLevelUpGenerator(info).GetEnumerator());
                         Time.timeScale = 1.0f;
                         rigidbody.isKinematic = false;
                     }

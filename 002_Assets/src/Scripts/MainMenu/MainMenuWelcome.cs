@@ -111,7 +111,7 @@ public class MainMenuWelcome : MonoBehaviour {
 		info.popups_mostrados = 0;
 		StartCoroutine(info.newVersionAvailable());
 		StartCoroutine(info.ReminderBeeOfTheWeek());
-		StartCoroutine(new LocalInfo.abb(info).GetEnumerator());
+		StartCoroutine(new LocalInfo.NotifiRegaloGenerator(info).GetEnumerator());
 		StartCoroutine(info.CobrarPendiente());
 		StartCoroutine(info.ReminderReferalCodes());
 		StartCoroutine(info.NotifyInfinitePowerupsFree());

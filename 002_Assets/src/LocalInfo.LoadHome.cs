@@ -236,13 +236,12 @@ public partial class LocalInfo : MonoBehaviour {
 	
 	public virtual Amigo getAmigoByCodigo(int codigo)
 	{
-		Amigo tmp_amigo = null;
 		foreach(Amigo amigo in amigos )
 		{
 			if(amigo.codigo == codigo)
 				return amigo;
 		}
-		return tmp_amigo;
+		return null;
 	}
 	
 	public virtual Amigo getAmigoByFacebookId(string facebook_id)

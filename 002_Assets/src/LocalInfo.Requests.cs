@@ -33,7 +33,7 @@ public partial class LocalInfo : MonoBehaviour
 				output = output + "{";
 				output = output + "\"idUser\":\"" + usuario.idUser + "\"";
 				output = output + ",\"compVer\":" + compile_version;
-				output = output + ",\"name\":\"" + (usuario.name ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+				output = output + ",\"name\":\"" + escapeJsonText(usuario.name) + "\"";
 				output = output + ",\"coins\":" + usuario.coins;
 				output = output + ",\"hearts\":" + usuario.hearts;
 				output = output + ",\"maxhearts\":" + usuario.maxHearts;

@@ -120,11 +120,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self.popup_visible = true;
 				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
+				self.popup_visible = true;
 				self.popups_mostrados++;
 				newPopUp = (NotificationPopup)((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)Resources.Load("Notification/NotificationPopup"))).GetComponent(typeof(NotificationPopup));
 				((UnityEngine.Object)newPopUp).name = "ReminderBuyCharmsNotificationPopup";
@@ -188,11 +188,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self.popup_visible = true;
 				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
+				self.popup_visible = true;
 				self.popups_mostrados++;
 				newPopUp = (NotificationPopup)((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)Resources.Load("Notification/NotificationPopup"))).GetComponent(typeof(NotificationPopup));
 				((UnityEngine.Object)newPopUp).name = "NotifiInfiniteHeartsFreeNotificationPopup";
@@ -256,11 +256,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self.popup_visible = true;
 				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
+				self.popup_visible = true;
 				self.popups_mostrados++;
 				newPopUp = (NotificationPopup)((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)Resources.Load("Notification/NotificationPopup"))).GetComponent(typeof(NotificationPopup));
 				((UnityEngine.Object)newPopUp).name = "NotifiInfinitePowerupsFreeNotificationPopup";
@@ -330,11 +330,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self.popup_visible = true;
 				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
+				self.popup_visible = true;
 				self.popups_mostrados++;
 				self.usuario.tiempoReminderChangeName = t;
 				change_name_popup = (NotificationPopup)((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)(GameObject)Resources.Load("Notification/NotificationPopup", typeof(GameObject)))).GetComponent(typeof(NotificationPopup));
@@ -548,11 +548,11 @@ public partial class LocalInfo : MonoBehaviour
 				{
 					return YieldDefault(2);
 				}
-				self.popup_visible = true;
 				if (self.popups_mostrados < self.limite_popups_mostrados && self.no_more_popups)
 				{
 					return false;
 				}
+				self.popup_visible = true;
 				self.popups_mostrados++;
 				self.listado_regalos = string.Empty;
 				enumerator = UnityRuntimeServices.GetEnumerator(self.peticiones_regalos);

@@ -78,7 +78,7 @@ public class Tick : MonoBehaviour {
 	  }
 
 	public virtual IEnumerator OnCollisionEnter (Collision colision) {
-        if (pegado || colision.gameObject.name != "bolawater(Clone)") yield break;
+        if (pegado || !transform.parent || colision.gameObject.name != "bolawater(Clone)") yield break;
         PowerUpManager pupm = ((PowerUpManager) transform.parent.GetComponent(typeof(PowerUpManager)));
         pupm.Steamed();
         yield return new WaitForSeconds(0.4f);

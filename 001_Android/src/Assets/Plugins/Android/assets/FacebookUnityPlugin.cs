@@ -264,12 +264,16 @@ public class FacebookUnityPlugin : MonoBehaviour
 	
 	public static  void FacebookPostMessageDone()
 	{
+#if UNITY_ANDROID
 		FlurryUnityPlugin.LogEvent("Facebook post message");
+#endif
 	}
 	
 	public static  void FacebookInvite()
 	{
+#if UNITY_ANDROID
 		FlurryUnityPlugin.LogEvent("Facebook post message");
+#endif
 	}
 	
 	public static void GetAlbum(string album, string descripcion)
